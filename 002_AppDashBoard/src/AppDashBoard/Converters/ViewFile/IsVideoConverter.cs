@@ -1,0 +1,56 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AppDashBoard.Converters.ViewFile
+{
+    /// <summary>
+    /// True only for links ending in .mp4 in any letter case, the one video type StringToHTML
+    /// embeds.
+    /// </summary>
+    public class IsVideoConverter : IMarkupExtension, IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            try
+            {
+                string item = (string)value;
+                if (!string.IsNullOrEmpty(item))
+                {
+                    Uri myUri = new Uri(item);
+                    string myExtension = System.IO.Path.GetExtension(myUri.AbsoluteUri);
+                    return Extensions(myExtension);
+                }
+                else
+                    return false;
+            }
+            catch (Exception)
+            {
+                return false;
+
+            }
+        }
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+        public object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return this;
+        }
+        
+        private bool Extensions(string extension)
+        {
+            bool isVideo = false;
+            switch (extension.ToLower())
+            {
+                case ".mp4":
+                    isVideo = true;
+                    break;
+            }
+            return isVideo;
+        }
+    }
+    
+}

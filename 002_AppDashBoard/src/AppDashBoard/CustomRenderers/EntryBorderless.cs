@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace AppDashBoard.CustomRenderers
+{
+    public class EntryBorderless : Entry
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace AppDashBoard.Customize
+{
+    public interface ICustomItem
+    {
+        string Id { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace AppDashBoard.DataGetOnService
+{
+    public partial class DashBoardMainDb
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace AppDashBoard.Views.Chats {
+    public partial class ChatingPrivatedView : AppDashBoard.CustomRenderers.KeyboardResizingAwareContentPage {
+    }
+}

@@ -1,0 +1,26 @@
+using AppDashBoard.Commons;
+using AppDashBoard.CustomRenderers;
+using AppDashBoard.Extensions;
+using AppDashBoard.Languages;
+using Autofac;
+using Plugin.Media.Abstractions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using static AppDashBoard.Languages.TextResources;
+
+namespace AppDashBoard.Views.XuLyViPham.XuLy
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class XuLyTaiChoView : ContentPage
+    {
+        /// <summary>
+        /// This page sets no BindingContext itself, so the send, camera and media bindings resolve
+        /// only after one is assigned.
+        /// </summary>
+        public XuLyTaiChoView ()
+        {
+            // Named elements such as listmedia and r_hinhanh stay null until this call runs.
+            InitializeComponent ();
+        }
+    }
+}

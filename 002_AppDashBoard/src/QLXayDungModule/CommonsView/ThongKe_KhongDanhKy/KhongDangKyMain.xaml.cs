@@ -1,0 +1,54 @@
+using System;
+using System.Windows.Input;
+using AppDashBoard.Extensions;
+using AppDashBoard.ViewItem.ThongKeXayDung;
+using AppDashBoard.Views.ThongKeView;
+using ShareXayDung.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class KhongDangKyMain : ContentView
+    {
+        /// <summary>
+        /// Opens on the first tab by default; the initial call passes the tab key as sender just as
+        /// the tab control does.
+        /// </summary>
+        public KhongDangKyMain()
+        {
+            InitializeComponent();
+            // GoDanhSach is still null here, so the first child view gets no command until the tab
+            // is tapped again after SetGoDanhSachCommand.
+            tabbedview.TapActive = "1";
+            TabbedView_TappedEventHandler("1",null);
+        }
+        public ICommand GoDanhSach { get; private set; }
+
+        public void SetGoDanhSachCommand(ICommand command)
+        {
+            GoDanhSach = command;
+        }
+        /// <summary>
+        /// The sender is the tab key, "1" or "2"; each tap builds a new child view, so its state is
+        /// not kept between switches.
+        /// </summary>
+        private void TabbedView_TappedEventHandler(object sender, EventArgs e)
+        {
+            if (sender.Equals("1"))
+            {
+                var objView = new DanhSachSuaChuaKhongDangKyTheoDonVi();
+                objView.SetGoDanhSachCommand(GoDanhSach);
+                contentView.Content = objView;
+            }
+            else if (sender.Equals("2"))
+            {
+                var objView = new DanhSachXayDungKhongPhepTheoDonVi();
+                objView.SetGoDanhSachCommand(GoDanhSach);
+
+                contentView.Content = objView;
+            }
+        }
+    }
+}
