@@ -164,6 +164,7 @@ namespace AppDashBoard
             ServiceLocator.Instance.Register<IConfigUtils, ConfigSettings>();
 
             ServiceLocator.Instance.Register<IDanhMucDb, DanhMucDb>();
+            ServiceLocator.Instance.RegisterInstance<ISettingPrompt, ISettingPrompt>(DependencyService.Get<ISettingPrompt>());
 
 
 

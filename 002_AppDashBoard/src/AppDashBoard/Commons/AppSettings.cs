@@ -249,5 +249,6 @@ namespace AppDashBoard.Commons
 			set => _appSettings.AddOrUpdateValue(nameof(RoleNameLCT), value); 
 			} 
 
+		public static void LogError(System.Exception ex) => WriteLogApp.ExceptionLog(ex, ex.TargetSite?.DeclaringType?.Name, ex.TargetSite?.Name);
 	}
 }

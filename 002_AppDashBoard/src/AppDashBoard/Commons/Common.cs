@@ -482,7 +482,7 @@ namespace AppDashBoard.Commons
         }
 
         //- Load file tài liệu
-        public async void OpenFileDocument(string tenfile, string fileid, string url, string loai, bool isLinkOnline)
+        public async void OpenFileDocument(string tenfile, string fileid, string url = "", string loai = "", bool isLinkOnline = false)
         {
             // async void: the caller cannot await or observe errors. Every failure is reported by
             // toast, and the loading dialog is hidden on both the success and the error path.
@@ -612,7 +612,7 @@ namespace AppDashBoard.Commons
             return await Application.Current.MainPage.DisplayAlert(title, message, okText, cancelText);
         }
 
-        public async Task ConfirmYes(string title, string message, string okText)
+        public async Task ConfirmYes(string title, string message, string okText = "Đóng")
         {
             await UserDialogs.Instance.AlertAsync(message, title, okText);
         }
@@ -654,7 +654,7 @@ namespace AppDashBoard.Commons
             LoadingDialog = UserDialogs.Instance.Loading(message, null, null, true, mask);
         }
 
-        public void Toast(string message, int time, int viTri, string style = "", string background = "")
+        public void Toast(string message, int time = 3000, int viTri = 3, string style = "", string background = "")
         {
             // The passed values are never forwarded. An empty style sends "success" and any
             // non-empty style sends "warning". An empty background sends "#05c46b" and any

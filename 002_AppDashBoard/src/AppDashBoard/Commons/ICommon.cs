@@ -34,7 +34,7 @@ namespace AppDashBoard.Commons
         /// Callers that omit maxSize get 5000. Unlike ICamera_MediaServices, the file kind is
         /// passed as a string here, not as LoaiFile.
         /// </summary>
-        Task<IList<MediaFile_Custom>> SelectMultiFile(string loaiFile, long maxSize = 5000);
+        Task<IList<MediaFile_Custom>> SelectMultiFile(string loaiFile = "", long maxSize = 5000);
 
         string CompressVideo(string input, string output);
 
@@ -45,7 +45,7 @@ namespace AppDashBoard.Commons
         /// <summary>
         /// Five-argument overload that identifies the file by name and id as well as by URL.
         /// </summary>
-        void OpenFileDocument(string tenfile, string fileid, string url, string loai, bool isLinkOnline);
+        void OpenFileDocument(string tenfile, string fileid, string url = "", string loai = "", bool isLinkOnline = false);
         void OpenFileDocument(string url, string loai, bool isLinkOnline);
         string PathFile(string tenfile, string fileid, string url, string loai, string base64);
         /// <summary>
@@ -56,12 +56,12 @@ namespace AppDashBoard.Commons
 
         void HideLoading();
 
-        void Toast(string message, int time, int viTri, string style = "", string background = "");
+        void Toast(string message, int time = 3000, int viTri = 3, string style = "", string background = "");
         Task<bool> Confirm(string title, string message, string okText, string cancelText);
         /// <summary>
         /// Single-button variant of Confirm, so there is no result to return.
         /// </summary>
-        Task ConfirmYes(string title, string message, string okText);
+        Task ConfirmYes(string title, string message, string okText = "Đóng");
 
         Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons);
 

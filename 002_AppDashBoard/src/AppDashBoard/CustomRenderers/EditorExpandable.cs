@@ -2,22 +2,22 @@ using Xamarin.Forms;
 
 namespace AppDashBoard.CustomRenderers
 {
-    public class EditorExpandable : Editor
+    public class ExpandableEditorCustom : Editor
     {
         /// <summary>
         /// The name strings must match the property names for bindings and styles to resolve.
         /// </summary>
         public static BindableProperty HasRoundedCornerProperty =
-            BindableProperty.Create("HasRoundedCorner", typeof(bool), typeof(EditorExpandable), false);
+            BindableProperty.Create("HasRoundedCorner", typeof(bool), typeof(ExpandableEditorCustom), false);
 
         public static BindableProperty IsExpandableProperty =
-            BindableProperty.Create("IsExpandable", typeof(bool), typeof(EditorExpandable), false);
+            BindableProperty.Create("IsExpandable", typeof(bool), typeof(ExpandableEditorCustom), false);
 
         /// <summary>
         /// IsLineBottom defaults to true, unlike the other two flags.
         /// </summary>
         public static BindableProperty IsLineBottomProperty =
-           BindableProperty.Create("IsLineBottom", typeof(bool), typeof(EditorExpandable), true);
+           BindableProperty.Create("IsLineBottom", typeof(bool), typeof(ExpandableEditorCustom), true);
 
 
         public bool IsLineBottom
@@ -41,12 +41,12 @@ namespace AppDashBoard.CustomRenderers
         /// <summary>
         /// IsExpandable is read on each change, so toggling it later applies from the next edit.
         /// </summary>
-        public EditorExpandable()
+        public ExpandableEditorCustom()
         {
             TextChanged += OnTextChanged;
         }
 
-        ~EditorExpandable()
+        ~ExpandableEditorCustom()
         {
             TextChanged -= OnTextChanged;
         }

@@ -597,7 +597,7 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async void GetAllMessage(int UserID, int DonViID, bool isShowCount)
+        public static async void GetAllMessage(int UserID, int DonViID, bool isShowCount = false)
         {
             var _realm = Realm.GetInstance(App._appSetting.UserName + ".db");
 

@@ -2,7 +2,6 @@ using AppDashBoard.Commons;
 using AppDashBoard.Models.ChiTieu;
 using AppDashBoard.Services;
 using AppDashBoard.Services.Http;
-using AppDashBoard.Views.HomeMain.ChiTieuMain.UyBandan;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

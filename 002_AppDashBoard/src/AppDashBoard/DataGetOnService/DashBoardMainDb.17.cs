@@ -2,7 +2,6 @@ using AppDashBoard.Commons;
 using AppDashBoard.Models.Main;
 using AppDashBoard.Services;
 using AppDashBoard.Services.Http;
-using AppDashBoard.Settings;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AppDashBoard.Commons;
-using AppDashBoard.Models.ThongKeHoSoWeb;
 using System.Threading.Tasks;
 using AppDashBoard.Models.Main;
 

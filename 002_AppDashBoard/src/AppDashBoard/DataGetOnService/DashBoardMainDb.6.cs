@@ -1,6 +1,5 @@
 using AppDashBoard.Commons;
 using AppDashBoard.Models.Main;
-using AppDashBoard.Settings;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -6,8 +6,6 @@ using AppDashBoard.Commons;
 using AppDashBoard.Models;
 using AppDashBoard.Models.CaiDat;
 using AppDashBoard.Models.LichCongTac;
-using AppDashBoard.Models.TruyenNhanVanBanModel;
-using AppDashBoard.Settings;
 using Newtonsoft.Json;
 
 namespace AppDashBoard.DataGetOnService

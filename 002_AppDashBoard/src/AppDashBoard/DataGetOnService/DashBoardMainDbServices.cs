@@ -39,9 +39,9 @@ namespace AppDashBoard.DataGetOnService
             return JsonConvertCommand<DashBoardModel>.JsonToList(await httpService.CallHttpPostApi(url, dict));
         }
 
-        public static async Task<List<DanhBaObject>> DownLoadDanhBa(string userid)
+        public static async Task<List<DanhBaObject>> DownLoadDanhBa(string userid = null)
         {
-            // Sends the literal text "null" as the path segment. The userid argument is not used.
+            // Sends the literal text "null" as the path segment. The userid argument is not used, so callers may leave it out.
             string url = "/api/DanhSachUserMaster/" + "null";
             return JsonConvertCommand<DanhBaObject>.JsonToList(await httpService.CallHttpGetApi(url));
         }

@@ -74,7 +74,7 @@ namespace AppDashBoard.DataGetOnService
             return JsonConvertCommand<ListDuong>.JsonToObservableCollection(JsonResult);
         }
         //Get Loại Vi phạm
-        public static async Task<ObservableCollection<ListLoaiViPham>> GetLoaiViPham(string loaivp, string donviid)
+        public static async Task<ObservableCollection<ListLoaiViPham>> GetLoaiViPham(string loaivp, string donviid = null)
         {
             // Both values become path segments in a fixed order, type first and unit second;
             // swapping them queries the wrong list.
@@ -157,7 +157,7 @@ namespace AppDashBoard.DataGetOnService
         }
 
         //Chức Năng Tin rác
-        public static async Task<bool> SendTinRac(string ViPhamID, string DonViChuyen, string UserName, string FullName, bool isHoSo)
+        public static async Task<bool> SendTinRac(string ViPhamID, string DonViChuyen, string UserName, string FullName, bool isHoSo = false)
         {
             // isHoSo is sent as the string form of a bool, "True" or "False", not as a JSON
             // boolean.

@@ -1261,7 +1261,7 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public async Task<List<Ds_TK_VBTheoUser>> DS_VanBan_TheoPhongBan_PhanLoai(string MaPhanLoai, string loaiTK, string key, string phongBanId, string pageNum, string pageSize)
+        public async Task<List<Ds_TK_VBTheoUser>> DS_VanBan_TheoPhongBan_PhanLoai(string MaPhanLoai, string loaiTK, string key, string phongBanId, string pageNum, string pageSize = "10")
         {
             var dataPost = new
             {

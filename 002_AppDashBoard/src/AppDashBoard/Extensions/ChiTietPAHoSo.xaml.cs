@@ -1,13 +1,10 @@
-using AppDashBoard.Shared;
 using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static AppDashBoard.Shared.ActionText;
 using AppDashBoard.Models;
 using Realms;
 using AppDashBoard.ViewModels;
-using static AppDashBoard.Shared.Extensions;
 using System.Windows.Input;
 using Application = Xamarin.Forms.Application;
 

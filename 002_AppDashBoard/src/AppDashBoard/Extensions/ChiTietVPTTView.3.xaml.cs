@@ -1,4 +1,3 @@
-using AppDashBoard.Helpers;
 using AppDashBoard.Models;
 using System.Windows.Input;
 using Xamarin.Forms;

@@ -1,8 +1,5 @@
 using System.Windows.Input;
-using AppDashBoard.Helpers;
-using AppDashBoard.ModelViews;
 using AppDashBoard.Models;
-using AppDashBoard.Views.TraCuu.ViPhamGT;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using AppDashBoard.Models;
 using FFImageLoading.Forms;
-using Syncfusion.SfChart.XForms;
 using Syncfusion.SfProgressBar.XForms;
 using System;
 using System.Windows.Input;

@@ -1,7 +1,6 @@
 using System.Reactive.Subjects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ObjDashBoard;
 using AppDashBoard.CustomRenderers;
 
 namespace AppDashBoard.Extensions

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Input;
-using AppDashBoard.Config;
 using Xamarin.Forms;
 
 namespace AppDashBoard.Extensions

@@ -1,4 +1,5 @@
 using App.Config;
+using AppDashBoard.Commons;
 using System;
 using System.Net;
 using System.Security.Cryptography;

@@ -1,8 +1,6 @@
 using FFImageLoading;
 using FFImageLoading.Forms;
 using PanCardView.Extensions;
-using QLXayDungModule.ModelResponses;
-using QLXayDungModule.ViewModels;
 using System;
 using System.Collections.Generic;
 using Xamarin.Essentials;

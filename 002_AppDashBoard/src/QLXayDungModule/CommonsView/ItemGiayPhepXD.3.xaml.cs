@@ -1,6 +1,5 @@
 using System;
 using QLXayDungModule.Utils;
-using QLXayDungModule.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Xamarin.Essentials.Platform;

@@ -10,8 +10,6 @@ using AppDashBoard.Models;
 using AppDashBoard.ViewModels;
 using FFImageLoading.Transformations;
 using QLXayDungModule.Models;
-using QLXayDungModule.ViewModels;
-using QLXayDungModule.ViewModels.VPXD;
 using ShareXayDung;
 using ShareXayDung.Models;
 using Xamarin.Essentials;

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using AppDashBoard.Extensions;
 using Realms;
 using System.Windows.Input;
-using AppDashBoard.Models.Realms;
-using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.CommonsView
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Template_CongTrinh : ContentView
     {
 

@@ -10,17 +10,8 @@ using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.CommonsView
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Template_CongTrinh : ContentView
     {
-        /// <summary>
-        /// A permit card in which each bindable property drives one label, span or grid. Empty or
-        /// null values hide their element rather than showing a blank row.
-        /// </summary>
-        public Template_CongTrinh()
-        {
-            InitializeComponent();
-        }
 
         public string SoTo { get => (string)GetValue(SoToProperty); set => SetValue(SoToProperty, value); }
 

@@ -1,5 +1,4 @@
 using ShareXayDung;
-using ShareXayDung.Enum;
 using ShareXayDung.Models;
 using System;
 using System.Collections.Generic;

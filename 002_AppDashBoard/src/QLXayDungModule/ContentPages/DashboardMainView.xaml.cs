@@ -1,4 +1,3 @@
-using AppDashBoard.Commons.DashboardMoth;
 using QLXayDungModule.CommonsView.ThongKe_KhongDanhKy;
 using QLXayDungModule.ContentPages.ThongKe_CapPhepXD;
 using QLXayDungModule.Models;

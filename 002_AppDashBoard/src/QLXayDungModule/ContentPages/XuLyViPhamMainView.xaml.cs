@@ -1,6 +1,4 @@
-using DbVhxClass.Models;
 using NugetNavigation;
-using NugetRealm;
 using Realms;
 using System;
 using System.Windows.Input;
@@ -8,8 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using QLXayDungModule.Models;
-using static QLXayDungModule.Services.DataService;
-using TheDashboard.Models;
 using QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet;
 using QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat;
 

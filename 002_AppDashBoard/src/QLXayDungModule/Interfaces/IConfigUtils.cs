@@ -4,7 +4,6 @@ using AppDashBoard.Interfaces;
 using QLXayDungModule.Models;
 using Xamarin.Forms;
 using Plugin.Media.Abstractions;
-using QLXayDungModule.Services.Utils;
 
 namespace QLXayDungModule.Interfaces
 {
@@ -33,7 +32,7 @@ namespace QLXayDungModule.Interfaces
 
         Task<bool> CheckAndRequestPermissionLocationAsync();
 
-        void ShowLoading(string message = null, Acr.UserDialogs.MaskType mask = Acr.UserDialogs.MaskType.Black);
+        void ShowLoading(string message = null, Acr.UserDialogs.MaskType maskType = Acr.UserDialogs.MaskType.Black);
 
         void HideLoading();
 
@@ -44,10 +43,10 @@ namespace QLXayDungModule.Interfaces
         /// </summary>
         List<string> SplitStringToListFile(string stringFile, string[] arrSplit = null, string urlSub = "");
 
-        void ToastScroll(string message, int time, int viTri, StyleToast style, string color = "#00C853");
-        void Toast(string message, int time, int viTri, string style = "", string background = "");
+        void ToastScroll(string alertContent, int duration, int textSize, StyleToast style, string colorHex = "#00C853");
+        void Toast(string message, int time = 2000, int viTri = 2, string style = "", string background = "");
 
-        Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons);
+        Task<string> ActionSheet(string title, string cancelText, string detrustion, params string[] buttons);
 
         Task<bool> Confirm(string title, string message, string okText, string cancelText);
 

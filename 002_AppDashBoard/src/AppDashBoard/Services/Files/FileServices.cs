@@ -148,7 +148,7 @@ namespace AppDashBoard.Services.Files
                     }
                     else
                     {
-                        userDialog.Toast("Tải không thành công", 2000, StyleToast.FailToast);
+                        userDialog.Toast("Tải không thành công", 2000, 3);
                     }
                 }
                 else
@@ -158,7 +158,7 @@ namespace AppDashBoard.Services.Files
             }
             catch (Exception ex)
             {
-                userDialog.Toast("Đường dẫn file Không tồn tại!", 2000, StyleToast.FailToast);
+                userDialog.Toast("Đường dẫn file Không tồn tại!", 2000, 3);
                 Crashes.TrackError(ex);
             }
             userDialog.HideLoading();

@@ -1,6 +1,5 @@
 using AppDashBoard.Commons;
 using AppDashBoard.Interfaces;
-using AppDashBoard.Models.FTP;
 using AppDashBoard.Models.Member;
 using FileManager.Plugin;
 using FileManager.Plugin.Abstractions;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Akavache;
+using System.Reactive.Linq;
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Interfaces;
@@ -87,6 +88,18 @@ namespace AppDashBoard.ViewModels.Chats
         {
             get => _isOption;
             set => SetProperty(ref _isOption, value);
+        }
+        private bool _isOption_Coppy;
+        public bool IsOption_Coppy
+        {
+            get => _isOption_Coppy;
+            set => SetProperty(ref _isOption_Coppy, value);
+        }
+        private bool _isOption_Replay;
+        public bool IsOption_Replay
+        {
+            get => _isOption_Replay;
+            set => SetProperty(ref _isOption_Replay, value);
         }
         public int SoLuong
         {

@@ -1,8 +1,6 @@
 using Acr.UserDialogs;
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Helpers.Settings;
-using AppDashBoard.Helpers.StartParameters;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.Services.Files;

@@ -64,6 +64,18 @@ namespace AppDashBoard.ViewModels.Chats
             get => _isOption;
             set => SetProperty(ref _isOption, value);
         }
+        private bool _isOption_Coppy;
+        public bool IsOption_Coppy
+        {
+            get => _isOption_Coppy;
+            set => SetProperty(ref _isOption_Coppy, value);
+        }
+        private bool _isOption_Replay;
+        public bool IsOption_Replay
+        {
+            get => _isOption_Replay;
+            set => SetProperty(ref _isOption_Replay, value);
+        }
         public bool IsEdit
         {
             get => _isEdit;
@@ -153,12 +165,12 @@ namespace AppDashBoard.ViewModels.Chats
             {
                 // Items that are neither images nor .mov or .mp4 files by extension are skipped
                 // silently. Each upload is awaited in turn.
-                var files = await App._dependency.MultiMediaPickerService().PickPhotosAsync(ignoreGeo: true);
+                var files = await App._dependency.MultiMediaPickerService().PickPhotosAsync(true);
                 if (files == null || files.Count <= 0)
                     return;
                 foreach (var file in files)
                 {
-                    if (file.Type == AppDashBoard.Models.Media.MediaFile_Custom_Type.Image)
+                    if (file.Type == AppDashBoard.Models.Media.MediaFileType.Image)
                     {
                         await Image_Up(file.Path);
                         continue;

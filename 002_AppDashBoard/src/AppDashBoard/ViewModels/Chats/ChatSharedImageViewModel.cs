@@ -12,20 +12,14 @@ using NugetNavigation;
 using Acr.UserDialogs;
 
 
-using AppDashBoard.Core.Common;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models.Chats;
 using ShareXayDung;
-using AppDashBoard.Models.History;
 using AppDashBoard.Models.Main;
 using AppDashBoard.Models.Realm_data;
-using AppDashBoard.DataGetOnService.Main;
 using AppDashBoard.ViewModels.Chats.Modal;
 using AppDashBoard.Models.Chats.Lichsu;
-using AppDashBoard.ViewModels.Chats.Offline;
 using Realms;
-using AppDashBoard.Models.Chats.Offline.Store;
-using static AppDashBoard.Models.Main.CtyPhatObject;
 
 namespace AppDashBoard.ViewModels.Chats
 {
@@ -158,7 +152,7 @@ namespace AppDashBoard.ViewModels.Chats
 							_url, imgFlag, item.groupId, item.groupCode, classFire);
 					if (rs != null)
 					{
-						App._common.Toast("Đã chuyển đến "+item.groupName);
+						App._common.Toast("Đã chuyển đến "+item.groupName, 2000, 3);
 						var objectNew = new TinNhanLichSu
 						{
 							message = _title,
@@ -344,7 +338,7 @@ namespace AppDashBoard.ViewModels.Chats
 							_url, imgFlag, groupId, classFire);
 					if (rs != null)
 					{
-						App._common.Toast("Đã chuyển đến " + fullName);
+						App._common.Toast("Đã chuyển đến " + fullName, 2000, 3);
 						var objectNew = new TinNhanLichSu
 						{
 							message = _url,

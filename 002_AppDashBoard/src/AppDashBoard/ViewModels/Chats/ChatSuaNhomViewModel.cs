@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using Akavache;
 using AppDashBoard.Commons;
-using AppDashBoard.Commons.ConectService;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Interfaces;
 using AppDashBoard.Models.Chats;

@@ -65,6 +65,18 @@ namespace AppDashBoard.ViewModels.Chats
             get => _isOption;
             set => SetProperty(ref _isOption, value);
         }
+        private bool _isOption_Coppy;
+        public bool IsOption_Coppy
+        {
+            get => _isOption_Coppy;
+            set => SetProperty(ref _isOption_Coppy, value);
+        }
+        private bool _isOption_Replay;
+        public bool IsOption_Replay
+        {
+            get => _isOption_Replay;
+            set => SetProperty(ref _isOption_Replay, value);
+        }
         public bool IsShowReply
         {
             get => _isShowReply;
@@ -367,7 +379,7 @@ namespace AppDashBoard.ViewModels.Chats
         {
             try
             {
-                var photos = await App._dependency.MultiMediaPickerService().PickPhotosAsync();
+                var photos = await App._dependency.MultiMediaPickerService().PickPhotosAsync(true);
                 if (photos != null && photos.Count > 0)
                 {
                     foreach (var item in photos)
@@ -1130,7 +1142,7 @@ namespace AppDashBoard.ViewModels.Chats
                 });
                 this.GoBottom?.Execute(CurrencyList.LastOrDefault());
 
-                var url = await fileServices.UploadFile(path, "ChatImg_");
+                var url = await fileServices.UploadFile(path, "ChatImg_", false);
                 if (!string.IsNullOrEmpty(url))
                 {
                     // The image upload response has its "~" removed to give a relative path.

@@ -15,7 +15,6 @@ using AppDashBoard.Models.ChiDao;
 using AppDashBoard.Models.Main;
 using AppDashBoard.Models.MucDoHaiLong;
 using AppDashBoard.Models.ThongKeHSDaXuLy;
-using AppDashBoard.Message;
 using AppDashBoard.Services.Firebase;
 using AppDashBoard.Views.ThongKe;
 using AppDashBoard.ViewModels.TimKiem;

@@ -1,19 +1,16 @@
+using Akavache;
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Helpers;
 using AppDashBoard.Interfaces;
 using AppDashBoard.Models;
-using AppDashBoard.Models.ChatObj;
 using AppDashBoard.Models.Main;
 using AppDashBoard.Models.Member;
 using AppDashBoard.Models.Realm_data;
 using AppDashBoard.Services.Firebase;
 using AppDashBoard.ViewModels.Modal;
-using AppDashBoard.ViewModels.Popups.AdminListUser;
 using AppDashBoard.Views.Modal;
 using NugetNavigation;
 using Plugin.Calendars.Abstractions;
 using Realms;
-using Syncfusion.SfChart.XForms;
 using Syncfusion.SfProgressBar.XForms;
 using System;
 using System.Collections.Generic;
@@ -24,10 +21,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using static AppDashBoard.Helpers.Common;
 using Xamarin.Forms.PancakeView;
-using AppDashBoard.Services.Api;
-using AppDashBoard.Themes;
 
 namespace AppDashBoard.ViewModels.Dashboard
 {

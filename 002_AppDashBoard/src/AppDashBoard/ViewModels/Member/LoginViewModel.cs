@@ -5,15 +5,10 @@ using NugetNavigation.Mvvm;
 using System.Diagnostics;
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using AppDashBoard.Pages.AQA;
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models.Member;
 using AppDashBoard.Interfaces;
-using AppDashBoard.Models.AlteZa;
-using AppDashBoard.Models.Geocoding;
-using AppDashBoard.Models.OnePortal_letter;
-using AppDashBoard.Models.Xaydung;
 
 namespace AppDashBoard.ViewModels.Member
 {
@@ -43,6 +38,15 @@ namespace AppDashBoard.ViewModels.Member
         {
             get { return _isChecked; }
             set { SetProperty(ref _isChecked, value); }
+        }
+        /// <summary>
+        /// The line under the user name (LoginView binds it); hidden while empty.
+        /// </summary>
+        private string _message;
+        public string Message
+        {
+            get { return _message; }
+            set { SetProperty(ref _message, value); }
         }
         public bool IsQuayLai {
             get { return _isQuayLai; }

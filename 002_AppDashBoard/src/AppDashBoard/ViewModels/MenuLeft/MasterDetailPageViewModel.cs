@@ -23,7 +23,6 @@ using AppDashBoard.ViewModels.CaiDat;
 using AppDashBoard.ViewModels.XuLyHoSo;
 using AppDashBoard.ViewModels.LichCongTac;
 using AppDashBoard.ViewModels.LichCongTac.DuyetLich;
-using AppDashBoard.ViewModels.CapPhep;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
 using AppDashBoard.ViewModels.Member;
 

@@ -181,7 +181,7 @@ namespace AppDashBoard.ViewModels.Modal
                 }
                 else
                 {
-                    App._common.Toast("Đường dẫn file Không tồn tại!", 2000, AppDashBoard.Commons.IAppSettings.Notify.WARNING, "style", "background");
+                    App._common.Toast("Đường dẫn file Không tồn tại!", 2000, 3, "style", "background");
                 }
                 IsBusy = false;
             });
@@ -202,7 +202,7 @@ namespace AppDashBoard.ViewModels.Modal
                     if (Device.RuntimePlatform == "iOS")
                     {
                         await DependencyService.Get<AppDashBoard.CustomRenderers.ISavePhotosToAlbum>().SavePhotosWithFilePath(url);
-                        _common.Toast("Đã lưu vào thiết bị.", 2000, AppDashBoard.Commons.IAppSettings.Notify.SUCCESS, "", "");                                        
+                        _common.Toast("Đã lưu vào thiết bị.", 2000, 3, "", "");                                        
                     }
                     else
                     {
@@ -224,22 +224,22 @@ namespace AppDashBoard.ViewModels.Modal
                                 if (!string.IsNullOrEmpty(base64))
                                 {
                                     File.WriteAllBytes(pathImage, Convert.FromBase64String(base64));
-                                    _common.Toast("Đã lưu vào thiết bị.", 2000, AppDashBoard.Commons.IAppSettings.Notify.SUCCESS, "", "");
+                                    _common.Toast("Đã lưu vào thiết bị.", 2000, 3, "", "");
                                 }
                                 else
                                 {
-                                    _common.Toast("Tập tin đã tồn tại.", 2000, AppDashBoard.Commons.IAppSettings.Notify.SUCCESS, "", "");
+                                    _common.Toast("Tập tin đã tồn tại.", 2000, 3, "", "");
                                 }
                             }
                             catch(Exception ex)
                             {
-                                _common.Toast("Đường dẫn file Không tồn tại!", 2000, AppDashBoard.Commons.IAppSettings.Notify.SUCCESS, "style", "background");
+                                _common.Toast("Đường dẫn file Không tồn tại!", 2000, 3, "style", "background");
                                 Console.WriteLine("open File Lỗi:" + ex);
                             }                                
                         }
                         else
                         {
-                            _common.Toast("Tập tin đã tồn tại.", 2000, AppDashBoard.Commons.IAppSettings.Notify.SUCCESS, "", "");
+                            _common.Toast("Tập tin đã tồn tại.", 2000, 3, "", "");
                         }
                     }
                     // Hides the loading mask on both branches, although only the non-iOS branch

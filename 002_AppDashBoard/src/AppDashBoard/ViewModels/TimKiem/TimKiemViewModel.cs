@@ -5,7 +5,6 @@ using AppDashBoard.Models;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.Models.Main;
-using AppDashBoard.Models.QLVB;
 using AppDashBoard.ViewModels.Chats;
 using AppDashBoard.Views.QLVB.TkVanBan;
 using NugetNavigation;
@@ -20,6 +19,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using AppDashBoard.ViewModels.QLVB.TkVanBan;
 using Acr.UserDialogs;
+using FileDinhKem = AppDashBoard.Models.FileDinhKem;
 
 namespace AppDashBoard.ViewModels.TimKiem
 {
@@ -156,7 +156,7 @@ namespace AppDashBoard.ViewModels.TimKiem
                 if (IsBusy == true) return;
                 IsBusy = true;
                 if (obj != null)
-                    _common.OpenFileDocument(obj.title, obj.fileentryid.ToString(), type: "TK_VB");
+                    _common.OpenFileDocument(obj.title, obj.fileentryid.ToString(), loai: "TK_VB");
                 IsBusy = false;
             }
             catch (Exception)
@@ -485,7 +485,7 @@ namespace AppDashBoard.ViewModels.TimKiem
                     if (IsBusy == true) return;
                     IsBusy = true;
                     if (obj != null)
-                        _common.OpenFileDocument(obj.TenFile, obj.FileEntryId.ToString(), type: "QLVB");
+                        _common.OpenFileDocument(obj.TenFile, obj.FileEntryId.ToString(), loai: "QLVB");
                     IsBusy = false;
 
                 });

@@ -1,7 +1,4 @@
 using Autofac;
-using AppDashBoard.Localization;
-using AppDashBoard.Models.API;
-using AppDashBoard.Repository;
 using AppDashBoard.ViewModels.CaiDat;
 using AppDashBoard.ViewModels;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using AppDashBoard.CustomRenderers;
 using AppDashBoard.Effects;
-using AppDashBoard.Helpers;
 using AppDashBoard.Services;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;

@@ -1,8 +1,5 @@
 #pragma warning disable CS0104
 using AppDashBoard.CustomCell;
-using AppDashBoard.Languages;
-using AppDashBoard.Utilities;
-using AppDashBoard.ViewModels.Chats.ChatCVs;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,24 +7,12 @@ using Acr.UserDialogs;
 using ProgressBarCustom.Control;
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatCongViecView : CustomRenderers.KeyboardResizingAwareContentPage
     {
-        ChatCVDetailViewModel viewModel;
-        
-        DataTemplate chatTemplateSelector;
-
-
-        public ChatCongViecView(Models.Congviec congviec)
+        /// <summary>Cell for a file message sent by the current user.</summary>
+        private DataTemplate CreateOutgoingFileTemplate()
         {
-            InitializeComponent();
-            BindingContext = viewModel = new ChatCVDetailViewModel(congviec);
-
-            // Builds one chat message row per list item; every binding path resolves against the
-            // message item, while the command bindings pass that item as their parameter. Commands
-            // are read from LvViewChat's BindingContext, so the page view model must expose
-            // TappedViewCell, TappedLongViewCell, ViewerMessage and SendAgain.
-            chatTemplateSelector = new DataTemplate(() =>
+            return new DataTemplate(() =>
             {
                 // The 40-unit left margin together with End alignment keeps the bubble on the
                 // right side of the list. Column 0 stretches for the content, and column 1 is
@@ -309,9 +294,6 @@ namespace AppDashBoard.Views.Chats
 
                 return new ViewCell { View = grid };
             });
-            // The template is assigned after the view model is set as BindingContext, so the
-            // command bindings that use LvViewChat as their source can resolve.
-            LvViewChat.ItemTemplate = chatTemplateSelector;
         }
     }   
 }

@@ -4,7 +4,6 @@ using AppDashBoard.Extensions;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using QLXayDungModule.CommonsData;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -12,13 +11,12 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatCongViecView : KeyboardResizingAwareContentPage
     {
         public ChatCongViecView()
         {
             InitializeComponent();
-
+            LoadTemplates();
         }
 
         /// <summary>

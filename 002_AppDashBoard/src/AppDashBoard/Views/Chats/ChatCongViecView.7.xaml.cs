@@ -2,11 +2,8 @@ using AppDashBoard.Converters;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
-using AppDashBoard.Languages;
 using AppDashBoard.Models;
 using AppDashBoard.Services;
-using AppDashBoard.Services.QuocTe;
-using AppDashBoard.Services.QLCongViec;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
@@ -22,95 +19,8 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatCongViecView : AppDashBoard.CustomRenderers.KeyboardResizingAwareContentPage
     {
-        public ChatCongViecView(CongViec item, int TotalPages)
-        {
-            InitializeComponent();
-            NavigationPage.SetHasNavigationBar(this, false);
-
-            // Setting BindingContext here triggers OnBindingContextChanged. TotalPage is assigned
-            // only after that, so it is not yet set while that handler runs.
-            BindingContext = new ChatCongViecViewVM(item)
-            {
-                Page = this,
-                Title = AppResource.VanDeCanTraoDoi.ToUpper()
-            };
-
-            (BindingContext as ChatCongViecViewVM).TotalPage = TotalPages;
-            // This runs after BindingContext is assigned, so OnBindingContextChanged has already
-            // wired the Messages handlers before the controls are set up.
-            InitControls();
-        }
-
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-
-            // Handlers are attached only when Messages is already set at the time the binding
-            // context changes. A context whose Messages is assigned later gets no scroll callback
-            // and no collection-changed handler. Nothing here detaches the handler from a previous
-            // context.
-            if (BindingContext is ChatCongViecViewVM && (BindingContext as ChatCongViecViewVM).Messages != null)
-            {
-                (BindingContext as ChatCongViecViewVM).Messages.CollectionChanged += MessagesCollectionChanged;
-                (BindingContext as ChatCongViecViewVM).ScrollToChatDetails = (id) => LvViewChat.ScrollToItem(id);
-            }
-
-            // The error handler swallows exceptions, so a failing avatar stream stops quietly
-            // instead of crashing the page.
-            if (BindingContext is ChatCongViecViewVM && (BindingContext as ChatCongViecViewVM).TappedAvatar != null)
-            {
-                // TappedAvatar notifications may arrive off the UI thread, so opening the profile
-                // is scheduled through the UI scheduler.
-                IScheduler scheduler = new Helpers.UIScheduler();
-                (BindingContext as ChatCongViecViewVM).TappedAvatar.Subscribe((args) =>
-                {
-                    // Item1 and Item2 of the tapped tuple are passed on unchanged.
-                    scheduler.Schedule(() => ShowDetailProfile(args.Item1, args.Item2));
-                }, (ex) => { });
-            }
-        }
-
-        private void InitControls()
-        {
-            LvViewChat.SelectionMode = SelectionMode.Single;
-
-            if (LongPressEnable)
-            {
-                // Unsubscribing before subscribing keeps a recycled cell that is added again from
-                // holding the popover handler twice.
-                LvViewChat.ChildAdded += (s, e) =>
-                {
-                    var cell = ((ViewCell)e.Element);
-
-                    // Cells of other types are ignored. Only this partial cell type exposes
-                    // OnMeasurePopoverMenu.
-                    if (cell is Partial_ChatMessage_TaskFlowCongViec == false)
-                    {
-                        return;
-                    }
-
-                    ((Partial_ChatMessage_TaskFlowCongViec)cell).OnMeasurePopoverMenu -= OnMeasurePopoverMenu;
-                    ((Partial_ChatMessage_TaskFlowCongViec)cell).OnMeasurePopoverMenu += OnMeasurePopoverMenu;
-                };
-
-                // Detaching on removal keeps removed cells from still calling into this page.
-                LvViewChat.ChildRemoved += (s, e) =>
-                {
-                    var cell = ((ViewCell)e.Element);
-
-                    if (cell is Partial_ChatMessage_TaskFlowCongViec == false)
-                    {
-                        return;
-                    }
-
-                    ((Partial_ChatMessage_TaskFlowCongViec)cell).OnMeasurePopoverMenu -= OnMeasurePopoverMenu;
-                };
-            }
-        }
-
         /// <summary>
         /// The page's own resources win over application resources. A key that is found in neither
         /// place throws from the Application.Current.Resources indexer.

@@ -1,13 +1,14 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using AppDashBoard.Interfaces;
+using AppDashBoard.Models.Chats;
+using AppDashBoard.ViewModels.Chats;
 using System.Reactive.Linq;
 using AppDashBoard.Converters;
-using AppDashBoard.Cores.ExpensesController;
-using AppDashBoard.Cores.RouterController;
 using AppDashBoard.CustomRenderers;
-using AppDashBoard.Cores.Helper;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
-using AppDashBoard.RongLoader;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
@@ -20,9 +21,102 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatCongViecView : KeyboardResizingAwareContentPage
     {
+        private ChatCongViecViewModel viewmodel;
+        private int _lastItemAppearedIdx;
+
+        private sealed partial class yg { internal ChatCongViecView root; }
+        private sealed partial class yj { internal ChatCongViecView root; }
+        private sealed partial class yl { internal ChatCongViecView root; }
+
+        /// <summary>Puts the message cells built in code into the page's template selector.</summary>
+        private void LoadTemplates()
+        {
+            var selector = (CustomCell.ChatTemplateSelector)Resources["MessageTemplateSelector"];
+            selector.incomingDataTemplate = new DataTemplate(() => CreateOtherMessageCell());
+            selector.outgoingDataTemplate = new DataTemplate(() => new yg { root = this }.LoadDataTemplate());
+            selector.incomingDataTemplate_img = new DataTemplate(() => CreateImageMessageCell());
+            selector.outgoingDataTemplate_img = CreateOutgoingImageMessageTemplate();
+            selector.incomingDataTemplate_video = new DataTemplate(() => new yj { root = this }.LoadDataTemplate());
+            selector.outgoingDataTemplate_video = LoadDataTemplate();
+            selector.incomingDataTemplate_file = new DataTemplate(() => new yl { root = this }.LoadDataTemplate());
+            selector.outgoingDataTemplate_file = CreateOutgoingFileTemplate();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            viewmodel = BindingContext as ChatCongViecViewModel;
+            if (viewmodel != null)
+            {
+                viewmodel.GoBottom = new Command<ListMessageDetail>(item =>
+                {
+                    if (item != null)
+                        Device.BeginInvokeOnMainThread(() => LvViewChat.ScrollTo(item, ScrollToPosition.End, false));
+                });
+            }
+        }
+
+        private void LvViewChat_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+        {
+            var ls = (LvViewChat?.ItemsSource as IEnumerable<ListMessageDetail>)?.ToList();
+            if (ls != null)
+            {
+                _lastItemAppearedIdx = ls.IndexOf((ListMessageDetail)e.Item);
+                if (_lastItemAppearedIdx < ls.Count - 13)
+                {
+                    showScroll.IsVisible = true;
+                }
+                else if (_lastItemAppearedIdx >= ls.Count - 3)
+                {
+                    showScroll.IsVisible = false;
+                    txtNumber.IsVisible = false;
+                    txtNumber.Text = "0";
+                }
+            }
+        }
+
+        private void GoScrollBottom(object sender, EventArgs e)
+        {
+            var ls = (LvViewChat.ItemsSource as IEnumerable<ListMessageDetail>)?.ToList();
+            if (ls?.Count > 0)
+            {
+                LvViewChat.ScrollTo(ls[ls.Count - 1], ScrollToPosition.End, false);
+            }
+            showScroll.IsVisible = false;
+            txtNumber.IsVisible = false;
+            txtNumber.Text = "0";
+        }
+
+        private void click_Chonfile(object sender, EventArgs e)
+        {
+            mdl_taptin.IsVisible = !mdl_taptin.IsVisible;
+        }
+
+        private void click_HideModalFile(object sender, EventArgs e)
+        {
+            mdl_taptin.IsVisible = false;
+        }
+
+        private void LvViewChat_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            Hide_KeyBoard(sender, e);
+        }
+
+        private void Hide_KeyBoard(object sender, EventArgs e)
+        {
+            mdl_taptin.IsVisible = false;
+            frameViewer.IsVisible = false;
+            DependencyService.Get<IHideKeyboard>()?.OnHide(true);
+        }
+
+        /// <summary>Shows or hides the list of who has seen a message (the view model fills it on ViewerMessage).</summary>
+        private void eventShowListUser(object sender, EventArgs e)
+        {
+            frameViewer.IsVisible = !frameViewer.IsVisible;
+        }
+
         /// <summary>
         /// Page-level resources win over application resources. A key missing from both makes the
         /// application indexer throw KeyNotFoundException, so every key used below must exist in

@@ -5,7 +5,6 @@ namespace AppDashBoard.Views.Chats
 	using AppDashBoard.ViewModels.Chats;
 	using AppDashBoard.Controls;
 
-	[global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\Chats\\ChatLichSuView.xaml")]
 	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 	public partial class ChatLichSuView : SearchPage
 	{

@@ -4,12 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Acr.UserDialogs;
-using AppDashBoard.BaseClass;
 using AppDashBoard.Models;
-using AppDashBoard.RepositoryMasterData;
-using AppDashBoard.Resources;
-using AppDashBoard.Services.APIServices;
-using AppDashBoard.Services.RealmServices;
 using AppDashBoard.ViewModels.Chats;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -23,15 +18,10 @@ using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Converters;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
-using AppDashBoard.Services.Plugins.FileManagers;
 using System.Reactive.Linq;
-using AppDashBoard.Views.Task.PageWork.Outer;
-using Syncfusion.Licensing;
-using AppDashBoard.Views.OuterView;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatNhomCaNhanView : KeyboardResizingAwareContentPage
     {
         /// <summary>

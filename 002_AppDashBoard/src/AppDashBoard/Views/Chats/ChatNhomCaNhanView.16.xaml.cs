@@ -1,109 +1,15 @@
 using System;
-using System.Collections.ObjectModel;
-using System.Linq;
-using System.Reactive.Disposables;
-using System.Reactive.Linq;
-using AppDashBoard.Controls.LayoutTemplates;
 using AppDashBoard.Effects;
-using AppDashBoard.Services;
-using AppDashBoard.ViewChats;
-using AppDashBoard.ViewModels;
-using AppDashBoard.ViewModels.Chat;
-using Autofac;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using ProgressBarCustom.Control;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
 
 namespace AppDashBoard.Views.Chats
-
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatNhomCaNhanView : CustomRenderers.KeyboardResizingAwareContentPage
     {
-        ChatNhomCaNhanViewModel viewModel;
-        
-        public ChatNhomCaNhanView()
-        {
-            InitializeComponent();
-
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            DependencyService.Get<IPushNotification>().ClearData(this);
-            // Every subscription made here has a matching Unsubscribe in OnDisappearing with the
-            // same key and type arguments. Without that pairing, each time the page reappears
-            // another handler would be added.
-            MessagingCenter.Subscribe<ChatNhomCaNhanViewModel, ObservableCollection<MessageViewModel>>(this, "HienThiMenuNutGhim", (r, o) =>
-            {
-                // The view model can replace the whole list source through this message.
-                LViewChat.ItemsSource = o; 
-            });
-            MessagingCenter.Subscribe<ChatNhomCaNhanViewModel, object>(this, "Scroll-PickIDItemSource", (r, o) =>
-            {
-                try
-                {
-                    // The message to jump to is looked up by the page Title. Nothing is scrolled
-                    // when that value is empty or the list is empty. A pickId that is not a number
-                    // makes Convert.ToInt32 throw, and the empty catch below swallows it, so the
-                    // scroll is just skipped.
-                    var pickId = ASPCalendarUtils.PickGet(this.Title);
-                    if (!string.IsNullOrEmpty(pickId) && (o as ObservableCollection<MessageViewModel>).Count > 0)
-                    {
-                        var pickData = (o as ObservableCollection<MessageViewModel>).FirstOrDefault(x => x.ID == Convert.ToInt32(pickId));
-                        if (pickData != null)
-                        {
-                            // When the picked message lies more than ten rows from the top, the
-                            // list is first scrolled to the second-to-last item and only then to
-                            // the picked message. Count - 2 is always valid here, because an index
-                            // above 10 means the list has at least 12 items.
-                            if ((o as ObservableCollection<MessageViewModel>).IndexOf(pickData) > 10)
-                            {
-                                ScrollChat(LViewChat, (o as ObservableCollection<MessageViewModel>).ElementAt((o as ObservableCollection<MessageViewModel>).Count - 2));
-                            }
-                            ScrollChat(LViewChat, pickData);
-                        }
-                    }
-
-                }
-                catch
-                {
-                }
-            });
-        }
-
-        public void ScrollChat(ListView ListView,object obj)
-        {
-
-            if(Device.RuntimePlatform == Device.iOS)
-            {
-                // iOS scrolls to the message before the target and aligns it to the End position.
-                // Android scrolls straight to the target with MakeVisible. The cast assumes obj is
-                // a MessageViewModel.
-                ListView.ScrollTo((obj as MessageViewModel).PreviousMessage, ScrollToPosition.End, false);
-            }
-            else
-            {
-                ListView.ScrollTo((obj as MessageViewModel), ScrollToPosition.MakeVisible, false);
-
-            }
-        }
-        private void eventShowListUser(object sender = null, EventArgs e = null)
-        {
-            var templateLayout = PopupView.Create<ShowListUserPartial>();
-            // The popup gets its own collection built from the view model's ListUser. This
-            // requires the page BindingContext to be a ChatNhomCaNhanViewModel.
-            templateLayout.ViewModel.ListUser = new ObservableCollection<User>((BindingContext as ChatNhomCaNhanViewModel).ListUser);
-            templateLayout.Title = "Danh sách thành viên";
-            templateLayout.SetIsVisible(true);
-           
-        }
-
         private ViewCell LoadFileMessageTemplate()
         {
             // This looks up a named element by name. The bindings that use it as a source need it
@@ -346,15 +252,5 @@ namespace AppDashBoard.Views.Chats
             Application.Current?.Resources?.TryGetValue(key, out appValue);
             return appValue;
         }
-        
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            MessagingCenter.Unsubscribe<ChatNhomCaNhanViewModel>(this, "CloseConnectSignalr");
-            MessagingCenter.Unsubscribe<ChatNhomCaNhanViewModel, ObservableCollection<MessageViewModel>>(this, "HienThiMenuNutGhim");
-            MessagingCenter.Unsubscribe<ChatNhomCaNhanViewModel, object>(this, "Scroll-PickIDItemSource");
-
-        }
-        
     }
 }

@@ -2,10 +2,7 @@ using System;
 using AppDashBoard.Converters;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
-using AppDashBoard.Shared.Dtos.FileDinhKems;
-using AppDashBoard.Shared.Dtos.Notifications.NotificationUsers;
 using AppDashBoard.ViewModels.Chats;
-using AppDashBoard.Views.BottomSheets;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
@@ -17,7 +14,6 @@ using Device = Xamarin.Forms.Device;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatNhomCaNhanView : CustomRenderers.KeyboardResizingAwareContentPage
     {
         /// <summary>

@@ -7,8 +7,6 @@ using AppDashBoard.ViewModels.Chats;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 namespace AppDashBoard.Views.Chats
 {
     public partial class ChatNhomCaNhanView :CustomRenderers.KeyboardResizingAwareContentPage
@@ -30,14 +28,6 @@ namespace AppDashBoard.Views.Chats
         {
             InitializeComponent();
         }
-        public async void eventShowListUser(object sender, EventArgs e)
-        {
-            
-            // Does nothing unless BindingContext is a ChatNhomCaNhanViewModel; the tap also binds
-            // EventGoThanhVien as a command, so both paths may run.
-            if (BindingContext is ChatNhomCaNhanViewModel model) await model.EventGoThanhVien();
-        }
-
         /// <summary>
         /// Factor scales the parent size, e.g. 0.12 of a 1000-unit-high parent gives 120.
         /// </summary>
@@ -70,7 +60,6 @@ namespace AppDashBoard.Views.Chats
             showListUser = new StackLayout { Spacing = 0, HorizontalOptions = LayoutOptions.FillAndExpand };
             Grid.SetColumn(showListUser, 1);
             var listUserTap = new TapGestureRecognizer();
-            listUserTap.Tapped += eventShowListUser;
             listUserTap.SetBinding(TapGestureRecognizer.CommandProperty, "EventGoThanhVien");
             showListUser.GestureRecognizers.Add(listUserTap);
 
@@ -270,7 +259,7 @@ namespace AppDashBoard.Views.Chats
             mdl_taptin.HideModalFile += click_HideModalFile;
             MenuContentLayout.Children.Add(mdl_taptin);
 
-            rootLayout.Children.Add(MenuContentLayout);
+            ((System.Collections.Generic.ICollection<View>)rootLayout.Children).Add(MenuContentLayout);
 
             // Dimmed overlay
             stackContainFilter = new StackLayout
@@ -283,7 +272,7 @@ namespace AppDashBoard.Views.Chats
             var closeViewerTap = new TapGestureRecognizer();
             closeViewerTap.Tapped += closedModalViewer;
             stackContainFilter.GestureRecognizers.Add(closeViewerTap);
-            rootLayout.Children.Add(stackContainFilter);
+            ((System.Collections.Generic.ICollection<View>)rootLayout.Children).Add(stackContainFilter);
 
             var modalOptionRight = new CustomCell.Partial.ModalOptionRight
             {
@@ -294,7 +283,7 @@ namespace AppDashBoard.Views.Chats
             RelativeLayout.SetYConstraint(modalOptionRight, ParentHeight(0));
             RelativeLayout.SetWidthConstraint(modalOptionRight, ParentWidth(1));
             RelativeLayout.SetHeightConstraint(modalOptionRight, ParentHeight(1));
-            rootLayout.Children.Add(modalOptionRight);
+            ((System.Collections.Generic.ICollection<View>)rootLayout.Children).Add(modalOptionRight);
 
             var modalCopy = new CustomCell.Partial.ModalCopy
             {
@@ -308,7 +297,7 @@ namespace AppDashBoard.Views.Chats
             var closeCopyTap = new TapGestureRecognizer();
             closeCopyTap.SetBinding(TapGestureRecognizer.CommandProperty, "ClickCloseModalCopy");
             modalCopy.GestureRecognizers.Add(closeCopyTap);
-            rootLayout.Children.Add(modalCopy);
+            ((System.Collections.Generic.ICollection<View>)rootLayout.Children).Add(modalCopy);
 
             // Media viewer
             frameViewer = new StackLayout
@@ -327,7 +316,7 @@ namespace AppDashBoard.Views.Chats
                 CornerRadius = 20,
                 Content = new CustomCell.Partial.ModalViewer()
             });
-            rootLayout.Children.Add(frameViewer);
+            ((System.Collections.Generic.ICollection<View>)rootLayout.Children).Add(frameViewer);
 
             Content = rootLayout;
         }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using AppDashBoard.Effects;
-using AppDashBoard.ViewModels.Chat.ChatNhom;
+using AppDashBoard.ViewModels.Chats;
 using FFImageLoading.Cache;
 using Xamarin.Forms;
 
@@ -270,7 +270,7 @@ namespace AppDashBoard.Views.Chats
                 Binding count = new Binding();
 
                 count.Source = this.LvViewChat;
-                count.Path = $@"BindingContext.{nameof(ChatMessageNhomCaNhanViewModel.ViewerMessage)}";
+                count.Path = $@"BindingContext.{nameof(ChatNhomCaNhanViewModel.ViewerMessage)}";
                 var tapGesturReader = new TapGestureRecognizer();
                 tapGesturReader.SetBinding(TapGestureRecognizer.CommandProperty, count);
                 tapGesturReader.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));

@@ -5,8 +5,6 @@ using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.CustomRenderers;
 using AppDashBoard.Interfaces;
 using AppDashBoard.Models.Chats;
-using AppDashBoard.Resources;
-using AppDashBoard.Services.Message;
 using AppDashBoard.ViewModels.Chats;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -21,12 +19,25 @@ namespace AppDashBoard.Views.Chats
         private const int _animationTime = 30;
 
 
-        public ChatNhomCaNhanView()
+        private sealed partial class zl { internal ChatNhomCaNhanView root; }
+        private sealed partial class zm { internal ChatNhomCaNhanView root; }
+        private sealed partial class zo { internal ChatNhomCaNhanView root; }
+        private sealed partial class zp
         {
-            InitializeComponent();
-            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
-            
+            internal ChatNhomCaNhanView root;
+            /// <summary>The elements whose name scopes and resources the row builder looks in, nearest first.</summary>
+            internal object[] parentValues;
         }
+
+        // The message cells built in code, one per template key that InitializeComponent registers.
+        private object LoadChatIncomingTemplate() => LoadDataTemplate().CreateContent();
+        private object LoadChatOutgoingTemplate() => new zl { root = this }.LoadDataTemplate();
+        private object LoadChatIncomingImageTemplate() => new zm { root = this }.LoadDataTemplate();
+        private object LoadChatOutgoingImageTemplate() => CreateOwnImageMessageTemplate().CreateContent();
+        private object LoadChatIncomingVideoTemplate() => new zo { root = this }.LoadDataTemplate();
+        private object LoadChatOutgoingVideoTemplate() => new zp { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadChatIncomingFileTemplate() => LoadFileMessageTemplate();
+        private object LoadChatOutgoingFileTemplate() => BuildFileRightCell();
 
         private void ScrollBottomLV(ListMessageDetail item)
         {

@@ -17,6 +17,7 @@ namespace AppDashBoard.Views.Chats
         {
             // Builds the ahead-of-time compiled markup; named elements are null until this runs.
             InitializeComponent();
+            LoadTemplates();
         }
     }
 }

@@ -2,8 +2,6 @@ using AppDashBoard.Converters;
 using AppDashBoard.CustomRenderers;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
-using AppDashBoard.Model;
-using AppDashBoard.ModelViews;
 using AppDashBoard.Utils;
 using Autofac;
 using FFImageLoading.Cache;
@@ -16,14 +14,8 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatingPrivatedView : KeyboardResizingAwareContentPage
     {
-        public ChatingPrivatedView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks in the page's own resources first and falls back to the application's; a key
         /// missing from both throws from the application dictionary indexer.

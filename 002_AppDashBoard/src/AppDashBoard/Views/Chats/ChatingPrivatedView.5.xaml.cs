@@ -4,8 +4,6 @@ using AppDashBoard.CustomRenderers;
 using AppDashBoard.Effects;
 using AppDashBoard.Models;
 using AppDashBoard.Services;
-using AppDashBoard.ViewModels.Chat;
-using AppDashBoard.Views.BuildingMap;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
@@ -17,7 +15,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatingPrivatedView : KeyboardResizingAwareContentPage
     {
         private object FindStaticResource(string key)

@@ -1,13 +1,7 @@
-using AppDashBoard.ApiServices;
-using AppDashBoard.Constants;
-using AppDashBoard.DependencyServices;
 using AppDashBoard.Extensions;
-using AppDashBoard.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Languages;
 using AppDashBoard.Models;
-using AppDashBoard.Dependencies;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using AppDashBoard.Converters;
@@ -17,7 +11,6 @@ using FFImageLoading.Transformations;
 
 namespace AppDashBoard.Views.Chats
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatingPrivatedView : CustomRenderers.KeyboardResizingAwareContentPage
     {
         /// <summary>

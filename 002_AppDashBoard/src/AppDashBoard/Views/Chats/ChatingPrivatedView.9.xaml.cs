@@ -13,7 +13,7 @@ namespace AppDashBoard.Views.Chats
         /// Builds the row template for the chat list. The factory runs once per realized cell, so
         /// every control below is new for each row and none is shared.
         /// </summary>
-        private DataTemplate LoadDataTemplate()
+        private DataTemplate LoadIncomingVideoTemplate()
         {
             DataTemplate dataTemplate = new DataTemplate(() =>
             {

@@ -1,13 +1,9 @@
 using Acr.UserDialogs;
 using AppDashBoard.Services;
 using Microsoft.AppCenter.Crashes;
-using AppDashBoard.Userdata;
 using Xamarin.Essentials;
-using AppDashBoard.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Model;
-using AppDashBoard.CustomRenderers.DrawGraph;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
@@ -17,6 +13,8 @@ namespace AppDashBoard.Views.Dashboard
     {
         private sealed partial class um
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one reminder row: a bell icon and start time on top, the name below. Returns
             /// null-free content, but the tap command stays unbound when no ancestor holds an

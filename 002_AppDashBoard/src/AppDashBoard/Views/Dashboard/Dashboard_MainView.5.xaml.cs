@@ -1,15 +1,16 @@
-using AppDashBoard.ViewModels.DashBoard;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Dashboard_MainView : ContentPage
     {
         public Dashboard_MainView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(csel_DanhSachNhacViec, CreateReminderTemplate());
+            BindableLayout.SetItemTemplate(csel_nhacviec, new DataTemplate(() => new um { parentValues = new object[] { this } }.LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(listIso, CreateIsoItemTemplate());
         }
 
         /// <summary>

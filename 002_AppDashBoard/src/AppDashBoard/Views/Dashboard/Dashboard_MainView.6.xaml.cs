@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Dashboard_MainView : ContentPage
     {
     }

@@ -1,12 +1,4 @@
 using AppDashBoard.Models;
-using AppDashBoard.Models.NongCha.NongNghiep;
-using AppDashBoard.Views.Customers;
-using AppDashBoard.Views.FAQ;
-using AppDashBoard.Views.ListKMs;
-using AppDashBoard.Views.ListMenu;
-using AppDashBoard.Views.Main;
-using AppDashBoard.Views.Phelieu;
-using AppDashBoard.Views.QRCodes;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Auth;
-using AppDashBoard.Translate;
 
 namespace AppDashBoard.Views.Media
 {

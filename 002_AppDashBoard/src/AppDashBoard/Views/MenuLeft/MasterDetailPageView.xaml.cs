@@ -11,7 +11,7 @@ using Xamarin.Forms.Xaml;
 namespace AppDashBoard.Views.MenuLeft {
 
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class MasterDetailPageView : MasterDetailPage {
+	public partial class MasterDetailPageView : Xamarin.Forms.MasterDetailPage {
 
 		/// <summary>
 		/// Code-behind only builds the page; bindings, the photo tap and menu-item taps all come

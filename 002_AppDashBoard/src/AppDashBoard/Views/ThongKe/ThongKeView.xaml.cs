@@ -1,8 +1,3 @@
-using AppDashBoard.Context;
-using AppDashBoard.Helpers;
-using AppDashBoard.Models.ThongKe;
-using AppDashBoard.Services.ThongKe;
-using AppDashBoard.Services.VCA;
 using Autofac;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

@@ -1,4 +1,3 @@
-using AppDashBoard.Model;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -14,6 +13,8 @@ namespace AppDashBoard.Views.TimKiem
         public TimKiemView()
         {
             InitializeComponent();
+            // The document rows are built in code (TimKiemView.4.xaml.cs).
+            listVanBan.ItemTemplate = new DataTemplate(CreateVanBanCell);
         }
 
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
@@ -33,6 +34,19 @@ namespace AppDashBoard.Views.TimKiem
         private void listHoso_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             listHoso.SelectedItem = null;
+        }
+
+        // One attachment row of a document cell: its file name; a tap opens it through the page
+        // view model's TapTinDinhKiemvb with the attachment as the parameter.
+        private View CreateFileDinhKemCell()
+        {
+            var label = new Label { Margin = new Thickness(10, 2), TextColor = Color.FromRgb(33, 150, 243) };
+            label.SetBinding(Label.TextProperty, new Binding("TenFile"));
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiemvb", source: listVanBan));
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            label.GestureRecognizers.Add(tap);
+            return label;
         }
     }
 }

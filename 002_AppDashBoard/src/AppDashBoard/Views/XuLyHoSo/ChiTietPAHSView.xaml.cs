@@ -1,11 +1,5 @@
-using AppDashBoard.Cores;
 using AppDashBoard.ViewModels;
-using AppDashBoard.ViewModels.Social;
 using AppDashBoard.ViewModels.XuLyHoSo;
-using AppDashBoard.Views.CaNhan;
-using AppDashBoard.Views.GopY;
-using AppDashBoard.Views.MyNotifyAndAlert;
-using AppDashBoard.Views.ProFiles;
 using AppDashBoard.Views.XuLyHoSo;
 using FFImageLoading.Forms;
 using Xamarin.Essentials;

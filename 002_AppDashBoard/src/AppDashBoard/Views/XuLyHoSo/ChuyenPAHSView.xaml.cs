@@ -1,4 +1,3 @@
-using AppDashBoard.ViewModels.XuLyHoSoVM;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

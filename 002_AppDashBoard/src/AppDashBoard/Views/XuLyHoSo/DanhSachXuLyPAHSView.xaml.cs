@@ -1,7 +1,6 @@
 using AppDashBoard.Extensions;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models;
-using AppDashBoard.Services.APIServices;
 using AppDashBoard.ViewModels.XuLyHoSo;
 using System.Threading.Tasks;
 using Xamarin.Forms;

@@ -1,4 +1,5 @@
 using Akavache;
+using System.Reactive.Linq;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
 using Newtonsoft.Json;

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Input;
 using AppDashBoard.Extensions;
-using AppDashBoard.ViewItem.ThongKeXayDung;
-using AppDashBoard.Views.ThongKeView;
 using ShareXayDung.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using AppDashBoard.Converters;
-using ShareXayDung.Global;
 using ShareXayDung.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -5,10 +5,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Languages;
 using AppDashBoard.Extensions;
 using Acr.UserDialogs;
-using QLXayDungModule.Support;
 
 namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
 {

@@ -225,7 +225,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
             }
             catch (Exception ex)
             {
-                ex.ExceptionLog(nameof(DanhSachViPhamSaiPhepViewModel), nameof(InitData));
+                AppDashBoard.Commons.WriteLogApp.ExceptionLog(ex, nameof(DanhSachViPhamSaiPhepViewModel), nameof(InitData));
             }
             finally
             {
@@ -270,7 +270,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
             }
             catch (Exception ex)
             {
-                ex.ExceptionLog(nameof(DanhSachViPhamSaiPhepViewModel), nameof(GetData));
+                AppDashBoard.Commons.WriteLogApp.ExceptionLog(ex, nameof(DanhSachViPhamSaiPhepViewModel), nameof(GetData));
             }
             // Reached on an empty page, a null result or an exception. -1 marks the list as
             // exhausted so the item threshold stops asking for more, and the next search or

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QLXayDung.ViewModels;
-using QLXayDung.ViewModels.ContentPage_ViewModel.ThongKe_KiemTraCongTrinh;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using QLXayDung.ViewModels.Base;
 
 namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
 {

@@ -1,5 +1,4 @@
 using QLXayDungModule.Models;
-using QLXayDungModule.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

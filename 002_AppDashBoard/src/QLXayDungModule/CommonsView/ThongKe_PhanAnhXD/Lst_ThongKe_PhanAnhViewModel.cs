@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using AppDashBoard.Commons;
-using AppDashBoard.ContentPages.Chats.Behaviors;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;

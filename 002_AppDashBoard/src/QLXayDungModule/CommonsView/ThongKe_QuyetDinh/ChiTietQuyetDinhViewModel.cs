@@ -3,19 +3,15 @@ using System.Threading.Tasks;
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models;
-using AppDashBoard.Models.AlfrescoAPI;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.ViewModels.Chats;
-using AppDashBoard.ViewModels.PopUp;
 using AppDashBoard.Views.Chats;
-using AppDashBoard.Views.ModalPopup;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
 using QLXayDungModule.CommonsView.ThongKe_QuyetDinh;
 using ShareXayDung.Models;
 using Xamarin.Forms;
-using static AppDashBoard.Commons.Enums.Enums;
 
 namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
 {

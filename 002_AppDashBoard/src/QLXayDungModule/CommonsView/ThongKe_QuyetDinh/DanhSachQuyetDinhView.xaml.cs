@@ -1,4 +1,3 @@
-using QLXayDungModule.Commons;
 using System;
 using System.Collections.Generic;
 using AppDashBoard.Extensions;

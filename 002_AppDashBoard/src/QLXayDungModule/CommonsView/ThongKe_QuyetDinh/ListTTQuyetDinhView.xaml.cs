@@ -4,8 +4,6 @@ using System.Reactive.Linq;
 using AppDashBoard.Extensions;
 using QLXayDungModule.Models;
 using ShareXayDung.Models;
-using ShareXayDung.Models.SqlModels;
-using ShareXayDung.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using AppDashBoard;
 using AppDashBoard.Commons;
-using AppDashBoard.DataGetOnService.DasHBoardXayDung;
 using AppDashBoard.ViewModels.Chats;
 using NugetNavigation;
 using ShareXayDung.Interfaces;

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using NugetNavigation;
-using QLXayDungModule.Commons;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
 using System;

@@ -1,8 +1,5 @@
 using AppDashBoard.Commons;
-using AppDashBoard.Controllers;
 using AppDashBoard.Extensions;
-using AppDashBoard.Languages;
-using AppDashBoard.ServicesApp;
 using QLXayDungModule.CommonsView;
 using QLXayDungModule.Models;
 using System;
@@ -12,69 +9,6 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 {
     public partial class DanhSachGiayPhepXDView : ContentPage
     {
-        public DanhSachGiayPhepXDView()
-        {
-            InitializeComponent();
-            KiemTraXayDungGPContext.Navigation = this.Navigation;
-        }
-        /// <summary>
-        /// Binds the page to the shared view model, passes the selected permit in, and opens the
-        /// tab saved in TapActiveTemp; an empty or null value falls back to tab 1.
-        /// </summary>
-        public DanhSachGiayPhepXDView(GiayPhepXayDungGetLst_Result giayPhepXayDungGetLst_Result)
-        {
-            InitializeComponent();
-            KiemTraXayDungGPContext.Navigation = this.Navigation;
-            KiemTraXayDungGPContext.ModelOLD = giayPhepXayDungGetLst_Result;
-            BindingContext = KiemTraXayDungGPContext;
-            int indexTemp = -1;
-            if (KiemTraXayDungGPContext.TapActiveTemp != "" && KiemTraXayDungGPContext.TapActiveTemp != null)
-            {
-                // Convert.ToInt32 throws on text that is not a number; a value outside 1–4 matches
-                // no case, so no tab setup runs.
-                indexTemp = Convert.ToInt32(KiemTraXayDungGPContext.TapActiveTemp);
-            }
-            else
-            {
-                indexTemp = 1;
-            }
-            switch (indexTemp)
-            {
-                case 1:
-                    InitEventAndCommand(funcSanPham, kitemtrasanpham, 1);
-                    break;
-                case 2:
-                    InitEventAndCommand(funcSanPham, kitemtrakhongphep, 2);
-                    break;
-                case 3:
-                    InitEventAndCommand(funcSanPham, kitemtrangiancpmt, 3);
-                    break;
-                case 4:
-                    InitEventAndCommand(funcSanPham, kitemtranctmt, 4);
-                    break;
-            }
-        }
-
-        /// <summary>
-        /// Reloads the unfiltered list before hiding the search bar, so the list does not stay
-        /// filtered once search is closed.
-        /// </summary>
-        private async void CancelSearch_Clicked(object sender, EventArgs e)
-        {
-            await KiemTraXayDungGPContext.GetPageCommand.ExecuteAsync(null);
-            _searchView.IsVisible = false;
-        }
-        private async void ShowSearch_Clicked(object sender, EventArgs e)
-        {
-            _searchView.IsVisible = true;
-        }
-
-        GiayPhepXDVM KiemTraXayDungGPContext = new GiayPhepXDVM();
-        int modetab = 0;
-        private async void TappedCloseXuLy_TappedView(object sender, EventArgs e)
-        {
-          await CloseViewFile();
-        }
 
         private CollectionView giayphepxd;
         private CollectionView kiemtrakhongphep;
@@ -187,7 +121,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             _searchView = new SearchView { IsVisible = false };
             _searchView.SetBinding(SearchView.SearchCommandProperty, "TimKiemCommand");
             _searchView.CancelClick += CancelSearch_Clicked;
-            _searchView.SetValue(Layout.PaddingProperty, new Thickness(5));
+            _searchView.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(5));
             rootLayout.Children.Add(_searchView,
                 Constraint.RelativeToParent(parent => 0),
                 Constraint.RelativeToParent(parent => 0),
@@ -242,7 +176,14 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 Constraint.RelativeToParent(parent => parent.Width - 10));
 
             Content = rootLayout;
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("kiemtrakhongphep", kiemtrakhongphep);
         }
+
+        private object LoadGiayPhepItemTemplate() => CreateGiayPhepItemTemplate().CreateContent();
+
+        private object LoadKhongPhepItemTemplate() => new ji { parentValues = new object[] { this } }.LoadDataTemplate();
 
         /// <summary>
         /// Builds one tab header. Its underline shows only while TapActiveTemp equals tabIndex, and

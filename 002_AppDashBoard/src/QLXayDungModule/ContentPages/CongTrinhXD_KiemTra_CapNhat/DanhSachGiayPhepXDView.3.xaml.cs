@@ -1,7 +1,5 @@
-using AppDashBoard.Resources.Helpers;
 
 using QLXayDungModule.Models;
-using QLXayDungModule.ViewModels;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -16,7 +14,6 @@ using Syncfusion.XForms.ProgressBar;
 
 namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class DanhSachGiayPhepXDView : ContentPage
     {
         #region Define       

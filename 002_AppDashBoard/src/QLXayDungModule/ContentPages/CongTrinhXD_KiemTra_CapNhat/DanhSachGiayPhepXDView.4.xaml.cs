@@ -11,6 +11,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
     {
         private sealed partial class ji
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one list item: row 0 holds the card (address plus two tappable counts), and
             /// row 1 holds the 45-unit action bar. A fresh tree is returned on each call, so the

@@ -9,7 +9,6 @@ using AppDashBoard.Commons;
 using AppDashBoard.Interfaces;
 using NugetNavigation;
 using QLXayDungModule.ContentPages.CongTrinhXD_LichSu;
-using QLXayDungModule.ContentPages.KiemTraCongTrinh_CapNhat;
 using QLXayDungModule.Models;
 using ShareXayDung.Enums;
 using ShareXayDung.Interfaces;

@@ -1,21 +1,14 @@
 using System;
-using QLXayDungModule.ViewModels;
 using Xamarin.Forms;
 using QLXayDungModule.CommonsView;
 using AppDashBoard.Extensions;
-using AppDashBoard.Services.Core.Implementation;
-using QLXayDungModule.Modals;
 using Acr.UserDialogs;
-using AppDashBoard.Authentication;
-using AppDashBoard.Model;
 using Xamarin.Essentials;
-using AppDashBoard.Helpers;
 using System.Net.Http;
 using Newtonsoft.Json;
 
 namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 {
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class KiemTraCongTrinhView : ContentPage
     {
         #region Commanding

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AppDashBoard.Helpers;
 using AppDashBoard.Interfaces;
-using AppDashBoard.Resources;
 using QLXayDungModule.CommonsView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -21,6 +19,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         public KiemTraCongTrinhView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(listmedia, LoadImageDataTemplate());
+            listLichSu.ItemTemplate = LoadDataTemplate();
         }
 
         protected override void OnAppearing()

@@ -11,9 +11,7 @@ using Xamarin.Forms;
 using Plugin.Media;
 using Newtonsoft.Json;
 using NugetNavigation;
-using ShareXayDung.Alfresco;
 using AppDashBoard.ViewModels;
-using AppDashBoard.ViewModels.Menu;
 using ShareXayDung.Interfaces;
 using AppDashBoard.Commons;
 using QLXayDungModule.Models;
@@ -608,25 +606,25 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             // A report number of zero or below counts as missing.
             if (param.SoBienBan <= 0)
             {
-                ConfigUtils.ToastScroll("Chưa nhập số biên bản", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Chưa nhập số biên bản", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
             if (String.IsNullOrWhiteSpace(param.Sufix))
             {
-                ConfigUtils.ToastScroll("Chưa nhập kí hiệu", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Chưa nhập kí hiệu", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
             if (String.IsNullOrWhiteSpace(param.NoiDungXuLy))
             {
-                ConfigUtils.ToastScroll("Chưa nhập nội dung", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Chưa nhập nội dung", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
             if (String.IsNullOrWhiteSpace(param.ThanhPhanKiemTra))
             {
-                ConfigUtils.ToastScroll("Chưa nhập thành phần kiểm tra", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Chưa nhập thành phần kiểm tra", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
@@ -634,7 +632,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             // this only fails if the binding resets it.
             if (NgayXuLy == DateTime.MinValue)
             {
-                ConfigUtils.ToastScroll("Chưa chọn ngày xử lý", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Chưa chọn ngày xử lý", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
@@ -656,7 +654,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                     // returns false.
                     if (item.IsUpload)
                     {
-                        ConfigUtils.ToastScroll("Tệp đính kèm đang được tải", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                        ConfigUtils.ToastScroll("Tệp đính kèm đang được tải", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                         result = false;
                         break;
                     }
@@ -668,7 +666,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             }
             else
             {
-                ConfigUtils.ToastScroll("Vui lòng đính kèm thêm tập tin", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Vui lòng đính kèm thêm tập tin", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 result = false;
             }
 
@@ -699,7 +697,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                     }
                     else if ((isSoThua && !isSoTo) || (!isSoThua && isSoTo))
                     {
-                        ConfigUtils.ToastScroll("Nhập đủ thông tin thửa đất", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                        ConfigUtils.ToastScroll("Nhập đủ thông tin thửa đất", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                         result = false;
                         break;
                     }
@@ -721,19 +719,19 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 
             if (string.IsNullOrWhiteSpace(ChuDauTu))
             {
-                ConfigUtils.ToastScroll("Nhập chủ đầu tư", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Nhập chủ đầu tư", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
             if (string.IsNullOrWhiteSpace(SoNha))
             {
-                ConfigUtils.ToastScroll("Nhập số nhà", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Nhập số nhà", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
             if (String.IsNullOrEmpty(param.MaPhuong))
             {
-                ConfigUtils.ToastScroll("Chưa chọn phường", 2000, 3, Interfaces.StyleToast.WARNING, "#00C853");
+                ConfigUtils.ToastScroll("Chưa chọn phường", 2000, 3, AppDashBoard.Interfaces.StyleToast.WARNING, "#00C853");
                 return false;
             }
 
@@ -755,7 +753,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             // is shown.
             if (result.HasValue && result == true)
             {
-                ConfigUtils.ToastScroll("Lưu thành công", 2000, 3, Interfaces.StyleToast.SUCCESS, "#00C853");
+                ConfigUtils.ToastScroll("Lưu thành công", 2000, 3, AppDashBoard.Interfaces.StyleToast.SUCCESS, "#00C853");
 
                 INavigationParameters param = new NavigationParameters();
                 // "Refresh_Page" tells the previous page to reload its list after a successful
@@ -766,7 +764,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             }
             else
             {
-                ConfigUtils.ToastScroll("Lưu không thành công", 2000, 3, Interfaces.StyleToast.FAIL, "#00C853");
+                ConfigUtils.ToastScroll("Lưu không thành công", 2000, 3, AppDashBoard.Interfaces.StyleToast.FAIL, "#00C853");
             }
         }
 

@@ -2,20 +2,12 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 {
 	using System;
 	using Xamarin.Forms;
-	using Xamarin.Forms.PancakeView;
 	using AppDashBoard.Extensions;
 	using Xamarin.Essentials;
 	using Autofac;
 
-	using AppDashBoard.DependencyServices.Thongbao;
 	using QLXayDungModule.CommonsView;
 	using AppDashBoard.Utils;
-	using AppDashBoard.Modules.AlfrescoAPI.ViewModels.FileAlfresco;
-	using AppDashBoard.Modules.AlfrescoAPI.CommontView.ContentPage;
-	using AppDashBoard.Dependencies;
-	using AppDashBoard.Services.APIServices.AlfrescoAPISevice;
-	using QLXayDungModule.CongTrinhXD_LichSu.ViewModels;
-	using AppDashBoard.Extensions.Behaviors;
 
 	public partial class LichSuCongTrinhView : ContentPage
 	{
@@ -24,12 +16,6 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 		private StackLayout stackContainFilter;
 		private Template_ListFile _lstFile;
 
-		public LichSuCongTrinhView()
-		{
-			InitializeComponent();
-
-			Title = "Công trình xây dựng";
-		}
 
 		/// <summary>
 		/// Builds the page in code. Both list grids start at y=115, just below the search box (y=60
@@ -52,7 +38,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 			RelativeLayout.SetWidthConstraint(tabbedView, Constraint.RelativeToParent(parent => parent.Width));
 			RelativeLayout.SetXConstraint(tabbedView, Constraint.Constant(0));
 			RelativeLayout.SetYConstraint(tabbedView, Constraint.Constant(5));
-			layout.Children.Add(tabbedView);
+			((System.Collections.Generic.ICollection<View>)layout.Children).Add(tabbedView);
 
 			var timKiem = new TimKiem_InputView
 			{
@@ -62,7 +48,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 			RelativeLayout.SetWidthConstraint(timKiem, Constraint.RelativeToParent(parent => parent.Width - 10));
 			RelativeLayout.SetXConstraint(timKiem, Constraint.Constant(5));
 			RelativeLayout.SetYConstraint(timKiem, Constraint.Constant(60));
-			layout.Children.Add(timKiem);
+			((System.Collections.Generic.ICollection<View>)layout.Children).Add(timKiem);
 
 			// Danh sách giấy phép xây dựng (tab 1)
 			var gridGiayPhep = new Grid
@@ -97,8 +83,9 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 			giayphepxd.SetBinding(ItemsView.ItemsSourceProperty, new Binding("GiayPhepXayDungGetLst_Results"));
 			giayphepxd.SetBinding(ItemsView.RemainingItemsThresholdProperty, new Binding("ItemThreshold"));
 			giayphepxd.SetBinding(ItemsView.RemainingItemsThresholdReachedCommandProperty, new Binding("ItemThresholdReachedCommand"));
+			giayphepxd.ItemTemplate = CreateGiayPhepXayDungTemplate();
 			gridGiayPhep.Children.Add(giayphepxd);
-			layout.Children.Add(gridGiayPhep);
+			((System.Collections.Generic.ICollection<View>)layout.Children).Add(gridGiayPhep);
 
 			// Danh sách phản ánh (tab 2)
 			var gridPhanAnh = new Grid
@@ -135,8 +122,9 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 			phananhs.SetBinding(ItemsView.ItemsSourceProperty, new Binding("PhanAnhVPXD_TraCuu_Results"));
 			phananhs.SetBinding(ItemsView.RemainingItemsThresholdProperty, new Binding("ItemThreshold_PhanAnh"));
 			phananhs.SetBinding(ItemsView.RemainingItemsThresholdReachedCommandProperty, new Binding("ItemThresholdReached_PhanAnhCommand"));
+			phananhs.ItemTemplate = new DataTemplate(() => new LichSuItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
 			gridPhanAnh.Children.Add(phananhs);
-			layout.Children.Add(gridPhanAnh);
+			((System.Collections.Generic.ICollection<View>)layout.Children).Add(gridPhanAnh);
 
 			// Thanh đang tải
 			var flexLoading = new FlexLayout
@@ -164,7 +152,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 				TextColor = Color.White,
 				Text = "Đang tải dữ liệu..."
 			});
-			layout.Children.Add(flexLoading);
+			((System.Collections.Generic.ICollection<View>)layout.Children).Add(flexLoading);
 
 			// Lớp phủ
 			stackContainFilter = new StackLayout
@@ -178,7 +166,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 			var tapClose = new TapGestureRecognizer();
 			tapClose.Tapped += TappedCloseXuLy_TappedView;
 			stackContainFilter.GestureRecognizers.Add(tapClose);
-			layout.Children.Add(stackContainFilter);
+			((System.Collections.Generic.ICollection<View>)layout.Children).Add(stackContainFilter);
 
 			// Danh sách tập tin
 			_lstFile = new Template_ListFile
@@ -193,21 +181,13 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 			RelativeLayout.SetYConstraint(_lstFile, Constraint.RelativeToParent(parent => parent.Height * 0.5 - 150));
 			RelativeLayout.SetWidthConstraint(_lstFile, Constraint.RelativeToParent(parent => parent.Width - 10));
 			_lstFile.SetBinding(Template_ListFile.XemFileCommandProperty, new Binding("XemTapTinAlfrescoCommand"));
-			layout.Children.Add(_lstFile);
+			((System.Collections.Generic.ICollection<View>)layout.Children).Add(_lstFile);
 
 			Content = layout;
+			var nameScope = new Xamarin.Forms.Internals.NameScope();
+			Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+			((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("phananhs", phananhs);
 		}
 
-		/// <summary>
-		/// Shared by the overlay tap and the file viewer's CloseViewer event. It hides the overlay,
-		/// the viewer and both lists.
-		/// </summary>
-		private void TappedCloseXuLy_TappedView(object sender, EventArgs e)
-		{
-			stackContainFilter.IsVisible = false;
-			phananhs.IsVisible = false;
-			_lstFile.IsVisible = false;
-			giayphepxd.IsVisible = false;
-		}
 	}
 }

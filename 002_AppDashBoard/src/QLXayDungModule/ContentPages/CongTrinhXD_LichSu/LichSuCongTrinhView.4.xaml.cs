@@ -1,24 +1,21 @@
 using System;
 using Xamarin.Forms;
 using AppDashBoard.Services;
-using AppDashBoard.Popup;
 using AppDashBoard.Models;
 using Xamarin.Essentials;
-using AppDashBoard.Constant;
-using AppDashBoard.ContentPages;
 using AppDashBoard.Converters;
 using AppDashBoard.Extensions;
-using QLXayDungModule.ViewModels;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LichSuCongTrinhView : ContentPage
     {
         private sealed partial class LichSuItemTemplate
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var frame = new Frame

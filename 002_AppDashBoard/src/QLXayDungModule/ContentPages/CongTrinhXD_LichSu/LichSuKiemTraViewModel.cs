@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using AppDashBoard.Commons;
-using AppDashBoard.ItemComponent.ModelDefault;
 using ShareXayDung;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;

@@ -1,8 +1,6 @@
 using AppDashBoard.Extensions;
 using Newtonsoft.Json;
-using QLXayDungModule.Model;
 using QLXayDungModule.Models;
-using QLXayDungModule.Services;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -13,6 +11,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
     {
         private sealed partial class ThuaDatItemTemplate
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 // The page is looked up among the parent values; it may be absent, so every use

@@ -17,6 +17,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
         public LapBienBanView()
         {
            InitializeComponent();
+            BindableLayout.SetItemTemplate(listmedia, CreateMediaItemTemplate());
+            BindableLayout.SetItemTemplate(listthuadat, new DataTemplate(() => new ThuaDatItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate()));
             #region tránh tình trạng tải lại xoay icon
             // Duration 0 sets the 45° "open" angle at once, so icons match the sections, which
             // start shown (flags true), with no visible spin when the page loads.

@@ -6,6 +6,7 @@ using NugetNavigation;
 using NugetNavigation.Mvvm;
 using ShareXayDung.Interfaces;
 using ShareXayDung.Models;
+using QLXayDungModule.Models;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
@@ -29,12 +30,12 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
 
         private string _maLoaiViPham;
         private long _viPhamXayDungID;
-        private ObservableCollection<CameraModel> _danhSachMedia;
+        private ObservableCollection<CameraQLXDModel> _danhSachMedia;
         private PhanAnhVPXD_ChiTiet_Result _chiTietViPham;
 
         public ICommand SubmitCommand { get; private set; }
 
-        public ObservableCollection<CameraModel> DanhSachMedia
+        public ObservableCollection<CameraQLXDModel> DanhSachMedia
         {
             get => _danhSachMedia;
             set => SetProperty(ref _danhSachMedia, value);
@@ -55,7 +56,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
             this.httpService = httpService;
 
             ParamService = new XuLy_PhanAnhVPXD_PhanHoi_Param();
-            DanhSachMedia = new ObservableCollection<CameraModel>();
+            DanhSachMedia = new ObservableCollection<CameraQLXDModel>();
 
             SubmitCommand = new Command(async () =>
             {

@@ -1,9 +1,6 @@
 using AppDashBoard.Commons;
 using AppDashBoard.Extensions;
 using AppDashBoard.Interfaces;
-using AppDashBoard.Languages;
-using QLXayDungModule.ContentPages.BienBanVPXD;
-using QLXayDungModule.ModelServices;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -338,7 +338,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
                 if (byteFile != null)
                     rs = await httpService.PostUploadFileAsync(url: url, _FileName, byteFile, headers);
                 else
-                    rs = await httpService.PostUploadFileAsync(url: url, _FileName, pathFile: pathFile, headers: headers);
+                    rs = await httpService.PostUploadFileAsync(url: url, _FileName, pathFile, headers);
 
                 if (!string.IsNullOrEmpty(rs))
                 {

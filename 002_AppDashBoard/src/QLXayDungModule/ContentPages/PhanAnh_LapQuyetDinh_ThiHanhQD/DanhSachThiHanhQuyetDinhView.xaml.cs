@@ -1,6 +1,5 @@
 using AppDashBoard.ViewModels;
 using QLXayDungModule.CommonsView;
-using QLXayDungModule.Service;
 using QLXayDungModule.Models;
 using ShareXayDung.Models;
 using System;

@@ -1,17 +1,19 @@
 using AppDashBoard.Extensions;
-using AppDashBoard.Resources.Languages;
-using AppDashBoard.ViewModel;
-using AppDashBoard.XuLyFileBinhLuan;
 using Plugin.Media.Abstractions;
 using QLXayDungModule.CommonsView;
-using QLXayDungModule.Models.Entities;
 using Xamarin.Forms;
-using static QLXayDungModule.Models.ClassHelpers.GlobalVariableClassHelper;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
 {
     public partial class LapQuyetDinhView : ContentPage
     {
+        private ContentPage contentpage;
+        private Label lblIconViPham, lblIconXuLy, lblSoQD, lblNgayQD, lblLoaiQD, lblNoiDung;
+        private Frame viphamview, detailXuLy;
+        private Grid xulyview;
+        private StackLayout viewTapTin, listmedia, viewXuLyQD, stackContainFilter, listFileQD;
+        private FlexLayout viewButton;
+
         /// <summary>
         /// Casts at each call site throw if the key is missing from application resources or holds
         /// another type; lookups run at page build, not lazily.
@@ -229,9 +231,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             listmedia = new StackLayout { Spacing = 4 };
             BindableLayout.SetItemsSource(listmedia, null);
             listmedia.SetBinding(BindableLayout.ItemsSourceProperty, "DanhSachMedia");
-            var mediaItemTemplate = new MediaItemTemplate { root = this };
-            var mediaTemplate = new DataTemplate(mediaItemTemplate.LoadDataTemplate);
-            mediaItemTemplate.parentValues = new object[] { mediaTemplate, listmedia, viewTapTin, xuLyStack, xuLyFrame, contentStack, scrollView, mainStack, relativeLayout, this };
+            var mediaTemplate = CreateMediaItemTemplate();
             BindableLayout.SetItemTemplate(listmedia, mediaTemplate);
             viewTapTin.Children.Add(listmedia);
 
@@ -293,9 +293,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             // Danh sách quyết định
             viewXuLyQD = new StackLayout { Padding = new Thickness(5), Spacing = 2 };
             viewXuLyQD.SetBinding(BindableLayout.ItemsSourceProperty, "XuLyLapQuyetDinhs");
-            var xuLyItemTemplate = new XuLyLapQuyetDinhItemTemplate { root = this };
-            var xuLyTemplate = new DataTemplate(xuLyItemTemplate.LoadDataTemplate);
-            xuLyItemTemplate.parentValues = new object[] { xuLyTemplate, viewXuLyQD, xuLyStack, xuLyFrame, contentStack, scrollView, mainStack, relativeLayout, this };
+            var xuLyTemplate = CreateXuLyQDItemTemplate();
             BindableLayout.SetItemTemplate(viewXuLyQD, xuLyTemplate);
             xuLyStack.Children.Add(viewXuLyQD);
 
@@ -317,7 +315,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             capNhatButton.SetBinding(Button.CommandProperty, "SubmitCommand");
             mainStack.Children.Add(capNhatButton);
 
-            relativeLayout.Children.Add(mainStack);
+            ((System.Collections.Generic.ICollection<View>)relativeLayout.Children).Add(mainStack);
 
             // Lớp phủ
             stackContainFilter = new StackLayout { IsVisible = false };
@@ -327,7 +325,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             var dongXuLyTap = new TapGestureRecognizer();
             dongXuLyTap.Tapped += TappedCloseXuLy_TappedView;
             stackContainFilter.GestureRecognizers.Add(dongXuLyTap);
-            relativeLayout.Children.Add(stackContainFilter);
+            ((System.Collections.Generic.ICollection<View>)relativeLayout.Children).Add(stackContainFilter);
 
             // Chi tiết quyết định
             detailXuLy = new Frame
@@ -394,17 +392,18 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             detailStack.Children.Add(lblNoiDung);
 
             listFileQD = new StackLayout { Spacing = 4 };
-            var fileItemTemplate = new FileQuyetDinhItemTemplate { root = this };
-            var fileTemplate = new DataTemplate(fileItemTemplate.LoadDataTemplate);
-            fileItemTemplate.parentValues = new object[] { fileTemplate, listFileQD, detailStack, detailScroll, detailXuLy, relativeLayout, this };
+            var fileTemplate = CreateFileItemTemplate();
             BindableLayout.SetItemTemplate(listFileQD, fileTemplate);
             detailStack.Children.Add(listFileQD);
 
             detailScroll.Content = detailStack;
             detailXuLy.Content = detailScroll;
-            relativeLayout.Children.Add(detailXuLy);
+            ((System.Collections.Generic.ICollection<View>)relativeLayout.Children).Add(detailXuLy);
 
             Content = relativeLayout;
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("detailXuLy", detailXuLy);
         }
     }
 }

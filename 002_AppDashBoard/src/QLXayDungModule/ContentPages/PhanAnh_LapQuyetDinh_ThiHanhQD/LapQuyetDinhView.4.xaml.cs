@@ -1,20 +1,17 @@
-using QLXayDungModule.ViewModels.QuyetDinh_ThiHanhQD_ViewModels;
-using QLXayDungModule.Views.KeHoachView;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LapQuyetDinhView : ContentPage
     {
-        public LapQuyetDinhView()
+        /// <summary>Row template of the decision-handling rows (XuLyLapQuyetDinhs).</summary>
+        private DataTemplate CreateXuLyQDItemTemplate()
         {
-            InitializeComponent();
             // The template is built in code, and a new grid is created for each row, so no
             // controls are shared between rows.
-            lstvQuyetDinh.ItemTemplate = new DataTemplate(() =>
+            return new DataTemplate(() =>
             {
                 Grid contentViewAnhBaoCao = new Grid() { RowSpacing = 0, StyleId = "item" };
                 // Row colour follows the record's ID, not its position in the list, so a row keeps

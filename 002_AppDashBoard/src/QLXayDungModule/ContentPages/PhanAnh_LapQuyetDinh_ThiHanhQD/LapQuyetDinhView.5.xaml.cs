@@ -1,14 +1,10 @@
-using AppDashBoard.Droid.Utils;
 using AppDashBoard.Extensions;
 using Autofac;
-using QLXayDungModule.BIZAPI.Main;
 using QLXayDungModule.Utils;
-using QLXayDungModule.Utils.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LapQuyetDinhView : ContentPage {
         /// <summary>
         /// Builds the row template for the attached-file list; the factory runs once per item, so

@@ -1,6 +1,4 @@
 using AppDashBoard.Extensions;
-using AppDashBoard.Modules.QLXayDung.Models;
-using AppDashBoard.Modules.QLXayDung.PhanAnh_LapQuyetDinh_ThiHanhQD;
 using Plugin.FilePicker.Abstractions;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DanhSachTraCuuView : ContentPage
     {
         private DanhSachTraCuuView contentpage;
@@ -24,10 +23,6 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
         private ContentView contentViewDetail;
         private Template_ListFile _lstFile;
 
-        public DanhSachTraCuuView()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Throws if the key is missing from the application resources; callers cast the result, so
@@ -90,9 +85,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             phananhs.SetBinding(ItemsView.ItemsSourceProperty, "PhanAnhVPXD_TraCuu_Results");
             phananhs.SetBinding(ItemsView.RemainingItemsThresholdProperty, "ItemThreshold");
             phananhs.SetBinding(ItemsView.RemainingItemsThresholdReachedCommandProperty, "ItemThresholdReachedCommand");
-            var phanAnhTemplate = new cy { root = this };
-            phananhs.ItemTemplate = new DataTemplate(phanAnhTemplate.LoadDataTemplate);
-            phanAnhTemplate.parentValues = new object[] { phananhs.ItemTemplate, phananhs, layout, this };
+            phananhs.ItemTemplate = CreatePhanAnhItemTemplate();
             layout.Children.Add(phananhs,
                 widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
                 heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
@@ -229,9 +222,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             };
             tinhTrangList.SetBinding(VisualElement.IsVisibleProperty, "IsHaveTinhTrang");
             tinhTrangList.SetBinding(ItemsView.ItemsSourceProperty, "TinhTrangs");
-            var tinhTrangTemplate = new cz { root = this };
-            tinhTrangList.ItemTemplate = new DataTemplate(tinhTrangTemplate.LoadDataTemplate);
-            tinhTrangTemplate.parentValues = new object[] { tinhTrangList.ItemTemplate, tinhTrangList, filterStack, filterview, layout, this };
+            tinhTrangList.ItemTemplate = TinhTrangItemTemplate;
             filterStack.Children.Add(tinhTrangList);
 
             var filterButtons = new StackLayout
@@ -383,6 +374,9 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 Constraint.RelativeToParent(parent => parent.Width - 10));
 
             Content = layout;
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("contentpage", this);
         }
 
         /// <summary>

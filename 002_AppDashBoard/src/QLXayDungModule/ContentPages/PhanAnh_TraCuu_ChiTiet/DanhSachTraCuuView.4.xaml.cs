@@ -1,14 +1,9 @@
 using AppDashBoard.Extensions;
 using QLXayDungModule.CommonsView;
 using QLXayDungModule.Models;
-using QLXayDungModule.ViewModels;
-using QLXayDungModule.Helpers;
 using QLXayDungModule.Utils;
-using Syncfusion.ListView.XForms;
-using Syncfusion.SfNumericUpDown.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
 {

@@ -1,4 +1,3 @@
-using Syncfusion.SfChart.XForms;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

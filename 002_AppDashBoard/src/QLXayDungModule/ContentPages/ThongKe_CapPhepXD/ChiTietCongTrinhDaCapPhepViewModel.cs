@@ -1,6 +1,5 @@
 using System;
 using System.Net.Mail;
-using ShareXayDung.Info;
 using ShareXayDung.Models;
 using Acr.UserDialogs;
 using System.Windows.Input;
@@ -9,7 +8,6 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
-using AppDashBoard.ViewModels.DanhMucSoTiepCongDan;
 
 namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
 {

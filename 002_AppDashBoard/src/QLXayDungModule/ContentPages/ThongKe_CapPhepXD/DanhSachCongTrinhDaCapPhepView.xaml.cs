@@ -1,5 +1,4 @@
 using AppDashBoard.Extensions;
-using QLXayDungModule.Controllers;
 using QLXayDungModule.CommonsView;
 using System;
 using System.Collections.Generic;

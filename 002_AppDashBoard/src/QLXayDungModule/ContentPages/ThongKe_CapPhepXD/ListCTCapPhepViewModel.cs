@@ -4,7 +4,6 @@ using System;
 using System.Collections.ObjectModel;
 using AppDashBoard;
 using ShareXayDung.Interfaces;
-using ActionInteractiveModel;
 using Xamarin.Forms;
 using System.Windows.Input;
 using ShareXayDung.Models;
@@ -246,7 +245,7 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
         private async void InitData()
         {
             IsLoadingInit = true;
-            ConfigUtils.ShowLoading(MaskType: Acr.UserDialogs.MaskType.None);
+            ConfigUtils.ShowLoading(maskType: Acr.UserDialogs.MaskType.None);
             try
             {
                 // The list is replaced, not cleared, so the setter raises a change notification

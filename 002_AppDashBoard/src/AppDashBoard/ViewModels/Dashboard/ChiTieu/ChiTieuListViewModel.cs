@@ -12,7 +12,6 @@ using Plugin.Media;
 using Xamarin.Forms;
 using NugetNavigation.Mvvm;
 using System.Collections.ObjectModel;
-using AppDashBoard.Shared;
 using Akavache;
 using AppDashBoard.Models.Chats;
 

@@ -13,7 +13,6 @@ using Plugin.Media;
 using Xamarin.Forms;
 using NugetNavigation.Mvvm;
 using System.Linq;
-using AppDashBoard.Shared;
 using Akavache;
 using AppDashBoard.Models.Chats.Lichsu;
 

@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using AppDashBoard.Models.Main;
 using Plugin.Clipboard;
 using Xamarin.Essentials;
-using AppDashBoard.Helpers;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.ViewModels.Chats;

@@ -1,9 +1,7 @@
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Infrastructure.Helpers;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Main;
-using AppDashBoard.ViewControl.Annotation;
 using AppDashBoard.ViewModels.Chats;
 using Acr.UserDialogs;
 using Newtonsoft.Json;

@@ -3,7 +3,6 @@ using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.Models.Main;
-using AppDashBoard.ViewModels.BaoCao;
 using AppDashBoard.ViewModels.Chats;
 using NugetNavigation;
 using NugetNavigation.Mvvm;

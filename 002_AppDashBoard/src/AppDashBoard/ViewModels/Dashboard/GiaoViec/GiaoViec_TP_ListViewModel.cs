@@ -1,12 +1,10 @@
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Helper;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.Models.MapRealtime;
 using AppDashBoard.Models.Main;
-using AppDashBoard.Models.Tables;
 using AppDashBoard.ViewModels.Chats;
 using Akavache;
 using FFImageLoading.Forms;

@@ -19,7 +19,6 @@ using Newtonsoft.Json;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Microsoft.AppCenter.Crashes;
-using AppDashBoard.Models.Thongke;
 using System.Linq;
 using Akavache;
 using Plugin.Clipboard;
@@ -357,7 +356,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var inFileUpload = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.Completed:
+                                case FileStatus.S200_Ok:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(inFileUpload.DataResult);
                                     break;
@@ -407,7 +406,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var inFileUpload = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.Completed:
+                                case FileStatus.S200_Ok:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(inFileUpload.DataResult);
                                     break;
@@ -481,7 +480,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                 var inFileUpload = obj as IUploadFile;
                                 switch (result.StatusCode)
                                 {
-                                    case FileStatus.Completed:
+                                    case FileStatus.S200_Ok:
                                         itemFileUpload.IsUpload = false;
                                         itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(inFileUpload.DataResult);
                                         break;

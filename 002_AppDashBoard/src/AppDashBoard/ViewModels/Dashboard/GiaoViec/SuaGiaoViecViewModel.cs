@@ -166,7 +166,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             async () =>
             {
                 // Picked files are not passed through CheckFileSize here, unlike CM_ChooseFile.
-                var file = await App._common.SelectMultiFile();
+                var file = await App._common.SelectMultiFile("", 5000);
                 if (file != null && file.Count > 0)
                 {
                     IsShowTep = false;
@@ -193,7 +193,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var _result = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.REQUEST_COMPLETED:
+                                case FileStatus.S200_Ok:
                                     itemFileUpload.IsUpload = false;
                                     // The server response is a JSON-encoded string, so it is
                                     // deserialized to get the plain file URL.
@@ -249,7 +249,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         var _result = obj as IUploadFile;
                         switch (result.StatusCode)
                         {
-                            case FileStatus.REQUEST_COMPLETED:
+                            case FileStatus.S200_Ok:
                                 itemFileUpload.IsUpload = false;
                                 itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(_result.DataResult);
                                 break;
@@ -321,7 +321,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var _result = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.REQUEST_COMPLETED:
+                                case FileStatus.S200_Ok:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(_result.DataResult);
                                     break;

@@ -21,11 +21,9 @@ using Plugin.Media;
 using Xamarin.Forms;
 using Application = Xamarin.Forms.Application;
 using AppDashBoard.Models.Media;
-using AppDashBoard.Models.Api;
 using NugetNavigation;
 using NugetNavigation.Interfaces;
 using NugetNavigation.Mvvm;
-using ViewModelBase = NugetNavigation.Mvvm.ViewModelBase;
 
 namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
 {
@@ -145,7 +143,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                     var linkResult = obj as IUploadFile;
                                     switch (result.StatusCode)
                                     {
-                                        case FileStatus.Success:
+                                        case FileStatus.S200_Ok:
                                             itemFileUpload.IsUpload = false;
                                             // The upload response body is a JSON string, so it is
                                             // deserialized to get the plain file URL.
@@ -154,7 +152,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                             break;
                                         // A failed upload removes its item from the list, so only
                                         // files that uploaded or are still uploading stay visible.
-                                        case FileStatus.Fail:
+                                        case FileStatus.Failed:
                                             ListFileUpLoad.Remove(itemFileUpload);
                                             fileid--;
                                             break;
@@ -207,12 +205,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var linkResult = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.Success:
+                                case FileStatus.S200_Ok:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile =
                                         JsonConvert.DeserializeObject<string>(linkResult.DataResult);
                                     break;
-                                case FileStatus.Fail:
+                                case FileStatus.Failed:
                                     ListFileUpLoad.Remove(itemFileUpload);
                                     fileid--;
                                     break;
@@ -289,13 +287,13 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                 var linkResult = obj as IUploadFile;
                                 switch (result.StatusCode)
                                 {
-                                    case FileStatus.Success:
+                                    case FileStatus.S200_Ok:
                                         itemFileUpload.IsUpload = false;
                                         itemFileUpload.UrlFile =
                                             JsonConvert.DeserializeObject<string>(linkResult.DataResult);
 
                                         break;
-                                    case FileStatus.Fail:
+                                    case FileStatus.Failed:
                                         ListFileUpLoad.Remove(itemFileUpload);
                                         fileid--;
                                         App._common.Toast(

@@ -1,7 +1,6 @@
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models.Main;
-using AppDashBoard.Resources;
 using AppDashBoard.Views.Dashboard;
 using Akavache;
 using Xamarin.Essentials;

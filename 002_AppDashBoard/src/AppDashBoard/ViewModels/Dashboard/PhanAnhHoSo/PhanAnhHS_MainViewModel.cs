@@ -1,8 +1,8 @@
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Models.LoadOfflines;
 using AppDashBoard.Models.Main;
 using NugetNavigation;
+using Akavache;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

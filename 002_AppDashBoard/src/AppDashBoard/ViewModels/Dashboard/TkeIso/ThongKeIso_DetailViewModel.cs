@@ -102,7 +102,7 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
             IsModalCopy = false;
             CrossClipboard.Current.SetText(TextCopy);
 
-            _common.Toast("Đã sao chép", 3000, Models.AppEnum.TypeToast.OK);
+            _common.Toast("Đã sao chép", 3000, 3);
         });
 
         public Command ShareApp => new Command(async () =>

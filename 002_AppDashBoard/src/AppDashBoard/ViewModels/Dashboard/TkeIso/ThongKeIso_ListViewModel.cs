@@ -4,6 +4,7 @@ using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.Models.ThongKeHSDaXuLy;
 using AppDashBoard.ViewModels.Chats;
+using NugetNavigation;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,6 +1,7 @@
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models.ThongKeHSDaXuLy;
+using NugetNavigation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Models.BueSendMail;
 using Microsoft.AspNet.SignalR.Client;
 using NugetNavigation;
 using System;

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using AppDashBoard.ViewModels.Chats;
-using AppDashBoard.ViewModels.Chats.CongViec;
 
 namespace AppDashBoard.ViewModels.Dashboard.VanBan
 {

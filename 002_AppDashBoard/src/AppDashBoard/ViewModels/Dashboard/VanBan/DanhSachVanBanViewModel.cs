@@ -520,7 +520,7 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
             // Copies the text held when the popup opened, not the current selection.
             CrossClipboard.Current.SetText(TextCopy);
 
-            _common.Toast("Đã sao chép", 3000, Models.AppEnum.TypeToast.OK);
+            _common.Toast("Đã sao chép", 3000, 3);
         });
 
         public Command ShareApp => new Command(async () =>

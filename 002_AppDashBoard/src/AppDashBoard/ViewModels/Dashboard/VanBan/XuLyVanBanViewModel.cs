@@ -41,7 +41,7 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
             }
             else
             {
-                this._common.Toast("Lưu không thành công vui lòng thử lại....", 3000, Models.AppEnum.TypeToast.Error, "style", "background");
+                this._common.Toast("Lưu không thành công vui lòng thử lại....", 3000, 3, "style", "background");
             }
             this._common.HideLoading();
             IsBusy = false;

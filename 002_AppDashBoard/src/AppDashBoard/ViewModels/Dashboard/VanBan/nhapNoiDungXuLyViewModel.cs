@@ -45,7 +45,7 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
             }
 	        else
 	        {
-                this._common.Toast("Lưu không thành công vui lòng thử lại....", 3000, Models.AppEnum.TypeToast.Error, "style", "background");
+                this._common.Toast("Lưu không thành công vui lòng thử lại....", 3000, 3, "style", "background");
             }
             // Runs after the back navigation has returned, so it also hides a dialog left from the
             // page being closed.

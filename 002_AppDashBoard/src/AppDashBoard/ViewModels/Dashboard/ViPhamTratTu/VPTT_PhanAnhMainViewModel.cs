@@ -172,7 +172,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
         {
             if (App.CheckIsNotConnect())
             {
-                _common.Toast("Không có đường truyền mạng.", 4000, DialogBackgroundColor.Warning, "style", "background");
+                _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 // Offline returns null without hiding the loading dialog shown by a manual
                 // refresh.
                 return null;

@@ -3,7 +3,6 @@ using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models;
 using AppDashBoard.Models.LichCongTac;
 using AppDashBoard.Services.Http;
-using AppDashBoard.Views.QuyTrinh;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
 using System;

@@ -163,8 +163,8 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                         // Date and time are kept apart for the pickers and joined here. A midnight
                         // date plus a Gio of 14:30 gives that day at 14:30; seconds are dropped by
                         // the format.
-                        var CheckSuaLich = await lichCongTacDb.SuaLichCongTac(NoiDungVV, tptd: _thanhphan, ngaygio: (NgayGio + Gio).ToString("yyyy/MM/dd HH:mm"), diadiem: LstDiaDiem_item?.Ma,
-                                                                          tendiadiem: LstDiaDiem_item?.Ten, nguoichutri: LstNguoiChuTri_item?.HoTen, canboid: LstNguoiChuTri_item?.CanBoID.ToString(), loailich: LstLichCua_item?.LoaiLichID.ToString(), tptdngoai: _thanhphanngoai, chuanbivv: NoiDungChuanBiVV, lichid: _LichID, tepdinhkem: JsonConvert.SerializeObject(ListFileUpLoad), noidungdiadiemkhac: NoiDungDiaDiemKhac);
+                        var CheckSuaLich = await lichCongTacDb.SuaLichCongTac(NoiDungVV, _thanhphan, (NgayGio + Gio).ToString("yyyy/MM/dd HH:mm"), LstDiaDiem_item?.Ma,
+                                                                          LstDiaDiem_item?.Ten, LstNguoiChuTri_item?.HoTen, LstNguoiChuTri_item?.CanBoID.ToString(), LstLichCua_item?.LoaiLichID.ToString(), _thanhphanngoai, NoiDungChuanBiVV, _LichID, JsonConvert.SerializeObject(ListFileUpLoad), NoiDungDiaDiemKhac);
                         if (CheckSuaLich > 0) {
                             App._common.Toast("Lưu thành công", 1000, 1, "");
                             // The message key must match the one the approval list subscribes to,
@@ -178,8 +178,8 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                         }
                     }
                     else {
-                        var CheckThemList = await lichCongTacDb.ThemMoiLichCongTac(NoiDungVV, tptd: _thanhphan, ngaygio: (NgayGio + Gio).ToString("yyyy/MM/dd HH:mm"), diadiem: LstDiaDiem_item?.Ma,
-                                                                       tendiadiem: LstDiaDiem_item?.Ten, nguoichutri: LstNguoiChuTri_item?.HoTen, canboid: LstNguoiChuTri_item?.CanBoID.ToString(), loailich: LstLichCua_item?.LoaiLichID.ToString(), tptdngoai: _thanhphanngoai, chuanbivv: NoiDungChuanBiVV, tepdinhkem: JsonConvert.SerializeObject(ListFileUpLoad), noidungdiadiemkhac: NoiDungDiaDiemKhac);
+                        var CheckThemList = await lichCongTacDb.ThemMoiLichCongTac(NoiDungVV, _thanhphan, (NgayGio + Gio).ToString("yyyy/MM/dd HH:mm"), LstDiaDiem_item?.Ma,
+                                                                       LstDiaDiem_item?.Ten, LstNguoiChuTri_item?.HoTen, LstNguoiChuTri_item?.CanBoID.ToString(), LstLichCua_item?.LoaiLichID.ToString(), _thanhphanngoai, NoiDungChuanBiVV, JsonConvert.SerializeObject(ListFileUpLoad), NoiDungDiaDiemKhac);
 
                         if (CheckThemList > 0) {
                             App._common.Toast("Lưu thành công", 1000, 1, "");
@@ -533,7 +533,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                 return new Command(async () => {
                     try {
 
-                        var files = await App._common.SelectMultiFile();
+                        var files = await App._common.SelectMultiFile("", 5000);
                         if (files != null && files.Count > 0) {
                             // Once any file is picked, IsShowTep is turned off, and nothing shown
                             // turns it back on.
@@ -553,7 +553,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                                 upload.FileUploadCallback += (obj, result) => {
                                     var item = obj as IUploadFile;
                                     switch (result.StatusCode) {
-                                        case FileStatus.Finished:
+                                        case FileStatus.S200_Ok:
                                             ListFileUpLoad[index].IsUpload = false;
                                             // The server reply is a JSON string. Deserializing it
                                             // removes the quotes and escapes, leaving the stored
@@ -606,7 +606,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                         upload.FileUploadCallback += (obj, result) => {
                             var item = obj as IUploadFile;
                             switch (result.StatusCode) {
-                                case FileStatus.Finished:
+                                case FileStatus.S200_Ok:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(item.DataResult);
                                     break;
@@ -671,7 +671,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                                 upload.FileUploadCallback += (obj, result) => {
                                     var item = obj as IUploadFile;
                                     switch (result.StatusCode) {
-                                        case FileStatus.Finished:
+                                        case FileStatus.S200_Ok:
                                             itemFileUpload.IsUpload = false;
                                             itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(item.DataResult);
                                             break;
@@ -707,7 +707,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                     // none yet.
                     if (!string.IsNullOrEmpty(obj.UrlFile)) {
 
-                        App._common.OpenFileDocument(obj.FileName, obj.UrlFile, nameModule: "NhiemVu");
+                        App._common.OpenFileDocument(obj.FileName, obj.UrlFile, loai: "NhiemVu");
                     }
                     IsBusy = false;
                 });

@@ -1,11 +1,6 @@
-using AppDashBoard.Entity;
-using AppDashBoard.Helper;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models;
-using AppDashBoard.Models.QuyTrinh;
 using AppDashBoard.Services.Files;
-using AppDashBoard.ViewModels.QLCV;
-using AppDashBoard.Views.QLCV;
 using Microsoft.AppCenter.Crashes;
 using NugetNavigation;
 using NugetNavigation.Mvvm;

@@ -1,12 +1,7 @@
-using AppDashBoard.Constant;
-using AppDashBoard.Entity;
-using AppDashBoard.Helper;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.Services.Files;
-using AppDashBoard.ViewModels.QLCV;
-using AppDashBoard.ViewModels.QLVB.TkVanBan.TkNhacViec;
 using AppDashBoard.ViewModels.QLVB.XuLyVanBan;
 using AppDashBoard.Views.QLVB.TkVanBan;
 using Microsoft.AppCenter.Crashes;
@@ -15,6 +10,7 @@ using Plugin.Clipboard;
 using System;
 using System.Diagnostics;
 using System.Reactive.Linq;
+using Akavache;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 

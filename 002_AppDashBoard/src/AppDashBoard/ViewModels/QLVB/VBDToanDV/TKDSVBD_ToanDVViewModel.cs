@@ -5,7 +5,6 @@ using AppDashBoard.Models;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.ViewModels.Chats;
-using AppDashBoard.ViewModels.Login;
 using Microsoft.AppCenter.Crashes;
 using NugetNavigation;
 using NugetNavigation.Mvvm;

@@ -1,5 +1,3 @@
-using AppDashBoard.Constant;
-using AppDashBoard.Entity;
 using AppDashBoard.Models;
 using AppDashBoard.Services.Files;
 using Microsoft.AppCenter.Crashes;
@@ -11,6 +9,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Reactive.Linq;
+using Akavache;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 

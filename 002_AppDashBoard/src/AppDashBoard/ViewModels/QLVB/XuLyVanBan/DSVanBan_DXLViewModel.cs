@@ -7,30 +7,18 @@ using NugetNavigation;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.ViewModels.QLVB.TkVanBan;
-using AppDashBoard.DataGetOnService.SignalR;
 using Autofac;
-using AppDashBoard.ApiData;
 using AppDashBoard.Models.Chats;
-using AppDashBoard.DataGetOnService.ResultApi;
 using System.Net.Http;
 using AppDashBoard.Models.Chats.Lichsu;
-using AppDashBoard.Resources;
-using AppDashBoard.Models.KPI;
 using System.Reactive.Subjects;
 using System.Diagnostics;
 using System.IO;
-using AppDashBoard.Models.Lich;
-using ShareXayDung.Realms.ActionRealm;
-using AppDashBoard.DataGetOnService.ResultApi.Lich;
-using AppDashBoard.ApiData.Service;
-using AppDashBoard.ApiData.Service.Lich;
-using AppDashBoard.Popup.Popups.Lich;
 using Xamarin.Essentials;
 using CarouselView.FormsPlugin.Abstractions;
 using AppDashBoard.ViewModels.Chats;
 using System.Reactive.Linq;
 using FileManager;
-using AppDashBoard.ViewModels.Chading;
 
 namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
 { 

@@ -9,7 +9,6 @@ using AppDashBoard.Commons;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models;
 using AppDashBoard.Services.Files;
-using AppDashBoard.Services.Media;
 using AppDashBoard.ViewModels.Media;
 using NugetNavigation;
 using NugetNavigation.Mvvm;

@@ -199,7 +199,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
             {
                 return new Command(async () =>
                 {
-                    _ = await NavigationService.NavigateBackToMainPageAsync();
+                    await NavigationService.NavigateBackToMainPageAsync();
                 });
             }
         }

@@ -102,7 +102,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.HSTH
                 case "Chụp hình":
                     {
                         MediaFile media = await App._common.TakePhoto();
-                        string path = await fileServices.UploadFile(media?.Path);
+                        string path = await fileServices.UploadFile(media?.Path, null, false);
                         if (!String.IsNullOrEmpty(path))
                         {
                             // The first character of the returned path is dropped before the host
@@ -120,7 +120,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.HSTH
                     {
                         // The album option calls the same capture helper as the camera option.
                         MediaFile media = await App._common.TakePhoto();
-                        string path = await fileServices.UploadFile(media?.Path);
+                        string path = await fileServices.UploadFile(media?.Path, null, false);
                         if (!String.IsNullOrEmpty(path))
                         {
                             ItemMedia.IMGShow = $"http://records.example/website/{path.Substring(1, path.Length - 1)}";

@@ -4,7 +4,6 @@ using AppDashBoard.Models.Main;
 using AppDashBoard.ViewModels.XuLyHoSo;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
-using Syncfusion.SfChart.XForms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -78,7 +78,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
             common.Toast("Vui lòng nhập nội dung.", 3000, 3, "", "");
         });
         
-        private AppDashBoard.Commons.Common common = new AppDashBoard.Commons.Common();
+        private AppDashBoard.Commons.ICommon common => App._common;
         
         public ChiTietPhanAnhViewModel(INavigationService navigationService) : base(navigationService) { }
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)

@@ -495,7 +495,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
         }
         private async void MultipleAlbum()
         {
-            var fileData = await App._common.SelectMultiFile();
+            var fileData = await App._common.SelectMultiFile("");
             if (fileData?.Count > 0)
             {
                 #region Load data hình vào model

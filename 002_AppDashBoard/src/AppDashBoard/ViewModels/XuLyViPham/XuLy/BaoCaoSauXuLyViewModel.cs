@@ -11,8 +11,6 @@ using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
-using AppDashBoard.Models.Ktra;
-using AppDashBoard.Models.TraCuu;
 using AppDashBoard.ViewModels.Chats;
 using AppDashBoard.ViewModels.Media;
 using AppDashBoard.ViewModels.XuLyViPham.TraCuuVP;

@@ -1,11 +1,7 @@
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Helpers.Common;
-using AppDashBoard.Helpers.Const;
 using AppDashBoard.Models;
 using AppDashBoard.Models.Chats;
-using AppDashBoard.Resources;
 using AppDashBoard.Services.Firebase;
-using AppDashBoard.Services.SignalR;
 using AppDashBoard.Services.Files;
 using AppDashBoard.Interfaces;
 using System;
@@ -16,7 +12,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AppDashBoard.Models.Main;
-using AppDashBoard.Services.Base;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
 using Xamarin.Forms;
@@ -789,13 +784,13 @@ catch (Exception e)
                                 if (Device.RuntimePlatform == "Android")
                                 {
                                     var newpart = DependencyService.Get<ISelectMultiMedia>().NewFilePart(fileData[s].Path);
-                                    url2 = await fileServices.UploadFile(newpart, "VPTT");
+                                    url2 = await fileServices.UploadFile(newpart, "VPTT", false);
                                     DependencyService.Get<ISelectMultiMedia>().ClearFiles(newpart);
                                 }
                                 else
                                 {
 
-                                    url2 = await fileServices.UploadFile(fileData[s].Path, "VPTT");
+                                    url2 = await fileServices.UploadFile(fileData[s].Path, "VPTT", false);
                                     DependencyService.Get<ISelectMultiMedia>().ClearFiles(fileData[s].Path);
                                 }
 

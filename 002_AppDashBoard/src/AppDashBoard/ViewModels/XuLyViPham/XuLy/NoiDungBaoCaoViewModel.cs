@@ -5,7 +5,6 @@ using AppDashBoard.Models;
 using AppDashBoard.Models.Media;
 using AppDashBoard.Services.Files;
 using AppDashBoard.Services.Firebase;
-using AppDashBoard.Services.Threading;
 using AppDashBoard.ViewModels.Media;
 using Newtonsoft.Json;
 using NugetNavigation;
@@ -19,9 +18,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using AppDashBoard.Extension;
 using System.Collections.ObjectModel;
-using AppDashBoard.ViewModels.CameraCustom;
 
 namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
 {

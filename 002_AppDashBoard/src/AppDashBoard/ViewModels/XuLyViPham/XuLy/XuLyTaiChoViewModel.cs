@@ -1,12 +1,10 @@
 using Acr.UserDialogs;
 using AppDashBoard.DataGetOnService;
-using AppDashBoard.Extension;
 using AppDashBoard.Interfaces;
 using AppDashBoard.Models;
 using AppDashBoard.Models.Media;
 using AppDashBoard.Services.Files;
 using AppDashBoard.Services.Firebase;
-using AppDashBoard.ViewModels.CameraCustom;
 using AppDashBoard.ViewModels.Media;
 using NugetNavigation;
 using NugetNavigation.Mvvm;

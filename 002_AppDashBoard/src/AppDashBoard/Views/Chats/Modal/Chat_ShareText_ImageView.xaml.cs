@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.DungChung;
 
 namespace AppDashBoard.Views.Chats.Modal
 {

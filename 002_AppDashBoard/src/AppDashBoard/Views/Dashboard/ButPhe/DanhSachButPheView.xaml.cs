@@ -1,5 +1,4 @@
 using AppDashBoard.ViewModels;
-using AppDashBoard.Views.Khac;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -3,8 +3,6 @@ using AppDashBoard.ViewModels.Dashboard.ChiDao;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Helpers;
-using AppDashBoard.MultiPlatform;
 using System.Timers;
 using AppDashBoard.Models;
 using AppDashBoard.CustomCell.Partial;

@@ -1,4 +1,3 @@
-using AppDashBoard.Views.Dashboard.ChanhVanPhong;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

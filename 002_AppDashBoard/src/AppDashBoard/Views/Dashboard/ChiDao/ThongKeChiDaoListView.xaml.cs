@@ -3,8 +3,6 @@ using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Extensions;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models;
-using AppDashBoard.ViewModels.HanhDong.ChiThiCongViec;
-using AppDashBoard.ViewModels.Menu;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -72,10 +70,7 @@ namespace AppDashBoard.Views.Dashboard.ChiDao
             Grid.SetRow(list, 2);
             list.SetBinding(VisualElement.IsVisibleProperty, "IsHaveData");
             list.Behaviors.Add(new InfiniteScrollBehavior());
-            var templateLoader = new xn { root = this };
-            var itemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
-            templateLoader.parentValues = new object[] { itemTemplate, list, grid, layout, this };
-            list.ItemTemplate = itemTemplate;
+            list.ItemTemplate = new DataTemplate(CreateThongKeChiDaoCell);
             grid.Children.Add(list);
 
             var moreLoadingView = new Activity_ListView();
@@ -97,10 +92,31 @@ namespace AppDashBoard.Views.Dashboard.ChiDao
             Content = layout;
         }
 
-        private sealed partial class xn
+        /// <summary>
+        /// One directive row: number and source, content, deadline, state and annotation; a tap
+        /// opens the directive (the list's GoChiTiet with the row).
+        /// </summary>
+        private ViewCell CreateThongKeChiDaoCell()
         {
-            internal object[] parentValues;
-            internal ThongKeChiDaoListView root;
+            var stack = new StackLayout { Padding = new Thickness(10, 5), Spacing = 2 };
+            Label Line(string path, string format)
+            {
+                var label = new Label();
+                label.SetBinding(Label.TextProperty, new Binding(path, stringFormat: format));
+                stack.Children.Add(label);
+                return label;
+            }
+            Line("SoDen", "Số đến: {0}");
+            Line("NoiPhatHanh", "Nơi phát hành: {0}");
+            Line("NoiDung", "{0}");
+            Line("HanXuLy", "Hạn xử lý: {0:dd/MM/yyyy}");
+            Line("TrangThai", "Trạng thái: {0}");
+            Line("ButPhe", "Bút phê: {0}");
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.GoChiTiet", source: list));
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            stack.GestureRecognizers.Add(tap);
+            return new ViewCell { View = stack };
         }
     }
 }

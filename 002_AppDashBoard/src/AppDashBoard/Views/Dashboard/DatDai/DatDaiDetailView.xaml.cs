@@ -1,4 +1,3 @@
-using AppDashBoard.Model.DatDai;
 using AppDashBoard.Services;
 using AppDashBoard.ViewModels;
 using Xamarin.Essentials;

@@ -1,5 +1,4 @@
 using AppDashBoard.ViewModels.Dashboard;
-using AppDashBoard.Widgets;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

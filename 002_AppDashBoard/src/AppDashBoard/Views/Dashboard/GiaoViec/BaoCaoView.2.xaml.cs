@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using AppDashBoard.Views.Dashboard.BaoCaoPage;
 using AppDashBoard.ViewModels;
-using AppDashBoard.Controller;
 using AppDashBoard.Converters;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.CustomRenderers;
@@ -27,14 +25,8 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             // InitializeComponent creates every field used below, so these lines must stay after
             // it.
             InitializeComponent();
-            listGiaoViec.Behaviors.Add(new EventHandlerBehavior());
             // Overrides the 150 set while building the editor.
             TextMessage.HeightRequest = 95;
-            mdl_taptin.BaocaoView = this;
-        }
-        public async void ShowListGV_Tapped(object sender, EventArgs e)
-        {
-            await SharePopup.Popup_Show("Danh sách công việc", await ControllerGiaoViec.LoadListCongViec(ShareQLCongViec.TrangThai_CongViec.Approved), CloseModalListGV: false,sortBy:1,HeightRequest:300);
         }
 
         private object GetResource(string key)
@@ -171,7 +163,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 
             lstFileGV = new StackLayout { IsVisible = false, HorizontalOptions = LayoutOptions.FillAndExpand };
             lstFileGV.SetBinding(BindableLayout.ItemsSourceProperty, "GiaoViecItem.attachFileEntrys");
-            BindableLayout.SetItemTemplate(lstFileGV, new DataTemplate(LoadFileGiaoViecTemplate));
+            BindableLayout.SetItemTemplate(lstFileGV, CreateTapTinTemplate());
             fileGiaoViecLayout.Children.Add(lstFileGV);
             infoLayout.Children.Add(fileGiaoViecLayout);
 
@@ -247,7 +239,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 
             listfile = new StackLayout { Margin = new Thickness(10, 0) };
             listfile.SetBinding(BindableLayout.ItemsSourceProperty, "ListFileUpLoad");
-            BindableLayout.SetItemTemplate(listfile, new DataTemplate(LoadFileUpLoadTemplate));
+            BindableLayout.SetItemTemplate(listfile, new DataTemplate(LoadFileItemTemplate));
             attachLayout.Children.Add(listfile);
 
             var sendButton = new Button

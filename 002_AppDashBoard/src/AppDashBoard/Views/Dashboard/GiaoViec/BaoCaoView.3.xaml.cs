@@ -7,8 +7,6 @@ using Plugin.Clipboard;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.SharedData;
-using AppDashBoard.Template;
 using Sharpnado.MaterialFrame;
 using AppDashBoard.Converters;
 using Acr.UserDialogs;

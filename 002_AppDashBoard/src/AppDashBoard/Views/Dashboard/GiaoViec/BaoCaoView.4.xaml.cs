@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BaoCaoView : ContentPage
     {
         /// <summary>

@@ -2,24 +2,14 @@ using Plugin.Clipboard;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Model;
-using AppDashBoard.Command;
-using AppDashBoard.ViewModel.Dashboard.GiaoViec;
-using AppDashBoard.Views.Dashboard.CuocHopz;
 using AppDashBoard.Views.Dashboard.GiaoViec;
-using AppDashBoard.Views.NoteTaiLieu;
 using AppDashBoard.Views.Modal;
-using AppDashBoard.Services.DownLoadFile;
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BaoCaoView : ContentPage
     {
 
-        public BaoCaoView()
-        {
-            InitializeComponent();
-        }
         #region sự kiện ấn
         private void ShowListGV_Tapped(object sender, EventArgs e)
         {

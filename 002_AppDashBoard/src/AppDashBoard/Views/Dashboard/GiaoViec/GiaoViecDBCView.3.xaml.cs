@@ -1,16 +1,12 @@
 using AppDashBoard.Commons;
 using AppDashBoard.Controls;
 using AppDashBoard.Models;
-using AppDashBoard.Resources;
-using AppDashBoard.ViewModels.Base;
 using AppDashBoard.CustomCell.Partial;
-using AppDashBoard.ModelExtentions.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecDBCView : SearchPage
     {
         private DataTemplate CreateAttachmentTemplate()

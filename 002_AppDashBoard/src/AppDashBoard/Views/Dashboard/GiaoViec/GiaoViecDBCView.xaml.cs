@@ -4,9 +4,7 @@ using AppDashBoard.Converters;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Extensions;
 using AppDashBoard.InfiniteScrolling;
-using AppDashBoard.Languages;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
-using AppDashBoard.ViewModels.Dashboard.GiaoViecDBC;
 using FFImageLoading;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
@@ -16,15 +14,16 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
 	public partial class GiaoViecDBCView : SearchPage
 	{
-        private ListView listGiaoViec;
-
         public GiaoViecDBCView()
         {
+            // The XAML holds the list and its row template; the page around it is built in code.
             InitializeComponent();
+            InitializeLayout();
         }
 
-        private void InitializeComponent()
+        private void InitializeLayout()
         {
+            Content = null;
             Title = "Công việc đã báo cáo";
             SetValue(SearchPage.IconSearchProperty, "search.png");
             SetValue(SearchPage.SearchPlaceHolderTextProperty, "Nhập nội dung tìm kiếm");
@@ -47,21 +46,14 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             noResult.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsHaveData", converter: new DaoNguocBoolConverter()));
             grid.Children.Add(noResult);
 
-            listGiaoViec = new ListView(ListViewCachingStrategy.RecycleElement)
-            {
-                HasUnevenRows = true,
-                SeparatorVisibility = SeparatorVisibility.None,
-                SelectionMode = ListViewSelectionMode.None
-            };
+            listGiaoViec.HasUnevenRows = true;
+            listGiaoViec.SeparatorVisibility = SeparatorVisibility.None;
+            listGiaoViec.SelectionMode = ListViewSelectionMode.None;
             listGiaoViec.SetBinding(ListView.ItemsSourceProperty, new Binding("ListData"));
             Grid.SetRow(listGiaoViec, 1);
             listGiaoViec.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsHaveData"));
             listGiaoViec.Behaviors.Add(new InfiniteScrollBehavior());
 
-            var itemTemplateLoader = new ItemTemplateLoader { root = this };
-            var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
-            itemTemplateLoader.parentValues = new object[] { itemTemplate, listGiaoViec, grid, layout, this };
-            listGiaoViec.ItemTemplate = itemTemplate;
             grid.Children.Add(listGiaoViec);
 
             var activityInit = new ActivityView { Margin = new Thickness(0) };

@@ -1,6 +1,5 @@
 using AppDashBoard.Converters;
 using AppDashBoard.Effects;
-using AppDashBoard.ModelDashboard;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecDGView : Controls.SearchPage
     {
         private sealed partial class GiaoViecItemTemplate

@@ -2,23 +2,16 @@ using System.Runtime.CompilerServices;
 using AppDashBoard.Controls;
 using AppDashBoard.Extensions;
 using AppDashBoard.Models;
-using AppDashBoard.Resources.i18n;
 using AppDashBoard.ViewModels;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
 using Xamarin.Forms;
-using AppDashBoard.ViewModels.Dashboard.SearchTimKiem;
 using System.Linq.Expressions;
 using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecDGView : SearchPage
     {
-		public GiaoViecDGView ()
-		{
-			InitializeComponent ();
-		}
 
 		private DataTemplate CreateTapTinDinhKiemTemplate ()
 		{

@@ -9,10 +9,6 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
 	public partial class GiaoViecDGView : SearchPage
 	{
-		public GiaoViecDGView()
-		{
-			InitializeComponent();
-		}
 
 		private DataTemplate CreateTepDinhKemTemplate()
 		{

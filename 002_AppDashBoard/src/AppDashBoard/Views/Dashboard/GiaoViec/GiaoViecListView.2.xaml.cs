@@ -14,64 +14,13 @@ using AppDashBoard.Effects;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecListView : ContentPage
     {
        
 
-        /// <summary>
-        /// Tap handler for the iOS "show more" label. It shows a loading dialog and disables the
-        /// list's first gesture recognizer. It reads index 0 after only a null check, so an empty
-        /// recognizer collection throws, and the empty catch hides that.
-        /// </summary>
-        public void forceUpdateLabel(object sender, System.EventArgs ev)
-        {
-            try
-            {
-                if (listGiaoViec.GestureRecognizers != null) {
-                    UserDialogs.Instance.ShowLoading("loading...");
-                    listGiaoViec.GestureRecognizers[0].IsEnabled = false;
-                }
-               
-            }
-            catch (Exception ex)
-            {
-
-            }
-
-        }
-
-        /// <summary>
-        /// Tap handler for a file-section header, doing the same as forceUpdateLabel: loading
-        /// dialog, then the list's first gesture recognizer disabled. An empty recognizer
-        /// collection also ends in the silent catch.
-        /// </summary>
-        public void forceUpdateGrid(object sender, System.EventArgs ev)
-        {
-            try
-            {
-                if (listGiaoViec.GestureRecognizers != null)
-                {
-                    UserDialogs.Instance.ShowLoading("loading...");
-                    listGiaoViec.GestureRecognizers[0].IsEnabled = false;
-                }
-
-            }
-            catch (Exception ex)
-            {
-
-            }
-
-        }
 
 
-        public GiaoViecListView()
-        {
-            InitializeComponent();
 
-           
-             
-        }
 
         // Item cell of the task list
         private sealed partial class GiaoViecItemTemplate
@@ -195,22 +144,18 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
                 noiDungTraLai.Effects.Add(new TappedAndLongTappedEffect());
                 info.Children.Add(noiDungTraLai);
 
-                var fileGiaoViecTemplate = new FileGiaoViecTemplate();
-                fileGiaoViecTemplate.root = root;
                 // Task files: the section's visibility, header command, item source and expanded
                 // state are all separate bindings, so the view model controls each one.
                 var fileGiaoViec = CreateFileSection("IsListFile", "Tệp giao việc", "BindingContext.ShowCommand",
-                    "attachFileEntrys", "IsShow", new DataTemplate(fileGiaoViecTemplate.LoadDataTemplate));
+                    "attachFileEntrys", "IsShow", root.LoadDataTemplate());
                 ((INameScope)nameScope).RegisterName("fileGiaoViec", fileGiaoViec);
                 fileGiaoViec.StyleId = "fileGiaoViec";
                 info.Children.Add(fileGiaoViec);
 
-                var fileBaoCaoTemplate = new FileBaoCaoTemplate();
-                fileBaoCaoTemplate.root = root;
                 // Report files use the same layout, but with their own command, list and expanded
                 // flag, so each section can be expanded on its own.
                 var fileBaoCao = CreateFileSection("IsListFileBaoCao", "Tệp báo cáo", "BindingContext.ShowCommand_BC",
-                    "attachFileBaoCao", "IsShow_BC", new DataTemplate(fileBaoCaoTemplate.LoadDataTemplate));
+                    "attachFileBaoCao", "IsShow_BC", root.LoadDataTemplate());
                 ((INameScope)nameScope).RegisterName("fileBaoCao", fileBaoCao);
                 fileBaoCao.StyleId = "fileBaoCao";
                 info.Children.Add(fileBaoCao);

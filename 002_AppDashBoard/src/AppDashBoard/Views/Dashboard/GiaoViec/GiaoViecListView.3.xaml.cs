@@ -4,13 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecListView : ContentPage
 	{
-		public GiaoViecListView ()
-		{
-			InitializeComponent ();
-		}
 
 		/// <summary>
 		/// Builds the row template for one attachment: a paper-clip glyph in a 14-wide column and

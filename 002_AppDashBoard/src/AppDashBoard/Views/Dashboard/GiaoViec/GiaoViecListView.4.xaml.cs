@@ -1,13 +1,4 @@
-using AppDashBoard.Helpers;
-using AppDashBoard.ManageData.GiaoViec.Queries.GetListGiaoViec;
-using AppDashBoard.ManageData.HanhDong.Queries.GetListHanhDong;
-using AppDashBoard.ManageData.YKienCuocHop.Queries.GetListYKienCuocHop;
-using AppDashBoard.ManageData.YKienCuocHopHistory.Queries.GetListYKienCuocHopHistory;
-using AppDashBoard.ManageData.YKienCuocHopLike.Queries.GetListLikeYKienCuocHop;
 using AppDashBoard.Models;
-using AppDashBoard.Services.Interfaces;
-using AppDashBoard.Views.Dashboard.YKienCuocHop;
-using AppDashBoard.Views.Popup;
 using Syncfusion.SfProgressBar.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -15,14 +6,9 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViecListView : ContentPage
     {
         #region Constructor
-        public GiaoViecListView()
-        {
-            InitializeComponent();
-        }
         #endregion
 
         #region Templates

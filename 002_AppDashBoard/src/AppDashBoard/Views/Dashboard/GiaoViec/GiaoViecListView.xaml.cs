@@ -2,7 +2,6 @@ using AppDashBoard.Converters;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Extensions;
 using AppDashBoard.InfiniteScrolling;
-using AppDashBoard.ViewModels.DashBoard.GiaoViecVM;
 using System;
 using System.Linq;
 using Xamarin.Forms;
@@ -56,7 +55,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(Page.TitleProperty, "Title");
+            SetBinding(Page.TitleProperty, new Binding("Title"));
 
             var toolbarItem = new ToolbarItem();
             toolbarItem.SetBinding(MenuItem.IconProperty, "IsTextIcon");
@@ -93,9 +92,8 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             listGiaoViec.Behaviors.Add(new InfiniteScrollBehavior());
 
             var itemTemplate = new DataTemplate();
-            var templateLoader = new we
+            var templateLoader = new GiaoViecItemTemplate
             {
-                parentValues = new object[] { itemTemplate, listGiaoViec, grid, layout, this },
                 root = this
             };
             ((IDataTemplate)itemTemplate).LoadTemplate = templateLoader.LoadDataTemplate;

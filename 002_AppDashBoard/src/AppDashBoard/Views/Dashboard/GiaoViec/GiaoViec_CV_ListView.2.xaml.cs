@@ -1,7 +1,5 @@
 using AppDashBoard.Converters;
 using AppDashBoard.Effects;
-using AppDashBoard.Models.GD_DuyetGiayTo;
-using AppDashBoard.ViewModels.GiaoViec;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -110,12 +108,12 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             // Each file section is registered under its name in the cell scope so it can be found
             // by name later; the name string must match the one passed as StyleId.
             var fileGiaoViec = CreateFileSection("fileGiaoViec", "IsListFile", "BindingContext.ShowCommand", "Tệp giao việc",
-                "attachFileEntrys", "IsShow", new DataTemplate(LoadFileGiaoViecTemplate));
+                "attachFileEntrys", "IsShow", new DataTemplate(CreateAttachmentItemView));
             ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("fileGiaoViec", fileGiaoViec);
             contentLayout.Children.Add(fileGiaoViec);
 
             var fileBaoCao = CreateFileSection("fileBaoCao", "IsListFileBaoCao", "BindingContext.ShowCommand_BC", "Tệp báo cáo",
-                "attachFileBaoCao", "IsShow_BC", new DataTemplate(LoadFileBaoCaoTemplate));
+                "attachFileBaoCao", "IsShow_BC", new DataTemplate(CreateAttachmentItemView));
             ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("fileBaoCao", fileBaoCao);
             contentLayout.Children.Add(fileBaoCao);
 

@@ -3,7 +3,6 @@ using AppDashBoard.Converters;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Extensions;
 using AppDashBoard.InfiniteScrolling;
-using AppDashBoard.Services.Private;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
 using Xamarin.Forms;
 
@@ -83,11 +82,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             listGiaoViec.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsHaveData", converter: new DaoNguocBoolConverter()));
             listGiaoViec.Behaviors.Add(new InfiniteScrollBehavior());
 
-            var itemTemplateLoader = new GiaoViecItemTemplate();
-            var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
-            itemTemplateLoader.parentValues = new object[] { itemTemplate, listGiaoViec, mainGrid, rootLayout, this };
-            itemTemplateLoader.root = this;
-            listGiaoViec.ItemTemplate = itemTemplate;
+            listGiaoViec.ItemTemplate = new DataTemplate(CreateGiaoViecCell);
             mainGrid.Children.Add(listGiaoViec);
 
             var loadingInitView = new ActivityView { Margin = new Thickness(0d) };

@@ -1,9 +1,7 @@
 using AppDashBoard.Models;
-using AppDashBoard.Resources;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FileModel = AppDashBoard.Models.FileModel;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {

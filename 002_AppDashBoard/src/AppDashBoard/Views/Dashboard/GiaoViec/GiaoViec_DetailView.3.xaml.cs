@@ -3,13 +3,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec {
     using System.Collections.Generic;
     using System.Reactive.Subjects;
     using AppDashBoard.Converters;
-    using AppDashBoard.Helpers;
-    using AppDashBoard.Models.GiaoViec;
     using AppDashBoard.Services;
-    using AppDashBoard.Services.GiaoViec;
-    using AppDashBoard.Services.TenAntManager;
-    using AppDashBoard.ViewModels.Base;
-    using AppDashBoard.ViewModels.GiaoViec;
     using FileManager.Plugin;
     using Plugin.Clipboard;
     using Plugin.Clipboard.Abstractions;

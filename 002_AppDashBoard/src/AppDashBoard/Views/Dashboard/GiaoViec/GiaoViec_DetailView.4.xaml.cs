@@ -2,15 +2,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using AppDashBoard.Services.DefautUrl;
-using AppDashBoard.ViewModel;
-using AppDashBoard.Services.AdUserHistory;
-using AppDashBoard.Model;
-using ZalvaNixNavigation;
 using Acr.UserDialogs;
-using AppDashBoard.Services.DoiTuong;
 
-using static AppDashBoard.Helper.Convert;
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
 	public partial class GiaoViec_DetailView : ContentPage

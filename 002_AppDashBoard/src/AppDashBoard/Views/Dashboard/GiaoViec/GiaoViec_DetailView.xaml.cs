@@ -5,7 +5,6 @@ using AppDashBoard.Extensions;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
 using FFImageLoading.Cache;
 using FFImageLoading.Transformations;
-using Syncfusion.SfChart.XForms;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,10 +1,4 @@
 using AppDashBoard.Extensions;
-using AppDashBoard.Helper;
-using AppDashBoard.Localization;
-using AppDashBoard.Model;
-using AppDashBoard.ModelView.Dashboard.Common;
-using AppDashBoard.ModelView.Dashboard.GiaoViec;
-using AppDashBoard.ModelView.InfoCaNhan;
 using AppDashBoard.Services;
 using Autofac;
 using Xamarin.Forms;

@@ -2,16 +2,11 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AppDashBoard.ViewModels;
-using AppDashBoard.Authentication;
 using FFImageLoading.Forms;
 using PanCardView.Extensions;
 using PanCardView;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.CustomCell;
-using AppDashBoard.Common;
-using AppDashBoard.Model;
-using AppDashBoard.Views.Common;
-using AppDashBoard.Resources;
 using AppDashBoard.Extensions;
 using AppDashBoard.Converters;
 using AppDashBoard.CustomRenderers;
@@ -19,7 +14,6 @@ using AppDashBoard.CustomCell.Partial;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class GiaoViec_TP_ListView : ContentPage
 	{
 		/// <summary>
@@ -29,10 +23,10 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 		private ListView listGiaoViec;
 		private CustomEditor TextNoiDung;
 
-		public GiaoViec_TP_ListView ()
-		{
-			InitializeComponent ();
-		}
+		private ViewCell CreateGiaoViecCell() => GiaoViecRowTemplate.Create(listGiaoViec,
+			("Chi tiết", "GoDetail"), ("Duyệt", "GoDuyetGiaoViec"), ("Trả lại", "GoTraLaiGiaoViec"),
+			("Sửa", "GoSuaGiaoViec"), ("Xóa", "GoDeleteGiaoViec"), ("Phân công", "GoPhanCongGiaoViec"), ("Báo cáo", "GoBaoCao"));
+
 
 		/// <summary>
 		/// Builds the page in code: the grid first, then overlays added later so they draw above

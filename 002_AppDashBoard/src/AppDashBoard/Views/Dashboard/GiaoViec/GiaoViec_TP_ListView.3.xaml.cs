@@ -1,22 +1,15 @@
 using Xamarin.Forms;
 using Autofac;
 using AppDashBoard.ViewModels;
-using AppDashBoard.Model;
 using System.Runtime.CompilerServices;
 using Acr.UserDialogs;
-using AppDashBoard.Common;
-using AppDashBoard.Lib;
 using AppDashBoard.Extensions;
 using Plugin.Clipboard.Abstractions;
 using Plugin.Clipboard;
-using AppDashBoard._MyConfig;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Xamarin.Forms.PlatformConfiguration;
-using FileManager = AppDashBoard.Services.FileManager;
-using AppDashBoard.Views.Dashboard.Project;
 using Xamarin.Essentials;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {

@@ -1,23 +1,15 @@
-using AppDashBoard.Accessories;
-using AppDashBoard.Authentication;
-using AppDashBoard.Authentication.Login;
 using AppDashBoard.CustomCell;
-using AppDashBoard.CustomCell.Data_ViewModel;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
 using AppDashBoard.Models;
 using AppDashBoard.ViewModels;
-using AppDashBoard.Views.Dashboard.TongHop;
-using AppDashBoard.Views.ThongBao;
-using Syncfusion.SfChart.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViec_TP_ListView : ContentPage
     {
         private DataTemplate CreateTepDinhKemTemplate()

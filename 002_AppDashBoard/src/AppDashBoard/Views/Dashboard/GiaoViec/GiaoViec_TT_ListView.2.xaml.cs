@@ -4,7 +4,6 @@ using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.CustomRenderers;
 using AppDashBoard.Extensions;
 using AppDashBoard.InfiniteScrolling;
-using AppDashBoard.Interfaces.Services;
 using AppDashBoard.ViewModels;
 using Autofac;
 using Xamarin.Forms;
@@ -12,9 +11,15 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViec_TT_ListView : ContentPage
     {
+        private ListView listGiaoViec;
+        private CustomEditor TextNoiDung;
+
+        private ViewCell LoadItemTemplate() => GiaoViecRowTemplate.Create(listGiaoViec,
+            ("Chi tiết", "GoDetail"), ("Duyệt", "GoDuyetGiaoViec"), ("Trả lại", "GoTraLaiGiaoViec"),
+            ("Sửa", "GoSuaGiaoViec"), ("Xóa", "GoDeleteGiaoViec"), ("Phân công", "GoPhanCongGiaoViec"));
+
         /// <summary>
         /// Builds the page in code: later AbsoluteLayout children draw over earlier ones, so the
         /// modals, overlay and return popup must stay after the main grid.

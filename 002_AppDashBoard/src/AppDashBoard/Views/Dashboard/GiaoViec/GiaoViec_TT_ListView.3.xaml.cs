@@ -1,18 +1,10 @@
-using AppDashBoard.Models.QuanLyGiaoViec;
-using AppDashBoard.ViewModels.QuanLyGiaoViec;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GiaoViec_TT_ListView : ContentPage
     {
-		public GiaoViec_TT_ListView ()
-		{
-			InitializeComponent ();
-
-		}
 
 		/// <summary>
 		/// Builds one attachment row: a 14-wide icon column, then the bound file name.

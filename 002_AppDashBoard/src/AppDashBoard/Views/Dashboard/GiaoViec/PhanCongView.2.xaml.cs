@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using AppDashBoard.Utils;
 using AppDashBoard.Models;
 using CarouselView.FormsPlugin.Abstractions;
-using AppDashBoard.CustomControl.Navigations;
 using AppDashBoard.Converters;
 using AppDashBoard.CustomRenderers;
 using AppDashBoard.Effects;
@@ -17,95 +16,13 @@ using AppDashBoard.Views.Modal;
 using AppDashBoard.CustomCell.Partial;
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhanCongView : ContentPage
     {
-        PhanCongViewModel _viewModel;
-        private FileResult filePicker = null;
         private Frame listGiaoViec;
         private StackLayout lstFileGV;
         private CustomEditor TextMessage;
         private StackLayout listfile;
         private ModalTapTin_GiaoViec mdl_taptin;
-        private async Task calculatorScreenSize()
-        {
-            // Width and height are taken from the platform service and passed on to the screen
-            // capture.
-            ScreenSize screenSize = DependencyService.Get<CalculatingScreen>().screenSize;
-            int chieuRong = screenSize.Width;
-            int chieuCao = screenSize.Heigh;
-            // The view model is assigned before the first await, so it is already set when the
-            // constructor returns and OnAppearing can use it. The screenshot arrives later.
-            BindingContext = _viewModel = TinyIoCContainer.Current.Resolve<PhanCongViewModel>();
-            var imageToSave = await DependencyService.Get<CaptureScreen>().captureImage(chieuRong, chieuCao);
-            _viewModel.ImgBackGroundCaptureScreen_poster = imageToSave;
-        }
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            // This request is read once and then removed, so IsReGiaoViec is applied only on the
-            // next appearance. If nothing is stored, the current flag is left as it is.
-            var data = DependencyService.Get<ISetting_App>().getSetting<YeuCauGiaoViecJson>(Utils.SecurityStorage.YeuCauGiaoViecJson);
-            if (data != null)
-            {
-                _viewModel.IsReGiaoViec = data.isReGiaoViec;
-                DependencyService.Get<ISetting_App>().removeSetting(Utils.SecurityStorage.YeuCauGiaoViecJson);
-            }
-        }
-        /// <summary>
-        /// This is async void so the constructors can start it. Exceptions thrown after the first
-        /// await are not seen by the caller.
-        /// </summary>
-        private async void initViewModel()
-        {
-            await calculatorScreenSize();
-        }
-        /// <summary>
-        /// Constructors without a view model resolve one from the container and also capture the
-        /// background screenshot.
-        /// </summary>
-        public PhanCongView()
-        {
-            InitializeComponent();
-            initViewModel();
-        }
-        public PhanCongView(GiaoViecModel _giaoViecModel)
-        {
-            InitializeComponent();
-            initViewModel();
-        }
-        public PhanCongView(GiaoViecModel _giaoViecModel, List<LuaChonNguoiDung> listNguoiDung)
-        {
-            InitializeComponent();
-            initViewModel();
-        }
-        public PhanCongView(GiaoViecModel _giaoViecModel, List<LuaChonNguoiDung> listNguoiDung, FileResult filePicker)
-        {
-            this.filePicker = filePicker;
-            InitializeComponent();
-            initViewModel();
-        }
-        public PhanCongView(GiaoViecModel _giaoViecModel, List<LuaChonNguoiDung> listNguoiDung, PhanCongViewModel viewModel)
-        {
-            // BindingContext is set before InitializeComponent, so the controls are built against
-            // this caller-supplied view model. No screenshot is captured on this path.
-            _viewModel = viewModel;
-            BindingContext = _viewModel;
-            InitializeComponent();
-        }
-        public PhanCongView(GiaoViecModel _giaoViecModel, FileResult filePicker, PhanCongViewModel viewModel)
-        {
-            _viewModel = viewModel;
-            BindingContext = _viewModel;
-            this.filePicker = filePicker;
-            InitializeComponent();
-        }
-        public PhanCongView(GiaoViecModel _giaoViecModel, PhanCongViewModel viewModel)
-        {
-            _viewModel = viewModel;
-            BindingContext = _viewModel;
-            InitializeComponent();
-        }
 
         /// <summary>
         /// The page is built in code. Resources is replaced first so that "TitleLabel" and
@@ -203,7 +120,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             lstFileGV.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("GiaoViecItem.attachFileEntrys"));
             lstFileGV.IsVisible = false;
             lstFileGV.HorizontalOptions = LayoutOptions.FillAndExpand;
-            BindableLayout.SetItemTemplate(lstFileGV, new DataTemplate(taoMauTepGiaoViec));
+            BindableLayout.SetItemTemplate(lstFileGV, CreateTapTinTemplate());
             tepGiaoViec.Children.Add(lstFileGV);
             thongTin.Children.Add(tepGiaoViec);
 
@@ -349,7 +266,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 
             listfile.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("ListFileUpLoad"));
             listfile.Margin = new Thickness(10, 0);
-            BindableLayout.SetItemTemplate(listfile, new DataTemplate(taoMauTepDinhKem));
+            BindableLayout.SetItemTemplate(listfile, CreateFileItemTemplate());
             tepDinhKem.Children.Add(listfile);
 
             var nutPhanCong = new Button
@@ -464,23 +381,6 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             return (T)Application.Current.Resources[key];
         }
 
-        private void ShowListGV_Tapped(object sender, EventArgs e)
-        {
-            // Tapping "Tệp giao việc" shows or hides the file list of the delegated task.
-            this.lstFileGV.IsVisible = !this.lstFileGV.IsVisible;
-        }
 
-        /// <summary>
-        /// Both the plus button and the label open the file modal. The modal closes itself through
-        /// HideModalFile.
-        /// </summary>
-        private void click_Chonfile(object sender, EventArgs e)
-        {
-            this.mdl_taptin.IsVisible = true;
-        }
-        private void click_HideModalFile(object sender, EventArgs e)
-        {
-            this.mdl_taptin.IsVisible = false;
-        }
     }
 }

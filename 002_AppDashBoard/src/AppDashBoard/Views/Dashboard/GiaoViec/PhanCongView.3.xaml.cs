@@ -1,5 +1,4 @@
 using AppDashBoard.Models;
-using ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,3 @@
-using AppDashBoard.DependencyServices;
-using AppDashBoard.Helper;
 using AppDashBoard.Models;
 using AppDashBoard.ViewModels.Dashboard.GiaoViec;
 using Plugin.FilePicker.Abstractions;
@@ -10,13 +8,8 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PhanCongView : ContentPage
     {
-        public PhanCongView()
-        {
-            InitializeComponent();
-        }
 
         private DataTemplate CreateFileItemTemplate()
         {

@@ -1,21 +1,13 @@
-using AppDashBoard.Common;
 using AppDashBoard.Converters;
 using AppDashBoard.Models;
-using AppDashBoard.ModelsView.Dashboard.Iso;
-using AppDashBoard.Services.Service;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.Iso
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Iso_DetailView : ContentPage
     {
-        public Iso_DetailView()
-        {
-            InitializeComponent();
-        }
 
         private T FindResource<T>(string key)
         {

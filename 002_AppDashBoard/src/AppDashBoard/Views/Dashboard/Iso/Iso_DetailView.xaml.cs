@@ -232,7 +232,7 @@ namespace AppDashBoard.Views.Dashboard.Iso
             listQuaTrinh.HasUnevenRows = true;
             listQuaTrinh.SeparatorVisibility = SeparatorVisibility.None;
             listQuaTrinh.SetBinding(ListView.ItemsSourceProperty, "ChiTiet_Iso.danhSachQuaTrinh");
-            listQuaTrinh.ItemTemplate = new DataTemplate(LoadQuaTrinhTemplate);
+            listQuaTrinh.ItemTemplate = new DataTemplate(CreateStepCell);
             var quaTrinhTrigger = new MultiTrigger(typeof(ListView));
             quaTrinhTrigger.Conditions.Add(new BindingCondition { Binding = new Binding("LoaiChiTiet"), Value = "2" });
             quaTrinhTrigger.Conditions.Add(new BindingCondition { Binding = new Binding("IsLoadingInit"), Value = "False" });

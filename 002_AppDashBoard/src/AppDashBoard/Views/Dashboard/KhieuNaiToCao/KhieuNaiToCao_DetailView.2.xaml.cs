@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace AppDashBoard.Views.Dashboard.KhieuNaiToCao
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class KhieuNaiToCao_DetailView : ContentPage
 	{
 		private sealed class StepItemTemplate

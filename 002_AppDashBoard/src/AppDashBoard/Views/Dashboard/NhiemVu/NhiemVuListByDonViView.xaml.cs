@@ -1,4 +1,3 @@
-using AppDashBoard.Services.Config;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,3 @@
-using AppDashBoard.Models.Dashboard;
-using AppDashBoard.Repositories.Common;
 using AppDashBoard.ViewModels.Dashboard;
 using AppDashBoard.ViewModels.Dashboard.NhiemVu;
 using Xamarin.Forms;

@@ -1,8 +1,6 @@
 using AppDashBoard.Extensions;
-using AppDashBoard.Resources;
 using AppDashBoard.ViewModels;
 using AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo;
-using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

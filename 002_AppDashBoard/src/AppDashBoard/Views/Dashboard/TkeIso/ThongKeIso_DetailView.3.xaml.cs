@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.TkeIso
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ThongKeIso_DetailView : ContentPage
     {
         /// <summary>
@@ -130,11 +129,6 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
 
                 return new ViewCell { View = grid };
             });
-        }
-
-        public ThongKeIso_DetailView()
-        {
-            InitializeComponent();
         }
     }
 }

@@ -190,7 +190,7 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
             listQuaTrinh.HasUnevenRows = true;
             listQuaTrinh.SeparatorVisibility = SeparatorVisibility.None;
             listQuaTrinh.SetBinding(ItemsView<Cell>.ItemsSourceProperty, "ChiTiet_Iso.danhSachQuaTrinh");
-            listQuaTrinh.ItemTemplate = new DataTemplate(LoadQuaTrinhTemplate);
+            listQuaTrinh.ItemTemplate = LoadDataTemplate();
 
             var historyTrigger = new MultiTrigger(typeof(ListView));
             historyTrigger.Conditions.Add(new BindingCondition { Binding = new Binding("LoaiChiTiet"), Value = "2" });

@@ -3,10 +3,8 @@ using Xamarin.Forms.Xaml;
 using PanCardView.Extensions;
 
 using AppDashBoard.Converters;
-using AppDashBoard.Partial;
 
 using ProgressBarCustom.Control;
-using App.Extensions;
 using AppDashBoard.CustomCell.Partial;
 
 namespace AppDashBoard.Views.Dashboard.TkeIso {

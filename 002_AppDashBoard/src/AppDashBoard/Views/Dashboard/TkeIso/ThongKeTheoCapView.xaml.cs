@@ -1,6 +1,5 @@
 using AppDashBoard.Extensions;
 using AppDashBoard.Models;
-using AppDashBoard.ViewModels.Dashboard.TKeIso;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

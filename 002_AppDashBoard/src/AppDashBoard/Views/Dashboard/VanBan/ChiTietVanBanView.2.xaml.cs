@@ -1,6 +1,4 @@
-using AppDashBoard.Common;
 using AppDashBoard.Extensions;
-using AppDashBoard.ViewModel.VanBan;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

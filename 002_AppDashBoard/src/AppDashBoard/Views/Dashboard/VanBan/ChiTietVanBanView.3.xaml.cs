@@ -1,7 +1,5 @@
 using AppDashBoard.Converters;
 using AppDashBoard.Effects;
-using AppDashBoard.Models.ViewModelSearchObject;
-using AppDashBoard.Models.ViewModels.VanBanDen;
 using AppDashBoard.Services;
 using AppDashBoard.ViewModels.Dashboard.VanBan;
 

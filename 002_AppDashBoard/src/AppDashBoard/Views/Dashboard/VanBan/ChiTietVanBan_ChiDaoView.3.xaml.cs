@@ -6,16 +6,11 @@ using Acr.UserDialogs;
 using System.IO;
 using AppDashBoard.Models;
 using Xamarin.Forms.Internals;
-using AppDashBoard.API.Common;
 using AppDashBoard.Services;
-using AppDashBoard.API.ApiService;
-using AppDashBoard.Views.Popup;
-using AppDashBoard.ResourceApp;
 using AppDashBoard.Controls;
 using AppDashBoard.Converters;
 using AppDashBoard.Effects;
 using FFImageLoading.Forms;
-using MediaFilePicker;
 using Xamarin.Essentials;
 
 using PanCardView;

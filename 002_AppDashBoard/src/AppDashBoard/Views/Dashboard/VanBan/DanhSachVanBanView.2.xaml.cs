@@ -3,22 +3,16 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AppDashBoard.Extensions;
 using AppDashBoard.ViewModels.Dashboard.VanBan;
-using AppDashBoard.Models.Dashboard.VanBan;
-using AppDashBoard.Helper;
 using Acr.UserDialogs;
-using AppDashBoard.Models.System;
 using AppDashBoard.Interfaces;
 using Plugin.FileManager;
 using FFImageLoading.Forms;
-using AppDashBoard.Models.ModelParameters.DanhSachVanBan;
-using AppDashBoard.Services.Repositories.DanhSachVanBan;
 using AppDashBoard.Converters;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.CustomCell.Partial;
 
 namespace AppDashBoard.Views.Dashboard.VanBan
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DanhSachVanBanView : ContentPage
     {
         /// <summary>
@@ -170,6 +164,42 @@ namespace AppDashBoard.Views.Dashboard.VanBan
             rootLayout.Children.Add(modalCopy);
 
             Content = rootLayout;
+        }
+
+        /// <summary>
+        /// One document row: numbers, summary, dates, source and state, then the actions the view
+        /// model offers for it (detail on tap; finish, processing note, forward).
+        /// </summary>
+        private object LoadItemTemplate()
+        {
+            var stack = new StackLayout { Padding = new Thickness(10, 5), Spacing = 2 };
+            void Line(string path, string format)
+            {
+                var label = new Label();
+                label.SetBinding(Label.TextProperty, new Binding(path, stringFormat: format));
+                stack.Children.Add(label);
+            }
+            Line("SoDen", "Số đến: {0}");
+            Line("SoVanBan", "Số văn bản: {0}");
+            Line("TrichYeu", "{0}");
+            Line("NgayDen", "Ngày đến: {0:dd/MM/yyyy}");
+            Line("HanXuLy", "Hạn xử lý: {0:dd/MM/yyyy}");
+            Line("TenNoiPhatHanh", "Nơi phát hành: {0}");
+            Line("TrangThai", "Trạng thái: {0}");
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.GoChiTiet", source: list));
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            stack.GestureRecognizers.Add(tap);
+            var actions = new StackLayout { Orientation = StackOrientation.Horizontal };
+            foreach (var (text, command) in new[] { ("Kết thúc", "goXuLyKetThuc"), ("Nội dung xử lý", "goNhapNoiDungXL"), ("Chuyển", "goChuyenVanBan") })
+            {
+                var button = new Button { Text = text };
+                button.SetBinding(Button.CommandProperty, new Binding("BindingContext." + command, source: list));
+                button.SetBinding(Button.CommandParameterProperty, new Binding("."));
+                actions.Children.Add(button);
+            }
+            stack.Children.Add(actions);
+            return new ViewCell { View = stack };
         }
     }
 }

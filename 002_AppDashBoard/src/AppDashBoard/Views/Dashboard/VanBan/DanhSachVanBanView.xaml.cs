@@ -1,7 +1,4 @@
-using AppDashBoard.Helpers;
-using AppDashBoard.Helpers.Static;
 using AppDashBoard.Models;
-using AppDashBoard.Plugin;
 using AppDashBoard.ViewModels;
 using AppDashBoard.ViewModels.Dashboard.VanBan;
 using PanCardView.Processors;
@@ -10,7 +7,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
-using static AppDashBoard.Helpers.ColorHelper;
 
 namespace AppDashBoard.Views.Dashboard.VanBan
 {

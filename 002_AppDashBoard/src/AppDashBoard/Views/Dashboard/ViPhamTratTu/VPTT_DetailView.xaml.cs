@@ -1,8 +1,5 @@
 using System.Runtime.CompilerServices;
-using AppDashBoard.DependencyServices;
-using AppDashBoard.Entity;
 using AppDashBoard.Utils;
-using AppDashBoard.VM;
 using Autofac;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using AppDashBoard.Models;
-using AppDashBoard.ViewModels.Dashboard.VPTT;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,18 +1,29 @@
 using AppDashBoard.Converters;
-using AppDashBoard.Models.Dashboard.CXLCT;
-using AppDashBoard.ViewModels.Dashboard.CXLCT;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.ViPhamTratTu
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-
     public partial class VPTT_MainView : ContentPage
     {
-        public VPTT_MainView()
+        /// <summary>
+        /// One violation-type row: its name, then records (BB) and decisions (QD), each in time and overdue.
+        /// </summary>
+        private View CreateLoaiVPItem()
         {
-            InitializeComponent();
+            var grid = new Grid { Margin = new Thickness(8, 5, 8, 5) };
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            for (int i = 0; i < 4; i++)
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
+            var name = new Label { VerticalOptions = LayoutOptions.Center };
+            name.SetBinding(Label.TextProperty, "TenLoaiViPham");
+            name.SetDynamicResource(VisualElement.StyleProperty, "LabelNormal");
+            grid.Children.Add(name);
+            grid.Children.Add(CreateCountCell("ConHanBb", "ch", "BindingContext.GoDanhSach_LoaiVP_BB_CH"), 1, 0);
+            grid.Children.Add(CreateCountCell("QuaHanBb", "qh", "BindingContext.GoDanhSach_LoaiVP_BB_QH"), 2, 0);
+            grid.Children.Add(CreateCountCell("ConhanQd", "ch", "BindingContext.GoDanhSach_LoaiVP_QD_CH"), 3, 0);
+            grid.Children.Add(CreateCountCell("QuaHanQd", "qh", "BindingContext.GoDanhSach_LoaiVP_QD_QH"), 4, 0);
+            return grid;
         }
 
         private DataTemplate LoadDonViTemplate()

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.ViPhamTratTu
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [XamlFilePath("Views\\Dashboard\\ViPhamTratTu\\VPTT_MainView.xaml")]
     public partial class VPTT_MainView : ContentPage
     {

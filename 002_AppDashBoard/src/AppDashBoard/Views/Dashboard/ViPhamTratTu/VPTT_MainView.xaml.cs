@@ -107,7 +107,7 @@ namespace AppDashBoard.Views.Dashboard.ViPhamTratTu
             this.listDonVi.BackgroundColor = Color.White;
             // The factory runs once for each item in ThongKeVPTT_DonVi, and the list is rebuilt
             // whenever the bound source changes.
-            BindableLayout.SetItemTemplate(this.listDonVi, new DataTemplate(this.CreateDonViItem));
+            BindableLayout.SetItemTemplate(this.listDonVi, this.LoadDonViTemplate());
             donViContent.Children.Add(this.listDonVi);
 
             var donViTotalLayout = new StackLayout { BackgroundColor = Color.White };

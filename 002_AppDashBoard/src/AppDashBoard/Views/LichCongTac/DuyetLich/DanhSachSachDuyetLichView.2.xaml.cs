@@ -5,13 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.LichCongTac.DuyetLich
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DanhSachSachDuyetLichView : ContentPage
     {
-        public DanhSachSachDuyetLichView()
-        {
-            InitializeComponent();
-        }
 
         private ViewCell LoadDataTemplate()
         {

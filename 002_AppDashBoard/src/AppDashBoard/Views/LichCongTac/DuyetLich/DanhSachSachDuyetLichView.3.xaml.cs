@@ -6,10 +6,6 @@ namespace AppDashBoard.Views.LichCongTac.DuyetLich
 {
     public partial class DanhSachSachDuyetLichView : ContentPage
     {
-        public DanhSachSachDuyetLichView()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Each read of this property builds a new DataTemplate, and the template calls

@@ -1,7 +1,5 @@
 using AppDashBoard.Extensions;
-using AppDashBoard.Helpers;
 using AppDashBoard.Services;
-using AppDashBoard.ViewModels.Extensions;
 using PanCardView;
 using System;
 using Xamarin.Forms;

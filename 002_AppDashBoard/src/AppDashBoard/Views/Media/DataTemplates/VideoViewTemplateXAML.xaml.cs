@@ -1,4 +1,5 @@
 using System;
+using AppDashBoard.Extensions.MediaView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

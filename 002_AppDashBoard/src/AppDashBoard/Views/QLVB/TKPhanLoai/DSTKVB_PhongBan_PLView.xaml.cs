@@ -1,11 +1,6 @@
 using AppDashBoard.CustomCell;
 using AppDashBoard.Models;
-using AppDashBoard.Models.QLVB.TKPhanLoai;
-using AppDashBoard.ViewModels.MainDashBoard;
 using AppDashBoard.ViewModels.QLVB.TKPhanLoai;
-using AppDashBoard.Views.QLVB.VBChoXuLy;
-using AppDashBoard.Views.VBDi;
-using AppDashBoard.Views.VBDi.GD;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,12 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Views.Chats.DanhMuc.ListView;
 using AppDashBoard.CustomCell;
 using AppDashBoard.Extensions;
 using System.Net.Http;
 using Acr.UserDialogs;
-using AppDashBoard.RestAPI;
-using AppDashBoard.NgoaiHeThong.GuiKetQuaPhanLoai;
 using System.Runtime.Serialization.Json;
 using Newtonsoft.Json;
 

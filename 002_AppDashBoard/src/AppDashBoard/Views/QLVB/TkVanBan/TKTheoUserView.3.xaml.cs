@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.QLVB.TkVanBan
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TKTheoUserView : ContentPage
 	{
 		//DataTemplate

@@ -1,5 +1,4 @@
 using AppDashBoard.Extensions;
-using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

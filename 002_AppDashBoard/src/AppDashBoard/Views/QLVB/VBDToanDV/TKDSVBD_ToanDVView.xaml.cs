@@ -1,6 +1,4 @@
-using AppDashBoard.FileAttachment;
 using AppDashBoard.Services;
-using AppDashBoard.Services.ConnectServices;
 using AppDashBoard.ViewModels.QLVB.VBDToanDV;
 using Newtonsoft.Json;
 using Xamarin.Forms;

@@ -1,9 +1,7 @@
-using AppDashBoard.ListViewBase;
 using AppDashBoard.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AppDashBoard.ViewModels.XuLyViPham.PhanAnh;
-using AppDashBoard.Tag;
 
 namespace AppDashBoard.Views.XuLyViPham.PhanAnh
 {

@@ -1,5 +1,4 @@
 using AppDashBoard.Extensions;
-using AppDashBoard.ModelText;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

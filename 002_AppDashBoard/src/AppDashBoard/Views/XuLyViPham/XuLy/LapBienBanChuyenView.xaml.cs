@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AppDashBoard.Models;
 using AppDashBoard.Services;
-using AppDashBoard.Views.ViPham;
-using AppDashBoard.EventBus;
 namespace AppDashBoard.Views.XuLyViPham.XuLy
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,4 +1,3 @@
-using AppDashBoard.Helpers;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;

@@ -1,12 +1,10 @@
 using AppDashBoard.Commons;
 using AppDashBoard.CustomRenderers;
 using AppDashBoard.Extensions;
-using AppDashBoard.Languages;
 using Autofac;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static AppDashBoard.Languages.TextResources;
 
 namespace AppDashBoard.Views.XuLyViPham.XuLy
 {

@@ -1,9 +1,6 @@
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models;
 using AppDashBoard.Models.ChiDao;
-using AppDashBoard.ViewModels.Dashboard.VanBanDen_Sent;
-using AppDashBoard.ViewModels.QLNhanSu;
-using AppDashBoard.ViewModels.QuanLyVanBan;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
 using System;

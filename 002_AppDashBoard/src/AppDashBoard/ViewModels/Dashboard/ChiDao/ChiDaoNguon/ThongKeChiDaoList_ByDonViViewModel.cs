@@ -5,7 +5,6 @@ using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Chats.Lichsu;
 using AppDashBoard.Models.ChiDao;
 using AppDashBoard.ViewModels.Chats;
-using AppDashBoard.ViewModels.Dashboard.VanBanDen_Sent;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
 using System;

@@ -1,6 +1,4 @@
-using AppDashBoard.Dependencies;
 using AppDashBoard.Extensions;
-using AppDashBoard.Resources;
 using AppDashBoard.ViewModels;
 using FFImageLoading;
 using FFImageLoading.Forms;

@@ -3,11 +3,6 @@ using AppDashBoard.Converters;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
-using AutofacSample.services.httpService;
-using AutofacSample.services.messageService;
-using AutofacSample.services.navigationService;
-using AutofacSample.services.settingService;
-using AutofacSample.services.ShareData.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,3 @@
-using AppDashBoard.Data;
-using AppDashBoard.Helpers;
-using AppDashBoard.View.Short;
 using AppDashBoard.ViewModels;
 using AppDashBoard.ViewModels.Dashboard;
 using AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon;

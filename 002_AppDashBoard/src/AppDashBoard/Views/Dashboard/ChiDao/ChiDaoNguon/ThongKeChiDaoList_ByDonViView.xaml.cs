@@ -1,16 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AppDashBoard.Tinh;
 using Newtonsoft.Json;
-using AppDashBoard.HeThong;
-using AppDashBoard.Dungchung;
-using AppDashBoard.Huyen;
-using AppDashBoard.Remote;
-using AppDashBoard.Helper;
 using Xamarin.Essentials;
 using AppDashBoard.CustomCell;
-using AppDashBoard.Duthao;
-using AppDashBoard.Views.Dashboard.VanBan.VanBanDi;
 
 namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
 {

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AppDashBoard.Styles
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ConvertersResourceDictionary : ResourceDictionary
+    {
+        public ConvertersResourceDictionary()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for a user's hands on the phone: reads one command line (show, tap, type, pick, back,
+// quit) and does it on the device. Used by the start (standard input) and by the tests.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace DeviceStandIn
+{
+    public static class DeviceCommands
+    {
+        /// <summary>Runs a command on Phone.Current and returns the screen after it (or what went wrong).</summary>
+        public static string Run(string line) => Run(Phone.Current, line);
+
+        public static string Run(Phone phone, string line)
+        {
+            var words = Split(line ?? "");
+            if (words.Count == 0) return phone.Show();
+            string Rest(int from) => string.Join(" ", words.GetRange(from, words.Count - from));
+            try
+            {
+                switch (words[0].ToLowerInvariant())
+                {
+                    case "show":
+                        break;
+                    case "tap" when words.Count >= 2:
+                        phone.Tap(Rest(1));
+                        break;
+                    case "type" when words.Count >= 2:
+                        phone.Type(words[1], Rest(2));
+                        break;
+                    case "pick" when words.Count >= 3:
+                        phone.Pick(words[1], Rest(2));
+                        break;
+                    case "back":
+                        phone.Back();
+                        break;
+                    case "quit":
+                        phone.Quit();
+                        return "";
+                    default:
+                        return "commands: show | tap TEXT | type FIELD TEXT | pick FIELD ITEM | back | quit (FIELD in \"...\" when it has spaces)\n";
+                }
+            }
+            catch (InvalidOperationException e)
+            {
+                return "!! " + e.Message + "\n";
+            }
+            phone.Settle();
+            return phone.Show();
+        }
+
+        /// <summary>Splits on spaces; "..." keeps spaces inside one word.</summary>
+        static List<string> Split(string line)
+        {
+            var words = new List<string>();
+            var word = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (var c in line.Trim())
+            {
+                if (c == '"') { quoted = !quoted; any = true; continue; }
+                if (c == ' ' && !quoted)
+                {
+                    if (any) words.Add(word.ToString());
+                    word.Clear();
+                    any = false;
+                    continue;
+                }
+                word.Append(c);
+                any = true;
+            }
+            if (any) words.Add(word.ToString());
+            return words;
+        }
+    }
+}

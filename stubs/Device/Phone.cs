@@ -1,0 +1,344 @@
+// Stand-in for the phone that runs the app: what Forms.Init and the Android head's MainActivity set
+// up for Xamarin.Forms (platform services, device info, system styles, the UI thread, dialogs), the
+// page lifecycle Android drives (appearing, back button, start), a text screen in place of the
+// display, and a user's input (tap, type, pick, back). One phone per process, as Forms' state is.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Acr.UserDialogs;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace DeviceStandIn
+{
+    public sealed class Phone
+    {
+        static readonly object initLock = new();
+        public static Phone Current { get; private set; }
+
+        readonly MainLoop loop = new();
+        readonly ScreenDialogs dialogs;
+        readonly List<Dialog> open = new();
+        readonly List<(string Text, DateTime Until)> toasts = new();
+        List<Page> appeared = new();
+
+        /// <summary>The folder the phone keeps its data in (its push token, the app's files).</summary>
+        public string DataDirectory { get; }
+        public Application App { get; private set; }
+        /// <summary>Back from the first page (or quit) closed the app.</summary>
+        public bool Closed { get; private set; }
+        /// <summary>Every toast shown, oldest first.</summary>
+        public List<string> ToastHistory { get; } = new();
+        /// <summary>Exceptions that app code let escape on the UI thread (on a phone, a crash).</summary>
+        public List<Exception> Errors { get; } = new();
+        /// <summary>How long a toast stays on the screen.</summary>
+        public TimeSpan ToastTime { get; set; } = TimeSpan.FromSeconds(3.5);
+
+        Phone(string dataDirectory)
+        {
+            DataDirectory = dataDirectory;
+            Directory.CreateDirectory(dataDirectory);
+            loop.AfterEachItem = SyncPages;
+            loop.Unhandled = e =>
+            {
+                lock (Errors) Errors.Add(e);
+                Console.Error.WriteLine("!! unhandled on the UI thread: " + e);
+            };
+            dialogs = loop.Invoke(() => new ScreenDialogs(this));
+        }
+
+        /// <summary>
+        /// Forms.Init on this phone: sets Device.PlatformServices, Device.Info, the idiom, the system
+        /// styles and UserDialogs.Instance. appAssemblies are the app's (for DependencyService's
+        /// [assembly: Dependency] scan). The data folder is dataDirectory, else APPDASHBOARD_DEVICE_DATA,
+        /// else a folder in the user's local application data. A second call returns the same phone.
+        /// </summary>
+        public static Phone Init(Assembly[] appAssemblies = null, string dataDirectory = null)
+        {
+            lock (initLock)
+            {
+                if (Current != null) return Current;
+                dataDirectory ??= Environment.GetEnvironmentVariable("APPDASHBOARD_DEVICE_DATA")
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AppDashBoard.Device");
+                var phone = new Phone(dataDirectory);
+                Device.PlatformServices = new PlatformServices(phone, phone.loop, appAssemblies ?? Array.Empty<Assembly>());
+                Device.Info = new PhoneInfo();
+                Device.SetIdiom(TargetIdiom.Phone);
+                DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+                UserDialogs.Instance = phone.dialogs;
+                return Current = phone;
+            }
+        }
+
+        /// <summary>Runs work on the UI thread and waits for it (its synchronous part).</summary>
+        public void OnMainThread(Action action) => loop.Invoke(action);
+        public T OnMainThread<T>(Func<T> func) => loop.Invoke(func);
+
+        /// <summary>The head's LoadApplication(new App()) and the activity's start: creates the app on the UI thread, then starts it.</summary>
+        public Application LoadApplication(Func<Application> create)
+        {
+            loop.Invoke(() =>
+            {
+                foreach (var page in Enumerable.Reverse(appeared)) ((IPageController)page).SendDisappearing();
+                appeared = new List<Page>();
+                lock (open) open.Clear();
+                Closed = false;
+                App = create();
+            });
+            loop.BeginInvoke(() => App.SendStart());
+            return App;
+        }
+
+        // ---- what the platform does when pages change ----
+
+        Page TopPage()
+        {
+            var main = App?.MainPage;
+            if (main == null) return null;
+            var modals = main.Navigation.ModalStack;
+            return modals.Count > 0 ? modals[^1] : main;
+        }
+
+        void SyncPages()
+        {
+            if (App == null || Closed) return;
+            var alive = new List<Page>();
+            for (var page = TopPage(); page != null; page = Screen.Inner(page, false))
+            {
+                alive.Add(page);
+                if (page is FlyoutPage flyout && flyout.Flyout != null) alive.Add(flyout.Flyout);
+            }
+            foreach (var page in Enumerable.Reverse(appeared).Where(p => !alive.Contains(p)).ToList())
+                ((IPageController)page).SendDisappearing();
+            foreach (var page in alive.Where(p => !appeared.Contains(p)).ToList())
+            {
+                // A page on screen has a renderer: Forms then sends its alerts to the platform.
+                page.IsPlatformEnabled = true;
+                ((IPageController)page).SendAppearing();
+            }
+            appeared = alive;
+        }
+
+        // ---- dialogs and toasts ----
+
+        internal void Open(Dialog dialog)
+        {
+            lock (open) open.Add(dialog);
+        }
+
+        internal void Close(Dialog dialog)
+        {
+            lock (open) open.Remove(dialog);
+        }
+
+        /// <summary>The dialogs open now, the top one last.</summary>
+        public IReadOnlyList<Dialog> Dialogs
+        {
+            get { lock (open) return open.ToList(); }
+        }
+
+        /// <summary>Shows a toast (Android's Toast) on the screen for ToastTime.</summary>
+        public void ShowToast(string text)
+        {
+            lock (toasts)
+            {
+                toasts.Add((text, DateTime.UtcNow + ToastTime));
+                ToastHistory.Add(text);
+            }
+        }
+
+        // ---- the push token (Firebase's instance token on a phone) ----
+
+        string TokenFile => Path.Combine(DataDirectory, "push-token");
+
+        /// <summary>The device's push token: made once, then kept in its data until deleted.</summary>
+        public string PushToken()
+        {
+            lock (initLock)
+            {
+                if (File.Exists(TokenFile)) return File.ReadAllText(TokenFile);
+                var token = "device-" + Guid.NewGuid().ToString("N");
+                File.WriteAllText(TokenFile, token);
+                return token;
+            }
+        }
+
+        public void DeletePushToken()
+        {
+            lock (initLock) File.Delete(TokenFile);
+        }
+
+        // ---- the screen ----
+
+        ScreenModel Model() => loop.Invoke(() =>
+        {
+            List<string> showing;
+            lock (toasts)
+            {
+                toasts.RemoveAll(t => t.Until < DateTime.UtcNow);
+                showing = toasts.Select(t => t.Text).ToList();
+            }
+            return Screen.Build(this, TopPage(), Dialogs, dialogs.Showing(), showing);
+        });
+
+        /// <summary>The screen as text: the page on top, then loading, toasts and dialogs.</summary>
+        public string Show() => Model().ToString();
+
+        /// <summary>Waits until the screen shows text (anywhere in it); false if it did not within timeout.</summary>
+        public bool WaitFor(string text, TimeSpan timeout)
+        {
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                if (Show().Contains(text, StringComparison.Ordinal)) return true;
+                if (watch.Elapsed > timeout) return false;
+                Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>Waits until the UI thread has had nothing to do for a moment (at most max).</summary>
+        public void Settle(TimeSpan? max = null)
+        {
+            var watch = Stopwatch.StartNew();
+            var idleSince = TimeSpan.Zero;
+            var limit = max ?? TimeSpan.FromSeconds(3);
+            while (watch.Elapsed < limit)
+            {
+                if (!loop.IsIdle) idleSince = watch.Elapsed;
+                else if (watch.Elapsed - idleSince > TimeSpan.FromMilliseconds(150)) return;
+                Thread.Sleep(20);
+            }
+        }
+
+        // ---- input ----
+
+        static Part Find(IEnumerable<Part> parts, string text, Func<Part, bool> usable)
+        {
+            var list = parts.Where(usable).ToList();
+            return list.FirstOrDefault(p => p.Text == text)
+                ?? list.FirstOrDefault(p => string.Equals(p.Text, text, StringComparison.OrdinalIgnoreCase))
+                ?? list.FirstOrDefault(p => p.Text != null && p.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
+        }
+
+        static InvalidOperationException Missing(string what, ScreenModel model) =>
+            new InvalidOperationException(what + " is not on the screen:\n" + model);
+
+        /// <summary>Taps the text: a dialog's button when one is open, else a button, row, tab, menu or toolbar item, or a view with a tap gesture that shows it.</summary>
+        public void Tap(string text) => loop.Invoke(() =>
+        {
+            var model = Model();
+            if (model.Dialog != null)
+            {
+                var button = model.Dialog.Buttons.FirstOrDefault(b => b.Text == text);
+                if (button.Answer == null) button = model.Dialog.Buttons.FirstOrDefault(b => string.Equals(b.Text, text, StringComparison.OrdinalIgnoreCase));
+                if (button.Answer == null) throw Missing("The button '" + text + "' of the open " + model.Dialog.Kind, model);
+                Close(model.Dialog);
+                button.Answer();
+                return;
+            }
+            var part = Find(model.Parts, text, p => p.Tap != null);
+            if (part == null) throw Missing("Nothing to tap showing '" + text + "'", model);
+            part.Tap();
+        });
+
+        /// <summary>The field a name points at: by placeholder or title, else the field after a label showing the name.</summary>
+        static Part FieldNamed(ScreenModel model, string name)
+        {
+            var parts = model.Parts.ToList();
+            var named = Find(parts, name, p => p.Field != null);
+            if (named != null) return named;
+            var label = Find(parts, name, p => p.Field == null && p.Text != null);
+            return label == null ? null : parts.Skip(parts.IndexOf(label) + 1).FirstOrDefault(p => p.Field != null);
+        }
+
+        /// <summary>Types text into the entry, editor or search bar named field (or into an open prompt), then presses enter.</summary>
+        public void Type(string field, string text) => loop.Invoke(() =>
+        {
+            var model = Model();
+            if (model.Dialog != null)
+            {
+                if (model.Dialog.Kind != "prompt") throw Missing("A text field", model);
+                model.Dialog.Text = text;
+                return;
+            }
+            var part = FieldNamed(model, field);
+            switch (part?.Field)
+            {
+                case Entry entry:
+                    entry.Text = text;
+                    ((IEntryController)entry).SendCompleted();
+                    break;
+                case Editor editor:
+                    editor.Text = text;
+                    ((IEditorController)editor).SendCompleted();
+                    break;
+                case SearchBar search:
+                    search.Text = text;
+                    ((ISearchBarController)search).OnSearchButtonPressed();
+                    break;
+                default:
+                    throw Missing("The text field '" + field + "'", model);
+            }
+        });
+
+        /// <summary>Picks item in the picker titled field (or a date/time picker by its label or value).</summary>
+        public void Pick(string field, string item) => loop.Invoke(() =>
+        {
+            var model = Model();
+            var part = FieldNamed(model, field);
+            switch (part?.Field)
+            {
+                case Picker picker:
+                    var items = picker.Items.ToList();
+                    int index = items.IndexOf(item);
+                    if (index < 0) index = items.FindIndex(i => i != null && i.Contains(item, StringComparison.OrdinalIgnoreCase));
+                    if (index < 0) throw new InvalidOperationException("'" + item + "' is not in the picker '" + field + "': " + string.Join(", ", items));
+                    picker.SelectedIndex = index;
+                    break;
+                case DatePicker date:
+                    date.Date = DateTime.Parse(item, CultureInfo.CurrentCulture).Date;
+                    break;
+                case TimePicker time:
+                    time.Time = DateTime.Parse(item, CultureInfo.CurrentCulture).TimeOfDay;
+                    break;
+                default:
+                    throw Missing("The picker '" + field + "'", model);
+            }
+        });
+
+        /// <summary>Android's back button: closes an open dialog, else asks the page, else pops a modal, else closes the app.</summary>
+        public void Back() => loop.Invoke(() =>
+        {
+            var dialog = Dialogs.LastOrDefault();
+            if (dialog != null)
+            {
+                Close(dialog);
+                dialog.Dismiss?.Invoke();
+                return;
+            }
+            var top = TopPage();
+            if (top == null || top.SendBackButtonPressed()) return;
+            if (App.MainPage.Navigation.ModalStack.Count > 0)
+            {
+                _ = App.MainPage.Navigation.PopModalAsync();
+                return;
+            }
+            Quit();
+        });
+
+        /// <summary>Closes the app as Android does when its activity finishes: the app goes to sleep.</summary>
+        public void Quit() => loop.Invoke(() =>
+        {
+            if (Closed || App == null) return;
+            foreach (var page in Enumerable.Reverse(appeared)) ((IPageController)page).SendDisappearing();
+            appeared = new List<Page>();
+            App.SendSleep();
+            Closed = true;
+        });
+    }
+}

@@ -1,0 +1,314 @@
+// Stand-in for the phone's screen: instead of drawing the page on top, it lists in tree order what
+// a user would read on it (the title, tabs, toolbar, each visible text, list rows, dialogs) and
+// remembers what a tap on each text would do (Android's click and touch handling).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace DeviceStandIn
+{
+    /// <summary>One text on the screen: what it says, how it shows, what a tap does, the field it names.</summary>
+    sealed class Part
+    {
+        public string Text;
+        public string Shown;
+        public Action Tap;
+        public VisualElement Field;
+    }
+
+    sealed class ScreenModel
+    {
+        public readonly List<List<Part>> Lines = new();
+        public Dialog Dialog;
+        public IEnumerable<Part> Parts => Lines.SelectMany(l => l);
+
+        public override string ToString()
+        {
+            var text = new StringBuilder();
+            foreach (var line in Lines)
+            {
+                // "tabs:" and "toolbar:" head their line; the texts of a line are split by " | ".
+                bool headed = line.Count > 1 && line[0].Text == null && line[0].Shown.EndsWith(":");
+                text.AppendLine(headed
+                    ? line[0].Shown + " " + string.Join(" | ", line.Skip(1).Select(p => p.Shown))
+                    : string.Join(" | ", line.Select(p => p.Shown)));
+            }
+            return text.ToString();
+        }
+    }
+
+    static class Screen
+    {
+        // Rows of CollectionViews and CarouselViews, made from the template once per item and kept.
+        static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> rows = new();
+
+        public static ScreenModel Build(Phone phone, Page top, IReadOnlyList<Dialog> dialogs, IEnumerable<string> loadings, IEnumerable<string> toasts)
+        {
+            var model = new ScreenModel();
+            if (phone.Closed)
+            {
+                Add(model.Lines, "(the app is closed)");
+                return model;
+            }
+            var chain = new List<Page>();
+            for (var page = top; page != null; page = Inner(page, true)) chain.Add(page);
+            if (chain.Count > 0)
+            {
+                var leaf = chain[^1];
+                var title = chain.AsEnumerable().Reverse().Select(p => p.Title).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                Add(model.Lines, "# " + (title ?? ""));
+                foreach (var page in chain)
+                {
+                    if (page is FlyoutPage flyout && !flyout.IsPresented)
+                        model.Lines.Add(new List<Part> { new Part { Text = "☰", Shown = "[☰]", Tap = () => flyout.IsPresented = true } });
+                    if (page is TabbedPage tabs)
+                    {
+                        model.Lines.Add(tabs.Children.Select(child => new Part
+                        {
+                            Text = child.Title,
+                            Shown = child == tabs.CurrentPage ? "<" + child.Title + ">" : child.Title,
+                            Tap = () => tabs.CurrentPage = child,
+                        }).ToList());
+                        model.Lines[^1].Insert(0, new Part { Shown = "tabs:" });
+                    }
+                }
+                var toolbar = chain.SelectMany(p => p.ToolbarItems).Select(item =>
+                {
+                    var text = !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File ?? "";
+                    return new Part { Text = text, Shown = "[" + text + "]", Tap = () => ((IMenuItemController)item).Activate() };
+                }).ToList();
+                if (toolbar.Count > 0)
+                {
+                    toolbar.Insert(0, new Part { Shown = "toolbar:" });
+                    model.Lines.Add(toolbar);
+                }
+                Walk(leaf is ContentPage content ? content.Content : leaf, null, model.Lines, null, leaf);
+                if (chain.Any(p => p.IsBusy)) Add(model.Lines, "(loading)");
+            }
+            foreach (var loading in loadings) Add(model.Lines, "(loading" + (string.IsNullOrEmpty(loading) ? "" : ": " + loading) + ")");
+            foreach (var toast in toasts) Add(model.Lines, "(toast: " + toast + ")");
+            foreach (var dialog in dialogs)
+            {
+                Add(model.Lines, "== " + dialog.Kind + (string.IsNullOrEmpty(dialog.Title) ? "" : ": " + dialog.Title) + " ==");
+                if (!string.IsNullOrEmpty(dialog.Message)) Add(model.Lines, dialog.Message);
+                if (dialog.Kind == "prompt") Add(model.Lines, "{" + (dialog.Placeholder ?? "") + ": " + dialog.Text + "}");
+                if (dialog == dialogs[^1])
+                    model.Lines.Add(dialog.Buttons.Select(b => new Part { Text = b.Text, Shown = "[" + b.Text + "]", Tap = b.Answer }).ToList());
+                else
+                    Add(model.Lines, string.Join(" ", dialog.Buttons.Select(b => "[" + b.Text + "]")));
+            }
+            model.Dialog = dialogs.Count > 0 ? dialogs[^1] : null;
+            return model;
+        }
+
+        /// <summary>The page inside a container page that shows (on screen) or is alive (for appearing).</summary>
+        public static Page Inner(Page page, bool onScreen) => page switch
+        {
+            FlyoutPage f => onScreen && f.IsPresented ? f.Flyout : f.Detail,
+            NavigationPage n => n.CurrentPage,
+            TabbedPage t => t.CurrentPage,
+            CarouselPage c => c.CurrentPage,
+            _ => null,
+        };
+
+        static void Add(List<List<Part>> lines, string text) => lines.Add(new List<Part> { new Part { Shown = text } });
+
+        static void Emit(List<List<Part>> lines, List<Part> row, Part part)
+        {
+            if (row != null) row.Add(part);
+            else lines.Add(new List<Part> { part });
+        }
+
+        static Action Taps(View view, Action outer)
+        {
+            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            if (taps.Count == 0) return outer;
+            return () => { foreach (var tap in taps) tap.SendTapped(view); };
+        }
+
+        static void Walk(Element element, Action tap, List<List<Part>> lines, List<Part> row, Page page)
+        {
+            if (element == null) return;
+            if (element is VisualElement visual && !visual.IsVisible) return;
+            if (element is View view) tap = Taps(view, tap);
+            switch (element)
+            {
+                case Label label:
+                    var text = label.FormattedText?.ToString() ?? label.Text;
+                    if (!string.IsNullOrWhiteSpace(text)) Emit(lines, row, new Part { Text = text.Trim(), Shown = text.Trim(), Tap = tap });
+                    return;
+                case Button button:
+                    if (!string.IsNullOrEmpty(button.Text))
+                        Emit(lines, row, new Part { Text = button.Text, Shown = "[" + button.Text + "]", Tap = button.IsEnabled ? () => ((IButtonController)button).SendClicked() : null });
+                    return;
+                case ImageButton imageButton:
+                    var file = (imageButton.Source as FileImageSource)?.File;
+                    if (!string.IsNullOrEmpty(file))
+                        Emit(lines, row, new Part { Text = file, Shown = "[" + file + "]", Tap = imageButton.IsEnabled ? () => ((IButtonController)imageButton).SendClicked() : null });
+                    return;
+                case Entry entry:
+                    Field(lines, row, entry, entry.Placeholder, entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('•', entry.Text.Length) : entry.Text, tap);
+                    return;
+                case Editor editor:
+                    Field(lines, row, editor, editor.Placeholder, editor.Text, tap);
+                    return;
+                case SearchBar search:
+                    Field(lines, row, search, search.Placeholder, search.Text, tap);
+                    return;
+                case Picker picker:
+                    var chosen = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "";
+                    Field(lines, row, picker, picker.Title, chosen + " ▾", tap);
+                    return;
+                case DatePicker date:
+                    Field(lines, row, date, null, date.Date.ToString(string.IsNullOrEmpty(date.Format) ? "d" : date.Format), tap);
+                    return;
+                case TimePicker time:
+                    Field(lines, row, time, null, DateTime.Today.Add(time.Time).ToString(string.IsNullOrEmpty(time.Format) ? "t" : time.Format), tap);
+                    return;
+                case ActivityIndicator indicator:
+                    if (indicator.IsRunning) Emit(lines, row, new Part { Shown = "(loading)" });
+                    return;
+                case ListView list:
+                    ListRows(list, tap, lines, page);
+                    return;
+                case ItemsView items:
+                    ItemRows(items, tap, lines, page);
+                    return;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                Walk(child, tap, lines, row, page);
+        }
+
+        static void Field(List<List<Part>> lines, List<Part> row, VisualElement field, string name, string value, Action tap) =>
+            Emit(lines, row, new Part { Text = name ?? value, Shown = "{" + (string.IsNullOrEmpty(name) ? "" : name + ": ") + value + "}", Field = field, Tap = tap });
+
+        static void Cell(Cell cell, Action tap, List<List<Part>> lines, Page page)
+        {
+            var row = new List<Part>();
+            void Text(string t)
+            {
+                if (!string.IsNullOrWhiteSpace(t)) row.Add(new Part { Text = t.Trim(), Shown = t.Trim(), Tap = tap });
+            }
+            switch (cell)
+            {
+                case TextCell text: Text(text.Text); Text(text.Detail); break;
+                case SwitchCell toggle: Text(toggle.Text); break;
+                case EntryCell entry: Text(entry.Label); Text(entry.Text ?? entry.Placeholder); break;
+                case ViewCell viewCell: Walk(viewCell.View, tap, lines, row, page); break;
+            }
+            if (row.Count == 0) return;
+            row[0] = new Part { Text = row[0].Text, Shown = "- " + row[0].Shown, Tap = row[0].Tap, Field = row[0].Field };
+            lines.Add(row);
+        }
+
+        static void ListRows(ListView list, Action tap, List<List<Part>> lines, Page page)
+        {
+            var controller = (IListViewController)list;
+            Walk(controller.HeaderElement, tap, lines, null, page);
+            var items = list.TemplatedItems;
+            if (list.IsGroupingEnabled)
+            {
+                for (int g = 0; g < items.Count; g++)
+                {
+                    var group = ((ITemplatedItemsList<Cell>)items).GetGroup(g);
+                    if (group.HeaderContent != null) Cell(group.HeaderContent, tap, lines, page);
+                    for (int i = 0; i < group.Count; i++)
+                    {
+                        var cell = group[i];
+                        int gi = g, ii = i;
+                        Cell(cell, () => list.NotifyRowTapped(gi, ii, cell), lines, page);
+                    }
+                }
+            }
+            else
+            {
+                for (int i = 0; i < items.Count; i++)
+                {
+                    var cell = items[i];
+                    int index = i;
+                    Cell(cell, () => list.NotifyRowTapped(index, cell), lines, page);
+                }
+            }
+            Walk(controller.FooterElement, tap, lines, null, page);
+        }
+
+        static void ItemRows(ItemsView items, Action tap, List<List<Part>> lines, Page page)
+        {
+            var structured = items as StructuredItemsView;
+            HeaderOrFooter(structured?.Header, structured?.HeaderTemplate, items, tap, lines, page);
+            var source = items.ItemsSource?.Cast<object>().Where(i => i != null).ToList() ?? new List<object>();
+            var made = rows.GetOrCreateValue(items);
+            foreach (var gone in made.Keys.Except(source).ToList()) made.Remove(gone);
+            if (source.Count == 0)
+                HeaderOrFooter(items.EmptyView, items.EmptyViewTemplate, items, tap, lines, page);
+            if (items is CarouselView carousel && source.Count > 0)
+                source = new List<object> { source[Math.Clamp(carousel.Position, 0, source.Count - 1)] };
+            var grouped = items as GroupableItemsView;
+            foreach (var item in source)
+            {
+                if (grouped != null && grouped.IsGrouped && item is IEnumerable group)
+                {
+                    Row(made, group, grouped.GroupHeaderTemplate, items, tap, lines, page);
+                    foreach (var child in group.Cast<object>().Where(c => c != null))
+                        Row(made, child, items.ItemTemplate, items, SelectTap(items, child, tap), lines, page);
+                }
+                else Row(made, item, items.ItemTemplate, items, SelectTap(items, item, tap), lines, page);
+            }
+            HeaderOrFooter(structured?.Footer, structured?.FooterTemplate, items, tap, lines, page);
+        }
+
+        static Action SelectTap(ItemsView items, object item, Action outer)
+        {
+            if (items is not SelectableItemsView selectable || selectable.SelectionMode == SelectionMode.None) return outer;
+            return () =>
+            {
+                if (selectable.SelectionMode == SelectionMode.Single) selectable.SelectedItem = item;
+                else if (selectable.SelectedItems.Contains(item)) selectable.SelectedItems.Remove(item);
+                else selectable.SelectedItems.Add(item);
+            };
+        }
+
+        static void Row(Dictionary<object, View> made, object item, DataTemplate template, ItemsView items, Action tap, List<List<Part>> lines, Page page)
+        {
+            if (template == null)
+            {
+                var row = new List<Part> { new Part { Text = item.ToString(), Shown = "- " + item, Tap = tap } };
+                lines.Add(row);
+                return;
+            }
+            if (!made.TryGetValue(item, out var view))
+            {
+                var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : template;
+                var content = chosen.CreateContent();
+                view = content as View ?? (content as ViewCell)?.View;
+                if (view == null) return;
+                view.BindingContext = item;
+                items.AddLogicalChild(view);
+                made[item] = view;
+            }
+            var parts = new List<Part>();
+            Walk(view, tap, lines, parts, page);
+            if (parts.Count == 0) return;
+            parts[0] = new Part { Text = parts[0].Text, Shown = "- " + parts[0].Shown, Tap = parts[0].Tap, Field = parts[0].Field };
+            lines.Add(parts);
+        }
+
+        static void HeaderOrFooter(object content, DataTemplate template, ItemsView items, Action tap, List<List<Part>> lines, Page page)
+        {
+            if (content == null) return;
+            if (content is View view) { Walk(view, tap, lines, null, page); return; }
+            if (template != null)
+            {
+                var made = rows.GetOrCreateValue(items);
+                Row(made, content, template, items, tap, lines, page);
+                return;
+            }
+            Add(lines, content.ToString());
+        }
+    }
+}
