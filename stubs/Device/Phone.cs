@@ -1,7 +1,8 @@
 // Stand-in for the phone that runs the app: what Forms.Init and the Android head's MainActivity set
 // up for Xamarin.Forms (platform services, device info, system styles, the UI thread, dialogs), the
 // page lifecycle Android drives (appearing, back button, start), a text screen in place of the
-// display, and a user's input (tap, type, pick, back). One phone per process, as Forms' state is.
+// display, a user's input (tap, type, pick, back), the other apps that Xamarin.Essentials' Launcher
+// and Share hand over to, its network and its position. One phone per process, as Forms' state is.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,6 +12,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Acr.UserDialogs;
+using PushNotifyLocal.Plugin;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -71,6 +74,20 @@ namespace DeviceStandIn
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 UserDialogs.Instance = phone.dialogs;
+                // Another app (dialer, messages, mail, browser, the share sheet) comes on top of the
+                // app's screen until the user goes back to the app.
+                Launcher.Opened.CollectionChanged += (_, e) =>
+                {
+                    foreach (string uri in e.NewItems ?? Array.Empty<object>())
+                        phone.Open(new Dialog { Kind = "opened", Title = uri });
+                };
+                Share.Shared.CollectionChanged += (_, e) =>
+                {
+                    foreach (ShareTextRequest request in e.NewItems ?? Array.Empty<object>())
+                        phone.Open(new Dialog { Kind = "share", Title = request.Title, Message = request.Text });
+                };
+                // The phone stands at the district map's centre (001's CommonUrl).
+                Geolocation.CurrentPosition = new Location(10.6632623, 106.6938826);
                 return Current = phone;
             }
         }
@@ -87,6 +104,7 @@ namespace DeviceStandIn
                 foreach (var page in Enumerable.Reverse(appeared)) ((IPageController)page).SendDisappearing();
                 appeared = new List<Page>();
                 lock (open) open.Clear();
+                foreach (var snackbar in Snackbars()) snackbar.Dismiss();
                 Closed = false;
                 App = create();
             });
@@ -136,6 +154,12 @@ namespace DeviceStandIn
             lock (open) open.Remove(dialog);
         }
 
+        /// <summary>Another app on top (a dialog with no buttons): touching the app means the user came back to it.</summary>
+        void ReturnToApp()
+        {
+            lock (open) open.RemoveAll(d => d.Buttons.Count == 0);
+        }
+
         /// <summary>The dialogs open now, the top one last.</summary>
         public IReadOnlyList<Dialog> Dialogs
         {
@@ -150,6 +174,28 @@ namespace DeviceStandIn
                 toasts.Add((text, DateTime.UtcNow + ToastTime));
                 ToastHistory.Add(text);
             }
+        }
+
+        /// <summary>The snackbars showing now, oldest first.</summary>
+        static List<PushNotifyLocal.Plugin.Abstractions.Snackbar> Snackbars()
+        {
+            lock (CrossLocalNotifications.Snackbars) return CrossLocalNotifications.Snackbars.ToList();
+        }
+
+        // ---- network and position ----
+
+        /// <summary>The phone's network: a change raises Connectivity.ConnectivityChanged on the UI thread, as Android's broadcast does.</summary>
+        public NetworkAccess Network
+        {
+            get => Connectivity.NetworkAccess;
+            set => loop.Invoke(() => Connectivity.SetNetworkAccess(value));
+        }
+
+        /// <summary>Where the phone is (what Geolocation answers); null: no fix.</summary>
+        public Location Position
+        {
+            get => Geolocation.CurrentPosition;
+            set => Geolocation.CurrentPosition = value;
         }
 
         // ---- the push token (Firebase's instance token on a phone) ----
@@ -183,7 +229,7 @@ namespace DeviceStandIn
                 toasts.RemoveAll(t => t.Until < DateTime.UtcNow);
                 showing = toasts.Select(t => t.Text).ToList();
             }
-            return Screen.Build(this, TopPage(), Dialogs, dialogs.Showing(), showing);
+            return Screen.Build(this, TopPage(), Dialogs, dialogs.Showing(), showing, Snackbars());
         });
 
         /// <summary>The screen as text: the page on top, then loading, toasts and dialogs.</summary>
@@ -228,9 +274,10 @@ namespace DeviceStandIn
         static InvalidOperationException Missing(string what, ScreenModel model) =>
             new InvalidOperationException(what + " is not on the screen:\n" + model);
 
-        /// <summary>Taps the text: a dialog's button when one is open, else a button, row, tab, menu or toolbar item, or a view with a tap gesture that shows it.</summary>
+        /// <summary>Taps the text: a dialog's button when one is open, else a button, row, tab, menu or toolbar item, a view with a tap gesture that shows it, or a tappable image by its source's name.</summary>
         public void Tap(string text) => loop.Invoke(() =>
         {
+            ReturnToApp();
             var model = Model();
             if (model.Dialog != null)
             {
@@ -259,6 +306,7 @@ namespace DeviceStandIn
         /// <summary>Types text into the entry, editor or search bar named field (or into an open prompt), then presses enter.</summary>
         public void Type(string field, string text) => loop.Invoke(() =>
         {
+            ReturnToApp();
             var model = Model();
             if (model.Dialog != null)
             {
@@ -289,6 +337,7 @@ namespace DeviceStandIn
         /// <summary>Picks item in the picker titled field (or a date/time picker by its label or value).</summary>
         public void Pick(string field, string item) => loop.Invoke(() =>
         {
+            ReturnToApp();
             var model = Model();
             var part = FieldNamed(model, field);
             switch (part?.Field)
@@ -311,7 +360,7 @@ namespace DeviceStandIn
             }
         });
 
-        /// <summary>Android's back button: closes an open dialog, else asks the page, else pops a modal, else closes the app.</summary>
+        /// <summary>Android's back button: closes an open dialog, else an open drawer, else asks the page, else pops a modal, else closes the app.</summary>
         public void Back() => loop.Invoke(() =>
         {
             var dialog = Dialogs.LastOrDefault();
@@ -322,6 +371,12 @@ namespace DeviceStandIn
                 return;
             }
             var top = TopPage();
+            // An open drawer takes the back press and closes, as Android's DrawerLayout does.
+            if (top is FlyoutPage flyout && flyout.IsPresented)
+            {
+                flyout.IsPresented = false;
+                return;
+            }
             if (top == null || top.SendBackButtonPressed()) return;
             if (App.MainPage.Navigation.ModalStack.Count > 0)
             {

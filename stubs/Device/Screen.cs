@@ -1,6 +1,7 @@
 // Stand-in for the phone's screen: instead of drawing the page on top, it lists in tree order what
-// a user would read on it (the title, tabs, toolbar, each visible text, list rows, dialogs) and
-// remembers what a tap on each text would do (Android's click and touch handling).
+// a user would read on it (the title, tabs, toolbar, each visible text, list rows, toasts,
+// snackbars, dialogs and another app on top; a tappable image as [its source's name]) and
+// remembers what a tap on each would do (Android's click and touch handling).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,7 +48,8 @@ namespace DeviceStandIn
         // Rows of CollectionViews and CarouselViews, made from the template once per item and kept.
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> rows = new();
 
-        public static ScreenModel Build(Phone phone, Page top, IReadOnlyList<Dialog> dialogs, IEnumerable<string> loadings, IEnumerable<string> toasts)
+        public static ScreenModel Build(Phone phone, Page top, IReadOnlyList<Dialog> dialogs, IEnumerable<string> loadings, IEnumerable<string> toasts,
+            IEnumerable<PushNotifyLocal.Plugin.Abstractions.Snackbar> snackbars)
         {
             var model = new ScreenModel();
             if (phone.Closed)
@@ -92,11 +94,17 @@ namespace DeviceStandIn
             }
             foreach (var loading in loadings) Add(model.Lines, "(loading" + (string.IsNullOrEmpty(loading) ? "" : ": " + loading) + ")");
             foreach (var toast in toasts) Add(model.Lines, "(toast: " + toast + ")");
+            foreach (var bar in snackbars)
+            {
+                var text = bar.Title + ": " + bar.Body;
+                model.Lines.Add(new List<Part> { new Part { Text = text, Shown = "(snackbar: " + text + ")", Tap = bar.Tap } });
+            }
             foreach (var dialog in dialogs)
             {
                 Add(model.Lines, "== " + dialog.Kind + (string.IsNullOrEmpty(dialog.Title) ? "" : ": " + dialog.Title) + " ==");
                 if (!string.IsNullOrEmpty(dialog.Message)) Add(model.Lines, dialog.Message);
                 if (dialog.Kind == "prompt") Add(model.Lines, "{" + (dialog.Placeholder ?? "") + ": " + dialog.Text + "}");
+                if (dialog.Buttons.Count == 0) continue; // another app on top: back, or a touch on the app, leaves it
                 if (dialog == dialogs[^1])
                     model.Lines.Add(dialog.Buttons.Select(b => new Part { Text = b.Text, Shown = "[" + b.Text + "]", Tap = b.Answer }).ToList());
                 else
@@ -147,9 +155,15 @@ namespace DeviceStandIn
                         Emit(lines, row, new Part { Text = button.Text, Shown = "[" + button.Text + "]", Tap = button.IsEnabled ? () => ((IButtonController)button).SendClicked() : null });
                     return;
                 case ImageButton imageButton:
-                    var file = (imageButton.Source as FileImageSource)?.File;
+                    var file = SourceName(imageButton.Source);
                     if (!string.IsNullOrEmpty(file))
                         Emit(lines, row, new Part { Text = file, Shown = "[" + file + "]", Tap = imageButton.IsEnabled ? () => ((IButtonController)imageButton).SendClicked() : null });
+                    return;
+                case Image image:
+                    // An image a finger can tap (its own tap gesture) shows as its source's name.
+                    var name = SourceName(image.Source);
+                    if (!string.IsNullOrEmpty(name) && image.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                        Emit(lines, row, new Part { Text = name, Shown = "[" + name + "]", Tap = tap });
                     return;
                 case Entry entry:
                     Field(lines, row, entry, entry.Placeholder, entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('•', entry.Text.Length) : entry.Text, tap);
@@ -183,6 +197,15 @@ namespace DeviceStandIn
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Walk(child, tap, lines, row, page);
         }
+
+        /// <summary>The name an image source shows by: a file's name, an address's last segment, a font glyph.</summary>
+        static string SourceName(ImageSource source) => source switch
+        {
+            FileImageSource f => f.File,
+            UriImageSource u when u.Uri != null => Uri.UnescapeDataString(u.Uri.Segments[^1]),
+            FontImageSource g => g.Glyph,
+            _ => null,
+        };
 
         static void Field(List<List<Part>> lines, List<Part> row, VisualElement field, string name, string value, Action tap) =>
             Emit(lines, row, new Part { Text = name ?? value, Shown = "{" + (string.IsNullOrEmpty(name) ? "" : name + ": ") + value + "}", Field = field, Tap = tap });

@@ -23,28 +23,61 @@ namespace AppDashBoard.Tests
             DataDirectory = Path.Combine(Path.GetTempPath(), "appdashboard-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDirectory);
             Environment.SetEnvironmentVariable("APPDASHBOARD_DATA", DataDirectory);
+            // One process runs many app sessions, each with its long-polling realtime clients:
+            // enough pool threads that their waits never hold up the next session's requests.
+            System.Threading.ThreadPool.SetMinThreads(256, 256);
             (Server, Phone) = AppDashBoard.Start.Program.Launch(DataDirectory);
         }
 
         /// <summary>Starts the app again, as a user does after closing it.</summary>
-        public void Restart() => Phone.LoadApplication(() => new AppDashBoard.App());
+        public void Restart()
+        {
+            // Closing the app ends its process, and with it the realtime connection.
+            Phone.OnMainThread(() => AppDashBoard.App._client?.Stop());
+            Phone.LoadApplication(() => new AppDashBoard.App());
+        }
 
         /// <summary>Waits until the screen shows the text, or fails with the screen.</summary>
         public string See(string text)
         {
-            Assert.True(Phone.WaitFor(text, Wait), "expected \"" + text + "\" on the screen:\n" + Phone.Show());
+            Assert.True(Phone.WaitFor(text, Wait), "expected \"" + text + "\" on the screen:\n" + Phone.Show()
+                + "\nlast requests:\n" + string.Join("\n", Server.Log.Lines.TakeLast(8))
+                + "\nerrors on the UI thread:\n" + string.Join("\n", Phone.Errors.Select(e => e.Message)));
             return Phone.Show();
         }
 
         /// <summary>Logs out the way a new install starts: no login kept, nothing remembered.</summary>
         public void LogOut()
         {
+            var test = new System.Diagnostics.StackTrace().GetFrames()
+                .Select(f => f.GetMethod())
+                .FirstOrDefault(m => m != null && m.IsDefined(typeof(FactAttribute), false));
+            if (test != lastTest)
+            {
+                lastTest = test;
+                ResetServerData();
+            }
             Phone.OnMainThread(() =>
             {
                 AppDashBoard.App._appSetting.IsLogin = false;
                 AppDashBoard.App._appSetting.IsRemember = false;
             });
             Restart();
+        }
+
+        System.Reflection.MethodBase lastTest;
+
+        /// <summary>Puts the server stand-in's tables back to the sample data, at a test's first log-in, so no test sees another's writes.</summary>
+        void ResetServerData()
+        {
+            var sample = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(StandInServer.DefaultDataFile));
+            lock (Server.Store.Sync)
+                foreach (var table in sample.Properties())
+                {
+                    var rows = Server.Store.Table(table.Name);
+                    rows.Clear();
+                    rows.AddRange(((Newtonsoft.Json.Linq.JArray)table.Value).OfType<Newtonsoft.Json.Linq.JObject>());
+                }
         }
 
         /// <summary>Logs a known user in as a person does: user name, then the code sent by SMS.</summary>

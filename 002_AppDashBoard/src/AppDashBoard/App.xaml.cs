@@ -283,7 +283,7 @@ namespace AppDashBoard
                             _realm.Write(() =>
                             {
                                 resultQuery.unReadCount = countRead+1;
-                                resultQuery.createDate = DateTime.Now.ToString();
+                                resultQuery.createDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                                 resultQuery.message = text_history;
                                 resultQuery.messageid = long.Parse(item.messageId);
                             });
@@ -300,7 +300,7 @@ namespace AppDashBoard
                             }
                             else
                                 item_receiver.Avatar = item.avatar;
-                            item_receiver.createDate = DateTime.Now.ToString();
+                            item_receiver.createDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                             item_receiver.groupCode = item.groupCode;
                             item_receiver.groupName = item.groupName;
                             item_receiver.message = text_history;
@@ -554,7 +554,7 @@ namespace AppDashBoard
 
         private void IniModuleNotification()
         {
-            OnReceiverMessage += (data, e) =>
+            OnReceiverMessage = (data, e) =>
             {
                 IDictionary<string, string> valueItem = data as IDictionary<string, string>;
                 try
@@ -607,7 +607,7 @@ namespace AppDashBoard
 
             };
 
-            OnNotifyOpened += (s, e) =>
+            OnNotifyOpened = (s, e) =>
             {
                 IDictionary<string, string> item = s as IDictionary<string, string>;
                 OpenNoifi(item);

@@ -80,8 +80,10 @@ namespace AppDashBoard
 
         public void RealTimeToServer(object item)
         {
-            // The Invoke task is not awaited, so send failures never reach the caller.
-            ChatHubProxy.Invoke("realTimeData", item);
+            // The Invoke task is not awaited, so send failures never reach the caller. While still
+            // connecting, Invoke throws at once, so nothing is sent then.
+            if (Connection.State == ConnectionState.Connected)
+                ChatHubProxy.Invoke("realTimeData", item);
         }
 
         public void SendMessageToServer(objdata item)

@@ -38,6 +38,7 @@ namespace DeviceStandIn.Platform
             DependencyService.Register<ICalendar, RecurringCalendar>();
             DependencyService.Register<IOpenFileDir, Storage>();
             DependencyService.Register<IFilePath, Storage>();
+            DependencyService.Register<ICreateDirectory, Storage>();
             DependencyService.Register<IOpenPermission, OpenPermission>();
             DependencyService.Register<ISettingServices, SettingServices>();
             DependencyService.Register<ISettingPrompt, SettingPrompt>();
@@ -234,8 +235,8 @@ namespace DeviceStandIn.Platform
         }
     }
 
-    /// <summary>IOpenFileDir / IFilePath: folders of the phone's shared storage.</summary>
-    public class Storage : IOpenFileDir, IFilePath
+    /// <summary>IOpenFileDir / IFilePath / ICreateDirectory: folders of the phone's shared storage.</summary>
+    public class Storage : IOpenFileDir, IFilePath, ICreateDirectory
     {
         public string DirectoryPath(string directoryName) => Path.Combine(DevicePlatform.StorageRoot, directoryName);
 

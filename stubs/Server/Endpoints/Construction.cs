@@ -3,6 +3,7 @@
 // Reports (qlxd_phananh), their decisions (qlxd_quyetdinh) and the look-up lists (qlxd_*) come from the store.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -73,26 +74,166 @@ namespace ServerStandIn.Endpoints
             {
                 api.Post(Qlxd + step.Key + "/", r =>
                 {
-                    var id = r.Form("ID") ?? r.Form("ViPhamID") ?? r.Form("PhanAnhID");
+                    var id = r.Form("ViPhamXayDungID") ?? r.Form("ID") ?? r.Form("ViPhamID");
                     var changed = store.Update("qlxd_phananh", p => p.Str("ID") == id, p =>
                     {
                         p["TinhTrangID"] = step.Value;
-                        foreach (var f in new[] { "NoiDungXuLy", "SoBienBan", "Sufix", "TepDinhKemBienBan", "TepDinhKemXuLy", "StrThuaDats", "ThanhPhanKiemTra", "DonViNhanID" })
+                        foreach (var f in new[] { "NoiDungXuLy", "SoBienBan", "Sufix", "TepDinhKemBienBan", "TepDinhKemXuLy", "StrThuaDats", "ThanhPhanKiemTra", "DonViXuLyID" })
                             if (r.Form(f) != null) p[f] = r.Form(f);
                         p["Ngay_" + step.Key] = DateTime.Now.ToString("s");
                     });
+                    // A decision carries its handling rows as JSON (StrThongTinXuLyQD): one stored decision per row.
                     if (changed > 0 && step.Key == "XuLy_PhanAnhVPXD_LapQuyetDinh")
-                        store.Insert("qlxd_quyetdinh", new JObject
-                        {
-                            ["PhanAnhID"] = long.Parse(id), ["SoQD"] = r.Form("SoQuyetDinh") ?? r.Form("SoQD"), ["SufixSoQD"] = r.Form("Sufix"),
-                            ["LoaiQuyetDinhID"] = r.Form("LoaiQuyetDinhID"), ["NoiDung"] = r.Form("NoiDungXuLy"),
-                            ["StrThongTinXuLyQD"] = r.Form("StrThongTinXuLyQD"), ["NgayQD"] = DateTime.Now.ToString("s"), ["DaThiHanh"] = false,
-                        }, "QuyetDinhID");
+                        foreach (var qd in JArray.Parse(r.Form("StrThongTinXuLyQD") ?? "[]").OfType<JObject>())
+                            store.Insert("qlxd_quyetdinh", new JObject
+                            {
+                                ["PhanAnhID"] = long.Parse(id), ["SoQD"] = qd["SoQuyetDinh"]?.ToString(), ["SufixSoQD"] = qd["SufixSoQuyetDinh"],
+                                ["LoaiQuyetDinhID"] = qd["LoaiQuyetDinhID"], ["LoaiQD"] = qd["TenLoaiQuyetDinh"], ["NoiDung"] = qd["NoiDungXuLy"],
+                                ["TepDinhKem"] = qd["TepDinhKemQuyetDinh"], ["NgayQD"] = qd["NgayXuLy"] ?? DateTime.Now.ToString("s"), ["DaThiHanh"] = false,
+                            }, "QuyetDinhID");
                     if (changed > 0 && step.Key == "XuLy_PhanAnhVPXD_ThiHanhQuyetDinh")
                         store.Update("qlxd_quyetdinh", q => q.Str("QuyetDinhID") == r.Form("QuyetDinhID"), q => q["DaThiHanh"] = true);
                     return changed > 0;
                 });
             }
+
+            // Statistics (ThongKeXayDungDb on the portal host, ThongKeDb on the qlxd host), counted from the reports and decisions.
+            const string Portal = "qlxd-portal.example/App/Service_QLXD/api/";
+            string UnitName() => store.Find("qlxd_quanhuyen", x => true)?.Str("TenQuanHuyen");
+            api.Post(Portal + "ThongTinThongKeCongTrinh/", r =>
+            {
+                var qd = store.Rows("qlxd_quyetdinh");
+                var xdkp = store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && !p.Is("TinhTrangID", "9"));
+                return new JObject
+                {
+                    ["TuNgay"] = new DateTime(DateTime.Now.Year, 1, 1).ToString("s"), ["DenNgay"] = DateTime.Now.ToString("s"),
+                    ["QuyetDinhs"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(),
+                        ["ThucHienQDInt"] = qd.Count(q => (bool?)q["DaThiHanh"] == true), ["ChuaThucHienQDInt"] = qd.Count(q => (bool?)q["DaThiHanh"] != true) }),
+                    ["XayDungKhongPheps"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(), ["CountInt"] = xdkp.Count }),
+                    ["CapPhepXayDungs"] = new JArray(), ["KiemTraViPhams"] = new JArray(), ["SuaChuaKhongDangKys"] = new JArray(), ["DangKySuaChuas"] = new JArray(),
+                };
+            });
+            // TinhTrang "2" = carried out, "1" = not yet.
+            api.Post(Portal + "QuyetDinh_Lst/", r => new JArray(store.Rows("qlxd_quyetdinh", q =>
+                    string.IsNullOrEmpty(r.Form("TinhTrang")) || ((bool?)q["DaThiHanh"] == true) == (r.Form("TinhTrang") == "2"))
+                .Select(q =>
+                {
+                    var p = store.Find("qlxd_phananh", x => x.Str("ID") == q.Str("PhanAnhID"));
+                    return new JObject
+                    {
+                        ["ID"] = q["PhanAnhID"], ["DiaChi"] = p?.Str("ViTri"), ["NoiDung"] = p?.Str("NoiDungPhanAnh"), ["SoQD"] = q["SoQD"], ["SufixSoQD"] = q["SufixSoQD"],
+                        ["LoaiQD"] = q["LoaiQD"], ["NoiDungXuLyQD"] = q["NoiDung"], ["NgayLapQD"] = q["NgayQD"], ["TinhTrang"] = (bool?)q["DaThiHanh"] == true ? 2 : 1,
+                    };
+                })));
+            // Reminders: per violation type, the reports still being handled (new, transferred).
+            api.Post(Qlxd + "Get_lstThongKeNhacViec/", r => new JArray(store.Rows("qlxd_phananh", p => p.Is("TinhTrangID", "1") || p.Is("TinhTrangID", "7"))
+                .GroupBy(p => p.Str("MaLoaiViPham")).Select(g => new JObject
+                {
+                    ["MaLoai"] = g.Key, ["TenLoai"] = g.First().Str("TenLoaiViPham"), ["DangXL"] = g.Count(), ["ConHan"] = g.Count(), ["QuaHan"] = 0,
+                })));
+            api.Post(Qlxd + "Get_SoCongTrinhChuaKiemTra/", r => store.Rows("qlxd_giayphep", g => g.Long("SoLuotKiemTra") == 0).Count);
+
+            // Building permits (qlxd_giayphep) and their inspections (qlxd_kiemtra). LoaiKiemTra: CXD not started,
+            // DXD under construction, HT completed, empty = all.
+            string Date(string v) => DateTime.TryParse(v, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d)
+                || DateTime.TryParse(v, out d) ? d.ToString("s") : null;
+            List<JObject> Checks(JObject g) => store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == g.Str("ID")).OrderBy(k => k.Str("NgayKiemTra")).ToList();
+            JObject Permit(JObject g)
+            {
+                var c = (JObject)g.DeepClone();
+                var checks = Checks(g);
+                c["SoLuotKiemTra"] = checks.Count;
+                c["ThongTinKiemTraLast"] = checks.LastOrDefault()?.Str("NoiDungXuLyBB");
+                c["SoLuotPhanAnh"] = store.Rows("qlxd_phananh", p => p.Str("GiayPhepXayDungID") == g.Str("ID")).Count;
+                return c;
+            }
+            IEnumerable<JObject> Permits(Call r)
+            {
+                var key = r.Form("KeySearch");
+                var loai = r.Form("LoaiKiemTra");
+                return store.Rows("qlxd_giayphep", g =>
+                    (string.IsNullOrEmpty(loai) || loai == (g.Str("NgayHoanThanh") != null ? "HT" : g.Str("NgayKhoiCong") != null ? "DXD" : "CXD")) &&
+                    (string.IsNullOrEmpty(key) || (g.Str("SoGiayPhep") + " " + g.Str("DiaChi") + " " + g.Str("ChuDauTu")).IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0))
+                    .OrderByDescending(g => g.Str("NgayCap"));
+            }
+            api.Post(Qlxd + "GiayPhepXayDungGetLst/", r => new JArray(Page(Permits(r), r).Cast<JObject>().Select(Permit)));
+            api.Post(Qlxd + "GiayPhepXayDung_GetLst_GetSoLuotKiemTra/", r => new JArray(Page(Permits(r), r).Cast<JObject>().Select(Permit)));
+            api.Post(Qlxd + "GiayPhepXayDung_UpdNgayHoanThanh_NgayKhoiCong/", r => store.Update("qlxd_giayphep", g => g.Str("ID") == r.Form("GiayPhepXayDungID"), g =>
+            {
+                g["NgayKhoiCong"] = Date(r.Form("NgayKhoiCong"));
+                g["NgayHoanThanh"] = Date(r.Form("NgayHoanThanh"));
+            }) > 0);
+            // An inspection of a licensed work (GiayPhepXayDungID) or of an unlicensed address (SoNha, DuongID, MaPhuong).
+            api.Post(Qlxd + "KiemTraThongTinXayDung/", r => store.Insert("qlxd_kiemtra", new JObject
+            {
+                ["GiayPhepXayDungID"] = r.FormLong("GiayPhepXayDungID") > 0 ? r.FormLong("GiayPhepXayDungID") : null, ["SoNha"] = r.Form("SoNha"),
+                ["DuongID"] = r.FormLong("DuongID"), ["MaPhuong"] = r.Form("MaPhuong"), ["MaLoaiViPham"] = r.Form("MaLoaiViPham"),
+                ["NgayKiemTra"] = Date(r.Form("NgayXuLy")) ?? DateTime.Now.ToString("s"), ["NgayKiemTraDuKien"] = Date(r.Form("NgayDuKien")),
+                ["SoBB"] = r.Form("SoBienBan"), ["Sufix"] = r.Form("Sufix"), ["NoiDungXuLyBB"] = r.Form("NoiDungXuLy"), ["ThanhPhanKiemTra"] = r.Form("ThanhPhanKiemTra"),
+                ["CanBoKiemTra"] = r.Form("TenCanBoXuLy"), ["FileBB"] = r.Form("FileXuLy"), ["StrThuaDats"] = r.Form("StrThuaDats"),
+                ["IsViPham"] = !string.IsNullOrEmpty(r.Form("MaLoaiViPham")),
+            }, "ThongTinKiemTraID") != null);
+
+            // Construction history (LichSuCongTrinhDb on the office host): licensed works, unlicensed addresses (from XDKP reports),
+            // their inspections and each inspection's record.
+            const string Office = "office.example/App/Service_QLXD/api/";
+            bool SameAddress(JObject a, JObject b) => a.Str("SoNha") == b.Str("SoNha") && a.Str("DuongID") == b.Str("DuongID") && a.Str("MaPhuong") == b.Str("MaPhuong");
+            JArray History(IEnumerable<JObject> checks) => new JArray(checks.OrderByDescending(k => k.Str("NgayKiemTra")).Select((k, i) => new JObject
+            {
+                ["ThongTinKiemTraID"] = k["ThongTinKiemTraID"], ["ViPhamID"] = k["ThongTinKiemTraID"], ["STT"] = i + 1, ["NgayKiemTra"] = k["NgayKiemTra"],
+                ["TinhTrang"] = (bool?)k["IsViPham"] == true ? "Có vi phạm" : "Không vi phạm", ["IsViPham"] = k["IsViPham"],
+            }));
+            JObject Record(Call r)
+            {
+                var k = store.Find("qlxd_kiemtra", x => x.Str("ThongTinKiemTraID") == r.Form("ThongTinKiemTraID"));
+                if (k == null) return null;
+                return new JObject
+                {
+                    ["CanBoKiemTra"] = k["CanBoKiemTra"], ["FileBB"] = k["FileBB"], ["NgayKiemTraDuKien"] = k["NgayKiemTraDuKien"], ["NgayLapBB"] = k["NgayKiemTra"],
+                    ["NoiDungXuLyBB"] = k["NoiDungXuLyBB"], ["SoBB"] = k.Str("SoBB") + (k.Str("Sufix") == null ? "" : "/" + k.Str("Sufix")),
+                    ["LstFileBB"] = new JArray((k.Str("FileBB") ?? "").Split('@', StringSplitOptions.RemoveEmptyEntries)),
+                };
+            }
+            api.Post(Office + "LichSuCongTrinh_GetLstCongTrinh_GiayPhepXayDung/", r => new JArray(Page(store.Rows("qlxd_giayphep", g =>
+                    string.IsNullOrEmpty(r.Form("KeySearch")) || (g.Str("SoGiayPhep") + " " + g.Str("DiaChi")).IndexOf(r.Form("KeySearch"), StringComparison.OrdinalIgnoreCase) >= 0), r)
+                .Cast<JObject>().Select(g => { var c = Permit(g); c["Dientich"] = g["DienTichXayDung"]; return c; })));
+            api.Post(Office + "LichSuCongTrinh_GetLstCongTrinh_KhongPhep/", r => new JArray(Page(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && p.Str("SoNha") != null)
+                .GroupBy(p => p.Str("SoNha") + "|" + p.Str("DuongID") + "|" + p.Str("MaPhuong")).Select(g =>
+                {
+                    var p = g.OrderByDescending(x => x.Str("ThoiGianPhanAnh")).First();
+                    var duong = store.Find("qlxd_duong", d => d.Str("DuongID") == p.Str("DuongID"));
+                    var phuong = store.Find("qlxd_phuongxa", x => x.Str("MaPhuongXa") == p.Str("MaPhuong"));
+                    return new JObject
+                    {
+                        ["DiaChi"] = p.Str("SoNha") + " " + duong?.Str("TenDuong") + ", " + phuong?.Str("TenPhuongXa"), ["SoNha"] = p["SoNha"], ["DuongID"] = p["DuongID"],
+                        ["TenDuong"] = duong?["TenDuong"], ["MaPhuongXa"] = p["MaPhuong"], ["TenPhuongXa"] = phuong?["TenPhuongXa"], ["MaQuanHuyen"] = p["MaQuan"],
+                        ["TenQuanHuyen"] = UnitName(), ["SoLuotPhanAnh"] = g.Count(), ["TenTinhTrang"] = WithState(p)["TenTinhTrang"],
+                        ["SoLuotKiemTra"] = store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == null && SameAddress(k, p)).Count,
+                    };
+                }), r)));
+            api.Post(Office + "LichSuCongTrinh_GetLichSuKiemTra_GiayPhepXayDung/", r =>
+                History(store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == r.Form("GiayPhepXayDungID"))));
+            api.Post(Office + "LichSuCongTrinh_GetLichSuKiemTra_KhongPhep/", r =>
+            {
+                var at = new JObject { ["SoNha"] = r.Form("SoNha"), ["DuongID"] = r.FormLong("DuongID"), ["MaPhuong"] = r.Form("MaPhuongXa") };
+                return History(store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == null && SameAddress(k, at)));
+            });
+            api.Post(Office + "LichSuCongTrinh_GetThongTinKiemTra_GiayPhepXayDung/", r => (object)Record(r) ?? JValue.CreateNull());
+            api.Post(Office + "LichSuCongTrinh_GetThongTinKiemTra_KhongPhep/", r => (object)Record(r) ?? JValue.CreateNull());
+
+            // Record and inspection files: keep the uploaded part, answer its path (plain text) under the module's website root.
+            foreach (var root in new[] { "qlxd.example/App", "vptt.example/App.Demo", "files.example/App.Portal", "portal.example/App.AlteZa", "portal.example" })
+                api.Post(root + "/Service_QLXD/api/UploadFileAlfrescoFTP", r =>
+                {
+                    var file = r.FormData?.Files.FirstOrDefault();
+                    if (file == null) return Reply.Plain("", 400);
+                    using var ms = new MemoryStream();
+                    file.CopyTo(ms);
+                    var path = "Upload/" + Path.GetFileName(file.FileName);
+                    store.Delete("uploads", u => u.Str("Path") == path);
+                    store.Insert("uploads", new JObject { ["Path"] = path, ["Base64"] = Convert.ToBase64String(ms.ToArray()) });
+                    return Reply.Plain(path);
+                });
 
             // Look-up lists (DanhMucDb): wards filter by district, streets by ward.
             foreach (var host in DanhMucHosts)
@@ -101,7 +242,7 @@ namespace ServerStandIn.Endpoints
                 api.Post(host + "GetListPhuongXa/", r => new JArray(store.Rows("qlxd_phuongxa", x =>
                     string.IsNullOrEmpty(r.Form("MaQuan")) || x.Is("MaQuan", r.Form("MaQuan")))));
                 api.Post(host + "GetListDuong/", r => new JArray(store.Rows("qlxd_duong", x =>
-                    string.IsNullOrEmpty(r.Form("MaPhuong")) || x.Is("MaPhuong", r.Form("MaPhuong")))));
+                    string.IsNullOrEmpty(r.Form("MaPhuong") ?? r.Form("MaPhuongXa")) || x.Is("MaPhuong", r.Form("MaPhuong") ?? r.Form("MaPhuongXa")))));
                 api.Post(host + "GetListTinhTrang/", r => new JArray(store.Rows("qlxd_tinhtrang")));
                 api.Post(host + "GetListDonVi/", r => new JArray(store.Rows("qlxd_donvi")));
                 api.Post(host + "GetListLoaiQuyetDinh/", r => new JArray(store.Rows("qlxd_loaiquyetdinh")));

@@ -1,5 +1,6 @@
 // Stand-in for the home-screen statistics: STAT-01 (tiles, counted from table dashboard_items by
-// keyModule and TinhTrang ch/qh/dxl) and TASK-03 (task totals, counted from table giaoviec).
+// keyModule and TinhTrang ch/qh/dxl), TASK-03 (task totals, counted from table giaoviec) and the
+// user's meetings between two days (table lichcongtac), which the home tab shows as today's reminders.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -66,6 +67,26 @@ namespace ServerStandIn.Endpoints
                     ["ConHan_TT"] = given.Count(t => Due(t) >= today),
                     ["QuaHan_TT"] = given.Count(t => Due(t) < today),
                     ["Tong_TT"] = given.Count,
+                };
+            });
+
+            // The meetings a user chairs or attends from tuNgay to denNgay (yyyy-MM-dd), approved ones only.
+            api.Post(Hosts.VpdtDash + "/lich_cong_tac/lichTrongTuanTheoNguoiDung", r =>
+            {
+                var id = Auth.UserByName(store, r.Form("nguoiDungId"))?.Str("User_PortalID");
+                DateTime Day(string v) => DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.Date : DateTime.MinValue;
+                var from = Day(r.Form("tuNgay")); var to = Day(r.Form("denNgay"));
+                var rows = store.Rows("lichcongtac", l => id != null && l.Long("daDuyet") == 1 &&
+                    Day(l.Str("ngayHop")) >= from && Day(l.Str("ngayHop")) <= to &&
+                    (l.Str("canBoID_ChuTri") == id || (l.Str("thanhPhanID") ?? "").Split(',').Contains(id)));
+                return new JObject
+                {
+                    ["listSchedule"] = new JArray(rows.OrderBy(l => l.Str("ngayHop")).Select(l => new JObject
+                    {
+                        ["lichCongTacID"] = l["lichCongTacID"], ["noidung"] = l["noiDungCongViec"], ["nguoichutri"] = l["nguoiChuTri"],
+                        ["diadiem"] = l["tenPhongHop"], ["ngayhop"] = Day(l.Str("ngayHop")).ToString("dd/MM/yyyy"),
+                        ["giohop"] = DateTime.Parse(l.Str("ngayHop"), CultureInfo.InvariantCulture).ToString("HH:mm"),
+                    })),
                 };
             });
         }

@@ -202,7 +202,7 @@ namespace ServerStandIn.Endpoints
             });
 
             // ---- handling ----
-            api.Post(P + "TinRac", r => Change(api, r.Form("ViPhamID"), v => { v["TinhTrangID"] = 9; v["TenTinhTrang"] = "Tin rác"; v["NguoiChuyen"] = r.Form("FullName"); }) > 0);  // VP-21
+            api.Post(P + "TinRac", r => r.Form("isHoSo") == "True" ? store.Update("pahs", p => p.Str("PhanAnhHoSoID") == r.Form("ViPhamID"), p => p["IsTinRac"] = true) > 0 : Change(api, r.Form("ViPhamID"), v => { v["TinhTrangID"] = 9; v["TenTinhTrang"] = "Tin rác"; v["NguoiChuyen"] = r.Form("FullName"); }) > 0);  // VP-21
 
             api.Post(P + "getSoBienBan", r =>                                                                                                                            // VP-22
             {
@@ -237,7 +237,7 @@ namespace ServerStandIn.Endpoints
                 long.TryParse(r.Form("DonViNhan"), out var to);
                 if (Change(api, r.Form("ViPhamID"), v =>
                     {
-                        v["TinhTrangID"] = r.Form("isChuyenQuyetDinh") == "1" || r.Form("isChuyenQuyetDinh") == "True" ? 2 : 7;
+                        v["TinhTrangID"] = r.Form("isChuyenQuyetDinh") == "1" || string.Equals(r.Form("isChuyenQuyetDinh"), "true", StringComparison.OrdinalIgnoreCase) ? 2 : 7;
                         v["TenTinhTrang"] = "Đã chuyển"; v["DonViXuLyID"] = to; v["TenDonViXuLy"] = store.Find("donvi", d => d.Long("DonViID") == to)?["TenDonVi"];
                         v["NoiDungChuyen"] = r.Form("NoiDung"); v["NoiDungChuyenQuyetDinh"] = r.Form("NoiDung"); v["NguoiChuyen"] = r.Form("FullName"); v["ThoiGianChuyen"] = DateTime.Now;
                     }) == 0) return new JArray();
@@ -281,13 +281,16 @@ namespace ServerStandIn.Endpoints
 
             api.Get(P + "XoaViPham/{viphamid}", r => Change(api, r.Route("viphamid"), v => v["IsDelete"] = true));                                                       // VP-47
 
-            // VP-43: follow / unfollow (a toggle); answers the follow rows left for the report.
+            // VP-43: follow / unfollow (a toggle); answers the user's follow row, IsQuanTam false once unfollowed.
             api.Post(P + "ViPhamQuanTam", r =>
             {
                 var id = r.Form("ViPhamID"); var user = r.Form("UserID");
+                var row = new JObject { ["ViPhamId"] = long.Parse(id), ["UserId"] = long.Parse(user), ["DonViId"] = r.FormLong("DonViID"), ["IsQuanTam"] = true };
                 if (store.Delete("vp_quantam", q => q.Str("ViPhamId") == id && q.Str("UserId") == user) == 0)
-                    store.Insert("vp_quantam", new JObject { ["ViPhamId"] = long.Parse(id), ["UserId"] = long.Parse(user), ["DonViId"] = r.FormLong("DonViID"), ["IsQuanTam"] = true }, "ID");
-                return new JArray(store.Rows("vp_quantam", q => q.Str("ViPhamId") == id && q.Str("UserId") == user));
+                    store.Insert("vp_quantam", row, "ID");
+                else
+                    row["IsQuanTam"] = false;
+                return new JArray(row);
             });
 
             // ---- citizen complaints after handling ----

@@ -131,7 +131,7 @@ namespace ServerStandIn.Endpoints
                 return Page(Open(viewerUnit, "1", v =>
                     types.Any(t => t.Str("LoaiViPhamID") == v.Str("LoaiViPhamID")) &&
                     (!Has(r.Form("LoaiViPhamID")) || v.Str("LoaiViPhamID") == r.Form("LoaiViPhamID")) &&
-                    (officer == null || v.Long("DonViXuLyID") == officer.Long("DonViID")) &&
+                    (officer == null || District(officer.Long("DonViID")) || v.Long("DonViXuLyID") == officer.Long("DonViID")) &&
                     StageIs(v, r.Form("TinhTrangID")) && DueIs(v, r.Form("TrangThai")) && Match(v, r.Form("KeySearch"))), r.Form("PageNum"), r.Form("PageSize"));
             }
             api.Post(P + "ListThongKe", r => List(r, r.Form("LoaiPAID")));

@@ -329,13 +329,13 @@ namespace QLXayDungModule.CommonsView
 
         /// <summary>
         /// Looks up an app-level resource. When there is no current Application or the key is
-        /// absent, this returns default(T), which is null for a string font family. A stored value
-        /// of another type makes the cast throw.
+        /// absent, this returns default(T), which is null for a string font family. A per-platform
+        /// string (the icon fonts) gives its value for this platform.
         /// </summary>
         private static T GetResource<T>(string key)
         {
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out var value))
-                return (T)value;
+                return value is OnPlatform<string> onPlatform ? (T)(object)(string)onPlatform : (T)value;
             return default(T);
         }
     }

@@ -135,6 +135,9 @@ namespace AppDashBoard.ViewModels.Chats
             var nav = new NavigationParameters();
             if (item.groupCode == "6")
             {
+                // The chat page talks to senderid; a row whose last message is the user's own names the other person in receiverid.
+                if (item.senderid == App._appSetting.UserID && long.TryParse(item.receiverid, out var other))
+                    item.senderid = other;
                 nav.Add("infoUser", item);
                 await NavigationService.NavigateToAsync(typeof(ChatingPrivatedViewModel), nav);
             }

@@ -314,10 +314,7 @@ namespace AppDashBoard.ViewModels.DanhBa
                                 var sorted = from danhba in list orderby danhba.FullName group danhba by danhba.NameSort into danhbaGroup select new Grouping<string, DanhBaObject>(danhbaGroup.Key, danhbaGroup);
                                 DanhbaGrouped = new ObservableCollection<Grouping<string, DanhBaObject>>(sorted);
                                 IsHaveData = false;
-                                // Unlike the call in OnNavigationAsync, this call is not
-                                // null-conditional. If GoBottom is unset it throws, and the catch
-                                // below then shows the empty state.
-                                GoBottom.Execute(list[0]);
+                                GoBottom?.Execute(list[0]);
                             }
                             else
                             {

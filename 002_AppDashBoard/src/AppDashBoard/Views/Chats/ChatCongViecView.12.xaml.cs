@@ -177,7 +177,7 @@ namespace AppDashBoard.Views.Chats
                 var iconLabel = new Label
                 {
                     Text = "\uE647",
-                    FontFamily = (string)FindResource("Themify"),
+                    FontFamily = ChatFont.Name(FindResource("Themify")),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 25
                 };

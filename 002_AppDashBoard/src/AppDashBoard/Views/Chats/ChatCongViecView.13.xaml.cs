@@ -235,7 +235,7 @@ namespace AppDashBoard.Views.Chats
                     Text = "refresh",
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35,
-                    FontFamily = (string)Application.Current.Resources["MaterialIcons"]
+                    FontFamily = ChatFont.Name(Application.Current.Resources["MaterialIcons"])
                 };
                 Grid.SetColumn(refresh, 1);
 

@@ -220,7 +220,7 @@ namespace AppDashBoard.Views.Chats
                 var resendLabel = new Label
                 {
                     Text = "refresh",
-                    FontFamily = (string)FindResource("MaterialIcons"),
+                    FontFamily = ChatFont.Name(FindResource("MaterialIcons")),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35
                 };

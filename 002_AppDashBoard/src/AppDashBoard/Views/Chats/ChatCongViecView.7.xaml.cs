@@ -184,7 +184,7 @@ namespace AppDashBoard.Views.Chats
                 var resendIcon = new Label
                 {
                     Text = "refresh",
-                    FontFamily = (string)FindStaticResource("MaterialIcons"),
+                    FontFamily = ChatFont.Name(FindStaticResource("MaterialIcons")),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35
                 };

@@ -169,7 +169,7 @@ namespace AppDashBoard.Views.Chats
                 var resendLabel = new Label
                 {
                     Text = "refresh",
-                    FontFamily = (string)FindTemplateResource("MaterialIcons"),
+                    FontFamily = ChatFont.Name(FindTemplateResource("MaterialIcons")),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35
                 };

@@ -213,7 +213,7 @@ namespace AppDashBoard.Views.Chats
                 Label label3 = new Label
                 {
                     Text = "refresh",
-                    FontFamily = iconFont is OnPlatform<string> platformFont ? (string)platformFont : iconFont as string,
+                    FontFamily = ChatFont.Name(iconFont),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35.0
                 };

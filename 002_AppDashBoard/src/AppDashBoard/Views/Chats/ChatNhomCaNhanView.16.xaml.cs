@@ -150,7 +150,7 @@ namespace AppDashBoard.Views.Chats
             var icon = new Label
             {
                 Text = "\uE647",
-                FontFamily = (string)FindStaticResource("Themify"),
+                FontFamily = ChatFont.Name(FindStaticResource("Themify")),
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 FontSize = 25
             };

@@ -199,7 +199,7 @@ namespace AppDashBoard.Views.Chats
             var resendIcon = new Label
             {
                 Text = "refresh",
-                FontFamily = (string)GetStaticResource("MaterialIcons"),
+                FontFamily = ChatFont.Name(GetStaticResource("MaterialIcons")),
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 FontSize = 35
             };

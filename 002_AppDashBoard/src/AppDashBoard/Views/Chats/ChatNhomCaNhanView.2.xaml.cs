@@ -233,7 +233,7 @@ namespace AppDashBoard.Views.Chats
             var closeReplyLabel = new Label
             {
                 Text = "close",
-                FontFamily = (string)Application.Current.Resources["MaterialIcons"],
+                FontFamily = ChatFont.Name(Application.Current.Resources["MaterialIcons"]),
                 FontSize = 25,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand

@@ -222,7 +222,7 @@ namespace AppDashBoard.Views.Chats
                 var resendLabel = new Label
                 {
                     Text = "refresh",
-                    FontFamily = (string)GetStaticResource("MaterialIcons"),
+                    FontFamily = ChatFont.Name(GetStaticResource("MaterialIcons")),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35
                 };

@@ -210,7 +210,7 @@ namespace AppDashBoard.Views.Chats
                 var resendLabel = new Label
                 {
                     Text = "refresh",
-                    FontFamily = iconFont is OnPlatform<string> platformFont ? (string)platformFont : (string)iconFont,
+                    FontFamily = ChatFont.Name(iconFont),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35
                 };

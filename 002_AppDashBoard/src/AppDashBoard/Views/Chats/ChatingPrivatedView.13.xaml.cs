@@ -165,7 +165,7 @@ namespace AppDashBoard.Views.Chats
             var fileIcon = new Label
             {
                 Text = "\uE647",
-                FontFamily = (string)GetStaticResource("Themify"),
+                FontFamily = ChatFont.Name(GetStaticResource("Themify")),
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 FontSize = 25
             };

@@ -193,7 +193,7 @@ namespace AppDashBoard.Views.Chats
                 var refreshLabel = new Label
                 {
                     Text = "refresh",
-                    FontFamily = (string)FindResource("MaterialIcons"),
+                    FontFamily = ChatFont.Name(FindResource("MaterialIcons")),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     FontSize = 35
                 };

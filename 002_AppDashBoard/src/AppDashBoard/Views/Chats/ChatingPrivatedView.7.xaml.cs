@@ -159,7 +159,7 @@ namespace AppDashBoard.Views.Chats
             var retryIcon = new Label
             {
                 Text = "refresh",
-                FontFamily = (string)FindCellResource("MaterialIcons"),
+                FontFamily = ChatFont.Name(FindCellResource("MaterialIcons")),
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 FontSize = 35
             };

@@ -29,6 +29,7 @@ namespace AppDashBoard.Views.Chats {
             selector.incomingDataTemplate_video = LoadIncomingVideoTemplate();
             selector.outgoingDataTemplate_video = CreateSentVideoTemplate();
             selector.incomingDataTemplate_file = CreateReceivedFileTemplate();
+            selector.outgoingDataTemplate_file = CreateSentFileTemplate();
         }
 
         private void ScrollBottomLV(ListMessageDetail item)

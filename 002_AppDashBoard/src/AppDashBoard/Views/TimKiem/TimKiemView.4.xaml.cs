@@ -157,12 +157,12 @@ namespace AppDashBoard.Views.TimKiem {
 
         private T GetResource<T>(string key) {
             object value;
-            // Page resources win over application resources with the same key; a value of another
-            // type throws InvalidCastException here.
+            // Page resources win over application resources with the same key; an OnPlatform value
+            // gives this platform's value, and a value of another type throws InvalidCastException here.
             if (Resources != null && Resources.TryGetValue(key, out value))
-                return (T)value;
+                return value is OnPlatform<T> p ? p : (T)value;
             if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-                return (T)value;
+                return value is OnPlatform<T> q ? q : (T)value;
             // An unknown key yields default(T): null for Style and string, and a transparent
             // default Color rather than an error.
             return default(T);

@@ -135,7 +135,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 Source = new FontImageSource
                 {
                     Glyph = "\uE145",
-                    FontFamily = (string)GetStaticResource("MaterialIcons"),
+                    FontFamily = (OnPlatform<string>)GetStaticResource("MaterialIcons"),
                     Color = Color.White
                 }
             };

@@ -59,7 +59,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 };
                 // FindResource throws KeyNotFoundException when the key is in neither a parent's
                 // resources nor the application resources, so this font resource must exist.
-                locationIcon.FontFamily = (string)FindResource("MaterialIcons");
+                locationIcon.FontFamily = (OnPlatform<string>)FindResource("MaterialIcons");
                 cardGrid.Children.Add(locationIcon);
 
                 Label addressLabel = new Label();
@@ -123,7 +123,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 {
                     Text = "\uE88E"
                 };
-                iconSpan.FontFamily = (string)FindResource("MaterialIcons");
+                iconSpan.FontFamily = (OnPlatform<string>)FindResource("MaterialIcons");
                 iconSpan.TextColor = (Color)FindResource("ColorBlue");
                 iconSpan.FontSize = 16;
 

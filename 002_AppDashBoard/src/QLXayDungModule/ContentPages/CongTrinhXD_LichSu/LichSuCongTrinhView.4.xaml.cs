@@ -42,7 +42,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                     FontSize = 18,
                     Text = "location_on",
                     VerticalOptions = LayoutOptions.Center,
-                    FontFamily = (string)FindResource("MaterialIcons")
+                    FontFamily = (OnPlatform<string>)FindResource("MaterialIcons")
                 };
                 grid.Children.Add(iconLabel);
 
@@ -100,7 +100,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 var iconSpan = new Span
                 {
                     Text = "\uE88E",
-                    FontFamily = (string)FindResource("MaterialIcons"),
+                    FontFamily = (OnPlatform<string>)FindResource("MaterialIcons"),
                     TextColor = colorBlue,
                     FontSize = 16
                 };

@@ -67,7 +67,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
                 {
                     Glyph = "\uE14C",
                     Color = (Color)FindResource(page, "ColorRed"),
-                    FontFamily = (string)FindResource(page, "MaterialIcons"),
+                    FontFamily = (OnPlatform<string>)FindResource(page, "MaterialIcons"),
                     Size = 20
                 };
                 grid.Children.Add(xoaButton);

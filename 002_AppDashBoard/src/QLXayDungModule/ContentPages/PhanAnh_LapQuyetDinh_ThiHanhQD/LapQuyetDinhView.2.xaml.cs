@@ -70,7 +70,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             });
             lblIconViPham = new Label
             {
-                FontFamily = (string)StaticResource("MaterialIcons"),
+                FontFamily = (OnPlatform<string>)StaticResource("MaterialIcons"),
                 Text = "\uE148",
                 TextColor = Color.White,
                 FontSize = 28
@@ -125,7 +125,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             });
             lblIconXuLy = new Label
             {
-                FontFamily = (string)StaticResource("MaterialIcons"),
+                FontFamily = (OnPlatform<string>)StaticResource("MaterialIcons"),
                 Text = "\uE148",
                 TextColor = Color.White,
                 FontSize = 28
@@ -215,7 +215,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             {
                 FontSize = 20,
                 Text = "\uE3B0",
-                FontFamily = (string)StaticResource("MaterialIcons")
+                FontFamily = (OnPlatform<string>)StaticResource("MaterialIcons")
             });
             var dinhKemLabel = new Label
             {
@@ -366,7 +366,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             var dongButton = new Button
             {
                 Text = "\uE5CD",
-                FontFamily = (string)StaticResource("MaterialIcons"),
+                FontFamily = (OnPlatform<string>)StaticResource("MaterialIcons"),
                 HorizontalOptions = LayoutOptions.End,
                 VerticalOptions = LayoutOptions.Center,
                 BackgroundColor = Color.Transparent,

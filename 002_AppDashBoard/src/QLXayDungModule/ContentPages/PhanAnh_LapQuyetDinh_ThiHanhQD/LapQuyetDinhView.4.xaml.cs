@@ -47,7 +47,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                 contentViewAnhBaoCao.Children.Add(lblTenAnh);
 
 
-                ImageButton ibtnSuaTenAnhBaoCao = new ImageButton { Source = new FontImageSource { Glyph = "\uE150", Color = (Color)Application.Current.Resources["ColorRed"], FontFamily = (string)Application.Current.Resources["MaterialIcons"], Size = 16 }, BackgroundColor = Color.Transparent };
+                ImageButton ibtnSuaTenAnhBaoCao = new ImageButton { Source = new FontImageSource { Glyph = "\uE150", Color = (Color)Application.Current.Resources["ColorRed"], FontFamily = (OnPlatform<string>)Application.Current.Resources["MaterialIcons"], Size = 16 }, BackgroundColor = Color.Transparent };
                 Grid.SetColumn(ibtnSuaTenAnhBaoCao, 1);
                 // The command comes from the page's BindingContext (source: this), because inside
                 // the template the binding context is the row item, which has no such command.
@@ -55,7 +55,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                 ibtnSuaTenAnhBaoCao.SetBinding(ImageButton.CommandParameterProperty, new Binding("."));
                 contentViewAnhBaoCao.Children.Add(ibtnSuaTenAnhBaoCao);
 
-                ImageButton ibtnXoaTenAnhBaoCao = new ImageButton { Source = new FontImageSource { Glyph = "\uE14C", Color = (Color)Application.Current.Resources["ColorRed"], FontFamily = (string)Application.Current.Resources["MaterialIcons"], Size = 20 }, BackgroundColor = Color.Transparent };
+                ImageButton ibtnXoaTenAnhBaoCao = new ImageButton { Source = new FontImageSource { Glyph = "\uE14C", Color = (Color)Application.Current.Resources["ColorRed"], FontFamily = (OnPlatform<string>)Application.Current.Resources["MaterialIcons"], Size = 20 }, BackgroundColor = Color.Transparent };
                 Grid.SetColumn(ibtnXoaTenAnhBaoCao, 2);
                 // Same as the edit button: bind through the page so the view model's delete
                 // command is found instead of a member of the item.

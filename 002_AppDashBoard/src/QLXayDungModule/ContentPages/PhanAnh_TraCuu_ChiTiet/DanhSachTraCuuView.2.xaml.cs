@@ -30,7 +30,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
         /// </summary>
         private static object GetResource(string key)
         {
-            return Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
         }
 
         /// <summary>

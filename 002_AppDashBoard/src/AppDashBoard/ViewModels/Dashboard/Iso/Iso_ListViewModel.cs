@@ -267,7 +267,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                         // paging.
                         IsLoading = true;
                         PageIndex++;
-                        var lst = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, linhvucID, PageIndex.ToString(), keySearch);
+                        var lst = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10");
                         if (lst != null)
                         {
                             // A page of 10 or more rows allows one more request, e.g. 10 rows
@@ -287,7 +287,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 };
                 // The first page is fetched after the collection is assigned so the view is bound
                 // before items arrive.
-                var rs = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, linhvucID, PageIndex.ToString(), keySearch);
+                var rs = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10");
                 if (rs?.Count > 0)
                 {
                     DanhSachIso.AddRange(rs);

@@ -33,9 +33,9 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
         {
             // The page dictionary holds only TitleLabel and TitleSpan; other keys fall through to
             // the application dictionary, whose indexer throws if the key is missing there too.
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
-            return Application.Current.Resources[key];
+            if (Resources == null || !Resources.TryGetValue(key, out var value))
+                value = Application.Current.Resources[key];
+            return value is OnPlatform<string> font ? (string)font : value;
         }
 
         private Span BoldSpan(string text)

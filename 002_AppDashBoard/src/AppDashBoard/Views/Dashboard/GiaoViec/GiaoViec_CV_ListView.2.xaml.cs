@@ -280,11 +280,9 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
         /// </summary>
         private T GetCellResource<T>(string key)
         {
-            if (Resources != null && Resources.TryGetValue(key, out object value))
-            {
-                return (T)value;
-            }
-            return (T)Application.Current.Resources[key];
+            if (Resources == null || !Resources.TryGetValue(key, out object value))
+                value = Application.Current.Resources[key];
+            return value is OnPlatform<T> onPlatform ? (T)onPlatform : (T)value;
         }
     }
 }

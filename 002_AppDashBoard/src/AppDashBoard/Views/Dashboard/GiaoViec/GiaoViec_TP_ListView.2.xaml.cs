@@ -24,8 +24,8 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 		private CustomEditor TextNoiDung;
 
 		private ViewCell CreateGiaoViecCell() => GiaoViecRowTemplate.Create(listGiaoViec,
-			("Chi tiết", "GoDetail"), ("Duyệt", "GoDuyetGiaoViec"), ("Trả lại", "GoTraLaiGiaoViec"),
-			("Sửa", "GoSuaGiaoViec"), ("Xóa", "GoDeleteGiaoViec"), ("Phân công", "GoPhanCongGiaoViec"), ("Báo cáo", "GoBaoCao"));
+			("Chi tiết", "GoDetail"), ("Duyệt", "GoDuyetGiaoViec"), ("Trả lại báo cáo", "GoTraLaiGiaoViec"),
+			("Tác vụ", "GoOption"), ("Phân công", "GoPhanCongGiaoViec"), ("Báo cáo", "GoBaoCao"));
 
 
 		/// <summary>

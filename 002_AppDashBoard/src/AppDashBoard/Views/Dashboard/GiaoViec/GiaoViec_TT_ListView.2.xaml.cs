@@ -17,8 +17,8 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
         private CustomEditor TextNoiDung;
 
         private ViewCell LoadItemTemplate() => GiaoViecRowTemplate.Create(listGiaoViec,
-            ("Chi tiết", "GoDetail"), ("Duyệt", "GoDuyetGiaoViec"), ("Trả lại", "GoTraLaiGiaoViec"),
-            ("Sửa", "GoSuaGiaoViec"), ("Xóa", "GoDeleteGiaoViec"), ("Phân công", "GoPhanCongGiaoViec"));
+            ("Chi tiết", "GoDetail"), ("Duyệt", "GoDuyetGiaoViec"), ("Trả lại báo cáo", "GoTraLaiGiaoViec"),
+            ("Tác vụ", "GoOption"), ("Phân công", "GoPhanCongGiaoViec"));
 
         /// <summary>
         /// Builds the page in code: later AbsoluteLayout children draw over earlier ones, so the

@@ -38,7 +38,7 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
                     {
                         Spans =
                         {
-                            new Span { Text = "Tên công việc: ", Style = (Style)Resources["SpanBold"] },
+                            new Span { Text = "Tên công việc: ", Style = (Style)Application.Current.Resources["SpanBold"] },
                             tenBuocSpan
                         }
                     }
@@ -46,7 +46,7 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
 
                 // Ngày nhận is coloured through TextColor rather than SpanBold, so only the value
                 // is blue and the "Ngày nhận: " prefix keeps its own style.
-                var ngayNhanSpan = new Span { TextColor = (Color)Resources["ColorBlue"] };
+                var ngayNhanSpan = new Span { TextColor = (Color)Application.Current.Resources["ColorBlue"] };
                 ngayNhanSpan.SetBinding(Span.TextProperty, new Binding("ngayNhanXuLy"));
                 innerStack.Children.Add(new Label
                 {
@@ -54,7 +54,7 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
                     {
                         Spans =
                         {
-                            new Span{ Text = "Ngày nhận: ", Style = (Style)Resources["SpanBold"] },
+                            new Span{ Text = "Ngày nhận: ", Style = (Style)Application.Current.Resources["SpanBold"] },
                             ngayNhanSpan
                         }
                     }
@@ -68,7 +68,7 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
                     {
                         Spans =
                         {
-                            new Span{ Text = "Người xử lý: ", Style = (Style)Resources["SpanBold"] },
+                            new Span{ Text = "Người xử lý: ", Style = (Style)Application.Current.Resources["SpanBold"] },
                             nguoiXuLySpan
                         }
                     }
@@ -76,8 +76,8 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
 
                 var thoiGianThucHienSpan = new Span
                 {
-                    Style = (Style)Resources["SpanBold"],
-                    TextColor = (Color)Resources["ColorBlue"]
+                    Style = (Style)Application.Current.Resources["SpanBold"],
+                    TextColor = (Color)Application.Current.Resources["ColorBlue"]
                 };
                 thoiGianThucHienSpan.SetBinding(Span.TextProperty, new Binding("thoiGianThucHien"));
                 var soNgayXuLySpan = new Span();
@@ -93,7 +93,7 @@ namespace AppDashBoard.Views.Dashboard.TkeIso
                     {
                         Spans =
                         {
-                            new Span{ Text = "Ngày hoàn thành: ", Style = (Style)Resources["SpanBold"] },
+                            new Span{ Text = "Ngày hoàn thành: ", Style = (Style)Application.Current.Resources["SpanBold"] },
                             thoiGianThucHienSpan,
                             soNgayXuLySpan
                         }

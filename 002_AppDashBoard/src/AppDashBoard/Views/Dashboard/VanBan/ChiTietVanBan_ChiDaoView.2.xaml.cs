@@ -22,7 +22,7 @@ namespace AppDashBoard.Views.Dashboard.VanBan
 				var icon = new Label
 				{
 					Text = "attach_file",
-					FontFamily = (string)TimTaiNguyen("MaterialIcons"),
+					FontFamily = (string)(OnPlatform<string>)TimTaiNguyen("MaterialIcons"),
 					TextColor = (Color)TimTaiNguyen("ColorPrimary"),
 					VerticalOptions = LayoutOptions.CenterAndExpand,
 					HorizontalOptions = LayoutOptions.CenterAndExpand,

@@ -28,7 +28,7 @@ namespace AppDashBoard.Views.Dashboard.VanBan
 
 					Label icon = new Label();
 					icon.Text = "attach_file";
-					icon.FontFamily = (string)FindResource("MaterialIcons");
+					icon.FontFamily = (string)(OnPlatform<string>)FindResource("MaterialIcons");
 					icon.TextColor = (Color)FindResource("ColorPrimary");
 					icon.VerticalOptions = LayoutOptions.CenterAndExpand;
 					icon.HorizontalOptions = LayoutOptions.CenterAndExpand;

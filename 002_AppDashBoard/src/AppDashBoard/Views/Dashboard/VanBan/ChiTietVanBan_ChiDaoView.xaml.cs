@@ -167,7 +167,7 @@ namespace AppDashBoard.Views.Dashboard.VanBan
             actionGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(45) });
             actionGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(45) });
 
-            var ionIcons = (string)Application.Current.Resources["IonIcons"];
+            var ionIcons = (string)(OnPlatform<string>)Application.Current.Resources["IonIcons"];
 
             btnXuLy = new Button
             {

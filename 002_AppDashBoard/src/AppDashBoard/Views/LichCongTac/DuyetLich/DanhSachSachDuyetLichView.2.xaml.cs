@@ -128,8 +128,8 @@ namespace AppDashBoard.Views.LichCongTac.DuyetLich
                 FontSize = 25,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
-                FontFamily = (string)FindResource("MaterialIcons")
             };
+            ((Label)frame.Content).SetDynamicResource(Label.FontFamilyProperty, "MaterialIcons");
             return frame;
         }
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChiTietVanBan_ChiDaoView : ContentPage
     {
         private Xamarin.Forms.Button btnXuLy;
@@ -36,7 +35,7 @@ namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
                 var icon = new Label
                 {
                     Text = "attach_file",
-                    FontFamily = FindResource("MaterialIcons") as string,
+                    FontFamily = (string)(OnPlatform<string>)FindResource("MaterialIcons"),
                     TextColor = FindResource("ColorPrimary") is Color primary ? primary : Color.Default,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,

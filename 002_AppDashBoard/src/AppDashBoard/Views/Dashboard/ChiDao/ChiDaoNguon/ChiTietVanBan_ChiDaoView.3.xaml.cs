@@ -106,7 +106,7 @@ namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     BackgroundColor = Color.FromHex("#EEEEEE")
                 };
-                nameScope.RegisterName("ListFile", listFile);
+                ((INameScope)nameScope).RegisterName("ListFile", listFile);
                 // StyleId is set only when still null, keeping any value already assigned.
                 if (listFile.StyleId == null)
                     listFile.StyleId = "ListFile";

@@ -45,7 +45,7 @@ namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
                 var icon = new Label
                 {
                     Text = "attach_file",
-                    FontFamily = (string)GetResourceValue("MaterialIcons"),
+                    FontFamily = (string)(OnPlatform<string>)GetResourceValue("MaterialIcons"),
                     TextColor = (Color)GetResourceValue("ColorPrimary"),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChiTietVanBan_ChiDaoView : ContentPage
     {
         /// <summary>
@@ -176,7 +175,7 @@ namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
                 WidthRequest = 45,
                 Text = "\uF2BD",
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                FontFamily = (string)Application.Current.Resources["IonIcons"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["IonIcons"],
                 FontSize = 24,
                 TextColor = Color.FromRgb(117, 117, 117),
                 BorderColor = Color.White,
@@ -194,7 +193,7 @@ namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
                 Padding = new Thickness(0),
                 Text = "\uF2B6",
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                FontFamily = (string)Application.Current.Resources["IonIcons"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["IonIcons"],
                 FontSize = 24,
                 TextColor = Color.FromRgb(117, 117, 117),
                 BorderColor = Color.White,

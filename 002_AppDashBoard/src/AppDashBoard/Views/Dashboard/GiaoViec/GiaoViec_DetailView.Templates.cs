@@ -1,0 +1,45 @@
+using Xamarin.Forms;
+
+namespace AppDashBoard.Views.Dashboard.GiaoViec
+{
+    /// <summary>
+    /// The joins between the pieces of GiaoViec_DetailView: the named layouts that
+    /// InitializeComponent fills, and the row templates it names, built from the history row (wm,
+    /// .3), the file rows of .2 and the attachment row of .4 (wn, the history row's files).
+    /// </summary>
+    public partial class GiaoViec_DetailView
+    {
+        private StackLayout listGiaoViec, fileGiaoViec, fileBaoCao, listQuaTrinh;
+
+        private sealed class QuaTrinhTemplate
+        {
+            internal GiaoViec_DetailView root;
+            internal object LoadDataTemplate() => new wm { root = root }.LoadDataTemplate();
+        }
+
+        private sealed partial class wm
+        {
+            internal GiaoViec_DetailView root;
+            internal object[] parentValues;
+        }
+
+        private sealed class wn
+        {
+            internal GiaoViec_DetailView root;
+            internal object[] parentValues;
+            internal object LoadDataTemplate() => root.CreateAttachmentTemplate().CreateContent();
+        }
+
+        private sealed class FileGiaoViecTemplate
+        {
+            internal GiaoViec_DetailView root;
+            internal object LoadDataTemplate() => root.CreateFileGiaoViecTemplate().CreateContent();
+        }
+
+        private sealed class FileBaoCaoTemplate
+        {
+            internal GiaoViec_DetailView root;
+            internal object LoadDataTemplate() => root.CreateFileBaoCaoTemplate().CreateContent();
+        }
+    }
+}

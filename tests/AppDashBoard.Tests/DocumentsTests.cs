@@ -1,0 +1,171 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace AppDashBoard.Tests
+{
+    /// <summary>Documents and directives (issue 7): lists, annotate and forward, finish, notes, directives.</summary>
+    [Collection("app")]
+    public class DocumentsTests
+    {
+        readonly TheApp app;
+        public DocumentsTests(TheApp app) { this.app = app; }
+
+        /// <summary>Waits until the screen no longer shows the text (a list reloading after a tab tap).</summary>
+        void Gone(string text)
+        {
+            for (var until = DateTime.Now + TheApp.Wait; app.Phone.Show().Contains(text); System.Threading.Thread.Sleep(100))
+                Assert.True(DateTime.Now < until, "still showing " + text + ":\n" + app.Phone.Show());
+        }
+
+        Newtonsoft.Json.Linq.JObject Step(long id) => app.Server.Store.Find("vb_quatrinh", q => (long)q["QuaTrinhID"] == id);
+
+        /// <summary>Job 1: my documents by kind (handle, coordinate) and the outgoing ones awaiting issue, from the home tab.</summary>
+        [Fact]
+        public void DocumentListsByKindAndOutgoingByState()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("88/SXD-QLN");
+            app.Phone.Tap("Phối hợp");
+            Gone("88/SXD-QLN");
+            app.See("19/PQLĐT");
+            app.Phone.Back();
+            app.Phone.Tap("Chờ phát hành: 1");
+            var screen = app.See("302/UBND-VP");
+            Assert.DoesNotContain("301/UBND-VP", screen);
+            Assert.Contains("DanhSachVanBanCXL", string.Join("\n", app.Server.Log.Lines));
+        }
+
+        /// <summary>Job 1: a source unit's incoming documents → a document: its detail, its attached file (opened) and its processing history.</summary>
+        [Fact]
+        public void OpenADocumentItsFileAndHistory()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.See("UBND Thành phố");
+            app.Phone.Tap("1"); // UBND Thành phố, within the deadline
+            app.See("210/UBND-ĐT");
+            app.Phone.Tap("210/UBND-ĐT");
+            var screen = app.See("Trích yếu: Về việc rà soát chỉ giới xây dựng tuyến đường Lê Lợi");
+            Assert.Contains("Nơi phát hành: UBND Thành phố", screen);
+            app.Phone.Tap("ke-hoach.pdf");
+            app.See("document QLVB_ke-hoach.pdf");
+            app.Phone.Tap("Quá trình");
+            app.See("Người xử lý:");
+        }
+
+        /// <summary>Job 1: the home tab counts open incoming documents by source unit.</summary>
+        [Fact]
+        public void HomeCountsIncomingDocumentsBySource()
+        {
+            app.LogIn("chutich", "0901000001");
+            var screen = app.See("Sở Xây dựng");
+            Assert.Contains("UBND Thành phố", screen);
+            Assert.Contains("Chờ phát hành: 1", screen);
+        }
+
+        /// <summary>Job 3: a processing note, then finishing the document; both reach the server and the document leaves my list.</summary>
+        [Fact]
+        public void NoteThenFinishADocument()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("210/UBND-ĐT");
+            app.Phone.Tap("Nội dung xử lý");
+            app.See("Cập nhật nội dung xử lý");
+            app.Phone.Type("Nhập nội dung", "Đã làm việc với phường");
+            app.Phone.Tap("Lưu");
+            app.See("Danh sách văn bản");
+            Assert.Contains(app.Server.Store.Rows("vb_noidungxuly"), n => (string)n["NoiDungXL"] == "Đã làm việc với phường" && (long)n["VanBanID"] == 1001);
+
+            app.Phone.Tap("Kết thúc");
+            app.See("Kết thúc văn bản");
+            app.Phone.Type("Nhập nội dung", "Đã rà soát xong");
+            app.Phone.Tap("Lưu");
+            app.See("Danh sách văn bản");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => (string)Step(6)["NoiDungXuLy"] == "Đã rà soát xong", TheApp.Wait), "the finish was not stored");
+            Assert.True((bool)Step(6)["DaXuLy"]);
+        }
+
+        /// <summary>Job 4: documents awaiting my annotation.</summary>
+        [Fact]
+        public void PendingAnnotations()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Bút phê");
+            var screen = app.See("210/UBND-ĐT");
+            Assert.DoesNotContain("88/SXD-QLN", screen);
+        }
+
+        /// <summary>Job 5: directives addressed to me, with their state against the deadline.</summary>
+        [Fact]
+        public void DirectivesAddressedToMe()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            app.Phone.Tap("Chỉ đạo");
+            var screen = app.See("Giao chuyên viên chủ trì thực hiện");
+            Assert.Contains("Quá hạn", screen);
+            Assert.Contains("Phối hợp kiểm tra hiện trường", screen);
+        }
+
+        /// <summary>Job 5: a directive addressed to me → its detail and its processing history.</summary>
+        [Fact]
+        public void DirectiveDetailAndHistory()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            app.Phone.Tap("Chỉ đạo");
+            app.See("Giao chuyên viên chủ trì thực hiện");
+            app.Phone.Tap("Giao chuyên viên chủ trì thực hiện");
+            var screen = app.See("Số văn bản: 45/KH-UBND");
+            Assert.Contains("Trích yếu: Kế hoạch ra quân lập lại trật tự vỉa hè", screen);
+            app.Phone.Tap("Quá trình");
+            app.See("Người xử lý:");
+        }
+
+        /// <summary>Job 2: annotate and forward to a person picked from the unit; an unsigned forward is refused until confirmed.</summary>
+        [Fact]
+        public void AnnotateAndForwardAnIncomingDocument()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("88/SXD-QLN");
+            app.Phone.Tap("Theo dõi");
+            Gone("88/SXD-QLN");
+            app.See("45/KH-UBND");
+            app.Phone.Tap("Chuyển");
+            app.See("Chuyển văn bản");
+            app.Phone.Type("Nhập ý kiến xử lý", "Khẩn trương triển khai");
+            app.Phone.Type("Nhập nội dung", "Giao anh Cường chủ trì");
+            app.Phone.Type("Nhập số ngày", "3");
+            app.Phone.Tap("Tham mưu/Xử lý");
+            app.See("Người dùng");
+            app.Phone.Tap("Người dùng");
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Lưu");
+            app.See("Tham mưu: Lê Văn Cường");
+
+            var before = app.Server.Store.Rows("vb_quatrinh").Count;
+            app.Phone.Tap("Chuyển");
+            app.See("Văn bản chưa được ký, có muốn tiếp tục?");
+            app.Phone.Tap("Không");
+            Assert.Equal(before, app.Server.Store.Rows("vb_quatrinh").Count);
+
+            app.Phone.Tap("Chuyển");
+            app.See("Văn bản chưa được ký, có muốn tiếp tục?");
+            app.Phone.Tap("Có");
+            app.See("Danh sách văn bản");
+            var sent = app.Server.Store.Rows("vb_quatrinh").Last();
+            Assert.Equal(3, (long)sent["NguoiXuLyID"]);
+            Assert.Equal(1003, (long)sent["VanBanID"]);
+            Assert.Equal("Giao anh Cường chủ trì", (string)sent["ButPhe"]);
+            Assert.NotNull((string)sent["HanXuLy"]);
+            Assert.True((bool)Step(5)["DaXuLy"]);
+        }
+    }
+}

@@ -1,0 +1,264 @@
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+namespace AppDashBoard.Tests
+{
+    /// <summary>Tasks and schedules (issue 8), through the device screen.</summary>
+    [Collection("app")]
+    public class TasksTests
+    {
+        readonly TheApp app;
+        public TasksTests(TheApp app) { this.app = app; }
+
+        void Menu(string item)
+        {
+            app.Phone.Tap("☰");
+            app.See(item);
+            app.Phone.Tap(item);
+        }
+
+        /// <summary>Taps the home tile "Còn hạn: N" whatever N the earlier tests left.</summary>
+        void TapInTime()
+        {
+            var line = app.Phone.Show().Split('\n').Select(l => l.Trim()).First(l => l.StartsWith("Còn hạn: "));
+            app.Phone.Tap(line);
+        }
+
+        [Fact]
+        public void LeaderSeesTheUnitsTasksInTimeOnly()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            var screen = app.See("Rà soát các công trình xây dựng không phép");
+            Assert.Contains("Kiểm tra hiện trạng vỉa hè đường Lê Lợi", screen);
+            Assert.DoesNotContain("Báo cáo tình hình trật tự đô thị quý I", screen);
+        }
+
+        [Fact]
+        public void TaskDetailShowsWhoGaveItToWhom()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search("Kiểm tra hiện trạng vỉa hè");
+            app.See("Người thực hiện: Lê Văn Cường");
+            app.Phone.Tap("Chi tiết");
+            var screen = app.See("Giao cho: Lê Văn Cường");
+            Assert.Contains("Người giao: Trần Thị Bình", screen);
+        }
+
+        [Fact]
+        public void MenuTasksIGaveListsThemWithTheirState()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            Menu("Công việc đã giao");
+            var screen = app.See("Tổng hợp ý kiến cử tri");
+            Assert.Contains("Đã duyệt", screen);
+            Assert.DoesNotContain("Kiểm tra hiện trạng vỉa hè", screen);
+        }
+
+        [Fact]
+        public void WeekScheduleTabShowsTheApprovedMeeting()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Lịch công tác");
+            var screen = app.See("Họp giao ban đầu tuần");
+            Assert.DoesNotContain("Kiểm tra công trình đường Lê Lợi", screen);
+        }
+
+        [Fact]
+        public void ApproverListsWaitingSchedules()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            Menu("Duyệt lịch");
+            var screen = app.See("Kiểm tra công trình đường Lê Lợi");
+            Assert.DoesNotContain("Họp giao ban đầu tuần", screen);
+        }
+
+        [Fact]
+        public void PersonalScheduleIsStoredAndEmptyContentRefused()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            Menu("Lịch cá nhân");
+            app.See("Nhập nội dung");
+            app.Phone.Tap("Lưu");
+            app.See("Vui lòng nhập nội dung.");
+            app.Phone.Type("Nhập nội dung", "Đi khảo sát hiện trường");
+            app.Phone.Tap("Lưu");
+            app.See("Đăng ký thành công");
+            Assert.Contains(app.Server.Store.Rows("lichcanhan"), r => (string)r["NoiDung"] == "Đi khảo sát hiện trường" && (long)r["UserID"] == 13);
+        }
+
+        [Fact]
+        public void StaffReportsATaskAndItIsStoredWithItsHistory()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Kiểm tra hiện trạng vỉa hè đường Lê Lợi");
+            Search("Kiểm tra hiện trạng vỉa hè");
+            app.See("Kiểm tra hiện trạng vỉa hè đường Lê Lợi");
+            app.Phone.Tap("Báo cáo");
+            app.See("Gửi Báo Cáo");
+            app.Phone.Type("Nhập nội dung giao việc ...", "Đã kiểm tra, vỉa hè bị lấn chiếm 20m");
+            app.Phone.Tap("Gửi Báo Cáo");
+            app.See("Đã báo cáo thành công");
+            var task = app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3);
+            Assert.Equal("Đã kiểm tra, vỉa hè bị lấn chiếm 20m", (string)task["NoiDungBaoCao"]);
+            Assert.Equal(2, (int)task["TinhTrangID"]);
+            Assert.Contains(app.Server.Store.Rows("giaoviec_quatrinh"), q => (long)q["GiaoViecID"] == 3 && ((string)q["NoiDung"]).Contains("lấn chiếm 20m"));
+        }
+
+        [Fact]
+        public void HeadCreatesATaskForAPickedUserAndEmptyContentIsRefused()
+        {
+            app.LogIn("truongphong", "0901000002");
+            app.SeeMainScreen();
+            app.Phone.Tap("Thêm giao việc");
+            app.See("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
+            app.Phone.Tap("Thêm Mới");
+            app.See("Đồng ý");
+            app.Phone.Tap("Đồng ý");
+            app.Phone.Tap("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
+            app.See("Lê Văn Cường");
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Xong");
+            app.See("Nội dung giao việc");
+            app.Phone.Type("Nhập nội dung giao việc ...", "Lập danh sách hộ kinh doanh lấn chiếm");
+            app.Phone.Tap("Thêm Mới");
+            app.See("Giao việc thành công");
+            Assert.Contains(app.Server.Store.Rows("giaoviec"), t => (string)t["NoiDungGiaoViec"] == "Lập danh sách hộ kinh doanh lấn chiếm"
+                && (long)t["NguoiGiaoID"] == 12 && (long)t["NguoiXuLyID"] == 13);
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Lập danh sách hộ kinh doanh lấn chiếm");
+        }
+
+        [Fact]
+        public void MissionsByUnitLeadToThatUnitsMissionsInTime()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Phân công nhiệm vụ");
+            app.See("Ủy ban nhân dân Phường 1");
+            app.Phone.Tap("1");
+            var screen = app.See("Lập phương án giải tỏa lấn chiếm vỉa hè");
+            Assert.DoesNotContain("Báo cáo công tác phòng chống dịch", screen);
+        }
+
+        [Fact]
+        public void LeaderApprovesOneReportedTaskAndReturnsAnother()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search("Thống kê hộ kinh doanh");
+            app.See("Đã thống kê 120 hộ");
+            app.Phone.Tap("Duyệt");
+            app.Phone.Tap("Đồng ý");
+            Assert.True(SpinUntil(() => (int)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 5)["TinhTrangID"] == 3));
+            app.See("Không tìm thấy kết quả!");
+
+            Search("Cập nhật bản đồ quy hoạch");
+            app.See("Đã cập nhật 3 phường");
+            app.Phone.Tap("Trả lại báo cáo");
+            app.Phone.Tap("Trả lại");
+            app.See("Vui lòng nhập nội dung phản hồi");
+            app.Phone.Tap("Thoát");
+            app.Phone.Type("Nhập nội dung trả lại", "Thiếu phường 5");
+            app.Phone.Tap("Trả lại");
+            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 6)["NoiDungTraLai"] == "Thiếu phường 5"));
+            Assert.Equal(4, (int)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 6)["TinhTrangID"]);
+        }
+
+        [Fact]
+        public void MenuTasksReportedToMeListsTheReport()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            Menu("Công việc đã báo cáo");
+            var screen = app.See("Khảo sát nhu cầu bãi giữ xe");
+            Assert.Contains("Cần thêm 2 bãi giữ xe", screen);
+            Assert.DoesNotContain("Rà soát các công trình xây dựng không phép", screen);
+        }
+
+        [Fact]
+        public void ApproverApprovesDeletesAndPostponesSchedules()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            Menu("Duyệt lịch");
+            app.See("Họp triển khai phòng cháy chữa cháy");
+            app.Phone.Tap("done");
+            app.Phone.Tap("Có");
+            app.See("Duyệt thành công.");
+            Assert.Equal(1, (int)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["daDuyet"]);
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Họp triển khai phòng cháy chữa cháy")));
+            app.See("Họp rà soát hồ sơ đất đai");
+            app.Phone.Tap("delete");
+            app.Phone.Tap("Có");
+            app.See("Xóa thành công.");
+            Assert.Null(app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 4));
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Họp rà soát hồ sơ đất đai")));
+            app.See("Họp tổng kết phong trào thi đua");
+            app.Phone.Tap("cancel");
+            app.See("Hoãn lịch thành công.");
+            Assert.Equal(2, (int)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 5)["daDuyet"]);
+        }
+
+        [Fact]
+        public void IndicatorsByUnitLeadToThatUnitsIndicatorsMet()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Chỉ tiêu cấp quận");
+            app.See("Ủy ban nhân dân Quận");
+            app.Phone.Tap("1");
+            var screen = app.See("Tỷ lệ hồ sơ giải quyết đúng hạn");
+            Assert.DoesNotContain("Số vụ vi phạm được xử lý", screen);
+        }
+
+        [Fact]
+        public void LeaderAssignsASubTaskAndItShowsInTheTasksHistory()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search("Rà soát các công trình");
+            app.See("Rà soát các công trình xây dựng không phép");
+            app.Phone.Tap("Phân công");
+            Assert.True(app.Phone.WaitFor("Nội dung phân công", TheApp.Wait), string.Join("\n", app.Phone.Errors) + app.Phone.Show());
+            app.Phone.Tap("Chọn cán bộ/đơn vị phân công");
+            app.See("Lê Văn Cường");
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Xong");
+            app.See("Cán Bộ/Đơn Vị đã chọn: 1");
+            app.Phone.Type("Nhập nội dung giao việc ...", "Khảo sát 5 công trình đường Hai Bà Trưng");
+            app.Phone.Tap("Phân Công");
+            Assert.True(SpinUntil(() => app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Khảo sát 5 công trình đường Hai Bà Trưng") != null));
+            var sub = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Khảo sát 5 công trình đường Hai Bà Trưng");
+            Assert.Equal(1, (long)sub["ParentID"]);
+            Assert.Equal(13, (long)sub["NguoiXuLyID"]);
+            Assert.Contains(app.Server.Store.Rows("giaoviec_quatrinh"), q => (long)q["GiaoViecID"] == 1 && ((string)q["NoiDung"]).Contains("Hai Bà Trưng"));
+        }
+
+        /// <summary>Types into the list's search box and taps its search icon.</summary>
+        void Search(string text)
+        {
+            app.Phone.Type("Nhập nội dung cần tìm", text);
+            app.Phone.Tap("\uF375");
+        }
+
+        static bool SpinUntil(System.Func<bool> done) => SpinWait.SpinUntil(() => { try { return done(); } catch (System.Exception) { return false; } }, TheApp.Wait);
+    }
+}
