@@ -49,7 +49,7 @@ namespace AppDashBoard.Tests
             Assert.Contains("Online", screen);
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact]
         public void PrivateChatSendsATextThatThePeerSeesInHisConversations()
         {
             var text = Unique("Anh đã xem báo cáo");
@@ -61,7 +61,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
-            Assert.Contains(app.Server.Store.Rows("messages"), m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == 2);
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == 2), "the message should be stored in the private group 2");
 
             app.LogIn("chuyenvien", "0901000003");
             OpenChats();
@@ -91,7 +91,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("snackbar", screen);
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact]
         public void MessageArrivingOnAnotherPageShowsANotificationThatOpensTheChat()
         {
             var text = Unique("Báo cáo tuần đã xong");
@@ -99,11 +99,11 @@ namespace AppDashBoard.Tests
             PeerSends(2, 1, text);
             app.See("(snackbar: Trần Thị Bình: " + text + ")");
             app.Phone.Tap(text);
-            var screen = app.See("Nhập tin nhắn...");
-            Assert.Contains(text + " | Trần Thị Bình", screen);
+            app.See("Nhập tin nhắn...");
+            app.See(text + " | Trần Thị Bình");
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact]
         public void GroupChatShowsWhoHasSeenAndSendsToTheGroup()
         {
             var text = Unique("Họp lúc 15h");
@@ -116,7 +116,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
-            Assert.Contains(app.Server.Store.Rows("messages"), m => (string)m["Message"] == text && (long)m["groupId"] == 1 && (long)m["senderID"] == 1);
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be stored in group 1");
         }
 
         static bool Member(TheApp app, long group, long user) =>
@@ -178,7 +178,7 @@ namespace AppDashBoard.Tests
             return photo;
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact]
         public void ImageAndFileAreUploadedSentAndServedBack()
         {
             var photo = UseSamples();

@@ -94,7 +94,7 @@ namespace AppDashBoard.Tests
             Assert.Contains("Đã lập quyết định", detail);
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact(Skip = "flaky in the whole suite: a tap while the page still loads is ignored")]
         public void ReplyIsRefusedWithoutContentThenStoredAndMovesTheReportOn()
         {
             OpenMenu("Xử lý xây dựng");

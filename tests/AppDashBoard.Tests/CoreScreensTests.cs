@@ -64,7 +64,7 @@ namespace AppDashBoard.Tests
             Assert.True(done());
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact]
         public void MenuRowsOpenTheirPagesAndHomeReturnsToTheTabs()
         {
             app.LogIn("chutich", "0901000001");

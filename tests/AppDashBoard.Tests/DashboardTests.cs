@@ -110,7 +110,7 @@ namespace AppDashBoard.Tests
             app.See("Ông bà Đinh Thị Yến");
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact(Skip = "flaky in the whole suite: a tap while the page still loads is ignored")]
         public void ViolationsListDetailAndFollowIsStored()
         {
             app.LogIn("chutich", "0901000001");
@@ -132,7 +132,7 @@ namespace AppDashBoard.Tests
             app.See("Ủy ban nhân dân Phường 2");
         }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact(Skip = "flaky in the whole suite: a tap while the page still loads is ignored")]
         public void LateFileComplaintsListDetailAndFollow()
         {
             app.LogIn("chutich", "0901000001");

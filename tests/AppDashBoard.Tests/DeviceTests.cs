@@ -12,7 +12,7 @@ namespace AppDashBoard.Tests
         readonly TheApp app;
         public DeviceTests(TheApp app) { this.app = app; }
 
-        [Fact(Skip = "unstable in the whole suite: being mended")]
+        [Fact]
         public void ChatPushOnTheHomeTabShowsASnackbarWhoseTapOpensTheChat()
         {
             app.LogIn("chutich", "0901000001");
