@@ -63,6 +63,13 @@ namespace DeviceStandIn
             {
                 var leaf = chain[^1];
                 var title = chain.AsEnumerable().Reverse().Select(p => p.Title).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                if (string.IsNullOrEmpty(title) && NavigationPage.GetTitleView(leaf) is View titleView)
+                {
+                    // A page without a title shows its title view's texts in the title bar.
+                    var texts = new List<List<Part>>();
+                    Walk(titleView, null, texts, null, leaf);
+                    title = string.Join(" ", texts.SelectMany(l => l).Select(p => p.Text ?? p.Shown));
+                }
                 Add(model.Lines, "# " + (title ?? ""));
                 foreach (var page in chain)
                 {
@@ -83,7 +90,7 @@ namespace DeviceStandIn
                 {
                     var text = !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File ?? "";
                     return new Part { Text = text, Shown = "[" + text + "]", Tap = () => ((IMenuItemController)item).Activate() };
-                }).ToList();
+                }).Concat(chain.SelectMany(IconSlots)).ToList();
                 if (toolbar.Count > 0)
                 {
                     toolbar.Insert(0, new Part { Shown = "toolbar:" });
@@ -124,6 +131,39 @@ namespace DeviceStandIn
             _ => null,
         };
 
+        /// <summary>
+        /// The app's search pages (AppDashBoard.Controls.SearchPage) put up to three icon buttons in the
+        /// toolbar (its Android renderer): IconToolbarN with the command ToolbarN; the first also raises
+        /// the page's TappedToolbar1.
+        /// </summary>
+        static IEnumerable<Part> IconSlots(Page page)
+        {
+            var type = page.GetType();
+            for (int n = 1; n <= 3; n++)
+            {
+                var icon = Property(type, "IconToolbar" + n);
+                var command = Property(type, "Toolbar" + n);
+                if (icon == null || command == null || page.GetValue(icon) is not string file || string.IsNullOrEmpty(file)) continue;
+                var raise = n == 1 ? type.GetMethod("TappedToolbar1Invoke") : null;
+                yield return new Part
+                {
+                    Text = file, Shown = "[" + file + "]",
+                    Tap = () => { (page.GetValue(command) as System.Windows.Input.ICommand)?.Execute(null); raise?.Invoke(page, null); },
+                };
+            }
+        }
+
+        static BindableProperty Property(Type type, string name) =>
+            type.GetField(name + "Property", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy)?.GetValue(null) as BindableProperty;
+
+        // The app's TappedAndLongTappedEffect: its attached TappedCommand runs on a tap (its Android effect).
+        static Type effect;
+        static (BindableProperty Command, BindableProperty Parameter) EffectTap()
+        {
+            effect ??= AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("AppDashBoard.Effects.TappedAndLongTappedEffect")).FirstOrDefault(t => t != null);
+            return effect == null ? default : (Property(effect, "TappedCommand"), Property(effect, "TappedCommandParameter"));
+        }
+
         static void Add(List<List<Part>> lines, string text) => lines.Add(new List<Part> { new Part { Shown = text } });
 
         static void Emit(List<List<Part>> lines, List<Part> row, Part part)
@@ -135,6 +175,9 @@ namespace DeviceStandIn
         static Action Taps(View view, Action outer)
         {
             var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            var (command, parameter) = EffectTap();
+            if (command != null && view.GetValue(command) is System.Windows.Input.ICommand tapped)
+                return () => { foreach (var tap in taps) tap.SendTapped(view); tapped.Execute(view.GetValue(parameter)); };
             if (taps.Count == 0) return outer;
             return () => { foreach (var tap in taps) tap.SendTapped(view); };
         }

@@ -254,5 +254,82 @@ namespace AppDashBoard.Tests
             Eventually(() => Joins() > joins && Member(app, groupId, 2), "the first send should add truongphong (user 2) to the document's group");
             Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == groupId), "the message should be stored in the document's group");
         }
+
+        void OpenChatMenu(string row)
+        {
+            OpenChats();
+            app.Phone.Tap("ic_moremenu_white.png");
+            app.See(row);
+            app.Phone.Tap(row);
+        }
+
+        [Fact]
+        public void GroupListOpensAUnitsGroupCreatingItOnlyTheFirstTime()
+        {
+            app.LogIn("chutich", "0901000001");
+            OpenChatMenu("Danh sách nhóm");
+            app.See("- Tổ kiểm tra vỉa hè");
+            app.Phone.Tap("Đơn vị");
+            app.See("- Phòng Quản lý đô thị Quận");
+            int UnitGroups() => app.Server.Store.Rows("chatgroups").Count(g => (string)g["groupCode"] == "2" && (long?)g["ID"] == 4);
+            Assert.Equal(0, UnitGroups());
+            app.Phone.Tap("Phòng Quản lý đô thị Quận");
+            app.See("Nhập tin nhắn...");
+            Eventually(() => UnitGroups() == 1, "the unit's group should be created once");
+            var group = (long)app.Server.Store.Rows("chatgroups").Single(g => (string)g["groupCode"] == "2" && (long?)g["ID"] == 4)["groupId"];
+            Assert.True(Member(app, group, 6) && Member(app, group, 1));
+            app.Phone.Back();
+            app.See("- Phòng Quản lý đô thị Quận");
+            app.Phone.Tap("Phòng Quản lý đô thị Quận");
+            app.See("Nhập tin nhắn...");
+            Assert.Equal(1, UnitGroups());
+        }
+
+        [Fact]
+        public void NewGroupFromContactsFilteredByUnitIsCreatedAndOpened()
+        {
+            var name = Unique("Nhóm phường");
+            app.LogIn("chutich", "0901000001");
+            OpenChatMenu("Tạo nhóm");
+            app.See("Phạm Thị Dung");
+            app.Phone.Tap("\uE6A2");
+            app.See("Ủy ban nhân dân Phường 1");
+            app.Phone.Tap("Ủy ban nhân dân Phường 1");
+            app.Phone.Tap("dongy.png");
+            // Only the unit's contacts are left to choose from.
+            Assert.DoesNotContain("Lê Văn Cường", app.See("- Phạm Thị Dung | Chủ tịch - Ủy ban nhân dân Phường 1"));
+            app.Phone.Tap("Phạm Thị Dung");
+            app.Phone.Type("Nhập tên nhóm", name);
+            app.Phone.Tap("dongy.png");
+            app.See("Nhập tin nhắn...");
+            Assert.Contains(name, app.Phone.Show().Split('\n')[0]);
+            var group = app.Server.Store.Rows("chatgroups").Single(g => (string)g["groupName"] == name);
+            Assert.Equal("2", (string)group["groupCode"]);
+            Assert.True(Member(app, (long)group["groupId"], 1) && Member(app, (long)group["groupId"], 4));
+            Assert.Equal(2, app.Server.Store.Rows("chatmembers").Count(m => (long)m["groupId"] == (long)group["groupId"]));
+        }
+
+        [Fact]
+        public void ContactOpensANewPrivateChat()
+        {
+            var text = Unique("Chào chị Hạnh");
+            app.LogIn("chutich", "0901000001");
+            OpenChatMenu("Trò chuyện mới");
+            app.See("Võ Thị Hạnh");
+            int Loads() => app.Server.Log.Lines.Count(l => l.Contains("/api/Chat_GetListMessageByUserID"));
+            var loads = Loads();
+            app.Phone.Tap("Võ Thị Hạnh");
+            app.See("Nhập tin nhắn...");
+            Assert.Equal("# Võ Thị Hạnh", app.Phone.Show().Split('\n')[0].Trim());
+            // Opening it makes the private conversation (code 6) of the two on the server.
+            JObject Private() => app.Server.Store.Rows("chatgroups").FirstOrDefault(g => (string)g["groupCode"] == "6" && Member(app, (long)g["groupId"], 1) && Member(app, (long)g["groupId"], 6));
+            Eventually(() => Private() != null, "a private conversation of users 1 and 6 should be made");
+            // The chat has its id once it asks for the conversation's history.
+            Eventually(() => Loads() > loads, "the chat should load the new conversation");
+            app.Phone.Type("Nhập tin nhắn...", text);
+            app.Phone.Tap("\uE163");
+            app.See(text);
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == (long)Private()["groupId"]), "the message should be stored in it");
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using ServerStandIn;
 using Xamarin.Forms;
 using Xunit;
 
@@ -94,7 +95,7 @@ namespace AppDashBoard.Tests
             Assert.Contains("Đã lập quyết định", detail);
         }
 
-        [Fact(Skip = "flaky in the whole suite: a tap while the page still loads is ignored")]
+        [Fact]
         public void ReplyIsRefusedWithoutContentThenStoredAndMovesTheReportOn()
         {
             OpenMenu("Xử lý xây dựng");
@@ -114,9 +115,11 @@ namespace AppDashBoard.Tests
 
             app.Phone.Type("Nội dung", "Đã nhắc chủ nhà dừng thi công");
             app.Phone.Tap("Cập nhật");
+            // A previous test's "Lưu thành công" toast may still show: wait for the store instead.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101)["TinhTrangID"].ToString() == "5", TheApp.Wait), "the reply was not stored");
             app.See("Lưu thành công");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("5", row["TinhTrangID"].ToString());
             Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungXuLy"].ToString());
         }
 
@@ -133,7 +136,7 @@ namespace AppDashBoard.Tests
     
 
         [Fact]
-        public void RecordingAViolationNeedsItsFieldsAndAFile()
+        public void RecordingAViolationNeedsItsFieldsAndAFileThenIsStored()
         {
             OpenMenu("Xử lý xây dựng");
             app.See("Tin rác");
@@ -156,11 +159,103 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Số tờ", "3");
             app.Phone.Type("Chủ đầu tư", "Nguyễn Văn A");
             app.Phone.Type("Số nhà", "12");
-            // The photo picker gives no file on this device stand-in (Common.PickPhoto asks Essentials
-            // for the Photos permission first), so a record can't be completed here: it is refused.
             app.Phone.Tap("Cập nhật");
             app.See("Vui lòng đính kèm thêm tập tin");
             Assert.Equal("1", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString());
+
+            // The album hands the sample photo (the device stand-in reads APPDASHBOARD_SAMPLES); it is uploaded first.
+            UseSamples();
+            app.Phone.Tap("Đính kèm tập tin");
+            app.Phone.Tap("Album");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > 0, TheApp.Wait), "no file was uploaded");
+            app.Phone.Settle();
+            app.Phone.Tap("Cập nhật");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString() == "2", TheApp.Wait), "the record was not stored");
+            var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104);
+            Assert.Equal("21", row["SoBienBan"].ToString());
+            Assert.StartsWith("Upload/PhanAnhVPXD_", row["TepDinhKemBienBan"].ToString());
+        }
+
+        /// <summary>The phone's album hands this photo (the device stand-ins read APPDASHBOARD_SAMPLES).</summary>
+        void UseSamples()
+        {
+            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-construction");
+            System.IO.Directory.CreateDirectory(samples);
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "hien-truong.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4 });
+            System.Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+        }
+
+        [Fact]
+        public void DecisionWithTwoRowsIsStoredThenEnforced()
+        {
+            UseSamples();
+            OpenMenu("Xử lý xây dựng");
+            app.See("Thi hành quyết định");
+            app.Phone.Tap("Quyết định");
+            app.See("5 Đinh Tiên Hoàng");
+            app.Phone.Tap("xuly.png");
+            app.See("Chọn loại quyết định:");
+            app.Phone.Tap("Cập nhật");
+            app.See("Vui lòng thêm quyết định!");
+            app.Phone.Tap("Thêm quyết định");
+            app.See("Vui lòng chọn loại quyết định");
+
+            // Two handling rows, each with its type from the server's list and a photo.
+            foreach (var (type, number, content) in new[] { ("Xử phạt vi phạm hành chính", "15", "Phạt 30.000.000 đồng"), ("Cưỡng chế tháo dỡ", "16", "Tháo dỡ tầng 4") })
+            {
+                int uploads = app.Server.Store.Rows("uploads").Count;
+                // The types arrive from the server after the page shows.
+                Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                {
+                    try { app.Phone.Pick("Chọn loại quyết định", type); return true; }
+                    catch (System.InvalidOperationException) { return false; }
+                }, TheApp.Wait), "no decision type \"" + type + "\"");
+                app.Phone.Type("Số", number);
+                app.Phone.Type("Kí hiệu", "QD-UBND");
+                app.Phone.Type("Nội dung", content);
+                app.Phone.Tap("Đính kèm ảnh chụp");
+                app.Phone.Tap("Album");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > uploads, TheApp.Wait), "no file was uploaded");
+                app.Phone.Settle();
+                app.Phone.Tap("Thêm quyết định");
+                app.See("Số QĐ: " + number + "/QD-UBND");
+            }
+            app.Phone.Tap("Cập nhật");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "3", TheApp.Wait), "the decision was not stored:\n" + app.Phone.Show());
+            var rows = app.Server.Store.Rows("qlxd_quyetdinh", q => q["PhanAnhID"].ToString() == "102");
+            Assert.Equal(new[] { "Xử phạt vi phạm hành chính", "Cưỡng chế tháo dỡ" }, rows.Select(q => q["LoaiQD"].ToString()));
+
+            // The report now waits for enforcement of its latest decision.
+            app.See("40 Hai Bà Trưng");
+            app.Phone.Back();
+            app.See("Thi hành quyết định");
+            app.Phone.Tap("Thi hành quyết định");
+            app.See("5 Đinh Tiên Hoàng");
+            app.Phone.Tap("xuly.png");
+            app.See("Đính kèm ảnh chụp");
+            app.Phone.Type("Nội dung", "Đã tháo dỡ xong");
+            app.Phone.Tap("Đính kèm ảnh chụp");
+            app.Phone.Tap("Album");
+            app.Phone.Settle();
+            app.Phone.Tap("Cập nhật");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "4", TheApp.Wait), "the enforcement was not stored");
+            Assert.Equal(new bool?[] { false, true }, app.Server.Store.Rows("qlxd_quyetdinh", q => q["PhanAnhID"].ToString() == "102").Select(q => (bool?)q["DaThiHanh"]));
+        }
+
+        [Fact]
+        public void PushWithAConstructionKeyOpensTheReportsDetail()
+        {
+            app.LogIn("chutich", "0901000001");
+            lock (app.Server.Store.Sync)
+                ServerStandIn.Endpoints.Fcm.Hold(app.Server.Store, app.Phone.PushToken(),
+                    new Newtonsoft.Json.Linq.JObject { ["data"] = new Newtonsoft.Json.Linq.JObject { ["key"] = "PhanAnh_QLXD", ["ID"] = "103" } });
+            app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
+            app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
+            app.See("Thông tin phản ánh");
+            Assert.Contains("Đã lập quyết định", app.See("30 Lê Lợi, Phường Bến Nghé"));
         }
 
         [Fact]
@@ -176,7 +271,9 @@ namespace AppDashBoard.Tests
             app.See("Chưa chọn ngày");
             app.Phone.Pick("Ngày khởi công:", "2024-03-01");
             app.Phone.Tap("Cập nhật");
-            app.See("Lưu thành công");
+            // Another test's "Lưu thành công" toast may still show: wait for the store instead.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1).Str("NgayKhoiCong") != null, TheApp.Wait), "the start date was not stored");
             var permit = app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1);
             Assert.Equal(new System.DateTime(2024, 3, 1), ((System.DateTime)permit["NgayKhoiCong"]).Date);
         }

@@ -104,6 +104,55 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void ContactsFilterByUnitAndPositionNarrowsTheList()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.Phone.Tap("Danh bạ");
+            app.See("Lê Văn Cường");
+            app.Phone.Tap("\uE6A2");
+            app.See("Ủy ban nhân dân Quận");
+            app.Phone.Tap("Ủy ban nhân dân Quận");
+            app.Phone.Tap("Chức vụ");
+            app.See("Trưởng phòng");
+            app.Phone.Tap("Trưởng phòng");
+            app.Phone.Tap("dongy.png");
+            app.See("# Danh bạ");
+            // The list narrows to the one Trưởng phòng of the Quận's committee.
+            WaitUntil(() => !app.Phone.Show().Contains("Lê Văn Cường"));
+            app.See("Trưởng phòng - Ủy ban nhân dân Quận");
+            // The choice is kept app-wide (the chat's user list reads it on return too): leave none behind.
+            app.Phone.OnMainThread(() => { AppDashBoard.App.listSearches = new List<string>(); AppDashBoard.App.listSearches_CV = new List<string>(); return 0; });
+        }
+
+        [Fact]
+        public void ViolationImageOpensInTheMediaViewerAtItsPosition()
+        {
+            app.LogIn("chutich", "0901000001");
+            const string Root = "http://portal.example/website/Upload/";
+            lock (app.Server.Store.Sync)
+            {
+                var row = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("vipham", v => (long)v["ViPhamID"] == 2).DeepClone();
+                row.Remove("ViPhamID");
+                row["ViTri"] = "77, Nguyễn Huệ, Phường 1";
+                row["NoiDungPhanAnh"] = "Vật liệu xây dựng chiếm lòng đường";
+                row["ThoiGianPhanAnh"] = DateTime.Now;
+                row["URL1"] = Root + "vp-truoc.jpg";
+                row["URL2"] = Root + "vp-sau.jpg";
+                app.Server.Store.Insert("vipham", row, "ViPhamID");
+            }
+            Menu("Xử lý phản ánh");
+            app.See("Tra cứu");
+            app.Phone.Tap("Tra cứu");
+            app.See("77, Nguyễn Huệ, Phường 1");
+            app.Phone.Tap("\uF378");
+            app.See("[vp-sau.jpg]");
+            app.Phone.Tap("vp-sau.jpg");
+            // The viewer opens at the tapped image, the second of the record's two.
+            var viewer = app.See("# Đính kèm 2/2");
+            Assert.Contains("ic_download_white.png", viewer);
+        }
+
+        [Fact]
         public void SearchFindsDocumentsByKeywordAndRefusesAnEmptyOne()
         {
             app.LogIn("chutich", "0901000001");
@@ -173,7 +222,7 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void ReminderIsAddedToTheDeviceCalendarAndListed()
+        public void ReminderIsAddedToTheDeviceCalendarListedAndEdited()
         {
             app.LogIn("chutich", "0901000001");
             Menu("Danh sách nhắc việc");
@@ -185,6 +234,13 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Thêm");
             app.See("# Danh sách nhắc việc");
             app.See("Họp giao ban");
+
+            app.Phone.Tap("\uE3C9");
+            app.See("# Sửa nhắc việc");
+            app.Phone.Type("Nhập tiêu đề", "Họp giao ban tuần");
+            app.Phone.Tap("Đồng ý");
+            app.See("# Danh sách nhắc việc");
+            Assert.DoesNotContain("Tiêu đề: Họp giao ban |", app.See("Tiêu đề: Họp giao ban tuần"));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using ServerStandIn;
+using Xamarin.Forms;
 using Xunit;
 
 namespace AppDashBoard.Tests
@@ -37,6 +38,7 @@ namespace AppDashBoard.Tests
         public void IsoFilesByFieldThenProcedureThenListThenDetailWithSteps()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Hồ sơ một cửa");
             app.Phone.Tap("Hồ sơ một cửa");
             app.See("THỐNG KÊ THEO LĨNH VỰC");
             app.Phone.Tap("1");
@@ -53,6 +55,7 @@ namespace AppDashBoard.Tests
         public void IsoFilesByLevelReachTheDetail()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Hồ sơ cấp huyện"); // the home tab's ISO tiles have loaded
             app.Phone.Tap("Hồ sơ cấp huyện");
             app.See("THỐNG KÊ THEO LĨNH VỰC");
             app.Phone.Tap("Xây dựng");
@@ -69,6 +72,7 @@ namespace AppDashBoard.Tests
         public void ProcessedFilesLateByFieldAndOnTimeByLevel()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Trễ hạn: 50");
             app.Phone.Tap("Trễ hạn: 50");
             var screen = app.See("Hộ tịch");
             Assert.Contains("THỐNG KÊ THEO LĨNH VỰC", screen);
@@ -88,6 +92,7 @@ namespace AppDashBoard.Tests
         public void ComplaintsByDepartmentThenListThenDetail()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Khiếu nại tố cáo");
             app.Phone.Tap("Khiếu nại tố cáo");
             app.See("Phòng Quản lý đô thị");
             app.Phone.Tap("1");
@@ -101,6 +106,7 @@ namespace AppDashBoard.Tests
         public void LandRecordsCountsThenListThenDetail()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Hồ sơ đất đai");
             app.Phone.Tap("Hồ sơ đất đai");
             app.See("Đăng ký biến động");
             app.Phone.Tap("1");
@@ -110,10 +116,11 @@ namespace AppDashBoard.Tests
             app.See("Ông bà Đinh Thị Yến");
         }
 
-        [Fact(Skip = "flaky in the whole suite: a tap while the page still loads is ignored")]
+        [Fact]
         public void ViolationsListDetailAndFollowIsStored()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Trật tự đô thị");
             app.Phone.Tap("Trật tự đô thị");
             app.See("THỐNG KÊ THEO LOẠI VI PHẠM");
             app.Phone.Tap("1");
@@ -121,9 +128,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(Detail);
             app.See("Nội dung: Băng rôn quảng cáo treo trên cây");
             var before = app.Server.Store.Rows("vp_quantam").Count;
-            System.Threading.Thread.Sleep(1500); // the page ignores taps while it is still loading
             app.Phone.Tap("Quan tâm");
-            Assert.True(SpinUntil(() => app.Server.Store.Rows("vp_quantam").Count != before), "the follow was not stored");
+            Assert.True(SpinUntil(() => app.Server.Store.Rows("vp_quantam").Count != before && FollowShown()), "the follow was not stored");
             app.Phone.Tap("Quan tâm"); // unfollow again
             Assert.True(SpinUntil(() => app.Server.Store.Rows("vp_quantam").Count == before));
 
@@ -132,10 +138,11 @@ namespace AppDashBoard.Tests
             app.See("Ủy ban nhân dân Phường 2");
         }
 
-        [Fact(Skip = "flaky in the whole suite: a tap while the page still loads is ignored")]
+        [Fact]
         public void LateFileComplaintsListDetailAndFollow()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Hồ sơ trễ hạn");
             app.Phone.Tap("Hồ sơ trễ hạn");
             app.See("Thái độ tiếp dân");
             app.Phone.Tap("2");
@@ -143,9 +150,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(Detail);
             app.See("Chi tiết phản ánh");
             var before = app.Server.Store.Rows("pahs_quantam").Count;
-            System.Threading.Thread.Sleep(1500); // the page ignores taps while it is still loading
             app.Phone.Tap("Quan tâm");
-            Assert.True(SpinUntil(() => app.Server.Store.Rows("pahs_quantam").Count == before + 1), "the follow was not stored");
+            Assert.True(SpinUntil(() => app.Server.Store.Rows("pahs_quantam").Count == before + 1 && FollowShown()), "the follow was not stored");
             app.Phone.Tap("Quan tâm");
             Assert.True(SpinUntil(() => app.Server.Store.Rows("pahs_quantam").Count == before));
         }
@@ -154,6 +160,7 @@ namespace AppDashBoard.Tests
         public void HotlineCountsByTypeThenList()
         {
             app.LogIn("chutich", "0901000001");
+            app.See("Điểm nóng");
             app.Phone.Tap("Điểm nóng");
             app.See("Quảng cáo sai quy định");
             app.Phone.Tap("1");
@@ -207,6 +214,80 @@ namespace AppDashBoard.Tests
             Assert.Contains("[Xử lý]", screen);
             Assert.Contains("[Chuyển]", screen);
         }
+
+        [Fact]
+        public void LateFileHandledOnSiteAndForwardedToAWardAreStored()
+        {
+            var samples = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pahs-samples-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(samples);
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "ho-so.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
+            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+            app.LogIn("chutich", "0901000001");
+            JObject Pahs(long id) { lock (app.Server.Store.Sync) return app.Server.Store.Find("pahs", p => p.Long("PhanAnhHoSoID") == id); }
+            void OpenList(string text)
+            {
+                app.Phone.Tap("☰");
+                app.Phone.Tap("Xử lý phản ánh hồ sơ trễ hạn");
+                app.See("Tra cứu các phản ánh đã được xử lý");
+                app.Phone.Tap("Xử lý");
+                app.See("Chưa xử lý");
+                app.See(text);
+            }
+            void OpenDetail(string text)
+            {
+                OpenList(text);
+                app.Phone.Tap(Detail);
+                app.See("Thông tin phản ánh hồ sơ");
+                app.See(text); // loaded: its actions need the detail
+            }
+
+            OpenDetail("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
+            app.Phone.Tap("Xử lý");
+            app.See("Lưu ý: Áp dụng những trường hợp xử lý tại chỗ");
+            int Uploads() => app.Server.Log.Lines.Count(l => l.Contains("upload.ashx"));
+            var uploads = Uploads();
+            app.Phone.Tap("\uE412");
+            app.Phone.Tap("Chụp hình");
+            app.Phone.Type("Nội dung báo cáo", "Đã trả kết quả cho công dân");
+            Assert.True(SpinUntil(() => Uploads() > uploads), "the photo was not uploaded");
+            app.Phone.Settle();
+            app.Phone.Tap("Gửi");
+            app.See("Đã gửi thông tin thành công");
+            app.Phone.Tap("Đóng");
+            Assert.True(SpinUntil(() => app.Phone.Show().StartsWith("# Thông tin phản ánh hồ sơ")), "it did not go back to the detail");
+            Assert.Equal(15, Pahs(701).Long("TinhTrangID"));
+            Assert.Equal("Đã trả kết quả cho công dân", Pahs(701).Str("NoiDungBaoCaoSauXL"));
+            Assert.EndsWith(".jpg@", Pahs(701).Str("URLBaoCaoSauXL"));
+
+            OpenList("Hồ sơ sửa chữa nhà chưa có kết quả");
+            app.Phone.Tap("2"); // the in-time count (702, 704): the one handled above is no longer listed
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Hồ sơ cấp phép xây dựng")), "the list kept the handled one");
+            app.See("Hồ sơ sửa chữa nhà chưa có kết quả");
+            app.Phone.Tap("\uf2bd"); // the first row's handle button
+            app.Phone.Tap("Chuyển");
+            Assert.True(SpinUntil(() => // once the wards have come from the server
+            {
+                try { app.Phone.Pick("Chọn Phòng Ban", "Ủy ban nhân dân Phường 2"); return true; }
+                catch (InvalidOperationException) { System.Threading.Thread.Sleep(100); return false; }
+            }), "the wards did not load");
+            app.Phone.Type("Nội dung chuyển", "Chuyển phường xử lý");
+            app.Phone.Tap("Gửi");
+            app.See("Đã gửi thông tin thành công");
+            app.Phone.Tap("Đóng");
+            Assert.True(SpinUntil(() => !app.Phone.Show().StartsWith("# Chuyển Phòng Ban")), "it did not go back");
+            Assert.Equal(3, Pahs(702).Long("DonViID"));
+            Assert.Equal("Chuyển phường xử lý", Pahs(702).Str("NoiDungChuyen"));
+        }
+
+        /// <summary>The follow star shows yellow: the follow command has its answer (it ignores taps until then).</summary>
+        bool FollowShown() => app.Phone.OnMainThread(() =>
+        {
+            Page page = Application.Current.MainPage;
+            if (page.Navigation.ModalStack.Count > 0) page = page.Navigation.ModalStack[^1];
+            for (var inner = page; inner != null; inner = inner switch { FlyoutPage f => f.Detail, NavigationPage n => n.CurrentPage, TabbedPage t => t.CurrentPage, _ => null })
+                page = inner;
+            return page.Descendants().OfType<Label>().Any(l => l.Text == "Quan tâm" && l.TextColor == Color.Yellow);
+        });
 
         static bool SpinUntil(Func<bool> condition) => System.Threading.SpinWait.SpinUntil(condition, TheApp.Wait);
     }

@@ -34,8 +34,7 @@ namespace AppDashBoard.Tests
             app.See("(snackbar: Lê Văn Cường: Chiều nay em nộp báo cáo vỉa hè)");
             app.Phone.Tap("Lê Văn Cường: Chiều nay em nộp báo cáo vỉa hè");
             app.See("Nhập tin nhắn");
-            var chat = app.Phone.Show();
-            Assert.Contains("Anh xem giúp em báo cáo kiểm tra vỉa hè.", chat);
+            var chat = app.See("Anh xem giúp em báo cáo kiểm tra vỉa hè.");
             Assert.DoesNotContain("(snackbar:", chat);
         }
 

@@ -252,6 +252,133 @@ namespace AppDashBoard.Tests
             Assert.Contains(app.Server.Store.Rows("giaoviec_quatrinh"), q => (long)q["GiaoViecID"] == 1 && ((string)q["NoiDung"]).Contains("Hai Bà Trưng"));
         }
 
+        [Fact]
+        public void LeaderDeletesATaskAndItLeavesTheStore()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search("Kiểm tra hiện trạng vỉa hè");
+            app.See("Người thực hiện: Lê Văn Cường");
+            app.Phone.Tap("Tác vụ");
+            app.Phone.Tap("Xóa");
+            app.Phone.Tap("Đồng ý");
+            Assert.True(SpinUntil(() => app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3) == null), string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Người thực hiện: Lê Văn Cường")), app.Phone.Show());
+        }
+
+        [Fact]
+        public void LeaderEditsATaskAndTheNewContentIsStored()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search("Kiểm tra hiện trạng vỉa hè");
+            app.See("Người thực hiện: Lê Văn Cường");
+            app.Phone.Tap("Tác vụ");
+            app.Phone.Tap("Sửa");
+            app.See("Cập Nhật");
+            app.See("Lê Văn Cường");
+            app.Phone.Type("Nhập nội dung giao việc ...", "Kiểm tra vỉa hè đường Lê Lợi và Pasteur");
+            app.Phone.Tap("Cập Nhật");
+            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3)["NoiDungGiaoViec"] == "Kiểm tra vỉa hè đường Lê Lợi và Pasteur"),
+                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+        }
+
+        [Fact]
+        public void HeadAddsAScheduleEntryWithAttendeesPlaceAndChair()
+        {
+            app.LogIn("truongphong", "0901000002");
+            app.SeeMainScreen();
+            app.Phone.Tap("Lịch công tác");
+            app.See("Họp giao ban đầu tuần");
+            app.Phone.Tap("plus");
+            app.See("Chọn người chủ trì");
+            // The form loads attendees, rooms, then chairs: once the chair is there, all are.
+            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn người chủ trì", "Nguyễn Văn An"); return true; }), app.Phone.Show());
+            app.Phone.Pick("Chọn địa điểm", "Hội trường");
+            app.Phone.Type("Nhập nội dung", "Họp bàn kế hoạch chỉnh trang đô thị");
+            // The attendee list loads beside the others: open its picker again until it is there.
+            Assert.True(SpinUntil(() =>
+            {
+                app.Phone.Tap("playlist_add");
+                app.See("Danh sách thành phần tham dự.");
+                if (app.Phone.WaitFor("Lê Văn Cường", System.TimeSpan.FromSeconds(1))) return true;
+                app.Phone.Back();
+                app.See("Chọn người chủ trì");
+                return false;
+            }), app.Phone.Show());
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Lưu");
+            app.See("Chọn người chủ trì");
+            app.Phone.Tap("Lưu");
+            Assert.True(SpinUntil(() => app.Server.Store.Find("lichcongtac", l => (string)l["noiDungCongViec"] == "Họp bàn kế hoạch chỉnh trang đô thị") != null),
+                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            var row = app.Server.Store.Find("lichcongtac", l => (string)l["noiDungCongViec"] == "Họp bàn kế hoạch chỉnh trang đô thị");
+            Assert.Equal("Nguyễn Văn An", (string)row["nguoiChuTri"]);
+            Assert.Equal("Hội trường", (string)row["tenPhongHop"]);
+            Assert.Equal("Lê Văn Cường", (string)row["thanhPhan"]);
+        }
+
+        [Fact]
+        public void ApproverMovesAWaitingScheduleToAnotherRoomWithAReason()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            Menu("Duyệt lịch");
+            app.See("Họp triển khai phòng cháy chữa cháy");
+            app.Phone.Tap("replay");
+            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn địa điểm", "Hội trường"); return true; }), app.Phone.Show());
+            app.Phone.Tap("Lưu");
+            app.See("Vui lòng nhập lý do.");
+            app.Phone.Type("Nhập nội dung", "Phòng họp số 2 đang sửa");
+            app.Phone.Tap("Lưu");
+            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["lyDoDoi"] == "Phòng họp số 2 đang sửa"),
+                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            Assert.Equal("Hội trường", (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["tenPhongHop"]);
+            app.See("Họp tổng kết phong trào thi đua");
+        }
+
+        [Fact]
+        public void PersonalScheduleUsesTheDatesPickedInTheCalendar()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            Menu("Lịch cá nhân");
+            app.See("Nhập nội dung");
+            app.Phone.Tap(System.DateTime.Today.ToString("dd/MM/yyyy"));
+            app.See("Chọn ngày");
+            app.Phone.Pick("Từ ngày", "2099-02-03");
+            app.Phone.Pick("Đến ngày", "2099-02-05");
+            app.Phone.Tap("Chọn");
+            app.See("05/02/2099");
+            app.Phone.Type("Nhập nội dung", "Tập huấn nghiệp vụ");
+            app.Phone.Tap("Lưu");
+            Assert.True(SpinUntil(() => app.Server.Store.Find("lichcanhan", r => (string)r["NoiDung"] == "Tập huấn nghiệp vụ") != null), app.Phone.Show());
+            var row = app.Server.Store.Find("lichcanhan", r => (string)r["NoiDung"] == "Tập huấn nghiệp vụ");
+            Assert.StartsWith("2099-02-03", (string)row["NgayBatDau"]);
+            Assert.StartsWith("2099-02-05", (string)row["NgayKetThuc"]);
+        }
+
+        [Fact]
+        public void TaskStatisticsLeadFromAGiverToAnAssigneesTasks()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Phân công giao việc");
+            app.See("Nguyễn Văn An | 5 | 1");
+            app.Phone.Tap("5");
+            app.See("TK CÁN BỘ/ĐƠN VỊ THỰC HIỆN");
+            app.See("Trần Thị Bình | 5 | 0");
+            app.Phone.Tap("5");
+            var screen = app.See("Rà soát các công trình xây dựng không phép");
+            Assert.Contains("Khảo sát nhu cầu bãi giữ xe", screen);
+            Assert.DoesNotContain("Báo cáo tình hình trật tự đô thị quý I", screen);
+            Assert.DoesNotContain("Kiểm tra hiện trạng vỉa hè", screen);
+        }
+
         /// <summary>Types into the list's search box and taps its search icon.</summary>
         void Search(string text)
         {

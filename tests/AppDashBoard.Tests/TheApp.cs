@@ -101,6 +101,10 @@ namespace AppDashBoard.Tests
             return screen;
         }
 
+        /// <summary>Waits until the screen shows no loading any more.</summary>
+        public void WaitLoaded() =>
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !Phone.Show().Contains("(loading"), Wait), "still loading:\n" + Phone.Show());
+
         /// <summary>The activation code the SMS gateway stand-in logged for the phone number.</summary>
         public string Code(string phone) => Server.Log.LastCode(phone);
 

@@ -1,7 +1,7 @@
 // Stand-in for the Android head's platform services (003_AppDashBoardDroid/src: Interface/,
 // Interfaces/, CustomRenderers/MessageToast, OpenFileDir, ISaveToPhotoGalerry,
 // Extentions/DocumentViewer_Droid, the gallery picker) and for the ones the head lacks but 002
-// asks for (ITextToPlatform, IMultiMediaPickerService). Each does its work on the device stand-in:
+// asks for (ITextToPlatform, IMultiMediaPickerService, IMobileFeature). Each does its work on the device stand-in:
 // toasts and documents show on its screen, files live in its data folder, pickers hand out the
 // sample files (APPDASHBOARD_SAMPLES, else "samples" beside the entry assembly).
 using System;
@@ -43,6 +43,7 @@ namespace DeviceStandIn.Platform
             DependencyService.Register<ISettingServices, SettingServices>();
             DependencyService.Register<ISettingPrompt, SettingPrompt>();
             DependencyService.Register<IThumbnailVideo, ThumbnailVideo>();
+            DependencyService.Register<IMobileFeature, MobileFeature>();
             DependencyService.Register<ICloseApplication, CloseApplication>();
             DependencyService.Register<IPushCancel, PushCancel>();
         }
@@ -274,6 +275,17 @@ namespace DeviceStandIn.Platform
     public class ThumbnailVideo : IThumbnailVideo
     {
         public ImageSource GenerateThumbImage(string url, long usecond) => null;
+    }
+
+    /// <summary>IMobileFeature: the chat's video "compression" keeps the video as it is, copied to the new path.</summary>
+    public class MobileFeature : IMobileFeature
+    {
+        public Task<bool> CompressVideo(string inputPath, string outputPath)
+        {
+            if (!File.Exists(inputPath)) return Task.FromResult(false);
+            File.Copy(inputPath, outputPath, true);
+            return Task.FromResult(true);
+        }
     }
 
     /// <summary>ICloseApplication: finishes the app.</summary>

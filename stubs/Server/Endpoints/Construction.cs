@@ -57,7 +57,18 @@ namespace ServerStandIn.Endpoints
             }
 
             api.Post(Qlxd + "TraCuuPhanAnh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(WithState)));
-            api.Post(Qlxd + "PhanAnhVPXD_TraCuuTinhTrangQuyetDinh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(WithState)));
+            // Reports awaiting enforcement, each with its latest decision not yet carried out.
+            JObject WithDecision(JObject p)
+            {
+                var c = WithState(p);
+                var q = store.Rows("qlxd_quyetdinh", x => x.Str("PhanAnhID") == p.Str("ID") && (bool?)x["DaThiHanh"] != true).LastOrDefault();
+                if (q != null)
+                    foreach (var (to, from) in new[] { ("QuyetDinhID", "QuyetDinhID"), ("SoQD", "SoQD"), ("SufixSoQD", "SufixSoQD"), ("LoaiQD", "LoaiQD"),
+                        ("NoiDungXuLyQD", "NoiDung"), ("NgayLapQD", "NgayQD"), ("FileQD", "TepDinhKem") })
+                        c[to] = q[from];
+                return c;
+            }
+            api.Post(Qlxd + "PhanAnhVPXD_TraCuuTinhTrangQuyetDinh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(WithDecision)));
             api.Post(Qlxd + "PhanAnhVPXD_DanhSachPhanAnh_ByGiayPhepXayDungID/", r =>
                 new JArray(store.Rows("qlxd_phananh", p => p.Str("GiayPhepXayDungID") == r.Form("GiayPhepXayDungID")).Select(WithState)));
             api.Post(Qlxd + "PhanAnhVPXD_DanhSachPhanAnh_ByDiaChiQLKP_VIPHAMXAYDUNG/", r =>

@@ -10,7 +10,7 @@ namespace ServerStandIn.Endpoints
 {
     public class Schedules : IEndpointArea
     {
-        static readonly string[] Formats = { "HH:mm dd/MM/yyyy", "HH:mm MM/dd/yyyy", "dd/MM/yyyy HH:mm", "MM/dd/yyyy HH:mm:ss", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" };
+        static readonly string[] Formats = { "HH:mm MM/dd/yyyy", "dd/MM/yyyy HH:mm", "MM/dd/yyyy HH:mm:ss", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" };
 
         static DateTime When(string s) =>
             DateTime.TryParseExact(s ?? "", Formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d

@@ -307,7 +307,7 @@ namespace AppDashBoard.Extensions
         }
 
         /// <summary>
-        /// The media command receives a Tuple of the slot index and URL. Slots 1, 2 and 3 map to
+        /// The media command receives the slot index (Vitri) and URL (Url), which its view models read by name. Slots 1, 2 and 3 map to
         /// indexes 0, 1 and 2.
         /// </summary>
         private void imgURL1_Tapped(object sender, EventArgs e)
@@ -315,7 +315,7 @@ namespace AppDashBoard.Extensions
             string data = ItemVPTTSource?.URL1;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(data))
             {
-                var Param = new Tuple<int, string>(0, data);
+                var Param = new { Vitri = 0, Url = data };
                 XemMediaTapped?.Execute(Param);
             }
         }
@@ -325,7 +325,7 @@ namespace AppDashBoard.Extensions
             string data = ItemVPTTSource?.URL2;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(data))
             {
-                var Param = new Tuple<int, string>(1, data);
+                var Param = new { Vitri = 1, Url = data };
                 XemMediaTapped?.Execute(Param);
             }
         }
@@ -335,7 +335,7 @@ namespace AppDashBoard.Extensions
             string data = ItemVPTTSource?.URL3;
             if (XemMediaTapped != null && !string.IsNullOrEmpty(data))
             {
-                var Param = new Tuple<int, string>(2, data);
+                var Param = new { Vitri = 2, Url = data };
                 XemMediaTapped?.Execute(Param);
             }
         }

@@ -152,7 +152,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             loaiQuyetDinhPicker.SetValue(PickerInsideFrame.PlaceholderProperty, "Chọn loại quyết định");
             loaiQuyetDinhPicker.SetBinding(PickerInsideFrame.ItemsProperty, new Binding("BindingContext.DM_LoaiQuyetDinhs", source: this));
             loaiQuyetDinhPicker.ItemDisplay = new Binding("TenLoaiQuyetDinh");
-            loaiQuyetDinhPicker.SetBinding(PickerInsideFrame.SelectedItemProperty, "LoaiQuyetDinh");
+            loaiQuyetDinhPicker.SetBinding(PickerInsideFrame.SelectedItemProperty, new Binding("LoaiQuyetDinh", BindingMode.TwoWay));
             xulyview.Children.Add(loaiQuyetDinhPicker);
 
             var soQuyetDinhLabel = new Label { Text = "Số quyết định" };
@@ -192,7 +192,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             Grid.SetColumnSpan(noiDungEditor, 3);
             noiDungEditor.SetValue(EditorInsideFrame.PlaceholderProperty, "Nội dung");
             noiDungEditor.HeightRequest = 80;
-            noiDungEditor.SetBinding(EditorInsideFrame.TextProperty, "NoiDungXuLy");
+            noiDungEditor.SetBinding(EditorInsideFrame.TextProperty, new Binding("NoiDungXuLy", BindingMode.TwoWay));
             xulyview.Children.Add(noiDungEditor);
 
             xuLyStack.Children.Add(xulyview);

@@ -174,7 +174,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             phuongXaPicker.SetBinding(VisualElement.IsVisibleProperty, "IsShowPhuongXa");
             phuongXaPicker.SetBinding(PickerInsideFrame.ItemsProperty, "PhuongXas");
             phuongXaPicker.SetValue(PickerInsideFrame.PlaceholderProperty, "Chọn phường");
-            phuongXaPicker.SetBinding(PickerInsideFrame.SelectedItemProperty, "SelectedPhuongXa");
+            phuongXaPicker.SetBinding(PickerInsideFrame.SelectedItemProperty, new Binding("SelectedPhuongXa", BindingMode.TwoWay));
             phuongXaPicker.SetBinding(PickerInsideFrame.IsLoadingProperty, "IsLoadingPhuongXa");
             phuongXaPicker.SetValue(PickerInsideFrame.IsDeleteProperty, true);
             filterStack.Children.Add(phuongXaPicker);

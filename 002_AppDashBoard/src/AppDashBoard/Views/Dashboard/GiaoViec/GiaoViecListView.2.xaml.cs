@@ -244,7 +244,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
                     TextColor = Color.Gray,
                     FontSize = 18
                 };
-                icon.FontFamily = (string)GetStaticResource("MaterialIcons");
+                icon.SetDynamicResource(Label.FontFamilyProperty, "MaterialIcons");
                 header.Children.Add(icon);
 
                 var titleLabel = new Label

@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AppDashBoard.CustomCell.Partial
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Partial_ChiTietTK : ContentView
+    {
+        /// <summary>
+        /// The row's fields come from the BindingContext (one document of the list); the command
+        /// from the enclosing ListView's BindingContext.
+        /// </summary>
+        public Partial_ChiTietTK()
+        {
+            InitializeComponent();
+        }
+    }
+}
