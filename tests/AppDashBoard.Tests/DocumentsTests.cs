@@ -66,7 +66,7 @@ namespace AppDashBoard.Tests
         }
 
         /// <summary>Job 3: a processing note, then finishing the document; both reach the server and the document leaves my list.</summary>
-        [Fact(Skip = "flaky in the whole suite: the finish is sometimes not sent")]
+        [Fact]
         public void NoteThenFinishADocument()
         {
             app.LogIn("chutich", "0901000001");
@@ -81,9 +81,14 @@ namespace AppDashBoard.Tests
             app.See("Danh sách văn bản");
             Assert.Contains(app.Server.Store.Rows("vb_noidungxuly"), n => (string)n["NoiDungXL"] == "Đã làm việc với phường" && (long)n["VanBanID"] == 1001);
 
+            int Loads() => app.Server.Log.Lines.Count(l => l.Contains("/api/GetByQuaTrinhID/") && l.Contains("->"));
+            var loads = Loads();
             app.Phone.Tap("Kết thúc");
             app.See("Kết thúc văn bản");
-            app.WaitLoaded();
+            // The page loads the step's earlier note into the field: type once that has come back.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Loads() > loads, TheApp.Wait));
+            System.Threading.Thread.Sleep(300);
+            app.Phone.Settle();
             app.Phone.Type("Nhập nội dung", "Đã rà soát xong");
             app.Phone.Tap("Lưu");
             app.See("Danh sách văn bản");
