@@ -1,5 +1,5 @@
-// Stand-in for a user's hands on the phone: reads one command line (show, tap, type, pick, back,
-// quit) and does it on the device. Used by the start (standard input) and by the tests.
+// Stand-in for a user's hands on the phone: reads one command line (show, tap, hold, type, pick,
+// back, quit) and does it on the device. Used by the start (standard input) and by the tests.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -25,6 +25,9 @@ namespace DeviceStandIn
                     case "tap" when words.Count >= 2:
                         phone.Tap(Rest(1));
                         break;
+                    case "hold" when words.Count >= 2:
+                        phone.Hold(Rest(1));
+                        break;
                     case "type" when words.Count >= 2:
                         phone.Type(words[1], Rest(2));
                         break;
@@ -38,7 +41,7 @@ namespace DeviceStandIn
                         phone.Quit();
                         return "";
                     default:
-                        return "commands: show | tap TEXT | type FIELD TEXT | pick FIELD ITEM | back | quit (FIELD in \"...\" when it has spaces)\n";
+                        return "commands: show | tap TEXT | hold TEXT | type FIELD TEXT | pick FIELD ITEM | back | quit (FIELD in \"...\" when it has spaces)\n";
                 }
             }
             catch (InvalidOperationException e)

@@ -293,6 +293,16 @@ namespace DeviceStandIn
             part.Tap();
         });
 
+        /// <summary>Presses the text long: runs what a long press on it does (the app's long-tap effect).</summary>
+        public void Hold(string text) => loop.Invoke(() =>
+        {
+            ReturnToApp();
+            var model = Model();
+            var part = Find(model.Parts, text, p => p.Hold != null);
+            if (part == null) throw Missing("Nothing to press long showing '" + text + "'", model);
+            part.Hold();
+        });
+
         /// <summary>The field a name points at: by placeholder or title, else the field after a label showing the name.</summary>
         static Part FieldNamed(ScreenModel model, string name)
         {

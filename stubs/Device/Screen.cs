@@ -19,6 +19,7 @@ namespace DeviceStandIn
         public string Text;
         public string Shown;
         public Action Tap;
+        public Action Hold;
         public VisualElement Field;
     }
 
@@ -164,10 +165,22 @@ namespace DeviceStandIn
             return effect == null ? default : (Property(effect, "TappedCommand"), Property(effect, "TappedCommandParameter"));
         }
 
+        // Its attached Command runs on a long press; while a view's children are walked, this is the innermost one's.
+        static Action hold;
+        static Action Holds(View view)
+        {
+            EffectTap();
+            var command = effect == null ? null : Property(effect, "Command");
+            if (command == null || view.GetValue(command) is not System.Windows.Input.ICommand held) return null;
+            var parameter = Property(effect, "CommandParameter");
+            return () => held.Execute(view.GetValue(parameter));
+        }
+
         static void Add(List<List<Part>> lines, string text) => lines.Add(new List<Part> { new Part { Shown = text } });
 
         static void Emit(List<List<Part>> lines, List<Part> row, Part part)
         {
+            part.Hold ??= hold;
             if (row != null) row.Add(part);
             else lines.Add(new List<Part> { part });
         }
@@ -186,7 +199,14 @@ namespace DeviceStandIn
         {
             if (element == null) return;
             if (element is VisualElement visual && !visual.IsVisible) return;
-            if (element is View view) tap = Taps(view, tap);
+            var outerHold = hold;
+            if (element is View view) { tap = Taps(view, tap); hold = Holds(view) ?? hold; }
+            try { WalkElement(element, tap, lines, row, page); }
+            finally { hold = outerHold; }
+        }
+
+        static void WalkElement(Element element, Action tap, List<List<Part>> lines, List<Part> row, Page page)
+        {
             switch (element)
             {
                 case Label label:
@@ -203,9 +223,9 @@ namespace DeviceStandIn
                         Emit(lines, row, new Part { Text = file, Shown = "[" + file + "]", Tap = imageButton.IsEnabled ? () => ((IButtonController)imageButton).SendClicked() : null });
                     return;
                 case Image image:
-                    // An image a finger can tap (its own tap gesture) shows as its source's name.
+                    // An image a finger can tap (its own tap gesture) or press long (in a message) shows as its source's name.
                     var name = SourceName(image.Source);
-                    if (!string.IsNullOrEmpty(name) && image.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                    if (!string.IsNullOrEmpty(name) && (image.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || hold != null))
                         Emit(lines, row, new Part { Text = name, Shown = "[" + name + "]", Tap = tap });
                     return;
                 case Entry entry:
@@ -268,7 +288,7 @@ namespace DeviceStandIn
                 case ViewCell viewCell: Walk(viewCell.View, tap, lines, row, page); break;
             }
             if (row.Count == 0) return;
-            row[0] = new Part { Text = row[0].Text, Shown = "- " + row[0].Shown, Tap = row[0].Tap, Field = row[0].Field };
+            row[0] = new Part { Text = row[0].Text, Shown = "- " + row[0].Shown, Tap = row[0].Tap, Hold = row[0].Hold, Field = row[0].Field };
             lines.Add(row);
         }
 
@@ -360,7 +380,7 @@ namespace DeviceStandIn
             var parts = new List<Part>();
             Walk(view, tap, lines, parts, page);
             if (parts.Count == 0) return;
-            parts[0] = new Part { Text = parts[0].Text, Shown = "- " + parts[0].Shown, Tap = parts[0].Tap, Field = parts[0].Field };
+            parts[0] = new Part { Text = parts[0].Text, Shown = "- " + parts[0].Shown, Tap = parts[0].Tap, Hold = parts[0].Hold, Field = parts[0].Field };
             lines.Add(parts);
         }
 

@@ -331,5 +331,129 @@ namespace AppDashBoard.Tests
             app.See(text);
             Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == (long)Private()["groupId"]), "the message should be stored in it");
         }
+        const string Incoming = "Anh xem giúp em báo cáo kiểm tra vỉa hè.";
+
+        void OpenPrivateChat()
+        {
+            OpenChats();
+            app.Phone.Tap("Lê Văn Cường");
+            app.See(Incoming);
+        }
+
+        void Send(string text)
+        {
+            app.Phone.Type("Nhập tin nhắn...", text);
+            app.Phone.Tap("\uE163");
+            app.See(text);
+        }
+
+        [Fact]
+        public void LongPressOnAMessageCopiesSharesAndRepliesWithTheQuote()
+        {
+            var text = Unique("Em sửa lại nhé");
+            app.LogIn("chutich", "0901000001");
+            OpenPrivateChat();
+
+            app.Phone.Hold(Incoming);
+            app.Phone.Tap("Sao chép");
+            Eventually(() => Plugin.Clipboard.CrossClipboard.Current.GetTextAsync().Result == Incoming, "the message should be on the clipboard");
+
+            var shared = Xamarin.Essentials.Share.Shared.Count;
+            app.Phone.Hold(Incoming);
+            app.Phone.Tap("Chia sẻ");
+            Eventually(() => Xamarin.Essentials.Share.Shared.Skip(shared).Any(r => r.Text == Incoming), "the message should be shared");
+
+            app.Phone.Hold(Incoming);
+            app.Phone.Tap("Trả lời");
+            Send(text);
+            // The reply is stored with the quoted sender and text before it.
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == "Lê Văn Cường☹" + Incoming + "☹" + text && (long)m["groupId"] == 2),
+                "the reply should be stored with its quote");
+        }
+
+        [Fact]
+        public void OwnMessageIsDeletedAfterAConfirm()
+        {
+            var text = Unique("Gửi nhầm");
+            app.LogIn("chutich", "0901000001");
+            OpenPrivateChat();
+            Send(text);
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
+            // Opened again, the chat lists it from the server, with its id.
+            app.Phone.Back();
+            OpenPrivateChat();
+            app.See(text);
+
+            app.Phone.Hold(text);
+            app.Phone.Tap("Xóa");
+            app.See("Bạn có muốn xóa?");
+            app.Phone.Tap("Đồng ý");
+            app.See("Tin nhắn này đã bị xóa");
+            Assert.True((bool)app.Server.Store.Find("messages", m => (string)m["Message"] == text)["IsDelete"]);
+        }
+
+        [Fact]
+        public void AFailedSendIsResentFromTheMessage()
+        {
+            var text = Unique("Gửi lại giúp em");
+            app.LogIn("chutich", "0901000001");
+            OpenPrivateChat();
+            // The chat service is unreachable for the next send.
+            app.Server.Store.Insert("outages", new JObject { ["api"] = "Chat_InsertMessages" });
+            try
+            {
+                Send(text);
+                app.See("Lỗi! Gửi lại.");
+                Assert.DoesNotContain(app.Server.Store.Rows("messages"), m => (string)m["Message"] == text);
+                app.Phone.Tap("refresh");
+                Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 2), "the resent message should be stored");
+                Eventually(() => !app.Phone.Show().Contains("Lỗi! Gửi lại."), "the failure mark should go");
+            }
+            finally { app.Server.Store.Delete("outages", o => true); }
+        }
+
+        [Fact]
+        public void VideoIsCompressedUploadedSentAndOpened()
+        {
+            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-video");
+            System.IO.Directory.CreateDirectory(samples);
+            var video = new byte[] { 0, 0, 0, 0x18, 0x66, 0x74, 0x79, 0x70, 0x6D, 0x70, 0x34, 0x32 };
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "hien-truong.mp4"), video);
+            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+            app.LogIn("chutich", "0901000001");
+            OpenPrivateChat();
+            var before = app.Server.Store.Rows("messages").Count;
+            app.Phone.Tap("\uE61A");
+            app.Phone.Tap("Quay phim");
+            Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "2" && (long)m["groupId"] == 2), "a video message (type 2) should be stored");
+            var path = (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "2")["Message"];
+            Assert.Contains("/Upload/ChatVideo_", path);
+            using var http = new HttpClient();
+            Assert.Equal(video, http.GetByteArrayAsync("http://portal.example/website" + path.TrimStart('~')).Result);
+            app.Phone.Tap("icon_play_overlay.png");
+            app.See("# Đính kèm 1/1");
+        }
+
+        [Fact]
+        public void AMessageIsForwardedToARecentGroupOrToAnyoneFromMore()
+        {
+            app.LogIn("chutich", "0901000001");
+            OpenPrivateChat();
+            app.Phone.Hold(Incoming);
+            app.Phone.Tap("Chuyển tiếp");
+            app.See("Nhóm trao đổi gần nhất");
+            // The five latest private chats and groups, from the conversation list.
+            app.Phone.Tap("Lãnh đạo Quận");
+            app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
+            Assert.Contains(app.Server.Store.Rows("messages"), m => (string)m["Message"] == Incoming && (long)m["groupId"] == 1 && (long)m["senderID"] == 1);
+
+            // "More" lists every contact.
+            app.Phone.Tap("Xem thêm");
+            app.See("Võ Thị Hạnh");
+            app.Phone.Tap("Võ Thị Hạnh");
+            app.See("(toast: Đã chuyển đến Võ Thị Hạnh)");
+            var group = app.Server.Store.Rows("chatgroups").Single(g => (string)g["groupCode"] == "6" && Member(app, (long)g["groupId"], 6) && Member(app, (long)g["groupId"], 1));
+            Assert.Contains(app.Server.Store.Rows("messages"), m => (string)m["Message"] == Incoming && (long)m["groupId"] == (long)group["groupId"]);
+        }
     }
 }

@@ -56,6 +56,14 @@ namespace AppDashBoard.Tests
             app.Phone.Settle();
         }
 
+        /// <summary>Picks the item once the picker's list has arrived from the server.</summary>
+        void PickWhenLoaded(string field, string item) =>
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+            {
+                try { app.Phone.Pick(field, item); return true; }
+                catch (System.InvalidOperationException) { return false; }
+            }, TheApp.Wait), "no \"" + item + "\" in \"" + field + "\":\n" + app.Phone.Show());
+
         static Page Top(Page page)
         {
             if (page.Navigation.ModalStack.Count > 0) return Top(page.Navigation.ModalStack.Last());
@@ -276,6 +284,194 @@ namespace AppDashBoard.Tests
                 app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1).Str("NgayKhoiCong") != null, TheApp.Wait), "the start date was not stored");
             var permit = app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1);
             Assert.Equal(new System.DateTime(2024, 3, 1), ((System.DateTime)permit["NgayKhoiCong"]).Date);
+        }
+            [Fact]
+        public void HistoryListsWorksThenTheirInspectionsAndReportsWithDetails()
+        {
+            OpenMenu("Xử lý xây dựng");
+            app.See("Lịch sử công trình");
+            app.Phone.Tap("Lịch sử công trình");
+            app.See("Không phép");
+            app.Phone.Tap("\uF375");
+            app.See("98/GPXD");
+            app.Phone.Tap("Số lượt kiểm tra: 1");
+            app.See("Lần kiểm tra thứ 1");
+            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            Assert.Contains("Thi công đúng giấy phép", app.See("Số BB: 3/BB-KT"));
+            app.Phone.Back();
+            app.See("98/GPXD");
+
+            app.Phone.Tap("Không phép");
+            app.Phone.Tap("\uF375");
+            app.See("8 Hai Bà Trưng, Phường Tân Định");
+            app.Phone.Tap("Số lượt phản ánh: 1");
+            app.See("Lần phản ánh thứ 1");
+            app.Phone.Tap("Lần phản ánh thứ 1 (05/03/2024 )");
+            app.See("Thông tin phản ánh");
+            Assert.Contains("Xây nhà trên đất nông nghiệp", app.See("Mới tiếp nhận"));
+        }
+
+        [Fact]
+        public void InspectingAnUnlicensedWorkNeedsItsRecordAndAFileThenShowsInItsHistory()
+        {
+            UseSamples();
+            OpenMenu("Xử lý xây dựng");
+            app.See("Kiểm tra");
+            app.Phone.Tap("Kiểm tra");
+            app.See("Kiểm tra không phép");
+            app.Phone.Tap("Kiểm tra không phép");
+            Assert.DoesNotContain("Số lượt kiểm tra", app.See("8 Hai Bà Trưng, Phường Tân Định"));
+            app.Phone.Tap("\uE145");
+            app.See("Thông tin thửa đất");
+            app.Phone.Tap("Cập nhật");
+            app.See("Chưa nhập số biên bản");
+            app.Phone.Type("Số biên bản", "5");
+            app.Phone.Type("Ký hiệu", "BB-KT");
+            app.Phone.Type("Nội dung kiểm tra", "Xây 3 tầng không phép");
+            app.Phone.Type("Số thửa", "12");
+            app.Phone.Type("Số tờ", "3");
+            PickWhenLoaded("Phường/Xã", "Phường Tân Định");
+            PickWhenLoaded("Đường", "Hai Bà Trưng");
+            app.Phone.Type("Số nhà", "8");
+            app.Phone.Type("Chủ đầu tư", "Nguyễn Văn A");
+            app.Phone.Tap("Cập nhật");
+            app.See("Vui lòng đính kèm thêm tập tin");
+            Assert.Single(app.Server.Store.Rows("qlxd_kiemtra"));
+
+            app.Phone.Tap("Đính kèm tập tin");
+            app.Phone.Tap("Album");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > 0, TheApp.Wait), "no file was uploaded");
+            app.Phone.Settle();
+            app.Phone.Tap("Cập nhật");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("qlxd_kiemtra").Count == 2, TheApp.Wait), "the inspection was not stored");
+            var check = app.Server.Store.Rows("qlxd_kiemtra").Last();
+            Assert.Equal("8", check.Str("SoNha"));
+            Assert.Equal("P03", check.Str("MaPhuong"));
+            Assert.Contains("\"SoThua\":12", check.Str("StrThuaDats"));
+            Assert.StartsWith("Upload/", check.Str("FileBB"));
+
+            // Back in the list, the work counts the inspection, which opens with its record.
+            app.See("Số lượt kiểm tra: 1");
+            app.Phone.Tap("Số lượt kiểm tra: 1");
+            app.See("Lần kiểm tra thứ 1");
+            app.Phone.Tap("Lần kiểm tra thứ 1 (" + System.DateTime.Now.ToString("dd/MM/yyyy") + " )");
+            Assert.Contains("Xây 3 tầng không phép", app.See("Số BB: 5/BB-KT"));
+        }
+            [Fact]
+        public void OnSiteHandlingTransferAndSpamAreEachStoredAndMoveTheReportOn()
+        {
+            UseSamples();
+            OpenMenu("Xử lý xây dựng");
+            app.See("Tin rác");
+            app.Phone.Tap("Xử lý");
+            app.See("12 Lê Lợi");
+            string State(long id) => app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == id)["TinhTrangID"].ToString();
+
+            // On site: refused without a file, then stored with its content and photo.
+            Filter("Xây dựng sai phép");
+            app.Phone.Tap("xuly.png");
+            app.See("Chức năng xử lý");
+            TapIconAbove("Xử lý tại chổ");
+            app.See("Vi phạm:");
+            app.Phone.Tap("Cập nhật");
+            app.See("Vui lòng đính kèm thêm tập tin");
+            app.Phone.Type("Nội dung", "Yêu cầu tháo dỡ phần xây thêm");
+            app.Phone.Tap("Đính kèm ảnh chụp");
+            app.Phone.Tap("Album");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > 0, TheApp.Wait), "no file was uploaded");
+            app.Phone.Settle();
+            app.Phone.Tap("Cập nhật");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => State(101) == "6", TheApp.Wait), "the on-site handling was not stored");
+            var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
+            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXuLy"].ToString());
+            Assert.StartsWith("Upload/", row["TepDinhKemXuLy"].ToString());
+
+            // Transfer: refused without a unit, then stored with it; the report stays to handle.
+            app.See("Không tìm thấy dữ liệu");
+            Filter("Xây dựng không phép");
+            app.See("8 Hai Bà Trưng");
+            app.Phone.Tap("xuly.png");
+            app.See("Chức năng xử lý");
+            TapIconAbove("Chuyển biên bản");
+            app.See("Chọn đơn vị chuyển");
+            app.Phone.Tap("Cập nhật");
+            app.See("Chưa chọn đơn vị nhận");
+            PickWhenLoaded("Chọn đơn vị chuyển", "UBND Phường Bến Nghé");
+            app.Phone.Type("Nội dung", "Chuyển phường xử lý");
+            app.Phone.Tap("Cập nhật");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => State(104) == "7", TheApp.Wait), "the transfer was not stored");
+            Assert.Equal("2", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["DonViXuLyID"].ToString());
+
+            // Spam: the transferred report goes to the spam list. The list reloads after the transfer page closes.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+            {
+                try { app.Phone.Tap("xuly.png"); return true; }
+                catch (System.InvalidOperationException) { return false; }
+            }, TheApp.Wait), "the list did not show the transferred report:\n" + app.Phone.Show());
+            app.See("Chức năng xử lý");
+            TapIconAbove("Tin rác");
+            app.See("Thông tin xử lý");
+            app.Phone.Type("Nội dung", "Tin trùng");
+            app.Phone.Tap("Cập nhật");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => State(104) == "9", TheApp.Wait), "the spam mark was not stored");
+            app.Phone.Back();
+            app.See("Danh sách các tin rác, tin lặp");
+            app.Phone.Tap("Tin rác");
+            app.See("8 Hai Bà Trưng");
+        }
+            [Fact]
+        public void StatisticsDecisionListOpensTheRecordPanelOfADecision()
+        {
+            OpenMenu("Thống kê xây dựng");
+            app.See("Chưa thực hiện");
+            app.Phone.Tap("Cập nhật");
+            app.Phone.Settle();
+            app.Phone.Tap("Chưa thực hiện");
+            app.See("#Số BB: 14/BB-QLDT");
+            app.Phone.Tap("#Số BB: 14/BB-QLDT");
+            app.See("Thông tin lập biên bản");
+            Assert.Contains("Xây sai thiết kế tầng 3", app.See("Số BB: 14/BB-QLDT ( 09:00 22/02/2024 )"));
+        }
+
+        [Fact]
+        public void StatisticsInspectedWorksOpenTheirInspectionsAndARecord()
+        {
+            OpenMenu("Thống kê xây dựng");
+            app.See("Kiểm tra công trình");
+            app.Phone.Tap("Cập nhật");
+            app.Phone.Settle();
+            app.Phone.Tap("Kiểm tra công trình");
+            Assert.DoesNotContain("125/GPXD", app.See("98/GPXD"));
+            app.Phone.Tap("Số lượt kiểm tra: 1");
+            app.See("Lần kiểm tra thứ 1");
+            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            Assert.Contains("Thi công đúng giấy phép", app.See("Số BB: 3/BB-KT"));
+        }
+            [Fact]
+        public void MapButtonOfAWorkOpensTheRouteToItsPosition()
+        {
+            OpenMenu("Xử lý xây dựng");
+            app.See("Kiểm tra");
+            app.Phone.Tap("Kiểm tra");
+            app.See("125/GPXD");
+            app.Phone.Tap("map_location.png");
+            // The work's map button hands the route to the phone's map app (Launcher), from here to the permit's GPS position.
+            app.See("daddr=10.7745,106.7019");
+        }
+            [Fact]
+        public void InspectScreenOfALicensedWorkShowsItsInspectionHistory()
+        {
+            OpenMenu("Xử lý xây dựng");
+            app.See("Kiểm tra");
+            app.Phone.Tap("Kiểm tra");
+            // The first tab's list arrives first, then the second tab's replaces it.
+            app.See("125/GPXD");
+            app.Phone.Tap("Đang xây dựng");
+            Assert.DoesNotContain("125/GPXD", app.See("98/GPXD"));
+            app.Phone.Tap("xuly.png");
+            app.See("Thông tin kiểm tra");
+            app.Phone.Tap("Lịch sử kiểm tra");
+            app.See("Thi công đúng giấy phép");
         }
     }
 }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>The core screens (issue 5): menu, contacts, search, feedback, profile, reminders, web reports, connection toasts.</summary>
+    /// <summary>The core screens (issue 5): menu, contacts, search, feedback, profile, media, reminders, web reports, connection toasts.</summary>
     [Collection("app")]
     public class CoreScreensTests
     {
@@ -124,11 +124,12 @@ namespace AppDashBoard.Tests
             app.Phone.OnMainThread(() => { AppDashBoard.App.listSearches = new List<string>(); AppDashBoard.App.listSearches_CV = new List<string>(); return 0; });
         }
 
-        [Fact]
-        public void ViolationImageOpensInTheMediaViewerAtItsPosition()
+        // The second picture of the violation record that OpenViolationImages makes, as the media host serves it.
+        static readonly byte[] Picture = { 0xFF, 0xD8, 0xFF, 0xE0, 7, 8 };
+
+        /// <summary>Makes a violation record with two pictures (relative paths, as the server keeps them), then opens its second in the media viewer.</summary>
+        string OpenViolationImages()
         {
-            app.LogIn("chutich", "0901000001");
-            const string Root = "http://portal.example/website/Upload/";
             lock (app.Server.Store.Sync)
             {
                 var row = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("vipham", v => (long)v["ViPhamID"] == 2).DeepClone();
@@ -136,9 +137,10 @@ namespace AppDashBoard.Tests
                 row["ViTri"] = "77, Nguyễn Huệ, Phường 1";
                 row["NoiDungPhanAnh"] = "Vật liệu xây dựng chiếm lòng đường";
                 row["ThoiGianPhanAnh"] = DateTime.Now;
-                row["URL1"] = Root + "vp-truoc.jpg";
-                row["URL2"] = Root + "vp-sau.jpg";
+                row["URL1"] = "Upload/vp-truoc.jpg";
+                row["URL2"] = "Upload/vp-sau.jpg";
                 app.Server.Store.Insert("vipham", row, "ViPhamID");
+                app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/vp-sau.jpg", ["Base64"] = Convert.ToBase64String(Picture) });
             }
             Menu("Xử lý phản ánh");
             app.See("Tra cứu");
@@ -147,9 +149,46 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("\uF378");
             app.See("[vp-sau.jpg]");
             app.Phone.Tap("vp-sau.jpg");
+            return app.See("# Đính kèm 2/2");
+        }
+
+        [Fact]
+        public void ViolationImageOpensInTheMediaViewerAtItsPosition()
+        {
+            app.LogIn("chutich", "0901000001");
             // The viewer opens at the tapped image, the second of the record's two.
-            var viewer = app.See("# Đính kèm 2/2");
+            var viewer = OpenViolationImages();
             Assert.Contains("ic_download_white.png", viewer);
+        }
+
+        [Fact]
+        public void MediaViewerSavesTheImageToThePhone()
+        {
+            app.LogIn("chutich", "0901000001");
+            OpenViolationImages();
+            var saved = System.IO.Path.Combine(app.DataDirectory, "storage", "DCIM", "vp-sau.jpg");
+            if (System.IO.File.Exists(saved)) System.IO.File.Delete(saved);
+            app.Phone.Tap("ic_download_white.png");
+            app.See("(toast: Đã lưu vào thiết bị.)");
+            Assert.Equal(Picture, System.IO.File.ReadAllBytes(saved));
+        }
+
+        [Fact]
+        public void MediaViewerSharesTheImageIntoAChat()
+        {
+            app.LogIn("chutich", "0901000001");
+            OpenViolationImages();
+            app.Phone.Tap("ic_share_white.png");
+            app.See("Trao đổi gần nhất");
+            app.Phone.Tap("Xem thêm");
+            app.See("Trần Thị Bình");
+            app.Phone.Tap("Trần Thị Bình");
+            app.See("(toast: Đã chuyển đến Trần Thị Bình)");
+            // An image message (type 1) holding the picture's address, in the two users' private chat.
+            var sent = app.Server.Store.Rows("messages").Single(m => ((string)m["Message"]).EndsWith("/Upload/vp-sau.jpg"));
+            Assert.Equal("1", (string)sent["MessageType"]);
+            var group = app.Server.Store.Find("chatgroups", g => (long)g["groupId"] == (long)sent["groupId"]);
+            Assert.Equal("6", (string)group["groupCode"]);
         }
 
         [Fact]
@@ -169,6 +208,23 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("\uF378");
             app.See("125/UBND-VP");
             Assert.DoesNotContain("tabs:", app.Phone.Show());
+        }
+
+        [Fact]
+        public void SearchResultTextIsCopiedByAPressLong()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.Phone.Tap("Tìm kiếm");
+            app.See("Nhập nội dung cần tìm");
+            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
+            app.Phone.Tap(SearchButton);
+            app.See("Nội dung trích yếu: Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
+            app.Phone.Hold("Nội dung trích yếu: Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
+            app.See("Sao chép");
+            app.Phone.Tap("Sao chép");
+            app.See("(toast: Đã sao chép)");
+            // The field itself is copied, without its label.
+            Assert.Equal("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026", Plugin.Clipboard.CrossClipboard.Current.GetTextAsync().Result);
         }
 
         [Fact]
@@ -224,6 +280,11 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ReminderIsAddedToTheDeviceCalendarListedAndEdited()
         {
+            // The device calendar outlives a test: start with none of its events, so the edit icon is this reminder's.
+            var calendars = Plugin.Calendars.CrossCalendars.Current;
+            foreach (var calendar in calendars.GetCalendarsAsync().Result)
+                foreach (var reminder in calendars.GetEventsAsync(calendar, DateTime.MinValue, DateTime.MaxValue).Result)
+                    calendars.DeleteEventAsync(calendar, reminder).Wait();
             app.LogIn("chutich", "0901000001");
             Menu("Danh sách nhắc việc");
             app.See("# Danh sách nhắc việc");
@@ -241,6 +302,22 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đồng ý");
             app.See("# Danh sách nhắc việc");
             Assert.DoesNotContain("Tiêu đề: Họp giao ban |", app.See("Tiêu đề: Họp giao ban tuần"));
+        }
+
+        [Fact]
+        public void TodaysReminderOpensItsDetailFromTheHomeScreen()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.Phone.Tap("Thêm nhắc việc");
+            app.See("Nhập tiêu đề");
+            app.Phone.Type("Nhập tiêu đề", "Kiểm tra công trình đường số 5");
+            app.Phone.Type("Nhập nội dung", "Mang theo hồ sơ cấp phép");
+            app.Phone.Tap("Thêm");
+            app.SeeMainScreen();
+            app.See("Kiểm tra công trình đường số 5");
+            app.Phone.Tap("Kiểm tra công trình đường số 5");
+            app.See("# Nhắc việc");
+            app.See("Mang theo hồ sơ cấp phép");
         }
 
         [Fact]

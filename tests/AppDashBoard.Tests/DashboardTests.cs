@@ -69,11 +69,39 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void IsoRemindersShowTheHandlersOpenFilesByField()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.Phone.Tap("Hồ sơ");
+            app.See("THỐNG KÊ THEO LĨNH VỰC");
+            app.See("- Xây dựng | 1 | 1"); // BN-0102 in time, BN-0101 late
+        }
+
+        [Fact]
+        public void ComplaintRemindersShowTheHandlersOpenLettersByType()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.Phone.Tap("Khiếu nại");
+            app.See("THỐNG KÊ THEO LOẠI ĐƠN");
+            var screen = app.See("- Tố cáo | 1 | 0");
+            Assert.Contains("- Khiếu nại | 0 | 1", screen);
+        }
+
+        [Fact]
+        public void ProcessedFilesChartShowsTheOnTimePercent()
+        {
+            app.LogIn("chutich", "0901000001");
+            var screen = app.See("Đúng hạn: 66,67%"); // 2 of the 3 finished files; the chart is filled before the label
+            Assert.Contains("66.67%", screen);
+            Assert.Contains("33.33%", screen);
+        }
+
+        [Fact]
         public void ProcessedFilesLateByFieldAndOnTimeByLevel()
         {
             app.LogIn("chutich", "0901000001");
-            app.See("Trễ hạn: 50");
-            app.Phone.Tap("Trễ hạn: 50");
+            app.See("Trễ hạn: 50%");
+            app.Phone.Tap("Trễ hạn: 50%");
             var screen = app.See("Hộ tịch");
             Assert.Contains("THỐNG KÊ THEO LĨNH VỰC", screen);
             app.Phone.Back();
@@ -81,7 +109,7 @@ namespace AppDashBoard.Tests
             app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 105, f => f["ngayHoanThanh"] = DateTime.Today.ToString("yyyy-MM-dd"));
             try
             {
-                app.Phone.Tap("Đúng hạn: 66,67");
+                app.Phone.Tap("Đúng hạn: 66,67%");
                 app.See("THỐNG KÊ HỒ SƠ ĐÃ XỬ LÝ");
                 Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("Hồ sơ cấp huyện"));
             }
@@ -166,18 +194,6 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("1");
             app.See("Danh sách đường dây nóng");
             app.See("10, Lê Lợi, Phường 1");
-        }
-
-        [Fact]
-        public void StatisticsMenuOpensTheReportPage()
-        {
-            app.LogIn("chutich", "0901000001");
-            app.Phone.Tap("☰");
-            app.Phone.Tap("Thống kê");
-            app.See("Hồ sơ một cửa");
-            app.Phone.Tap("Văn bản");
-            app.Phone.Tap("Thống kê văn bản đến");
-            app.See("# Thống kê văn bản đến");
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 namespace AppDashBoard.Tests
@@ -18,6 +19,41 @@ namespace AppDashBoard.Tests
                 Assert.True(DateTime.Now < until, "still showing " + text + ":\n" + app.Phone.Show());
         }
 
+        /// <summary>Taps a button of the home tab by its text (the "Văn bản" tab's title would take the screen's tap first).</summary>
+        void HomeButton(string text)
+        {
+            app.SeeMainScreen();
+            app.Phone.OnMainThread(() =>
+            {
+                Page page = app.Phone.App.MainPage;
+                while (page is FlyoutPage || page is NavigationPage || page is TabbedPage)
+                    page = page is FlyoutPage f ? f.Detail : page is NavigationPage n ? n.CurrentPage : ((TabbedPage)page).Children[0];
+                Button Find(Element e) => e is Button b && b.Text == text ? b
+                    : ((IElementController)e).LogicalChildren.Select(Find).FirstOrDefault(x => x != null);
+                ((IButtonController)Find(page)).SendClicked();
+            });
+        }
+
+        /// <summary>The phone's file picker hands this one file (the device stand-in reads APPDASHBOARD_SAMPLES).</summary>
+        void SampleFile()
+        {
+            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-docs");
+            System.IO.Directory.CreateDirectory(samples);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(samples, "bao-cao.pdf"), "%PDF-1.4 bao cao");
+            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+        }
+
+        /// <summary>Picks the sample file for the page's attachments and waits until the portal has taken it.</summary>
+        void AttachSampleFile()
+        {
+            int Uploads() => app.Server.Log.Lines.Count(l => l.Contains("delegate/upload ->"));
+            var before = Uploads();
+            app.Phone.Tap("\uE412");
+            app.Phone.Tap("Tệp tin");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Uploads() > before, TheApp.Wait), "no upload");
+            app.Phone.Settle();
+        }
+
         Newtonsoft.Json.Linq.JObject Step(long id) => app.Server.Store.Find("vb_quatrinh", q => (long)q["QuaTrinhID"] == id);
 
         /// <summary>Job 1: my documents by kind (handle, coordinate) and the outgoing ones awaiting issue, from the home tab.</summary>
@@ -26,7 +62,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            app.Phone.Tap("Văn bản");
+            HomeButton("Văn bản");
             app.See("88/SXD-QLN");
             app.Phone.Tap("Phối hợp");
             Gone("88/SXD-QLN");
@@ -71,7 +107,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            app.Phone.Tap("Văn bản");
+            HomeButton("Văn bản");
             app.See("210/UBND-ĐT");
             app.Phone.Tap("Nội dung xử lý");
             app.See("Cập nhật nội dung xử lý");
@@ -134,13 +170,38 @@ namespace AppDashBoard.Tests
             app.See("Người xử lý:");
         }
 
+        /// <summary>Job 5: a directive addressed to me → annotate it (its row's button) and forward it to a colleague.</summary>
+        [Fact]
+        public void AnnotateADirectiveFromMyDirectives()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            app.Phone.Tap("Chỉ đạo");
+            app.See("Giao chuyên viên chủ trì thực hiện");
+            app.Phone.Tap("\uF378");
+            app.See("Chuyển văn bản");
+            app.Phone.Type("Nhập nội dung", "Đề nghị phòng phối hợp");
+            app.Phone.Tap("Tham mưu/Xử lý");
+            app.See("Người dùng");
+            app.Phone.Tap("Người dùng");
+            app.Phone.Tap("Trần Thị Bình");
+            app.Phone.Tap("Lưu");
+            app.See("Tham mưu: Trần Thị Bình");
+            app.Phone.Tap("Chuyển");
+            app.See("Văn bản chưa được ký, có muốn tiếp tục?");
+            app.Phone.Tap("Có");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("vb_quatrinh").Any(q => (long)q["NguoiXuLyID"] == 2 && (string)q["ButPhe"] == "Đề nghị phòng phối hợp"), TheApp.Wait), "the forward was not stored");
+            var sent = app.Server.Store.Rows("vb_quatrinh").Last();
+            Assert.True((bool)app.Server.Store.Rows("vb_quatrinh").First(q => (long)q["NguoiXuLyID"] == 3 && (long)q["VanBanID"] == (long)sent["VanBanID"])["DaXuLy"]);
+        }
+
         /// <summary>Job 2: annotate and forward to a person picked from the unit; an unsigned forward is refused until confirmed.</summary>
         [Fact]
         public void AnnotateAndForwardAnIncomingDocument()
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            app.Phone.Tap("Văn bản");
+            HomeButton("Văn bản");
             app.See("88/SXD-QLN");
             app.Phone.Tap("Theo dõi");
             Gone("88/SXD-QLN");
@@ -192,6 +253,69 @@ namespace AppDashBoard.Tests
                 catch (InvalidOperationException) { return false; }
             }, TheApp.Wait), "the attachment row never showed:\n" + app.Phone.Show());
             app.See("document VanBanDen_ke-hoach.pdf");
+        }
+            /// <summary>Job 7: the documents tab (being handled by me) → forward one with an uploaded file and the portal's computed deadline; it leaves my list.</summary>
+        [Fact]
+        public void ForwardAPortalDocumentWithAFileAndAComputedDeadline()
+        {
+            SampleFile();
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("Số văn bản: 2/VBĐ");
+            app.See("Số văn bản: 1/VBĐ");
+            app.Phone.Tap("\uE163");
+            app.See("Chuyển VB: 125/UBND-VP");
+            app.Phone.Type("Nhập nội dung", "Giao phòng chuyên môn");
+            int Deadlines() => app.Server.Log.Lines.Count(l => l.Contains("get-thoi-han-xu-ly") && l.Contains("->"));
+            var asked = Deadlines();
+            app.Phone.Type("Nhập số ngày", "3");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Deadlines() > asked, TheApp.Wait));
+            app.Phone.Tap("Xử lý chính");
+            app.Phone.Tap("Chọn người xử lý");
+            app.See("Lê Văn Cường");
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Chọn");
+            app.See("Lê Văn Cường,");
+            AttachSampleFile();
+            app.Phone.Tap("Chuyển");
+            app.See("Đã chuyển thành công");
+            app.Phone.Tap("Đồng ý");
+            Gone("Số văn bản: 1/VBĐ");
+
+            var deadline = DateTime.Today;
+            for (var n = 3; n > 0;)
+            {
+                deadline = deadline.AddDays(1);
+                if (deadline.DayOfWeek != DayOfWeek.Saturday && deadline.DayOfWeek != DayOfWeek.Sunday) n--;
+            }
+            var doc = app.Server.Store.Find("qlvb_vanbanden", d => (long)d["CongViecId"] == 501);
+            Assert.Equal("chuyenvien", (string)doc["NguoiXuLy"]);
+            Assert.Equal(deadline.ToString("dd/MM/yyyy"), (string)doc["HanXuLy"]);
+            Assert.Contains(doc["FileDinhKem"], f => (string)f["TenFile"] == "bao-cao.pdf");
+        }
+
+        /// <summary>Job 7: finish a document from the documents tab: refused without a file, done with one.</summary>
+        [Fact]
+        public void FinishAPortalDocumentNeedsAFile()
+        {
+            SampleFile();
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("Số văn bản: 1/VBĐ");
+            app.Phone.Tap("\uE5CA");
+            app.See("Kết thúc VB: 125/UBND-VP");
+            app.Phone.Tap("Kết thúc");
+            app.See("Vui lòng thực hiện chụp hình văn bản");
+            app.Phone.Tap("Đóng");
+            Assert.False((bool)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanId"] == 101)["DaXuLy"]);
+
+            AttachSampleFile();
+            app.Phone.Tap("Kết thúc");
+            Gone("Kết thúc VB: 125/UBND-VP");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => (bool)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanId"] == 101)["DaXuLy"], TheApp.Wait));
+            Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("bao-cao.pdf"));
         }
     }
 }

@@ -379,6 +379,43 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("Kiểm tra hiện trạng vỉa hè", screen);
         }
 
+        [Fact]
+        public void HeadCreatesATaskWithAFileThatIsUploadedAndShownInItsDetail()
+        {
+            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-tasks");
+            System.IO.Directory.CreateDirectory(samples);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(samples, "ke-hoach.pdf"), "%PDF-1.4 ke hoach");
+            System.Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+            app.LogIn("truongphong", "0901000002");
+            app.SeeMainScreen();
+            app.Phone.Tap("Thêm giao việc");
+            app.See("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
+            app.Phone.Tap("Tệp đính kèm:");
+            app.Phone.Tap("Tập tin");
+            app.See("ke-hoach.pdf");
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
+            app.Phone.Tap("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
+            app.See("Lê Văn Cường");
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Xong");
+            app.See("Nội dung giao việc");
+            app.Phone.Type("Nhập nội dung giao việc ...", "Góp ý kế hoạch chỉnh trang vỉa hè");
+            app.Phone.Tap("Thêm Mới");
+            app.See("Giao việc thành công");
+            var task = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Góp ý kế hoạch chỉnh trang vỉa hè");
+            Assert.Contains("Upload/ke-hoach.pdf", (string)task["FileGiaoViec"]);
+            Assert.Contains(app.Server.Store.Rows("uploads"), u => (string)u["Path"] == "Upload/ke-hoach.pdf");
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search("Góp ý kế hoạch");
+            app.See("Người thực hiện: Lê Văn Cường");
+            app.Phone.Tap("Chi tiết");
+            app.See("Giao cho: Lê Văn Cường");
+            app.See("ke-hoach.pdf");
+        }
+
         /// <summary>Types into the list's search box and taps its search icon.</summary>
         void Search(string text)
         {

@@ -124,6 +124,34 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void ReportAViolationWithAVideoUploadsItFirst()
+        {
+            SamplePhoto();
+            File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("APPDASHBOARD_SAMPLES"), "hien-truong.mp4"), new byte[] { 0, 0, 0, 0x18, 0x66, 0x74, 0x79, 0x70 });
+            app.LogIn("chuyenvien", "0901000003");
+            Open("Phản ánh và xử lý vi phạm");
+            app.See("Chọn Phường: Phường 1");
+            var uploads = Uploads("receiTypeFileFromApp");
+            TapPhotoSlot();
+            app.See("Quay phim");
+            app.Phone.Tap("Quay phim");
+            app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", "17");
+            app.Phone.Pick("Chọn Đường", "Nguyễn Huệ");
+            app.Phone.Tap("Lấn chiếm vỉa hè");
+            app.Phone.Type("Nội dung báo cáo", "Quay phim xe chiếm lòng đường");
+            Until(() => Uploads("receiTypeFileFromApp") > uploads);
+            app.Phone.Settle();
+            app.Phone.Tap("GỬI TIN");
+            app.See("Gửi phản ánh thành công");
+            JObject row;
+            lock (app.Server.Store.Sync)
+                row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Quay phim xe chiếm lòng đường");
+            Assert.EndsWith(".mp4", row.Str("URL1"));
+            lock (app.Server.Store.Sync)
+                Assert.NotNull(app.Server.Store.Find("uploads", u => "~/" + u.Str("Path") == row.Str("URL1")));
+        }
+
+        [Fact]
         public void ReportWithoutPhotoOrVideoIsRefused()
         {
             app.LogIn("chuyenvien", "0901000003");
@@ -185,7 +213,7 @@ namespace AppDashBoard.Tests
             Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
         }
 
-        int Uploads() => app.Server.Log.Lines.Count(l => l.Contains("upload.ashx"));
+        int Uploads(string endpoint = "upload.ashx") => app.Server.Log.Lines.Count(l => l.Contains(endpoint));
 
         [Fact]
         public void HandlingListRecordsAViolationWithANumberAndAPhoto()
@@ -430,6 +458,24 @@ namespace AppDashBoard.Tests
             app.Phone.Settle();
             app.Phone.Tap("Quan tâm");
             Until(() => Follows() == 0);
+        }
+
+        [Fact]
+        public void HandlingListDeletesAReHandledReport()
+        {
+            app.LogIn("chutich", "0901000001");
+            var id = Report("57", "Phản ánh trùng, cần xóa");
+            lock (app.Server.Store.Sync)
+                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == id, v => v["IsXuLyLai"] = true);
+            Open("Xử lý");
+            app.See("57, Nguyễn Huệ, Phường 1");
+            app.Phone.Tap(XuLy);
+            app.See("Xóa");                            // shown for a report sent back for handling again
+            app.Phone.Tap("Xóa");
+            app.See("Bạn có muốn xóa tin này không ?");
+            app.Phone.Tap("Có");
+            Until(() => Row(id).Is("IsDelete", "true"));
+            Until(() => !app.Phone.Show().Contains("57, Nguyễn Huệ, Phường 1"));
         }
 
         /// <summary>A citizen's complaint about how the report was handled.</summary>

@@ -69,10 +69,13 @@ namespace ServerStandIn.Endpoints
                 return c;
             }
             api.Post(Qlxd + "PhanAnhVPXD_TraCuuTinhTrangQuyetDinh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(WithDecision)));
+            // The reports about one work, oldest first, each numbered (STT) in that order.
+            JArray Numbered(IEnumerable<JObject> rows) => new JArray(rows.OrderBy(p => p.Str("ThoiGianPhanAnh"))
+                .Select((p, i) => { var c = WithState(p); c["STT"] = i + 1; return c; }));
             api.Post(Qlxd + "PhanAnhVPXD_DanhSachPhanAnh_ByGiayPhepXayDungID/", r =>
-                new JArray(store.Rows("qlxd_phananh", p => p.Str("GiayPhepXayDungID") == r.Form("GiayPhepXayDungID")).Select(WithState)));
-            api.Post(Qlxd + "PhanAnhVPXD_DanhSachPhanAnh_ByDiaChiQLKP_VIPHAMXAYDUNG/", r =>
-                new JArray(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && p.Str("DiaChiQLKPID") == r.Form("DiaChiQLKPID")).Select(WithState)));
+                Numbered(store.Rows("qlxd_phananh", p => p.Str("GiayPhepXayDungID") == r.Form("GiayPhepXayDungID"))));
+            api.Post(Qlxd + "PhanAnhVPXD_DanhSachPhanAnh_ByDiaChiQLKP_VIPHAMXAYDUNG/", r => Numbered(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP")
+                && p.Str("SoNha") == r.Form("SoNha") && p.Str("DuongID") == r.Form("DuongID") && p.Str("MaPhuong") == r.Form("MaPhuong"))));
             api.Post(Qlxd + "ChiTietPhanAnh/", r =>
             {
                 var p = store.Find("qlxd_phananh", x => x.Str("ID") == r.Form("ViPhamID"));
@@ -134,8 +137,59 @@ namespace ServerStandIn.Endpoints
                     {
                         ["ID"] = q["PhanAnhID"], ["DiaChi"] = p?.Str("ViTri"), ["NoiDung"] = p?.Str("NoiDungPhanAnh"), ["SoQD"] = q["SoQD"], ["SufixSoQD"] = q["SufixSoQD"],
                         ["LoaiQD"] = q["LoaiQD"], ["NoiDungXuLyQD"] = q["NoiDung"], ["NgayLapQD"] = q["NgayQD"], ["TinhTrang"] = (bool?)q["DaThiHanh"] == true ? 2 : 1,
+                        // The report's record (biên bản), shown in the list's detail panel.
+                        ["ThongTinBienBan"] = p?.Str("SoBB") == null ? null : p.Str("SoBB") + "/" + p.Str("SufixSoBB"), ["SoBB"] = p?["SoBB"], ["SufixSoBB"] = p?["SufixSoBB"],
+                        ["NoiDungXuLyBB"] = p?["NoiDungXuLyBB"] ?? p?["NoiDungXuLy"], ["NgayLapBB"] = p?["NgayLapBB"], ["FileBB"] = p?["TepDinhKemBienBan"], ["CanBoKiemTra"] = p?["NguoiXuLyBB"],
                     };
                 })));
+            // The statistics lists behind the dashboard: licensed works (all, started, or inspected with/without a violation),
+            // unlicensed works (addresses of XDKP reports, also the history's second tab), violations found by inspection (wrong-permit, no-permit) and the reports in hand.
+            bool Violating(JObject k) => (bool?)k["IsViPham"] == true;
+            JObject Work(JObject g)
+            {
+                var c = Permit(g);
+                c["GiayPhepXayDungID"] = g["ID"]; c["DienTich"] = g["DienTichXayDung"];
+                return c;
+            }
+            api.Post(Portal + "CongTrinhDaCapPhep_LstCongTrinh_ByCapPhepAndKhoiCong/", r => Page(store.Rows("qlxd_giayphep", g =>
+                r.Form("IsKhoiCong") != "True" || g.Str("NgayKhoiCong") != null).Select(Work), r));
+            api.Post(Portal + "CongTrinhDaCapPhep_LstKiemTraViPham/", r => Page(store.Rows("qlxd_giayphep", g =>
+                Checks(g).Count > 0 && Checks(g).Any(Violating) == (r.Form("IsViPham") == "True")).Select(Work), r));
+            api.Post(Portal + "KiemTraViPham_LstSaiPhep/", r => Page(store.Rows("qlxd_giayphep", g => Checks(g).Any(Violating)).Select(Work), r));
+            JArray Unlicensed(Call r, Func<JObject, bool> keep) => Page(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && p.Str("SoNha") != null)
+                .GroupBy(p => p.Str("SoNha") + "|" + p.Str("DuongID") + "|" + p.Str("MaPhuong")).Select(g =>
+                {
+                    var p = g.OrderByDescending(x => x.Str("ThoiGianPhanAnh")).First();
+                    var duong = store.Find("qlxd_duong", d => d.Str("DuongID") == p.Str("DuongID"));
+                    var phuong = store.Find("qlxd_phuongxa", x => x.Str("MaPhuongXa") == p.Str("MaPhuong"));
+                    var checks = store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == null && SameAddress(k, p)).OrderBy(k => k.Str("NgayKiemTra")).ToList();
+                    return new JObject
+                    {
+                        ["ID"] = p["ID"], ["DiaChi"] = p.Str("SoNha") + " " + duong?.Str("TenDuong") + ", " + phuong?.Str("TenPhuongXa"), ["SoNha"] = p["SoNha"],
+                        ["DuongID"] = p["DuongID"], ["TenDuong"] = duong?["TenDuong"], ["MaPhuongXa"] = p["MaPhuong"], ["TenPhuongXa"] = phuong?["TenPhuongXa"],
+                        ["MaQuanHuyen"] = p["MaQuan"], ["TenQuanHuyen"] = UnitName(), ["SoLuotPhanAnh"] = g.Count(), ["SoLuotKiemTra"] = checks.Count,
+                        ["ThongTinKiemTraLast"] = checks.LastOrDefault()?.Str("NoiDungXuLyBB"), ["IsViPham"] = checks.Any(Violating), ["TenTinhTrang"] = WithState(p)["TenTinhTrang"],
+                    };
+                }).Where(keep), r);
+            api.Post(Portal + "XayDungKhongPhep_LstCongTrinh/", r => Unlicensed(r, w => true));
+            api.Post(Portal + "KiemTraViPham_LstKhongPhep/", r => Unlicensed(r, w => (bool)w["IsViPham"]));
+            api.Post(Qlxd + "TraCuuPhanAnh_ThongKe/", r => new JArray(Page(store.Rows("qlxd_phananh", p =>
+                r.Form("IsConHan") == "True" && (p.Is("TinhTrangID", "1") || p.Is("TinhTrangID", "7"))).OrderByDescending(p => p.Str("ThoiGianPhanAnh")), r)
+                .Cast<JObject>().Select(WithState)));
+
+            // The map (MapXayDungAPI): places whose address holds the keyword (permits and reports with a GPS position),
+            // and a route drawn as the straight line from the start to the destination.
+            api.Post(Qlxd + "SearchMapAPI/", r =>
+            {
+                var key = (r.Form("Keyword") ?? "").Trim();
+                return new JArray(store.Rows("qlxd_giayphep").Select(g => (Address: g.Str("DiaChi"), Row: g))
+                    .Concat(store.Rows("qlxd_phananh").Select(p => (Address: p.Str("ViTri"), Row: p)))
+                    .Where(x => x.Row["GPS_Lat"] != null && key.Length > 0 && (x.Address ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0)
+                    .Select(x => new JObject { ["name"] = x.Address, ["street"] = x.Address.Split(',')[0], ["latitude"] = x.Row["GPS_Lat"], ["longitude"] = x.Row["GPS_Lng"] }));
+            });
+            api.Post(Qlxd + "TimDuongDiMapApi/", r => new JArray(
+                new JObject { ["Lat"] = r.Form("TuX"), ["Lng"] = r.Form("TuY") }, new JObject { ["Lat"] = r.Form("DenX"), ["Lng"] = r.Form("Deny") }));
+
             // Reminders: per violation type, the reports still being handled (new, transferred).
             api.Post(Qlxd + "Get_lstThongKeNhacViec/", r => new JArray(store.Rows("qlxd_phananh", p => p.Is("TinhTrangID", "1") || p.Is("TinhTrangID", "7"))
                 .GroupBy(p => p.Str("MaLoaiViPham")).Select(g => new JObject
@@ -185,6 +239,17 @@ namespace ServerStandIn.Endpoints
                 ["IsViPham"] = !string.IsNullOrEmpty(r.Form("MaLoaiViPham")),
             }, "ThongTinKiemTraID") != null);
 
+            // A permit's inspections (LoaiKiemTra carries its SoGiayPhep), oldest first, numbered.
+            api.Post(Qlxd + "Get_LichSuKiemTra/", r =>
+            {
+                var g = store.Find("qlxd_giayphep", x => x.Str("SoGiayPhep") == r.Form("LoaiKiemTra"));
+                return new JArray((g == null ? new List<JObject>() : Checks(g)).Select((k, i) => new JObject
+                {
+                    ["ID"] = k["ThongTinKiemTraID"], ["STT"] = i + 1, ["NgayKiemTra"] = k["NgayKiemTra"], ["NoiDung"] = k["NoiDungXuLyBB"],
+                    ["SoBienBan"] = k["SoBB"], ["CanBoKiemTra"] = k["CanBoKiemTra"], ["SoGiayPhep"] = g["SoGiayPhep"],
+                }));
+            });
+
             // Construction history (LichSuCongTrinhDb on the office host): licensed works, unlicensed addresses (from XDKP reports),
             // their inspections and each inspection's record.
             const string Office = "office.example/App/Service_QLXD/api/";
@@ -208,20 +273,7 @@ namespace ServerStandIn.Endpoints
             api.Post(Office + "LichSuCongTrinh_GetLstCongTrinh_GiayPhepXayDung/", r => new JArray(Page(store.Rows("qlxd_giayphep", g =>
                     string.IsNullOrEmpty(r.Form("KeySearch")) || (g.Str("SoGiayPhep") + " " + g.Str("DiaChi")).IndexOf(r.Form("KeySearch"), StringComparison.OrdinalIgnoreCase) >= 0), r)
                 .Cast<JObject>().Select(g => { var c = Permit(g); c["Dientich"] = g["DienTichXayDung"]; return c; })));
-            api.Post(Office + "LichSuCongTrinh_GetLstCongTrinh_KhongPhep/", r => new JArray(Page(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && p.Str("SoNha") != null)
-                .GroupBy(p => p.Str("SoNha") + "|" + p.Str("DuongID") + "|" + p.Str("MaPhuong")).Select(g =>
-                {
-                    var p = g.OrderByDescending(x => x.Str("ThoiGianPhanAnh")).First();
-                    var duong = store.Find("qlxd_duong", d => d.Str("DuongID") == p.Str("DuongID"));
-                    var phuong = store.Find("qlxd_phuongxa", x => x.Str("MaPhuongXa") == p.Str("MaPhuong"));
-                    return new JObject
-                    {
-                        ["DiaChi"] = p.Str("SoNha") + " " + duong?.Str("TenDuong") + ", " + phuong?.Str("TenPhuongXa"), ["SoNha"] = p["SoNha"], ["DuongID"] = p["DuongID"],
-                        ["TenDuong"] = duong?["TenDuong"], ["MaPhuongXa"] = p["MaPhuong"], ["TenPhuongXa"] = phuong?["TenPhuongXa"], ["MaQuanHuyen"] = p["MaQuan"],
-                        ["TenQuanHuyen"] = UnitName(), ["SoLuotPhanAnh"] = g.Count(), ["TenTinhTrang"] = WithState(p)["TenTinhTrang"],
-                        ["SoLuotKiemTra"] = store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == null && SameAddress(k, p)).Count,
-                    };
-                }), r)));
+            api.Post(Office + "LichSuCongTrinh_GetLstCongTrinh_KhongPhep/", r => Unlicensed(r, w => true));
             api.Post(Office + "LichSuCongTrinh_GetLichSuKiemTra_GiayPhepXayDung/", r =>
                 History(store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == r.Form("GiayPhepXayDungID"))));
             api.Post(Office + "LichSuCongTrinh_GetLichSuKiemTra_KhongPhep/", r =>

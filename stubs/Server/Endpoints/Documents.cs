@@ -64,6 +64,10 @@ namespace ServerStandIn.Endpoints
             (ids as JArray ?? new JArray()).Select(i => store.Find("users", u => u.Str("UserID") == (string)i["nguoiNhanId"]))
                 .Where(u => u != null).Select(u => u.Str("UserName")).ToList();
 
+        /// <summary>The temp uploads (DOC-39) that a form's tepDinhKem names by fileTempId.</summary>
+        private static IEnumerable<JObject> Uploads(Store store, JObject a) =>
+            (a["tepDinhKem"] as JArray ?? new JArray()).Select(f => store.Find("qlvb_files", x => x.Str("FileEntryId") == (string)f["fileTempId"])).Where(f => f != null);
+
         private static void History(Store store, long vanBanId, string userName, string text)
         {
             var u = Auth.UserByName(store, userName);
@@ -207,8 +211,8 @@ namespace ServerStandIn.Endpoints
                     if (mainUser != null) { d["NguoiXuLy"] = mainUser["UserName"]; d["TenNguoiXuLy"] = mainUser["FullName"]; d["PhongBanId"] = mainUser["PhongBanID"]; }
                     var ms = (long?)a["ngayXuLy"] ?? 0;
                     if (ms > 0) d["HanXuLy"] = DateTimeOffset.FromUnixTimeMilliseconds(ms).ToLocalTime().ToString("dd/MM/yyyy");
-                    if (a["tepDinhKem"] is JArray files)
-                        foreach (var f in files) ((JArray)(d["FileDinhKem"] ??= new JArray())).Add(new JObject { ["TenFile"] = f["Name"], ["Size"] = f["Size"], ["Type"] = 1, ["FileEntryId"] = f["Id"] });
+                    foreach (var f in Uploads(store, a))
+                        ((JArray)(d["FileDinhKem"] ??= new JArray())).Add(new JObject { ["TenFile"] = f["TenFile"], ["Size"] = Convert.FromBase64String(f.Str("Base64File")).Length, ["Type"] = 1, ["FileEntryId"] = f["FileEntryId"] });
                     doc = d;
                 });
                 if (n == 0) return new JObject { ["Success"] = false, ["Message"] = "Không tìm thấy công việc" };
@@ -226,7 +230,7 @@ namespace ServerStandIn.Endpoints
                     d["DaXuLy"] = true; d["TenTinhTrang"] = "Đã xử lý"; d["NgayKetThuc"] = DateTime.Today.ToString("dd/MM/yyyy");
                 });
                 if (n == 0) return new JObject { ["Success"] = false };
-                var files = (a["tepDinhKem"] as JArray)?.Select(f => (string)f["Name"]) ?? new string[0];
+                var files = Uploads(store, a).Select(f => f.Str("TenFile"));
                 History(store, (long?)a["vanBanId"] ?? 0, (string)a["tenUser"], "Kết thúc xử lý" + (files.Any() ? " (" + string.Join(", ", files) + ")" : ""));
                 return new JObject { ["Success"] = true };
             });

@@ -41,7 +41,8 @@ namespace ServerStandIn.Endpoints
             return new JArray(rows.Skip((p - 1) * s).Take(s));
         }
 
-        static string Percent(int part, int all) => all == 0 ? "0" : Math.Round(100.0 * part / all, 2).ToString("0.##", CultureInfo.InvariantCulture);
+        /// <summary>A percent as the app's parse implies the server writes it: "66.67%", "50.00%".</summary>
+        static string Percent(int part, int all) => (all == 0 ? 0 : 100.0 * part / all).ToString("0.00", CultureInfo.InvariantCulture) + "%";
 
         /// <summary>Files finished between tuNgay and denNgay (both inclusive; either may be empty).</summary>
         static List<JObject> Finished(Store store, Call r, Func<JObject, bool> where = null) =>

@@ -665,12 +665,11 @@ namespace AppDashBoard.ViewModels.Dashboard
                     {
                         thongKe.DungHan.phantramDungHan = thongKe.DungHan.phantramDungHan.Replace(".", ",");
                         // The '.' is swapped for ',' before parsing, and only the text before '%'
-                        // is parsed. double.TryParse uses the current culture, so this only reads
-                        // the decimal part when the device uses ',' as its decimal separator. If
-                        // parsing fails, dh stays 0 and the chart shows 0 against 100.
+                        // is parsed, with ',' as the decimal separator. If parsing fails, dh stays
+                        // 0 and the chart shows 0 against 100.
                         var sr_DungHan = thongKe.DungHan.phantramDungHan.Split('%')[0];
                         double dh = 0;
-                        double.TryParse(sr_DungHan, out dh);
+                        double.TryParse(sr_DungHan, NumberStyles.Float, CultureInfo.GetCultureInfo("vi-VN"), out dh);
                         // The two slices add up to 100. For example, "87,5%" gives dh = 87.5 and a
                         // remainder slice of 12.5.
                         Chart_DungHan = new List<ChartDataModel>(){
@@ -692,7 +691,7 @@ namespace AppDashBoard.ViewModels.Dashboard
                     thongKe.TreHan.phantramQuaHan = thongKe.TreHan.phantramQuaHan.Replace(".", ",");
                     var sr_TreHan = thongKe.TreHan.phantramQuaHan.Split('%')[0];
                     double th = 0;
-                    double.TryParse(sr_TreHan, out th);
+                    double.TryParse(sr_TreHan, NumberStyles.Float, CultureInfo.GetCultureInfo("vi-VN"), out th);
                     Chart_TreHan = new List<ChartDataModel>(){
                         new ChartDataModel("Tổng", th),
                         new ChartDataModel("Trễ hạn", 100-th),

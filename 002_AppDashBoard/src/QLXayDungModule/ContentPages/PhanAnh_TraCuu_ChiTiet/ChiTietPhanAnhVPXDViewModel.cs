@@ -141,6 +141,12 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                         await this.NavigationService.NavigateToAsyncWithPage(typeof(ContentPages.PhanAnh_LapBienBan_XuLy.TinRacViewModel), param, 1);
                         break;
 
+                    case LoaiXuLy.XuLyTaiCho:
+                        param.Add(VIPHAMID_PARAM, item.ID);
+                        param.Add(nameof(QLXayDungModule.Models.XuLyParam.MaLoaiViPham), item.MaLoaiViPham);
+                        await this.NavigationService.NavigateToAsyncWithPage(typeof(ContentPages.PhanAnh_LapBienBan_XuLy.XuLyTaiChoViewModel), param, 1);
+                        break;
+
                     case LoaiXuLy.LapQuyetDinh:
                         param.Add(VIPHAMID_PARAM, item.ID);
                         param.Add(nameof(QLXayDungModule.Models.XuLyParam.MaLoaiViPham), item.MaLoaiViPham);

@@ -278,7 +278,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             {
                 Scale = 0,
                 IsVisible = false,
-                HeightRequest = 220,
+                HeightRequest = 310,
                 BorderColor = Color.FromHex("#5926683B"),
                 Padding = new Thickness(5),
                 HasShadow = false
@@ -312,7 +312,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             listXuLy.Content = xuLyStack;
             layout.Children.Add(listXuLy,
                 Constraint.Constant(0),
-                Constraint.RelativeToParent(parent => parent.Height - 220),
+                Constraint.RelativeToParent(parent => parent.Height - 310),
                 Constraint.RelativeToParent(parent => parent.Width));
 
             // Detail panel

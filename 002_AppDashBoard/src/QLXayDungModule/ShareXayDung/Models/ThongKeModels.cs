@@ -92,17 +92,9 @@ namespace ShareXayDung.Models
         public string ThongTinKiemTraLast { get; set; }
     }
 
-    public class QuyetDinh_Lst_Result : DanhSachCacThongKe_Model
+    /// <summary>Has the fields of ThongKeTTQuyetDinh_Result, whose record panel the decision list opens on a row.</summary>
+    public class QuyetDinh_Lst_Result : ThongKeTTQuyetDinh_Result
     {
-        public string ThongTinBienBan { get; set; }
-        public string SoQD { get; set; }
-        public string SufixSoQD { get; set; }
-        public string LoaiQD { get; set; }
-        public string FileQD { get; set; }
-        public string NoiDungXuLyQD { get; set; }
-        public DateTime? NgayLapQD { get; set; }
-        public string FileThiHanhQD { get; set; }
-        public string NoiDungThiHanhQD { get; set; }
     }
 
     public class ThongKeThongTinCongTrinhResult

@@ -2,6 +2,7 @@ using Akavache;
 using AppDashBoard.DataGetOnService;
 using AppDashBoard.Models.Chats;
 using AppDashBoard.Models.Main;
+using AppDashBoard.ViewModels.Chats;
 using NugetNavigation;
 using System;
 using System.Collections.Generic;
@@ -12,7 +13,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 
-namespace AppDashBoard.ViewModels.Chats
+namespace AppDashBoard.ViewModels.Chats.Modal
 {
     /// <summary>
     /// "More" page of sharing: every contact ("Users") or every group ("Group") to pick the

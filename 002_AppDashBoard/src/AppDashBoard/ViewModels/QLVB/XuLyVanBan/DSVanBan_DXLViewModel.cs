@@ -270,7 +270,9 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                     parameters.Add("VanBanID", obj.VanBanId);
                     parameters.Add("CongViecID", obj.CongViecId);
                     parameters.Add("Chuyen", "Chuyển văn bản");
-                    await NavigationService.NavigateToAsync(typeof(ChiTietVBDViewModel), parameters);
+                    parameters.Add("SoVanBan", obj.SoVanBan);
+                    parameters.Add("NgayVB", obj.NgayVanBan);
+                    await NavigationService.NavigateToAsync(typeof(VanBanDen_ChuyenViewModel), parameters);
                 });
             }
         }
@@ -301,7 +303,9 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                     NavigationParameters parameters = new NavigationParameters();
                     parameters.Add("VanBanID", obj.VanBanId);
                     parameters.Add("KetThuc", "Kết thúc văn bản");
-                    await NavigationService.NavigateToAsync(typeof(ChiTietVBDViewModel), parameters);
+                    parameters.Add("SoVanBan", obj.SoVanBan);
+                    parameters.Add("NgayVB", obj.NgayVanBan);
+                    await NavigationService.NavigateToAsync(typeof(KetThucVBViewModel), parameters);
                 });
             }
         }

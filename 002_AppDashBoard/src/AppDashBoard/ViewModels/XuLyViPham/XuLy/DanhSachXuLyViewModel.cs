@@ -346,7 +346,9 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                     }
                     else if (xlparam == "7")
                     {
-                        await Application.Current.MainPage.DisplayAlert("Thông Báo", "Bạn có muốn xóa tin này không ?", "Có", "Không");
+                        if (await Application.Current.MainPage.DisplayAlert("Thông Báo", "Bạn có muốn xóa tin này không ?", "Có", "Không")
+                            && await PhanAnhVPTTDb.XoaViPham(_viPhamID.ToString()) > 0)
+                            MessagingCenter.Send(_viPhamID.ToString(), "_itemBienBan");
                     }
                     IsModalXuLy = false;
                 });

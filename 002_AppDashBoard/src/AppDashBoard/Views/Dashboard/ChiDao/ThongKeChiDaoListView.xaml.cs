@@ -116,6 +116,11 @@ namespace AppDashBoard.Views.Dashboard.ChiDao
             tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.GoChiTiet", source: list));
             tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
             stack.GestureRecognizers.Add(tap);
+            // The row's annotate button (the list's goChuyenVanBan with the row, as in ThongKeChiDaoListView.2's cell).
+            var annotate = new Button { Text = "\uF378", FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["IonIcons"], FontSize = 24 };
+            annotate.SetBinding(Button.CommandProperty, new Binding("BindingContext.goChuyenVanBan", source: list));
+            annotate.SetBinding(Button.CommandParameterProperty, new Binding("."));
+            stack.Children.Add(annotate);
             return new ViewCell { View = stack };
         }
     }
