@@ -303,6 +303,15 @@ namespace DeviceStandIn
             part.Hold();
         });
 
+        /// <summary>Pulls the page's list down: it refreshes (the list's RefreshCommand and Refreshing).</summary>
+        public void Pull() => loop.Invoke(() =>
+        {
+            ReturnToApp();
+            var list = Screen.Pullable(TopPage()) ?? throw Missing("A list to pull down", Model());
+            list.IsRefreshing = true;
+            ((IListViewController)list).SendRefreshing();
+        });
+
         /// <summary>The field a name points at: by placeholder or title, else the field after a label showing the name.</summary>
         static Part FieldNamed(ScreenModel model, string name)
         {

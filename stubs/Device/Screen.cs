@@ -64,14 +64,17 @@ namespace DeviceStandIn
             {
                 var leaf = chain[^1];
                 var title = chain.AsEnumerable().Reverse().Select(p => p.Title).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                Action titleTap = null;
                 if (string.IsNullOrEmpty(title) && NavigationPage.GetTitleView(leaf) is View titleView)
                 {
                     // A page without a title shows its title view's texts in the title bar.
                     var texts = new List<List<Part>>();
                     Walk(titleView, null, texts, null, leaf);
                     title = string.Join(" ", texts.SelectMany(l => l).Select(p => p.Text ?? p.Shown));
+                    // A tap on the title bar does what a tap on its title view does.
+                    titleTap = texts.SelectMany(l => l).FirstOrDefault(p => p.Tap != null)?.Tap;
                 }
-                Add(model.Lines, "# " + (title ?? ""));
+                model.Lines.Add(new List<Part> { new Part { Text = titleTap == null ? null : title, Shown = "# " + (title ?? ""), Tap = titleTap } });
                 foreach (var page in chain)
                 {
                     if (page is FlyoutPage flyout && !flyout.IsPresented)
@@ -97,6 +100,8 @@ namespace DeviceStandIn
                     toolbar.Insert(0, new Part { Shown = "toolbar:" });
                     model.Lines.Add(toolbar);
                 }
+                foreach (var search in chain.Select(SearchField).Where(f => f != null))
+                    Field(model.Lines, null, search, search.Placeholder, search.Text, null);
                 Walk(leaf is ContentPage content ? content.Content : leaf, null, model.Lines, null, leaf);
                 if (chain.Any(p => p.IsBusy)) Add(model.Lines, "(loading)");
             }
@@ -153,6 +158,40 @@ namespace DeviceStandIn
                 };
             }
         }
+
+        // The search box that the search pages' Android renderer puts in the toolbar while IsSearch is on:
+        // a search sets SearchText and runs SearchCommand with the text.
+        static readonly ConditionalWeakTable<Page, SearchBar> searchBoxes = new();
+        static SearchBar SearchField(Page page)
+        {
+            var type = page.GetType();
+            BindableProperty on = Property(type, "IsSearch"), text = Property(type, "SearchText"), command = Property(type, "SearchCommand");
+            if (on == null || text == null || command == null || !(bool)page.GetValue(on)) return null;
+            var box = searchBoxes.GetValue(page, _ =>
+            {
+                var bar = new SearchBar();
+                bar.SearchButtonPressed += (_, _) =>
+                {
+                    page.SetValue(text, bar.Text);
+                    (page.GetValue(command) as System.Windows.Input.ICommand)?.Execute(bar.Text);
+                };
+                return bar;
+            });
+            box.Placeholder = page.GetValue(Property(type, "SearchPlaceHolderText")) as string;
+            return box;
+        }
+
+        /// <summary>The first list on the page that a finger can pull down to refresh.</summary>
+        public static ListView Pullable(Page top)
+        {
+            var leaf = top;
+            while (Inner(leaf, true) is Page inner) leaf = inner;
+            return Lists(leaf).FirstOrDefault(l => l.IsVisible && l.IsEnabled && l.IsPullToRefreshEnabled);
+        }
+
+        static IEnumerable<ListView> Lists(Element element) =>
+            (element is ListView list ? new[] { list } : Enumerable.Empty<ListView>())
+                .Concat(((IElementController)element).LogicalChildren.SelectMany(Lists));
 
         static BindableProperty Property(Type type, string name) =>
             type.GetField(name + "Property", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy)?.GetValue(null) as BindableProperty;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -41,12 +42,27 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ConversationListShowsPrivateChatsByThePersonAndGroupsByName()
         {
-            app.LogIn("chutich", "0901000001");
-            OpenChats();
-            // The private conversation with chuyenvien (group 2, no name of its own) is listed under his name.
-            var screen = app.See("- Lê Văn Cường | ");
-            Assert.Contains("- Lãnh đạo Quận | ", screen);
-            Assert.Contains("Online", screen);
+            // Lê Văn Cường's phone is connected to the realtime service, so he is online.
+            var peer = new HubConnection("http://vptt.example/App/ServiceRealtime", new Dictionary<string, string> { ["UserID"] = "3", ["Token"] = "" });
+            peer.CreateHubProxy("chat");
+            Assert.True(peer.Start().Wait(TheApp.Wait));
+            try
+            {
+                app.LogIn("chutich", "0901000001");
+                OpenChats();
+                // The private conversation with chuyenvien (group 2, no name of its own) is listed under his name,
+                // with its last message and unread count.
+                var screen = app.See("- Lê Văn Cường | ");
+                Assert.Contains("| Anh xem giúp em báo cáo kiểm tra vỉa hè. | 1", screen);
+                Assert.Contains("- Lãnh đạo Quận | ", screen);
+                app.Phone.Type("Tìm kiếm trò chuyện", "Lãnh đạo");
+                Eventually(() => !app.Phone.Show().Contains("- Lê Văn Cường | "), "the search should leave only the matching conversations");
+                app.See("- Lãnh đạo Quận | ");
+                app.Phone.Tap("Online");
+                var online = app.See("Đang hoạt động (");
+                Assert.Contains("- Lê Văn Cường", online.Split('\n').Select(l => l.Trim()));
+            }
+            finally { peer.Stop(); }
         }
 
         [Fact]
@@ -78,6 +94,31 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void TheOpenChatShowsTheReadReceiptWhenThePeerReadsIt()
+        {
+            var text = Unique("Anh gửi lịch họp");
+            app.LogIn("chutich", "0901000001");
+            OpenChats();
+            app.Phone.Tap("Lê Văn Cường");
+            app.See("Nhập tin nhắn...");
+            Send(text);
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
+            // The peer's phone opens the chat: it marks the group read and tells the others, as its chat page does.
+            using (var http = new HttpClient())
+                http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_UpdateMessageUnRead", new FormUrlEncodedContent(new Dictionary<string, string>
+                { ["userID"] = "3", ["donviID"] = "1", ["groupId"] = "2" })).Result.EnsureSuccessStatusCode();
+            var peer = new HubConnection("http://vptt.example/App/ServiceRealtime", new Dictionary<string, string> { ["UserID"] = "3", ["Token"] = "" });
+            var proxy = peer.CreateHubProxy("chat");
+            Assert.True(peer.Start().Wait(TheApp.Wait));
+            try
+            {
+                Assert.True(proxy.Invoke("realTimeData", new { loai = "CHAT", Id = 0, groupId = 2, userId = 3 }).Wait(TheApp.Wait));
+                app.See(text + " | đã xem");
+            }
+            finally { peer.Stop(); }
+        }
+
+        [Fact]
         public void MessageFromThePeerArrivesOnceInTheOpenChat()
         {
             var text = Unique("Em gửi anh bản mới");
@@ -100,7 +141,10 @@ namespace AppDashBoard.Tests
             app.See("(snackbar: Trần Thị Bình: " + text + ")");
             app.Phone.Tap(text);
             app.See("Nhập tin nhắn...");
-            app.See(text + " | Trần Thị Bình");
+            Assert.Equal("# Trần Thị Bình", app.See(text + " | Trần Thị Bình").Split('\n')[0].Trim());
+            // The conversation list has taken the new conversation with its last message.
+            app.Phone.Back();
+            Eventually(() => app.Phone.Show().Split('\n').Any(l => l.StartsWith("- Trần Thị Bình | ") && l.Contains(text)), "the conversation list should show the new message");
         }
 
         [Fact]
@@ -108,11 +152,21 @@ namespace AppDashBoard.Tests
         {
             var text = Unique("Họp lúc 15h");
             app.LogIn("chutich", "0901000001");
+            // The chat finds its members in the contact book that the contacts tab keeps on the phone.
+            app.Phone.Tap("Danh bạ");
+            app.See("Trần Thị Bình");
             OpenChats();
             app.Phone.Tap("Lãnh đạo Quận");
             app.See("Nhập tin nhắn...");
-            // Each message of the group says how many have seen it.
-            Assert.Contains("người đã xem", app.See("Đã nhận, thưa anh. | Trần Thị Bình"));
+            // The title gives the member count; each message of the group says how many have seen it, and a tap lists them.
+            var screen = app.See("Đã nhận, thưa anh. | Trần Thị Bình");
+            Assert.Contains("3 thành viên", screen.Split('\n')[0]);
+            // A tap on the title lists the members.
+            app.Phone.Tap("3 thành viên");
+            var members = app.See("Danh sách thành viên").Split('\n').Select(l => l.Trim()).ToList();
+            Assert.Contains(members, l => l.StartsWith("- Trần Thị Bình"));
+            app.Phone.Tap(System.Text.RegularExpressions.Regex.Match(screen, @"\d+ người đã xem").Value);
+            Assert.Contains("- Trần Thị Bình", app.See("Thành viên đã xem").Split('\n').Select(l => l.Trim()));
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
@@ -143,14 +197,18 @@ namespace AppDashBoard.Tests
         public void EditingAGroupSavesTheChosenMembers()
         {
             app.LogIn("chutich", "0901000001");
-            OpenGroupMenu("Tổ kiểm tra vỉa hè", "Sáng mai kiểm tra tuyến Nguyễn Huệ.");
+            // Group 1 is his own (he made it).
+            OpenGroupMenu("Lãnh đạo Quận", "Đã nhận, thưa anh.");
             app.See("Chỉnh sửa nhóm");
             app.Phone.Tap("Chỉnh sửa nhóm");
             app.See("Phạm Thị Dung");
             app.Phone.Tap("Phạm Thị Dung");
+            var name = Unique("Lãnh đạo");
+            app.Phone.Type("Nhập tên nhóm", name);
             app.Phone.Tap("dongy.png");
-            Eventually(() => Member(app, 3, 4), "Phạm Thị Dung (user 4) should be a member of group 3");
-            Assert.True(Member(app, 3, 1));
+            Eventually(() => Member(app, 1, 4), "Phạm Thị Dung (user 4) should be a member of group 1");
+            Assert.True(Member(app, 1, 1));
+            Eventually(() => (string)app.Server.Store.Find("chatgroups", g => (long)g["groupId"] == 1)["groupName"] == name, "group 1 should be renamed");
         }
 
         [Fact]
@@ -193,6 +251,11 @@ namespace AppDashBoard.Tests
             Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "1"), "an image message (type 1) should be stored");
             var image = app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "1");
             Assert.StartsWith("/Upload/ChatImg_", (string)image["Message"]);
+            // A tap on the image opens the viewer.
+            app.Phone.Tap(System.Text.RegularExpressions.Regex.Match(app.See(".jpg]"), @"\[([^\]]*\.jpg)\]").Groups[1].Value);
+            app.See("# Đính kèm 1/1");
+            app.Phone.Back();
+            app.See(Incoming);
             // The chat shows it from the portal's website root, where the upload is served back.
             using (var http = new HttpClient())
                 Assert.Equal(photo, http.GetByteArrayAsync("http://portal.example/website" + (string)image["Message"]).Result);
@@ -201,7 +264,9 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Tập tin");
             app.See("a-bao-cao.pdf");
             Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "4"), "a file message (type 4) should be stored");
-            Assert.Contains("/Upload/a-bao-cao", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "4")["Message"]);
+            Assert.StartsWith("Upload/a-bao-cao", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "4")["Message"]);
+            // A tap downloads it and hands it to the phone's document viewer.
+            Eventually(() => { app.Phone.Tap("a-bao-cao.pdf"); app.Phone.Settle(); return app.Phone.ToastHistory.Any(t => t.StartsWith("document a-bao-cao")); }, "the file should open in the document viewer");
         }
 
         [Fact]
@@ -248,6 +313,7 @@ namespace AppDashBoard.Tests
             app.See("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
             int Joins() => app.Server.Log.Lines.Count(l => l.Contains("/api/Chat_InsertUserInGroup"));
             var joins = Joins();
+            Assert.False(Member(app, groupId, 2));
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
@@ -340,6 +406,23 @@ namespace AppDashBoard.Tests
             app.See(Incoming);
         }
 
+        [Fact]
+        public void OlderMessagesLoadWhenTheChatIsPulledDown()
+        {
+            app.LogIn("chutich", "0901000001");
+            // A page holds the 50 newest messages: the oldest of 55 earlier ones comes only with the next page.
+            for (int i = 1; i <= 55; i++)
+                app.Server.Store.Insert("messages", new JObject
+                {
+                    ["MessageID"] = 1000 + i, ["groupId"] = 2, ["senderID"] = 3, ["Message"] = "Tin cũ số " + i, ["MessageType"] = "0",
+                    ["CreateDate"] = new DateTime(2024, 1, 1, 8, 0, 0).AddMinutes(i).ToString("yyyy-MM-dd HH:mm:ss"), ["Viewer"] = "1,3,", ["ViewerNumber"] = 2, ["IsDelete"] = false, ["fileName"] = "",
+                });
+            OpenPrivateChat();
+            Assert.DoesNotContain("- Tin cũ số 1 |", app.See("Tin cũ số 55"));
+            app.Phone.Pull();
+            app.See("- Tin cũ số 1 |");
+        }
+
         void Send(string text)
         {
             app.Phone.Type("Nhập tin nhắn...", text);
@@ -427,9 +510,9 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Quay phim");
             Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "2" && (long)m["groupId"] == 2), "a video message (type 2) should be stored");
             var path = (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "2")["Message"];
-            Assert.Contains("/Upload/ChatVideo_", path);
+            Assert.StartsWith("Upload/ChatVideo_", path);
             using var http = new HttpClient();
-            Assert.Equal(video, http.GetByteArrayAsync("http://portal.example/website" + path.TrimStart('~')).Result);
+            Assert.Equal(video, http.GetByteArrayAsync("http://portal.example/website/" + path).Result);
             app.Phone.Tap("icon_play_overlay.png");
             app.See("# Đính kèm 1/1");
         }
@@ -444,8 +527,8 @@ namespace AppDashBoard.Tests
             app.See("Nhóm trao đổi gần nhất");
             // The five latest private chats and groups, from the conversation list.
             app.Phone.Tap("Lãnh đạo Quận");
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == Incoming && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be forwarded to group 1");
             app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
-            Assert.Contains(app.Server.Store.Rows("messages"), m => (string)m["Message"] == Incoming && (long)m["groupId"] == 1 && (long)m["senderID"] == 1);
 
             // "More" lists every contact.
             app.Phone.Tap("Xem thêm");
@@ -454,6 +537,25 @@ namespace AppDashBoard.Tests
             app.See("(toast: Đã chuyển đến Võ Thị Hạnh)");
             var group = app.Server.Store.Rows("chatgroups").Single(g => (string)g["groupCode"] == "6" && Member(app, (long)g["groupId"], 6) && Member(app, (long)g["groupId"], 1));
             Assert.Contains(app.Server.Store.Rows("messages"), m => (string)m["Message"] == Incoming && (long)m["groupId"] == (long)group["groupId"]);
+        }
+
+        [Fact]
+        public void ADocumentFromTheSearchIsSharedIntoARecentChat()
+        {
+            const string summary = "Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026";
+            app.LogIn("chutich", "0901000001");
+            app.Phone.Tap("Tìm kiếm");
+            app.See("Nhập nội dung cần tìm");
+            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
+            app.Phone.Tap("\uF375");
+            app.See(summary);
+            app.Phone.Hold(summary);
+            app.Phone.Tap("Chuyển tiếp");
+            app.See("Nhóm trao đổi gần nhất");
+            app.Phone.Tap("Lãnh đạo Quận");
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == summary && (long)m["groupId"] == 1 && (long)m["senderID"] == 1),
+                "the document's summary should be stored in group 1");
+            app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
         }
     }
 }

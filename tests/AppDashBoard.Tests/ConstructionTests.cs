@@ -45,16 +45,19 @@ namespace AppDashBoard.Tests
         {
             app.Phone.Tap("filled.png");
             app.See("Loại phản ánh:");
-            // The list rows show the same type names, so the option is tapped in the filter panel itself.
-            app.Phone.OnMainThread(() =>
-            {
-                var option = Descendants(Top(app.Phone.App.MainPage)).OfType<AppDashBoard.Extensions.TappedViewAnimation>()
-                    .First(o => Descendants(o).OfType<Label>().Any(l => l.Text == type));
-                option.Command.Execute(option.CommandParameter);
-            });
+            Choose(type);
             app.Phone.Tap("Lọc");
             app.Phone.Settle();
         }
+
+        /// <summary>Taps an option (type or status tile) in the filter panel: the list rows show the same names.</summary>
+        void Choose(string option) =>
+            app.Phone.OnMainThread(() =>
+            {
+                var tile = Descendants(Top(app.Phone.App.MainPage)).OfType<AppDashBoard.Extensions.TappedViewAnimation>()
+                    .First(o => Descendants(o).OfType<Label>().Any(l => l.Text == option));
+                tile.Command.Execute(tile.CommandParameter);
+            });
 
         /// <summary>Picks the item once the picker's list has arrived from the server.</summary>
         void PickWhenLoaded(string field, string item) =>
@@ -101,6 +104,26 @@ namespace AppDashBoard.Tests
             app.See("Thông tin phản ánh");
             var detail = app.See("30 Lê Lợi, Phường Bến Nghé");
             Assert.Contains("Đã lập quyết định", detail);
+            Assert.Contains("Phạt 20.000.000 đồng", detail);
+        }
+
+        [Fact]
+        public void LookUpFiltersByStatusAndAWardOfTheUsersDistrict()
+        {
+            // A project-management officer is held to the user's district and picks one of its wards.
+            app.LogIn("chutich", "0901000001");
+            app.Server.Store.Update("users", u => u.Str("UserName") == "chutich", u => u["RoleNameXayDung"] = "CanBoGDDC_CoQuanQuanTriDuAn");
+            OpenMenu("Xử lý xây dựng");
+            app.See("Tra cứu");
+            app.Phone.Tap("Tra cứu");
+            Assert.Contains("8 Hai Bà Trưng", app.See("12 Lê Lợi"));
+            app.Phone.Tap("filled.png");
+            app.See("Chọn tình trạng:");
+            PickWhenLoaded("Chọn phường", "Phường Tân Định");
+            Choose("Mới tiếp nhận");
+            app.Phone.Tap("Lọc");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !app.Phone.Show().Contains("12 Lê Lợi"), TheApp.Wait), "not filtered:\n" + app.Phone.Show());
+            Assert.DoesNotContain("40 Hai Bà Trưng", app.See("8 Hai Bà Trưng"));
         }
 
         [Fact]
@@ -129,19 +152,55 @@ namespace AppDashBoard.Tests
             app.See("Lưu thành công");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
             Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungXuLy"].ToString());
+            // Replied, the report leaves the list of reports to handle.
+            app.See("Không tìm thấy dữ liệu");
         }
 
         [Fact]
-        public void StatisticsRefreshThenListTheDecisionsNotYetCarriedOut()
+        public void StatisticsShowFiguresRemindersSupervisionAndEachListWithItsDetail()
         {
             OpenMenu("Thống kê xây dựng");
+            // Two violations found by inspection: on the licensed work 98/GPXD (wrong permit) and at report 104's unlicensed address (no permit).
+            app.Server.Store.Insert("qlxd_kiemtra", new Newtonsoft.Json.Linq.JObject { ["GiayPhepXayDungID"] = 2, ["NgayKiemTra"] = "2024-02-10T09:00:00",
+                ["SoBB"] = "9", ["Sufix"] = "BB-KT", ["NoiDungXuLyBB"] = "Xây vượt tầng cho phép", ["IsViPham"] = true }, "ThongTinKiemTraID");
+            app.Server.Store.Insert("qlxd_kiemtra", new Newtonsoft.Json.Linq.JObject { ["SoNha"] = "8", ["DuongID"] = 3, ["MaPhuong"] = "P03",
+                ["NgayKiemTra"] = "2024-03-10T09:00:00", ["SoBB"] = "10", ["Sufix"] = "BB-KT", ["NoiDungXuLyBB"] = "Xây nhà không phép", ["IsViPham"] = true }, "ThongTinKiemTraID");
             app.See("Chưa thực hiện");
             app.Phone.Tap("Cập nhật");
-            app.Phone.Settle();
-            app.Phone.Tap("Chưa thực hiện");
-            app.See("Phạt 20.000.000 đồng");
+            string Open(string button, string see) { app.See(button); app.Phone.Tap(button); return app.See(see); }
+            void Detail(string count, string check, string record, string content)
+            {
+                app.Phone.Tap(count);
+                app.See(check);
+                app.Phone.Tap(check);
+                Assert.Contains(content, app.See(record));
+                app.Phone.Back();
+                app.Phone.Back();
+            }
+
+            // The figures: reminders per violation type, works not yet inspected, the inspected works per unit (list icon).
+            app.See("Công trình chưa kiểm tra: 1");
+            app.Phone.Tap("list.png");
+            Assert.Contains("Quận 1\n[1]\n[1]\n[0]", app.See("Không vi phạm"));
+            app.Phone.Tap("Đóng");
+            Assert.Contains("8 Hai Bà Trưng", Open("Còn hạn 1", "12 Lê Lợi"));
+            app.Phone.Back();
+            Assert.Contains("Đã cấp phép duyệt | 2 | Đã khởi công | 1 | Đã kiểm tra | 1 | Vi phạm không phép | 1 | Vi phạm sai phép | 1", Open("Giám sát theo đơn vị", "Quận 1"));
+            app.Phone.Back();
+            Assert.DoesNotContain("98/GPXD", Open("Công trình chưa kiểm tra: 1", "125/GPXD"));
+            app.Phone.Back();
+            Assert.Contains("98/GPXD", Open("Đã cấp phép", "125/GPXD"));
+            app.Phone.Back();
+            Assert.DoesNotContain("125/GPXD", Open("Kiểm tra có vi phạm", "98/GPXD"));
+            app.Phone.Back();
+            Open("Xây dựng không phép", "8 Hai Bà Trưng");
+            Detail("Số lượt kiểm tra: 1", "Lần kiểm tra thứ 1 (10/03/2024 )", "Số BB: 10/BB-KT", "Xây nhà không phép");
+            Open("Vi phạm không phép", "8 Hai Bà Trưng");
+            Detail("Số lượt kiểm tra: 1", "Lần kiểm tra thứ 1 (10/03/2024 )", "Số BB: 10/BB-KT", "Xây nhà không phép");
+            Open("Vi phạm sai phép", "98/GPXD");
+            Detail("Số lượt kiểm tra: 2", "Lần kiểm tra thứ 1 (10/02/2024 )", "Số BB: 9/BB-KT", "Xây vượt tầng cho phép");
+            Open("Chưa thực hiện", "Phạt 20.000.000 đồng");
         }
-    
 
         [Fact]
         public void RecordingAViolationNeedsItsFieldsAndAFileThenIsStored()
@@ -182,6 +241,7 @@ namespace AppDashBoard.Tests
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString() == "2", TheApp.Wait), "the record was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104);
             Assert.Equal("21", row["SoBienBan"].ToString());
+            Assert.Contains("\"SoThua\":12", row.Str("StrThuaDats"));
             Assert.StartsWith("Upload/PhanAnhVPXD_", row["TepDinhKemBienBan"].ToString());
         }
 
@@ -254,20 +314,31 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void PushWithAConstructionKeyOpensTheReportsDetail()
+        public void PushWithAConstructionKeyOpensTheReportsDetailWithThatKeysAction()
         {
             app.LogIn("chutich", "0901000001");
-            lock (app.Server.Store.Sync)
-                ServerStandIn.Endpoints.Fcm.Hold(app.Server.Store, app.Phone.PushToken(),
-                    new Newtonsoft.Json.Linq.JObject { ["data"] = new Newtonsoft.Json.Linq.JObject { ["key"] = "PhanAnh_QLXD", ["ID"] = "103" } });
-            app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
-            app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
+            void Push(string key, string id)
+            {
+                lock (app.Server.Store.Sync)
+                    ServerStandIn.Endpoints.Fcm.Hold(app.Server.Store, app.Phone.PushToken(),
+                        new Newtonsoft.Json.Linq.JObject { ["data"] = new Newtonsoft.Json.Linq.JObject { ["key"] = key, ["ID"] = id } });
+                app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
+                app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
+            }
+            // A report's push offers the handling actions; a record's push leads on to the decision.
+            Push("PhanAnh_QLXD", "103");
             app.See("Thông tin phản ánh");
             Assert.Contains("Đã lập quyết định", app.See("30 Lê Lợi, Phường Bến Nghé"));
+            app.Phone.Tap("xuly.png");
+            app.See("Chức năng xử lý");
+            Push("LapBienBan_QLXD", "102");
+            app.See("5 Đinh Tiên Hoàng, Phường Đa Kao");
+            app.Phone.Tap("xuly.png");
+            app.See("Chọn loại quyết định:");
         }
 
         [Fact]
-        public void PermitsListByStateThenStartDateIsStored()
+        public void PermitsListByStateThenStartAndCompletionDatesAreStored()
         {
             OpenMenu("Xử lý xây dựng");
             app.See("Cập nhật thông tin công trình");
@@ -278,12 +349,14 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             app.See("Chưa chọn ngày");
             app.Phone.Pick("Ngày khởi công:", "2024-03-01");
+            app.Phone.Pick("Ngày hoàn thành:", "2025-06-30");
             app.Phone.Tap("Cập nhật");
             // Another test's "Lưu thành công" toast may still show: wait for the store instead.
             Assert.True(System.Threading.SpinWait.SpinUntil(() =>
                 app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1).Str("NgayKhoiCong") != null, TheApp.Wait), "the start date was not stored");
             var permit = app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1);
             Assert.Equal(new System.DateTime(2024, 3, 1), ((System.DateTime)permit["NgayKhoiCong"]).Date);
+            Assert.Equal(new System.DateTime(2025, 6, 30), ((System.DateTime)permit["NgayHoanThanh"]).Date);
         }
             [Fact]
         public void HistoryListsWorksThenTheirInspectionsAndReportsWithDetails()
@@ -356,6 +429,10 @@ namespace AppDashBoard.Tests
             app.See("Lần kiểm tra thứ 1");
             app.Phone.Tap("Lần kiểm tra thứ 1 (" + System.DateTime.Now.ToString("dd/MM/yyyy") + " )");
             Assert.Contains("Xây 3 tầng không phép", app.See("Số BB: 5/BB-KT"));
+            // The work's reports.
+            app.Phone.Back();
+            app.Phone.Tap("Số lượt phản ánh: 1");
+            app.See("Lần phản ánh thứ 1 (05/03/2024 )");
         }
             [Fact]
         public void OnSiteHandlingTransferAndSpamAreEachStoredAndMoveTheReportOn()
@@ -463,15 +540,24 @@ namespace AppDashBoard.Tests
         {
             OpenMenu("Xử lý xây dựng");
             app.See("Kiểm tra");
-            app.Phone.Tap("Kiểm tra");
-            // The first tab's list arrives first, then the second tab's replaces it.
-            app.See("125/GPXD");
-            app.Phone.Tap("Đang xây dựng");
-            Assert.DoesNotContain("125/GPXD", app.See("98/GPXD"));
+            // The second tab is chosen while the first tab's list is still on its way (the server holds both replies).
+            int asked = app.Server.Log.Lines.Count(l => l.Contains("GiayPhepXayDung_GetLst_GetSoLuotKiemTra"));
+            lock (app.Server.Store.Sync)
+            {
+                app.Phone.Tap("Kiểm tra");
+                app.See("Đang xây dựng");
+                app.Phone.Tap("Đang xây dựng");
+            }
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                app.Server.Log.Lines.Count(l => l.Contains("GiayPhepXayDung_GetLst_GetSoLuotKiemTra")) >= asked + 2, TheApp.Wait), "the lists were not answered");
+            app.See("98/GPXD");
+            app.Phone.Settle();
+            Assert.DoesNotContain("125/GPXD", app.Phone.Show());
             app.Phone.Tap("xuly.png");
             app.See("Thông tin kiểm tra");
             app.Phone.Tap("Lịch sử kiểm tra");
             app.See("Thi công đúng giấy phép");
         }
-    }
+    
+}
 }

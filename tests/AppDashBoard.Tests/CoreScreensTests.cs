@@ -191,10 +191,95 @@ namespace AppDashBoard.Tests
             Assert.Equal("6", (string)group["groupCode"]);
         }
 
+        /// <summary>Scrolls the list on screen to its end: its last row appears, as the phone's scrolling shows it.</summary>
+        void ScrollToEnd()
+        {
+            var list = OnScreen<ListView>().Last(l => l.TemplatedItems.Count > 0);
+            app.Phone.OnMainThread(() => { list.SendCellAppearing(list.TemplatedItems[list.TemplatedItems.Count - 1]); return 0; });
+        }
+
+        /// <summary>Keeps two files on the server, a picture and a PDF, and returns their paths joined by '@' as records hold them.</summary>
+        string TwoFiles()
+        {
+            app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/bb-hien-truong.jpg", ["Base64"] = Convert.ToBase64String(Picture) });
+            app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/bb-bien-ban.pdf", ["Base64"] = Convert.ToBase64String(new byte[] { 0x25, 0x50, 0x44, 0x46 }) });
+            return "Upload/bb-hien-truong.jpg@Upload/bb-bien-ban.pdf";
+        }
+
         [Fact]
-        public void SearchFindsDocumentsByKeywordAndRefusesAnEmptyOne()
+        public void RecordFilesOpenInTheMediaViewerPicturesAndDocuments()
         {
             app.LogIn("chutich", "0901000001");
+            lock (app.Server.Store.Sync)
+            {
+                var row = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("vipham", v => (long)v["ViPhamID"] == 2).DeepClone();
+                row.Remove("ViPhamID");
+                row["ViTri"] = "88, Nguyễn Huệ, Phường 1";
+                row["ThoiGianPhanAnh"] = DateTime.Now;
+                row["NgayLapBB"] = DateTime.Now; row["SoBB"] = "15";
+                row["FileBB"] = TwoFiles() + "@Upload/bb-hien-truong.mp4";
+                app.Server.Store.Insert("vipham", row, "ViPhamID");
+            }
+            Menu("Xử lý phản ánh");
+            app.See("Tra cứu");
+            app.Phone.Tap("Tra cứu");
+            app.See("88, Nguyễn Huệ, Phường 1");
+            app.Phone.Tap("\uF378");
+            app.See("Biên bản số: 15");
+            app.Phone.Tap("Biên bản số: 15");
+            app.See("# Đính kèm 1/3");
+            // Swipes on: the PDF opens in the phone's document viewer, the video plays full screen.
+            var carousel = OnScreen<CarouselView.FormsPlugin.Abstractions.CarouselViewControl>()[0];
+            app.Phone.OnMainThread(() => carousel.Position = 1);
+            app.See("# Đính kèm 2/3");
+            app.Phone.Tap("Xem File");
+            app.See("(toast: document ModalSlide_");
+            app.Phone.OnMainThread(() => carousel.Position = 2);
+            app.See("# Đính kèm 3/3");
+            app.Phone.Tap("icon_play_overlay.png");
+            app.See("Thoát");
+            Assert.EndsWith("/Upload/bb-hien-truong.mp4", OnScreen<AppDashBoard.Extensions.MediaView.VideoPlayer>()[0].Source);
+        }
+
+        [Fact]
+        public void InspectionFilesOpenInTheAlfrescoViewerOrTheDocumentViewer()
+        {
+            app.LogIn("chutich", "0901000001");
+            var files = TwoFiles();
+            app.Server.Store.Update("qlxd_kiemtra", k => (string)k["SoBB"] == "3", k => k["FileBB"] = files);
+            Menu("Xử lý xây dựng");
+            app.See("Lịch sử công trình");
+            app.Phone.Tap("Lịch sử công trình");
+            app.See("Không phép");
+            app.Phone.Tap("\uF375");
+            app.See("98/GPXD");
+            app.Phone.Tap("Số lượt kiểm tra: 1");
+            app.See("Lần kiểm tra thứ 1");
+            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            app.See("bb-hien-truong.jpg");
+            app.Phone.Tap("bb-hien-truong.jpg");
+            // The picture opens in the Alfresco viewer from its downloaded copy; the PDF in the phone's document viewer.
+            WaitUntil(() => OnScreen<WebView>().Any(w => (w.Source as UrlWebViewSource)?.Url?.EndsWith("bb-hien-truong.jpg") == true));
+            var shown = (UrlWebViewSource)OnScreen<WebView>()[0].Source;
+            Assert.Equal(Picture, System.IO.File.ReadAllBytes(shown.Url));
+            app.Phone.Back();
+            app.See("bb-bien-ban.pdf");
+            app.Phone.Tap("bb-bien-ban.pdf");
+            app.See("(toast: document Alfresco_bb-bien-ban.pdf");
+        }
+
+        [Fact]
+        public void SearchFindsDocumentsAndCaseFilesByKeywordPagedAndRefusesAnEmptyOne()
+        {
+            app.LogIn("chutich", "0901000001");
+            // Ten more documents on the keyword: eleven in all, ten a page.
+            for (int n = 1; n <= 10; n++)
+            {
+                var doc = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanDenId"] == 1).DeepClone();
+                doc.Remove("VanBanDenId");
+                doc["TrichYeu"] = $"Về việc chỉnh trang vỉa hè tuyến {n:00}";
+                app.Server.Store.Insert("qlvb_vanbanden", doc, "VanBanDenId");
+            }
             app.Phone.Tap("Tìm kiếm");
             app.See("Nhập nội dung cần tìm");
             app.Phone.Tap(SearchButton);
@@ -203,11 +288,21 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
             app.Phone.Tap(SearchButton);
             app.See("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
-            Assert.DoesNotContain("Quyết định thành lập tổ công tác", app.Phone.Show());
+            var shown = app.See("Về việc chỉnh trang vỉa hè tuyến 09");
+            Assert.DoesNotContain("Quyết định thành lập tổ công tác", shown);
+            Assert.DoesNotContain("tuyến 10", shown);
+            ScrollToEnd();
+            app.See("Về việc chỉnh trang vỉa hè tuyến 10");
 
             app.Phone.Tap("\uF378");
             app.See("125/UBND-VP");
             Assert.DoesNotContain("tabs:", app.Phone.Show());
+            app.Phone.Back();
+
+            app.Phone.Tap("Hồ sơ");
+            app.Phone.Type("Nhập nội dung cần tìm", "Xây dựng");
+            app.Phone.Tap(SearchButton);
+            Assert.DoesNotContain("000.00.01.H01-260106-0002", app.See("Số biên nhận: 000.00.01.H01-260107-0003"));
         }
 
         [Fact]

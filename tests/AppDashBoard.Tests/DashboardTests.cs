@@ -22,7 +22,8 @@ namespace AppDashBoard.Tests
             var screen = app.See("Giao việc: ");
             Assert.Contains("Trật tự đô thị", screen);
             Assert.Contains("Khiếu nại tố cáo", screen);
-            app.See("Hài lòng khi nộp hồ sơ");
+            app.See("Hài lòng khi nộp hồ sơ: 66.67%"); // 2 of the 3 stored ratings
+            Assert.Contains("33.33%", app.See("Hài lòng khi trả hồ sơ: 100%"));
 
             var today = DateTime.Today.ToString("yyyy-MM-dd");
             app.Server.Store.Insert("lichcongtac", new JObject
@@ -32,6 +33,9 @@ namespace AppDashBoard.Tests
             }, "lichCongTacID");
             app.Phone.Tap("Đồng bộ");
             app.See("Họp bàn kế hoạch chống ngập");
+
+            app.Phone.Tap("Hài lòng khi nộp hồ sơ: 66.67%");
+            app.See("# Tỷ lệ đánh giá hài lòng nộp hồ sơ");
         }
 
         [Fact]
@@ -48,7 +52,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(Detail);
             app.See("Chi tiết hồ sơ");
             app.Phone.Tap("Quá trình");
-            app.See("Chi tiết hồ sơ");
+            app.See("Trần Thị Bình"); // the step's handler
         }
 
         [Fact]
@@ -65,7 +69,16 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(Detail);
             app.See("Lĩnh vực: Xây dựng");
             app.Phone.Tap("Quá trình");
-            Assert.Contains("Chi tiết hồ sơ", app.Phone.Show());
+            app.See("Trần Thị Bình");
+
+            // the ward level goes by receiving unit first: reopen a ward file and start again
+            app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 103, f => f["ngayHoanThanh"] = null);
+            app.Restart();
+            app.See("Hồ sơ cấp xã");
+            app.Phone.Tap("Hồ sơ cấp xã");
+            app.See("Bộ phận Địa chính - Xây dựng");
+            app.Phone.Tap("Bộ phận Địa chính - Xây dựng");
+            app.See("Hộ tịch");
         }
 
         [Fact]
@@ -111,7 +124,13 @@ namespace AppDashBoard.Tests
             {
                 app.Phone.Tap("Đúng hạn: 66,67%");
                 app.See("THỐNG KÊ HỒ SƠ ĐÃ XỬ LÝ");
-                Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("Hồ sơ cấp huyện"));
+                Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("0.00%")); // loaded: BN-0105 was finished late
+                app.Phone.Tap("Hồ sơ cấp huyện");
+                app.See("Phòng Quản lý đô thị");
+                app.Phone.Tap("Phòng Quản lý đô thị");
+                app.See("Xây dựng");
+                app.Phone.Tap("Xây dựng");
+                app.See("Cấp phép sửa chữa nhà");
             }
             finally { app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 105, f => f["ngayHoanThanh"] = "2024-01-22"); }
         }
@@ -164,6 +183,8 @@ namespace AppDashBoard.Tests
             app.Phone.Back(); app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Hạ tầng đô thị");
             app.See("Ủy ban nhân dân Phường 2");
+            app.Phone.Tap("1");
+            app.See("30, Hai Bà Trưng, Phường 2");
         }
 
         [Fact]
@@ -205,16 +226,25 @@ namespace AppDashBoard.Tests
             app.See("Công ty TNHH Thiết kế Hoàng Gia");
             int Approved() => app.Server.Store.Rows("dvc_donvithietke", u => (bool?)u["DaDuyet"] ?? false).Count;
             int count = app.Server.Store.Rows("dvc_donvithietke").Count, approved = Approved();
+            // the first pending unit (the latest registered) has an account with a phone, to be told of the approval
+            var account = app.Server.Store.Insert("users", new JObject { ["UserName"] = "tkanphu", ["FullName"] = "Công ty CP Kiến trúc An Phú" }, "UserID");
+            app.Server.Store.Insert("tokens", new JObject { ["userID"] = account["UserID"], ["token"] = "anphu-phone" });
 
             app.Phone.Tap("Xác nhận đã duyệt");
             app.Phone.Tap("Đồng ý");
             Assert.True(SpinUntil(() => Approved() == approved + 1), "the approval was not stored");
-            app.See("[Đóng]"); // the app reports on the push to the design unit (it has no device token here)
+            app.See("Đã duyệt thành công");
             app.Phone.Tap("Đóng");
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Công ty CP Kiến trúc An Phú")), "the approved unit stayed in the pending list");
 
             app.Phone.Tap("Xóa đơn vị");
             app.Phone.Tap("Đồng ý");
             Assert.True(SpinUntil(() => app.Server.Store.Rows("dvc_donvithietke").Count == count - 1), "the unit was not deleted");
+            app.See("Xóa thành công");
+            app.Phone.Tap("Đóng");
+            app.Phone.Tap("Đã duyệt");
+            app.See("Công ty TNHH Minh Long");
+            app.See("Công ty CP Kiến trúc An Phú");
         }
 
         [Fact]
@@ -229,6 +259,21 @@ namespace AppDashBoard.Tests
             var screen = app.See("Thông tin phản ánh hồ sơ");
             Assert.Contains("[Xử lý]", screen);
             Assert.Contains("[Chuyển]", screen);
+            int Follows() => app.Server.Store.Rows("pahs_quantam", q => q.Long("PhanAnhHoSoID") == 701).Count;
+            app.Phone.Tap("Quan tâm");
+            Assert.True(SpinUntil(() => Follows() == 1 && FollowShown()), "the follow was not stored");
+
+            app.Phone.Back(); app.Phone.Back();
+            app.Phone.Tap("Tra cứu");
+            app.See("Tra cứu phản ánh hồ sơ");
+            app.Phone.Pick(DateTime.Today.AddDays(-90).ToString("d"), "2024-01-01");
+            app.See("Hồ sơ khai sinh chưa được trả"); // all four, reported in 2024
+            app.Phone.Tap("Đã xử lý");
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Hồ sơ khai sinh")), "the handled filter was not applied");
+            app.See("Cán bộ tiếp dân chậm trễ");
+            app.Phone.Tap(Detail);
+            app.See("Thông tin phản ánh hồ sơ");
+            app.See("Cán bộ tiếp dân chậm trễ");
         }
 
         [Fact]

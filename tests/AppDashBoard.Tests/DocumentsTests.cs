@@ -54,6 +54,18 @@ namespace AppDashBoard.Tests
             app.Phone.Settle();
         }
 
+        /// <summary>The day n working days (Monday to Friday) after today, as the servers compute a deadline.</summary>
+        static DateTime WorkingDaysFromToday(int n)
+        {
+            var day = DateTime.Today;
+            while (n > 0)
+            {
+                day = day.AddDays(1);
+                if (day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday) n--;
+            }
+            return day;
+        }
+
         Newtonsoft.Json.Linq.JObject Step(long id) => app.Server.Store.Find("vb_quatrinh", q => (long)q["QuaTrinhID"] == id);
 
         /// <summary>Job 1: my documents by kind (handle, coordinate) and the outgoing ones awaiting issue, from the home tab.</summary>
@@ -72,6 +84,27 @@ namespace AppDashBoard.Tests
             var screen = app.See("302/UBND-VP");
             Assert.DoesNotContain("301/UBND-VP", screen);
             Assert.Contains("DanhSachVanBanCXL", string.Join("\n", app.Server.Log.Lines));
+        }
+
+        /// <summary>Job 1: the fourth tab (finished documents) is paged: its next page comes when its last row shows.</summary>
+        [Fact]
+        public void FinishedDocumentsArePaged()
+        {
+            app.LogIn("chutich", "0901000001");
+            HomeButton("Văn bản");
+            app.See("88/SXD-QLN");
+            app.Phone.Tap("Đã xử lý");
+            Assert.DoesNotContain("601/SXD-LT", app.See("611/SXD-LT"));
+            app.Phone.OnMainThread(() =>
+            {
+                Page page = app.Phone.App.MainPage;
+                while (page is FlyoutPage || page is NavigationPage || page is TabbedPage)
+                    page = page is FlyoutPage f ? f.Detail : page is NavigationPage n ? n.CurrentPage : ((TabbedPage)page).CurrentPage;
+                ListView Find(Element e) => e as ListView ?? ((IElementController)e).LogicalChildren.Select(Find).FirstOrDefault(x => x != null);
+                var list = Find(page);
+                ((IListViewController)list).SendCellAppearing(list.TemplatedItems[list.TemplatedItems.Count - 1]);
+            });
+            app.See("601/SXD-LT");
         }
 
         /// <summary>Job 1: a source unit's incoming documents → a document: its detail, its attached file (opened) and its processing history.</summary>
@@ -155,6 +188,21 @@ namespace AppDashBoard.Tests
             Assert.Contains("Phối hợp kiểm tra hiện trường", screen);
         }
 
+        /// <summary>Job 5: the home tab's directive counts by source unit → a unit's overdue directives → a directive's detail.</summary>
+        [Fact]
+        public void DirectivesBySourceUnitToDetail()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.See("Chỉ đạo trực tiếp: 2");
+            app.Phone.Tap("Chỉ đạo trực tiếp: 2");
+            app.See("UBND Thành phố");
+            app.Phone.Tap("1"); // UBND Thành phố, overdue
+            app.See("45/KH-UBND");
+            app.Phone.Tap("\uE85D");
+            var screen = app.See("Trích yếu: Kế hoạch ra quân lập lại trật tự vỉa hè");
+            Assert.Contains("Số văn bản: 45/KH-UBND", screen);
+        }
+
         /// <summary>Job 5: a directive addressed to me → its detail and its processing history.</summary>
         [Fact]
         public void DirectiveDetailAndHistory()
@@ -195,7 +243,7 @@ namespace AppDashBoard.Tests
             Assert.True((bool)app.Server.Store.Rows("vb_quatrinh").First(q => (long)q["NguoiXuLyID"] == 3 && (long)q["VanBanID"] == (long)sent["VanBanID"])["DaXuLy"]);
         }
 
-        /// <summary>Job 2: annotate and forward to a person picked from the unit; an unsigned forward is refused until confirmed.</summary>
+        /// <summary>Job 2: annotate and forward with the server's deadline to people picked from the unit and a department; an unsigned forward is refused until confirmed; the document leaves my list.</summary>
         [Fact]
         public void AnnotateAndForwardAnIncomingDocument()
         {
@@ -208,15 +256,30 @@ namespace AppDashBoard.Tests
             app.See("45/KH-UBND");
             app.Phone.Tap("Chuyển");
             app.See("Chuyển văn bản");
-            app.Phone.Type("Nhập ý kiến xử lý", "Khẩn trương triển khai");
+            app.See("Theo dõi tiến độ thực hiện"); // the step's opinion, from the server
             app.Phone.Type("Nhập nội dung", "Giao anh Cường chủ trì");
+            int Dates() => app.Server.Log.Lines.Count(l => l.Contains("/api/GetDate/ ->"));
+            var asked = Dates();
             app.Phone.Type("Nhập số ngày", "3");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Dates() > asked, TheApp.Wait), "the deadline was not asked of the server");
             app.Phone.Tap("Tham mưu/Xử lý");
             app.See("Người dùng");
             app.Phone.Tap("Người dùng");
             app.Phone.Tap("Lê Văn Cường");
             app.Phone.Tap("Lưu");
             app.See("Tham mưu: Lê Văn Cường");
+            app.Phone.Tap("Chọn phối hợp");
+            app.See("Phòng ban");
+            app.Phone.Tap("Phòng ban");
+            app.Phone.Tap("Phòng Quản lý đô thị");
+            app.Phone.Tap("Lưu");
+            app.See("Phối hợp: Phòng Quản lý đô thị");
+            app.Phone.Tap("Chọn theo dõi");
+            app.See("Người dùng");
+            app.Phone.Tap("Người dùng");
+            app.Phone.Tap("Trần Thị Bình");
+            app.Phone.Tap("Lưu");
+            app.See("Theo dõi: Trần Thị Bình");
 
             var before = app.Server.Store.Rows("vb_quatrinh").Count;
             app.Phone.Tap("Chuyển");
@@ -228,12 +291,19 @@ namespace AppDashBoard.Tests
             app.See("Văn bản chưa được ký, có muốn tiếp tục?");
             app.Phone.Tap("Có");
             app.See("Danh sách văn bản");
-            var sent = app.Server.Store.Rows("vb_quatrinh").Last();
-            Assert.Equal(3, (long)sent["NguoiXuLyID"]);
-            Assert.Equal(1003, (long)sent["VanBanID"]);
-            Assert.Equal("Giao anh Cường chủ trì", (string)sent["ButPhe"]);
-            Assert.NotNull((string)sent["HanXuLy"]);
+            var sent = app.Server.Store.Rows("vb_quatrinh").Skip(before).ToList();
+            Assert.Equal(new[] { "1:3", "2:2", "2:3", "3:2" }, sent.Select(q => q["LoaiXuLy"] + ":" + q["NguoiXuLyID"]).OrderBy(x => x));
+            var deadline = WorkingDaysFromToday(3);
+            Assert.All(sent, q =>
+            {
+                Assert.Equal(1003, (long)q["VanBanID"]);
+                Assert.Equal("Giao anh Cường chủ trì", (string)q["ButPhe"]);
+                Assert.StartsWith(deadline.ToString("yyyy-MM-dd"), (string)q["HanXuLy"]);
+            });
             Assert.True((bool)Step(5)["DaXuLy"]);
+            // The document has moved on: the follow tab no longer lists it.
+            app.Phone.Tap("Theo dõi");
+            Assert.DoesNotContain("45/KH-UBND", app.See("Không tìm thấy kết quả!"));
         }
 
         /// <summary>Job 7: the search tab → a document's portal detail with its attachment (opened).</summary>
@@ -283,12 +353,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đồng ý");
             Gone("Số văn bản: 1/VBĐ");
 
-            var deadline = DateTime.Today;
-            for (var n = 3; n > 0;)
-            {
-                deadline = deadline.AddDays(1);
-                if (deadline.DayOfWeek != DayOfWeek.Saturday && deadline.DayOfWeek != DayOfWeek.Sunday) n--;
-            }
+            var deadline = WorkingDaysFromToday(3);
             var doc = app.Server.Store.Find("qlvb_vanbanden", d => (long)d["CongViecId"] == 501);
             Assert.Equal("chuyenvien", (string)doc["NguoiXuLy"]);
             Assert.Equal(deadline.ToString("dd/MM/yyyy"), (string)doc["HanXuLy"]);

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Microsoft.AspNet.SignalR.Client;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace AppDashBoard.Tests
@@ -37,6 +40,48 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void HeadSeesTheirTaskCountsAndTheLateOnes()
+        {
+            app.LogIn("truongphong", "0901000002");
+            app.SeeMainScreen();
+            app.See("Còn hạn: 5");
+            app.See("Quá hạn: 1");
+            app.See("Sắp đến hạn: 0");
+            app.Phone.Tap("Quá hạn: 1");
+            app.See("Không tìm thấy kết quả!"); // "Tôi giao": none of the tasks the head gave is late
+            app.Phone.Tap(app.Phone.Show().Split('\n').Select(l => l.Trim('[', ']', ' ')).First(l => l.StartsWith("Cần làm")));
+            var screen = app.See("Báo cáo tình hình trật tự đô thị quý I");
+            Assert.DoesNotContain("Rà soát các công trình xây dựng không phép", screen);
+        }
+
+        [Fact]
+        public void AnotherUsersTaskChangeReloadsTheHomeCounts()
+        {
+            var mark = app.Server.Log.Lines.Count;
+            app.LogIn("chuyenvien", "0901000003");
+            app.SeeMainScreen();
+            app.See("Còn hạn: 1");
+            app.See("Sắp đến hạn: 0");
+            Assert.True(SpinUntil(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("App.Dashboard/ServiceRealtime/signalr/start"))));
+            int Reloads() => app.Server.Log.Lines.Count(l => l.Contains("ThongKe_GiaoViec_Tong/13/"));
+            var before = Reloads();
+            app.Server.Store.Insert("giaoviec", new JObject
+            {
+                ["NoiDungGiaoViec"] = "Báo cáo gấp số hộ lấn chiếm", ["NguoiGiaoID"] = 12, ["NguoiXuLyID"] = 13, ["DonViID"] = 1,
+                ["HanXuLy"] = System.DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), ["DaHoanThanh"] = false, ["TinhTrangID"] = 1,
+            }, "GiaoViecID");
+            // The head's app tells the others of the change, as ThemGiaoViec does.
+            var hub = new HubConnection("http://dashboard.example/App.Dashboard/ServiceRealtime", new Dictionary<string, string> { ["UserID"] = "2", ["Token"] = "" });
+            var proxy = hub.CreateHubProxy("chat");
+            Assert.True(hub.Start().Wait(TheApp.Wait));
+            Assert.True(proxy.Invoke("realTimeData", new { loai = "GV", Id = 9, groupId = 0, userId = 0 }).Wait(TheApp.Wait));
+            hub.Stop();
+            app.See("Sắp đến hạn: 1");
+            app.See("Còn hạn: 2");
+            Assert.True(Reloads() > before);
+        }
+
+        [Fact]
         public void TaskDetailShowsWhoGaveItToWhom()
         {
             app.LogIn("chutich", "0901000001");
@@ -62,13 +107,24 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void WeekScheduleTabShowsTheApprovedMeeting()
+        public void WeekScheduleTabShowsMyAndTheUnitsApprovedMeetingsByDay()
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
+            app.Server.Store.Insert("lichcongtac", new JObject
+            {
+                ["noiDungCongViec"] = "Tiếp công dân định kỳ", ["ngayHop"] = "2099-01-07T14:00:00", ["tenPhongHop"] = "Phòng họp số 2",
+                ["nguoiChuTri"] = "Trần Thị Bình", ["thanhPhan"] = "Lê Văn Cường", ["donViID"] = 1, ["daDuyet"] = 1,
+            }, "lichCongTacID");
             app.Phone.Tap("Lịch công tác");
             var screen = app.See("Họp giao ban đầu tuần");
+            Assert.Contains("05/01/2099 - Thứ 2", screen);
             Assert.DoesNotContain("Kiểm tra công trình đường Lê Lợi", screen);
+            Assert.DoesNotContain("Tiếp công dân định kỳ", screen);
+            app.Phone.Tap("Ủy ban");
+            screen = app.See("Tiếp công dân định kỳ");
+            Assert.Contains("07/01/2099 - Thứ 4", screen);
+            Assert.Contains("Họp giao ban đầu tuần", screen);
         }
 
         [Fact]
@@ -97,8 +153,9 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void StaffReportsATaskAndItIsStoredWithItsHistory()
+        public void StaffReportsATaskWithAFileAndItIsStoredWithItsHistory()
         {
+            Samples("bao-cao.pdf");
             app.LogIn("chuyenvien", "0901000003");
             app.SeeMainScreen();
             TapInTime();
@@ -107,13 +164,30 @@ namespace AppDashBoard.Tests
             app.See("Kiểm tra hiện trạng vỉa hè đường Lê Lợi");
             app.Phone.Tap("Báo cáo");
             app.See("Gửi Báo Cáo");
+            app.Phone.Tap("Tệp đính kèm:");
+            app.Phone.Tap("Tập tin");
+            app.See("bao-cao.pdf");
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
             app.Phone.Type("Nhập nội dung giao việc ...", "Đã kiểm tra, vỉa hè bị lấn chiếm 20m");
             app.Phone.Tap("Gửi Báo Cáo");
             app.See("Đã báo cáo thành công");
             var task = app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3);
             Assert.Equal("Đã kiểm tra, vỉa hè bị lấn chiếm 20m", (string)task["NoiDungBaoCao"]);
             Assert.Equal(2, (int)task["TinhTrangID"]);
+            Assert.Contains("Upload/bao-cao.pdf", (string)task["FileBaoCao"]);
             Assert.Contains(app.Server.Store.Rows("giaoviec_quatrinh"), q => (long)q["GiaoViecID"] == 3 && ((string)q["NoiDung"]).Contains("lấn chiếm 20m"));
+            app.Phone.Tap("Thoát");
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search("Kiểm tra hiện trạng vỉa hè");
+            Assert.True(SpinUntil(() => app.Phone.Show().Split("Chi tiết").Length == 2), app.Phone.Show());
+            app.Phone.Tap("Chi tiết");
+            app.See("Nội dung báo cáo: Đã kiểm tra, vỉa hè bị lấn chiếm 20m");
+            app.See("bao-cao.pdf");
+            app.Phone.Tap("Quá trình");
+            app.See("Báo cáo: Đã kiểm tra, vỉa hè bị lấn chiếm 20m");
         }
 
         [Fact]
@@ -131,13 +205,22 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Lê Văn Cường");
             app.Phone.Tap("Xong");
             app.See("Nội dung giao việc");
+            app.Phone.Tap("Thêm Mới");
+            app.See("Vui lòng nhập nội dung giao việc");
+            app.Phone.Tap("Đồng ý");
+            Assert.Equal(8, app.Server.Store.Rows("giaoviec").Count);
             app.Phone.Type("Nhập nội dung giao việc ...", "Lập danh sách hộ kinh doanh lấn chiếm");
+            var mark = app.Server.Log.Lines.Count;
+            Assert.True(SpinUntil(() => AppDashBoard.App._client?.ConnectionState == ConnectionState.Connected)); // the app tells others only when connected
             app.Phone.Tap("Thêm Mới");
             app.See("Giao việc thành công");
             Assert.Contains(app.Server.Store.Rows("giaoviec"), t => (string)t["NoiDungGiaoViec"] == "Lập danh sách hộ kinh doanh lấn chiếm"
                 && (long)t["NguoiGiaoID"] == 12 && (long)t["NguoiXuLyID"] == 13);
+            Assert.True(SpinUntil(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("hub chat.realTimeData from user 2") && l.Contains("\"GV\""))));
             app.LogIn("chuyenvien", "0901000003");
             app.SeeMainScreen();
+            app.See("Còn hạn: 2"); // due today: in time and due soon
+            app.See("Sắp đến hạn: 1");
             TapInTime();
             app.See("Lập danh sách hộ kinh doanh lấn chiếm");
         }
@@ -250,6 +333,7 @@ namespace AppDashBoard.Tests
             Assert.Equal(1, (long)sub["ParentID"]);
             Assert.Equal(13, (long)sub["NguoiXuLyID"]);
             Assert.Contains(app.Server.Store.Rows("giaoviec_quatrinh"), q => (long)q["GiaoViecID"] == 1 && ((string)q["NoiDung"]).Contains("Hai Bà Trưng"));
+            SeeInHistory("Rà soát các công trình", "Phân công: Khảo sát 5 công trình đường Hai Bà Trưng");
         }
 
         [Fact]
@@ -285,6 +369,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập Nhật");
             Assert.True(SpinUntil(() => (string)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3)["NoiDungGiaoViec"] == "Kiểm tra vỉa hè đường Lê Lợi và Pasteur"),
                 app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            SeeInHistory("Kiểm tra vỉa hè", "Sửa: Kiểm tra vỉa hè đường Lê Lợi và Pasteur");
         }
 
         [Fact]
@@ -323,7 +408,7 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void ApproverMovesAWaitingScheduleToAnotherRoomWithAReason()
+        public void ApproverMovesAWaitingScheduleToAnotherDayAndRoomWithAReason()
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
@@ -331,6 +416,7 @@ namespace AppDashBoard.Tests
             app.See("Họp triển khai phòng cháy chữa cháy");
             app.Phone.Tap("replay");
             Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn địa điểm", "Hội trường"); return true; }), app.Phone.Show());
+            app.Phone.Pick(System.DateTime.Today.ToString("d"), "2099-01-10");
             app.Phone.Tap("Lưu");
             app.See("Vui lòng nhập lý do.");
             app.Phone.Type("Nhập nội dung", "Phòng họp số 2 đang sửa");
@@ -338,7 +424,35 @@ namespace AppDashBoard.Tests
             Assert.True(SpinUntil(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["lyDoDoi"] == "Phòng họp số 2 đang sửa"),
                 app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
             Assert.Equal("Hội trường", (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["tenPhongHop"]);
+            Assert.StartsWith("2099-01-10", (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["ngayHop"]);
             app.See("Họp tổng kết phong trào thi đua");
+        }
+
+        [Fact]
+        public void ApproverEditsAWaitingScheduleEntryAndAttachesAFile()
+        {
+            Samples("giay-moi.pdf");
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            Menu("Duyệt lịch");
+            app.See("Họp triển khai phòng cháy chữa cháy");
+            Assert.True(SpinUntil(() => { app.Phone.Tap("edit"); return true; }), app.Phone.Show());
+            app.See("Sửa lịch");
+            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn người chủ trì", "Nguyễn Văn An"); return true; }), app.Phone.Show());
+            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn địa điểm", "Hội trường"); return true; }), app.Phone.Show());
+            app.Phone.Type("Nhập nội dung", "Họp triển khai PCCC mùa khô");
+            app.Phone.Tap("Tệp đính kèm:");
+            app.Phone.Tap("Tập tin");
+            app.See("giay-moi.pdf");
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
+            app.Phone.Tap("Lưu");
+            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["noiDungCongViec"] == "Họp triển khai PCCC mùa khô"),
+                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            var row = app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3);
+            Assert.Equal("Nguyễn Văn An", (string)row["nguoiChuTri"]);
+            Assert.Equal("Hội trường", (string)row["tenPhongHop"]);
+            Assert.Equal("Lê Văn Cường", (string)row["thanhPhan"]);
+            Assert.Contains("giay-moi.pdf", (string)row["fileDinhKem"]);
         }
 
         [Fact]
@@ -382,10 +496,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HeadCreatesATaskWithAFileThatIsUploadedAndShownInItsDetail()
         {
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-tasks");
-            System.IO.Directory.CreateDirectory(samples);
-            System.IO.File.WriteAllText(System.IO.Path.Combine(samples, "ke-hoach.pdf"), "%PDF-1.4 ke hoach");
-            System.Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+            Samples("ke-hoach.pdf");
             app.LogIn("truongphong", "0901000002");
             app.SeeMainScreen();
             app.Phone.Tap("Thêm giao việc");
@@ -400,9 +511,11 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Xong");
             app.See("Nội dung giao việc");
             app.Phone.Type("Nhập nội dung giao việc ...", "Góp ý kế hoạch chỉnh trang vỉa hè");
+            app.Phone.Pick(System.DateTime.Today.ToString("dd/MM/yyyy"), "2099-03-01");
             app.Phone.Tap("Thêm Mới");
             app.See("Giao việc thành công");
             var task = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Góp ý kế hoạch chỉnh trang vỉa hè");
+            Assert.Equal("2099-03-01", (string)task["HanXuLy"]);
             Assert.Contains("Upload/ke-hoach.pdf", (string)task["FileGiaoViec"]);
             Assert.Contains(app.Server.Store.Rows("uploads"), u => (string)u["Path"] == "Upload/ke-hoach.pdf");
             app.LogIn("chutich", "0901000001");
@@ -414,6 +527,33 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Chi tiết");
             app.See("Giao cho: Lê Văn Cường");
             app.See("ke-hoach.pdf");
+        }
+
+        /// <summary>Closes the success alert, opens the leader's list afresh, finds the one task, opens its detail and sees the text in its history.</summary>
+        void SeeInHistory(string search, string text)
+        {
+            app.See("[Thoát]");
+            app.Phone.Tap("Thoát");
+            app.Phone.Back(); // the list left behind reloads on return, which would race the search
+            app.SeeMainScreen();
+            TapInTime();
+            app.See("Rà soát các công trình xây dựng không phép");
+            Search(search);
+            Assert.True(SpinUntil(() => app.Phone.Show().Split("Chi tiết").Length == 2), app.Phone.Show());
+            app.Phone.Tap("Chi tiết");
+            app.See("Quá trình");
+            app.Phone.Tap("Quá trình");
+            app.See(text);
+        }
+
+        /// <summary>Makes the file picker offer one file of that name.</summary>
+        void Samples(string name)
+        {
+            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-tasks");
+            System.IO.Directory.CreateDirectory(samples);
+            foreach (var f in System.IO.Directory.GetFiles(samples)) System.IO.File.Delete(f);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(samples, name), "%PDF-1.4 " + name);
+            System.Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
         }
 
         /// <summary>Types into the list's search box and taps its search icon.</summary>

@@ -78,6 +78,20 @@ namespace AppDashBoard.Tests
                 tap.SendTapped(slot);
         });
 
+        /// <summary>Turns on the page's "TÌM KIẾM NÂNG CAO" switch (the text screen lists no switches).</summary>
+        void ToggleAdvancedSearch() => app.Phone.OnMainThread(() => CurrentPage().Descendants().OfType<Switch>().First().IsToggled = true);
+
+        /// <summary>Taps the page's view of that x:Name (a tab showing only a count).</summary>
+        void TapNamed(string name) => app.Phone.OnMainThread(() =>
+        {
+            var view = CurrentPage().FindByName<View>(name);
+            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view);
+        });
+
+        /// <summary>Waits until the list shows the one place and not the other.</summary>
+        void Lists(string shown, string hidden) =>
+            Until(() => { var screen = app.Phone.Show(); return screen.Contains(shown) && !screen.Contains(hidden); });
+
         /// <summary>The page on top (call on the main thread).</summary>
         static Page CurrentPage()
         {
@@ -102,12 +116,18 @@ namespace AppDashBoard.Tests
             TapPhotoSlot();
             app.See("Chụp hình");
             app.Phone.Tap("Chụp hình");
-            app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", "15");
-            app.Phone.Pick("Chọn Đường", "Nguyễn Huệ");
-            app.Phone.Tap("Lấn chiếm vỉa hè");
-            app.Phone.Type("Nội dung báo cáo", "Bàn ghế quán cà phê chiếm hết vỉa hè");
             Until(() => Uploads() > uploads);
             app.Phone.Settle();
+            app.Phone.Tap("GỬI TIN");
+            app.See("Vui lòng nhập số nhà hoặc địa điểm vi phạm");      // refused: no address
+            app.Phone.Tap("Đóng");
+            app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", "15");
+            app.Phone.Pick("Chọn Đường", "Nguyễn Huệ");
+            app.Phone.Tap("GỬI TIN");
+            app.See("Vui lòng chọn hành vi vi phạm");                    // refused: no type
+            app.Phone.Tap("Đóng");
+            app.Phone.Tap("Lấn chiếm vỉa hè");
+            app.Phone.Type("Nội dung báo cáo", "Bàn ghế quán cà phê chiếm hết vỉa hè");
             app.Phone.Tap("GỬI TIN");
             app.See("Gửi phản ánh thành công");
 
@@ -148,7 +168,7 @@ namespace AppDashBoard.Tests
                 row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Quay phim xe chiếm lòng đường");
             Assert.EndsWith(".mp4", row.Str("URL1"));
             lock (app.Server.Store.Sync)
-                Assert.NotNull(app.Server.Store.Find("uploads", u => "~/" + u.Str("Path") == row.Str("URL1")));
+                Assert.NotNull(app.Server.Store.Find("uploads", u => u.Str("Path") == row.Str("URL1")));
         }
 
         [Fact]
@@ -173,11 +193,26 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chuyenvien", "0901000003");
             var id = Report("88", "Biển quảng cáo dựng giữa lối đi");
+            foreach (var (place, field, value) in new[] { ("85", "LoaiViPhamID", "1"), ("86", "PhuongID", "2"), ("87", "DuongID", "1") })
+            {
+                var other = Report(place, "Phản ánh khác");               // differs from "88" in one filter only
+                lock (app.Server.Store.Sync)
+                    app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == other, v => v[field] = long.Parse(value));
+            }
             var imei = AppDashBoard.App._common.GetImei().Result;
             lock (app.Server.Store.Sync)
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == id, v => v["Imei"] = imei);
+                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") >= id, v => v["Imei"] = imei);
             Open("Xem nội dung đã gửi");
-            app.See("88, Nguyễn Huệ, Phường 1");
+            app.See("85, Nguyễn Huệ, Phường 1");
+            app.Phone.Tap("Trật tự đô thị");
+            app.See("Quảng cáo sai quy định");
+            app.Phone.Tap("Quảng cáo sai quy định");                   // type filter
+            Lists("88, Nguyễn Huệ, Phường 1", "85, Nguyễn Huệ, Phường 1");
+            ToggleAdvancedSearch();
+            PickWhenLoaded("Chọn Phường", "Phường 1");                   // ward filter
+            Lists("88, Nguyễn Huệ, Phường 1", "86, Nguyễn Huệ, Phường 1");
+            PickWhenLoaded("Chọn Đường", "Nguyễn Huệ");                  // street filter
+            Lists("88, Nguyễn Huệ, Phường 1", "87, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(ChiTiet);
             app.See("Biển quảng cáo dựng giữa lối đi");
             app.Phone.Back();
@@ -232,6 +267,13 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đóng");
             app.Phone.Tap("Lấy số tự động");
             app.See("Hủy biên bản");
+            app.Phone.Tap("Hủy biên bản");                              // cancel the number taken
+            app.Phone.Type("Lý do hủy", "Lấy nhầm số");
+            app.Phone.Tap("Đồng ý");
+            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_sobienban", s => s.Str("ViPhamID") == id.ToString() && s.Str("LyDoHuy") == "Lấy nhầm số") != null; });
+            Until(() => !app.Phone.Show().Contains("Hủy biên bản"));
+            app.Phone.Tap("Lấy số tự động");
+            app.See("Hủy biên bản");
             app.Phone.Type("Nội dung xử lý", "Lập biên bản lấn chiếm");
             app.Phone.Type("Nhập tên chủ vi phạm", "Hộ kinh doanh số 55");
             var uploads = Uploads();
@@ -277,6 +319,30 @@ namespace AppDashBoard.Tests
             Assert.Equal(5, row.Long("TinhTrangID"));
             Assert.Equal("Nhắc nhở, đã dọn", row.Str("NoiDungBaoCaoSauXL"));
             Assert.False(string.IsNullOrEmpty(row.Str("URLBaoCaoSauXL")));
+        }
+
+        [Fact]
+        public void HandlingListDueDateTabsSplitReportsInTimeFromOverdueOnes()
+        {
+            app.LogIn("chutich", "0901000001");
+            Report("14", "Còn hạn xử lý");
+            var late = Report("15", "Quá hạn xử lý");
+            int inTime, overdue;
+            lock (app.Server.Store.Sync)
+            {
+                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == late, v => v["HanXuLy"] = DateTime.Now.AddDays(-1));
+                var open = app.Server.Store.Rows("vipham", v => (v.Long("TinhTrangID") == 1 || v.Long("TinhTrangID") == 7) && !v.Is("IsDelete", "true"));
+                overdue = open.Count(v => (DateTime)v["HanXuLy"] < DateTime.Now);
+                inTime = open.Count - overdue;
+            }
+            Open("Xử lý");
+            app.See("15, Nguyễn Huệ, Phường 1");
+            ToggleAdvancedSearch();
+            app.See("Chưa xử lý\n" + inTime + "\n" + overdue + "\n");    // the tabs' counts
+            TapNamed("lbl_quahan");
+            Lists("15, Nguyễn Huệ, Phường 1", "14, Nguyễn Huệ, Phường 1");
+            TapNamed("lbl_conhan");
+            Lists("14, Nguyễn Huệ, Phường 1", "15, Nguyễn Huệ, Phường 1");
         }
 
         [Fact]
@@ -396,24 +462,36 @@ namespace AppDashBoard.Tests
             var row = Row(id);
             Assert.Equal(3, row.Long("TinhTrangID"));
             Assert.Equal("12/QĐ-XPHC", row.Str("SoQD"));
+            Assert.Equal("1", row.Str("LoaiQuyetDinhID"));
+            Assert.False(string.IsNullOrEmpty(row.Str("FileQD")));
         }
 
         [Fact]
         public void StatisticsCountTheStoresReportsAndDrillDownByTypeToADetail()
         {
             app.LogIn("chutich", "0901000001");
-            Report("22", "Thống kê: phản ánh hôm nay");
-            int month, all, ofType;
+            var here = Report("22", "Thống kê: phản ánh hôm nay");
+            var elsewhere = Report("23", "Thống kê: phản ánh phường 2");
+            int month, all, ofType, ward, recorded;
             lock (app.Server.Store.Sync)
             {
+                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") >= here, v => v["SoBB"] = "9/BB-2026");   // both recorded
+                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == elsewhere, v => v["PhuongID"] = 2);
                 var rows = app.Server.Store.Rows("vipham", v => !v.Is("IsDelete", "true"));
-                month = rows.Count(v => (DateTime)v["ThoiGianPhanAnh"] >= DateTime.Today.AddDays(-30));
-                ofType = rows.Count(v => (DateTime)v["ThoiGianPhanAnh"] >= DateTime.Today.AddDays(-30) && v.Str("LoaiViPhamID") == "2");
+                var recent = rows.Where(v => (DateTime)v["ThoiGianPhanAnh"] >= DateTime.Today.AddDays(-30)).ToList();
+                month = recent.Count;
+                ward = recent.Count(v => v.Str("PhuongID") == "1");
+                recorded = recent.Count(v => v.Str("PhuongID") == "1" && !string.IsNullOrEmpty(v.Str("SoBB")));
+                ofType = recent.Count(v => v.Str("PhuongID") == "1" && v.Str("LoaiViPhamID") == "2");
                 all = rows.Count;
             }
             Open("Thống kê tình hình xử phạt");
             app.See("Nhận\n" + month + "\n");             // the last 30 days, the screen's default range
             app.See("Số lượt phản ánh: " + all + "\n");    // cumulative: every report
+            PickWhenLoaded("Chọn đơn vị", "Phường 1");       // by ward
+            app.Phone.Tap("Báo cáo");
+            app.See("Nhận\n" + ward + "\n");
+            app.See("Biên bản\n" + recorded + "\n");       // by status
             app.Phone.Tap("Nhận");
             app.See("Tổng cộng");
             app.See("Quảng cáo sai quy định | " + ofType + "\n");   // by type; the count opens the list
@@ -487,7 +565,7 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void ComplaintsAfterHandlingListTheReportAndOpenItsDetail()
+        public void ComplaintsAfterHandlingOpenTheDetailWhereTheReplyIsStored()
         {
             app.LogIn("chutich", "0901000001");
             var id = Report("47", "Đã xử lý nhưng vẫn tái diễn", 5);
@@ -496,6 +574,10 @@ namespace AppDashBoard.Tests
             app.See("47, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(ChiTiet);
             app.See("Đã xử lý nhưng vẫn tái diễn");
+            app.See("Quán vẫn bày bàn ghế ra vỉa hè");
+            app.Phone.Type("Nội dung phản ánh", "Phường sẽ kiểm tra lại");
+            app.Phone.Tap("Gửi tin");
+            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == id && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; });
         }
 
         [Fact]

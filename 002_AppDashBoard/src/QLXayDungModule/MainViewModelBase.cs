@@ -84,7 +84,7 @@ namespace QLXayDungModule
         {
             var checkDataType = ServiceLocator.Instance.Resolve<ICheckDataType>();
             bool isImage;
-            checkDataType.GetTypeMimeAndCheckImageType(urlFile, out isImage);
+            checkDataType.GetTypeMimeAndCheckImageType(System.IO.Path.GetExtension(urlFile).TrimStart('.'), out isImage);
             if (isImage)
             {
                 NavigationParameters parameter = new NavigationParameters

@@ -47,8 +47,8 @@ namespace ServerStandIn.Endpoints
                     {
                         ["groupId"] = g["groupId"], ["groupCode"] = g["groupCode"], ["groupName"] = g["groupName"], ["donviID"] = g.Str("donviID"),
                         ["createdUserid"] = g["CreatedUserID"],
-                        // A work group (any code but 2 and 6) points at its record.
-                        ["FlagIDGroup"] = g.Str("groupCode") is "2" or "6" ? g["groupId"] : g["ID"],
+                        // A work group points at its record, a unit's group at its unit; 0 for a personal group.
+                        ["FlagIDGroup"] = g["ID"] ?? 0,
                         ["messageid"] = last?["MessageID"] ?? 0, ["message"] = last?["Message"] ?? "", ["imgFlag"] = (int)(last?.Long("MessageType") ?? 0),
                         ["senderid"] = last?["senderID"] ?? 0, ["createDate"] = last == null ? "" : When(last).ToString("yyyy-MM-dd HH:mm:ss"),
                         ["unReadCount"] = msgs.Count(m => !Seen(m, userId)),

@@ -76,13 +76,20 @@ namespace ServerStandIn.Endpoints
                 Numbered(store.Rows("qlxd_phananh", p => p.Str("GiayPhepXayDungID") == r.Form("GiayPhepXayDungID"))));
             api.Post(Qlxd + "PhanAnhVPXD_DanhSachPhanAnh_ByDiaChiQLKP_VIPHAMXAYDUNG/", r => Numbered(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP")
                 && p.Str("SoNha") == r.Form("SoNha") && p.Str("DuongID") == r.Form("DuongID") && p.Str("MaPhuong") == r.Form("MaPhuong"))));
+            // A report's decisions, named as the detail shows them.
+            JArray Decisions(string id) => new JArray(store.Rows("qlxd_quyetdinh", q => q.Str("PhanAnhID") == id).Select(q => new JObject
+            {
+                ["SoQD"] = q["SoQD"], ["SufixSoQD"] = q["SufixSoQD"], ["LoaiQD"] = q["LoaiQD"], ["NoiDungXuLyQD"] = q["NoiDung"], ["NgayLapQD"] = q["NgayQD"], ["FileQD"] = q["TepDinhKem"],
+            }));
             api.Post(Qlxd + "ChiTietPhanAnh/", r =>
             {
                 var p = store.Find("qlxd_phananh", x => x.Str("ID") == r.Form("ViPhamID"));
-                return p == null ? (object)JValue.CreateNull() : WithState(p);
+                if (p == null) return JValue.CreateNull();
+                var c = WithState(p);
+                c["ListThongTinQuyetDinh"] = Decisions(p.Str("ID"));
+                return c;
             });
-            api.Post(Qlxd + "PhanAnhVPXD_ThongTinQuyetDinh_ByPhanAnhID/", r =>
-                new JArray(store.Rows("qlxd_quyetdinh", q => q.Str("PhanAnhID") == (r.Form("PhanAnhID") ?? r.Form("ID")))));
+            api.Post(Qlxd + "PhanAnhVPXD_ThongTinQuyetDinh_ByPhanAnhID/", r => Decisions(r.Form("PhanAnhID") ?? r.Form("ID")));
 
             foreach (var step in NextState)
             {
@@ -118,13 +125,16 @@ namespace ServerStandIn.Endpoints
             {
                 var qd = store.Rows("qlxd_quyetdinh");
                 var xdkp = store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && !p.Is("TinhTrangID", "9"));
+                var inspected = store.Rows("qlxd_giayphep", g => Checks(g).Count > 0);
                 return new JObject
                 {
                     ["TuNgay"] = new DateTime(DateTime.Now.Year, 1, 1).ToString("s"), ["DenNgay"] = DateTime.Now.ToString("s"),
                     ["QuyetDinhs"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(),
                         ["ThucHienQDInt"] = qd.Count(q => (bool?)q["DaThiHanh"] == true), ["ChuaThucHienQDInt"] = qd.Count(q => (bool?)q["DaThiHanh"] != true) }),
                     ["XayDungKhongPheps"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(), ["CountInt"] = xdkp.Count }),
-                    ["CapPhepXayDungs"] = new JArray(), ["KiemTraViPhams"] = new JArray(), ["SuaChuaKhongDangKys"] = new JArray(), ["DangKySuaChuas"] = new JArray(),
+                    ["CapPhepXayDungs"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(), ["KiemTraCTInt"] = inspected.Count,
+                        ["KiemTraCT_ViPhamInt"] = inspected.Count(g => Checks(g).Any(Violating)), ["KiemTraCT_KhongViPhamInt"] = inspected.Count(g => !Checks(g).Any(Violating)) }),
+                    ["KiemTraViPhams"] = new JArray(), ["SuaChuaKhongDangKys"] = new JArray(), ["DangKySuaChuas"] = new JArray(),
                 };
             });
             // TinhTrang "2" = carried out, "1" = not yet.
@@ -196,7 +206,20 @@ namespace ServerStandIn.Endpoints
                 {
                     ["MaLoai"] = g.Key, ["TenLoai"] = g.First().Str("TenLoaiViPham"), ["DangXL"] = g.Count(), ["ConHan"] = g.Count(), ["QuaHan"] = 0,
                 })));
-            api.Post(Qlxd + "Get_SoCongTrinhChuaKiemTra/", r => store.Rows("qlxd_giayphep", g => g.Long("SoLuotKiemTra") == 0).Count);
+            api.Post(Qlxd + "Get_SoCongTrinhChuaKiemTra/", r => store.Rows("qlxd_giayphep", g => Checks(g).Count == 0).Count);
+            // Supervision: the unit's figures (licensed, started, inspected, violations found, decisions issued and carried out).
+            api.Post(Qlxd + "Get_ListGiamSatDonVi/", r =>
+            {
+                var permits = store.Rows("qlxd_giayphep");
+                var qd = store.Rows("qlxd_quyetdinh");
+                return new JArray(new JObject
+                {
+                    ["TenDonVi"] = UnitName(), ["DaCapPhep"] = permits.Count.ToString(), ["DaKhoiCong"] = permits.Count(g => g.Str("NgayKhoiCong") != null).ToString(),
+                    ["DaKiemTra"] = permits.Count(g => Checks(g).Count > 0).ToString(), ["SaiPhep"] = permits.Count(g => Checks(g).Any(Violating)).ToString(),
+                    ["KhongPhep"] = store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == null && Violating(k)).Count.ToString(),
+                    ["PhatHanhQD"] = qd.Count.ToString(), ["ThucHien"] = qd.Count(q => (bool?)q["DaThiHanh"] == true).ToString(),
+                });
+            });
 
             // Building permits (qlxd_giayphep) and their inspections (qlxd_kiemtra). LoaiKiemTra: CXD not started,
             // DXD under construction, HT completed, empty = all.

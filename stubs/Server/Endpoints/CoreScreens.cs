@@ -82,7 +82,8 @@ namespace ServerStandIn.Endpoints
                     .OrderByDescending(g => g.Long("Id")).Skip((page - 1) * size).Take(size));
             });
 
-            // FILE-01 (raw "~/Upload/<name>") and FILE-02 (the same path as a JSON string): keep the part "filedata".
+            // FILE-01 (raw "~/Upload/<name>") and FILE-02 ("Upload/<name>" as a JSON string, which its callers put
+            // after a site's root): keep the part "filedata".
             Func<Call, string> keep = r =>
             {
                 var file = r.FormData?.Files.GetFile("filedata") ?? r.FormData?.Files.FirstOrDefault();
@@ -95,7 +96,7 @@ namespace ServerStandIn.Endpoints
                 return "~/" + path;
             };
             api.Post(Hosts.OfficeWeb + "/upload.ashx", r => Reply.Plain(keep(r) ?? ""));
-            api.Post(Hosts.OfficeWeb + "/Support/receiTypeFileFromApp", r => { var p = keep(r); return p == null ? Reply.Plain("") : (object)p; });
+            api.Post(Hosts.OfficeWeb + "/Support/receiTypeFileFromApp", r => { var p = keep(r); return p == null ? Reply.Plain("") : (object)p.Substring(2); });
 
             // FILE-03: the base64 content of a kept file named by its URL (null when unknown).
             api.Post(Hosts.OfficeApi + "/api/DownloadFile", r =>

@@ -69,7 +69,7 @@ namespace AppDashBoard.ViewModels
         public async Task OnNavigationFileViewerAlfresco(string urlFile)
         {
             var checkDataType = ServiceLocator.Instance.Resolve<ICheckDataType>();
-            checkDataType.GetTypeMimeAndCheckImageType(urlFile, out bool isImage);
+            checkDataType.GetTypeMimeAndCheckImageType(System.IO.Path.GetExtension(urlFile).TrimStart('.'), out bool isImage);
             if (isImage)
             {
                 NavigationParameters parameter = new NavigationParameters

@@ -82,8 +82,8 @@ namespace AppDashBoard.ViewModels.Modal
                                     ID = index + 1,
                                     ImageURL = al.Trim('\''),
                                     LoaiFile = GetLoaiFile(al),
-                                    VideoThumb = GetVideoThumb(al)
-
+                                    VideoThumb = GetVideoThumb(al),
+                                    XemFile = XemFileCommand
                                 };
                                 lst.Add(objimg);
                             }

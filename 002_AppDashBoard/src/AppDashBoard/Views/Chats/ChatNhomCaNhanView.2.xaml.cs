@@ -61,6 +61,7 @@ namespace AppDashBoard.Views.Chats
             Grid.SetColumn(showListUser, 1);
             var listUserTap = new TapGestureRecognizer();
             listUserTap.SetBinding(TapGestureRecognizer.CommandProperty, "EventGoThanhVien");
+            listUserTap.Tapped += eventShowListUser;
             showListUser.GestureRecognizers.Add(listUserTap);
 
             var titleLabel = new Label

@@ -81,13 +81,19 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
                 PhuongXaID = ConfigUtils.GetPhuongXaID(),
                 PageSize = 10
             };
-            XemListKiemTraCommand = new Command<long>(async (giayphepid) =>
+            XemListKiemTraCommand = new Command<LichSuCongTrinh_GetLstCongTrinh_KhongPhep_Result>(async (item) =>
             {
                 if (IsBusy)
                     return;
                 IsBusy = true;
                 var parameters = new NavigationParameters();
-                parameters.Add("GiayPhepXayDungID", giayphepid);
+                parameters.Add("SoNha", item.SoNha);
+                parameters.Add("DuongID", item.DuongID);
+                parameters.Add("TenDuong", item.TenDuong);
+                parameters.Add("MaPhuong", item.MaPhuongXa);
+                parameters.Add("TenPhuong", item.TenPhuongXa);
+                parameters.Add("MaQuan", item.MaQuanHuyen);
+                parameters.Add("TenQuan", item.TenQuanHuyen);
                 await NavigationService.NavigateToAsync(typeof(LichSuKiemTraViewModel), parameters);
                 IsBusy = false;
             });

@@ -775,6 +775,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         /// </summary>
         async Task<bool> GetData()
         {
+            var results = GiayPhepXayDungGetLst_Results;
             try
             {
                 ParamService.PageNum = ItemThreshold;
@@ -789,6 +790,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 {
                     lst = await giayPhepXayDungDb.GiayPhepXayDung_GetLst_GetSoLuotKiemTra(ParamService);
                 }
+                if (results != GiayPhepXayDungGetLst_Results) return true;
                 // A null list, an empty list or an exception all end paging. ItemThreshold becomes
                 // -1 and the method returns false, which becomes IsHaveData on the first load.
                 if (lst?.Count > 0)

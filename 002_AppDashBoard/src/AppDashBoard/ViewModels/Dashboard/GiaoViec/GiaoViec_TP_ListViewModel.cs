@@ -93,11 +93,9 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         }
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
-            // When returning to this page, a reload happens only if the caller passed hanxuly, and
-            // that value becomes the deadline filter. On a first visit, the list loads only when
-            // IsGoBack is passed as true. A missing key means no load. Any other type under
-            // IsGoBack throws on the cast.
-            if (navigationType == NavigationType.ComeBack)
+            // On a first visit, hanxuly becomes the deadline filter; on a return, the list reloads
+            // only when IsGoBack is passed as true. Any other type under IsGoBack throws on the cast.
+            if (navigationType == NavigationType.New)
             {
                 if (parameters.ContainsKey("hanxuly"))
                 {

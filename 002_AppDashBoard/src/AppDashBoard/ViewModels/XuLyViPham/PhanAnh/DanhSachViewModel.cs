@@ -111,7 +111,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
             NavigationParameters navigationParameters = new NavigationParameters();
             navigationParameters.Add("ViPhamID", itemvp.ViPhamID);
             navigationParameters.Add("TinhTrangID", itemvp.TinhTrangID);
-            await NavigationService.NavigateToAsync(typeof(ChiTietViPhamViewModel), navigationParameters);
+            await NavigationService.NavigateToAsync(typeof(ChiTietPhanAnhViewModel), navigationParameters);
         });
 
         public Command GoChat

@@ -35,7 +35,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             {
                 Text = "\uE226",
                 FontSize = 25,
-                FontFamily = (string)FindResource("MaterialIcons"),
+                FontFamily = (string)GetResource("MaterialIcons"),
                 TextColor = Color.Red,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
@@ -73,7 +73,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             {
                 Text = "\uE888",
                 FontSize = 25,
-                FontFamily = (string)FindResource("MaterialIcons"),
+                FontFamily = (string)GetResource("MaterialIcons"),
                 TextColor = Color.Red,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.EndAndExpand

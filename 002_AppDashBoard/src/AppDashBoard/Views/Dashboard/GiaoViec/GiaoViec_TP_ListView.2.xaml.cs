@@ -59,7 +59,8 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 			tabbedView.SetBinding(TabbedView.TextTap1Property, "TapName");
 			tabbedView.SetBinding(TabbedView.TextTap2Property, "TapName_1");
 			tabbedView.SetBinding(TabbedView.TappedCommandProperty, "ChonTap");
-			tabbedView.SetBinding(TabbedView.TapActiveProperty, "LoaiTap");
+			// One way: the tab's own write must not reach LoaiTap before ChonTap compares it.
+			tabbedView.SetBinding(TabbedView.TapActiveProperty, "LoaiTap", BindingMode.OneWay);
 			mainGrid.Children.Add(tabbedView);
 
 			var searchView = new TimKiem_InputView { HeightRequest = 55 };
