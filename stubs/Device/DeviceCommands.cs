@@ -1,5 +1,5 @@
 // Stand-in for a user's hands on the phone: reads one command line (show, tap, hold, type, pick,
-// pull, back, quit) and does it on the device. Used by the start (standard input) and by the tests.
+// toggle, scroll, pull, back, quit) and does it on the device. Used by the start (standard input) and by the tests.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -34,6 +34,12 @@ namespace DeviceStandIn
                     case "pick" when words.Count >= 3:
                         phone.Pick(words[1], Rest(2));
                         break;
+                    case "scroll":
+                        phone.Scroll();
+                        break;
+                    case "toggle" when words.Count >= 2:
+                        phone.Toggle(Rest(1));
+                        break;
                     case "pull":
                         phone.Pull();
                         break;
@@ -44,7 +50,7 @@ namespace DeviceStandIn
                         phone.Quit();
                         return "";
                     default:
-                        return "commands: show | tap TEXT | hold TEXT | type FIELD TEXT | pick FIELD ITEM | pull | back | quit (FIELD in \"...\" when it has spaces)\n";
+                        return "commands: show | tap TEXT | hold TEXT | type FIELD TEXT | pick FIELD ITEM | toggle FIELD | scroll | pull | back | quit (FIELD in \"...\" when it has spaces)\n";
                 }
             }
             catch (InvalidOperationException e)

@@ -312,6 +312,25 @@ namespace DeviceStandIn
             ((IListViewController)list).SendRefreshing();
         });
 
+        /// <summary>Scrolls the page's list to its end: its last row appears (a collection reaches its threshold).</summary>
+        public void Scroll() => loop.Invoke(() =>
+        {
+            ReturnToApp();
+            var list = Screen.ScrolledList(TopPage());
+            if (list != null) { ((IListViewController)list).SendCellAppearing(list.TemplatedItems[^1]); return; }
+            var items = Screen.ScrolledCollection(TopPage()) ?? throw Missing("A list to scroll", Model());
+            items.SendRemainingItemsThresholdReached();
+        });
+
+        /// <summary>Turns the switch named field (by the label before it) on or off.</summary>
+        public void Toggle(string field) => loop.Invoke(() =>
+        {
+            ReturnToApp();
+            var model = Model();
+            if (FieldNamed(model, field)?.Field is not Xamarin.Forms.Switch toggle) throw Missing("The switch '" + field + "'", model);
+            toggle.IsToggled = !toggle.IsToggled;
+        });
+
         /// <summary>The field a name points at: by placeholder or title, else the field after a label showing the name.</summary>
         static Part FieldNamed(ScreenModel model, string name)
         {

@@ -181,6 +181,21 @@ namespace DeviceStandIn
             return box;
         }
 
+        /// <summary>The last list on the page that shows rows: the one a finger scrolls.</summary>
+        public static ItemsView ScrolledCollection(Page top) => Shown<ItemsView>(top).LastOrDefault(i => i.ItemsSource?.Cast<object>().Any() == true);
+        public static ListView ScrolledList(Page top) => Shown<ListView>(top).LastOrDefault(l => l.TemplatedItems.Count > 0);
+
+        static IEnumerable<T> Shown<T>(Page top) where T : VisualElement
+        {
+            var leaf = top;
+            while (Inner(leaf, true) is Page inner) leaf = inner;
+            return Visible(leaf).OfType<T>();
+        }
+
+        static IEnumerable<Element> Visible(Element element) =>
+            element is VisualElement { IsVisible: false } ? Enumerable.Empty<Element>()
+                : new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Visible));
+
         /// <summary>The first list on the page that a finger can pull down to refresh.</summary>
         public static ListView Pullable(Page top)
         {
@@ -285,6 +300,9 @@ namespace DeviceStandIn
                     return;
                 case TimePicker time:
                     Field(lines, row, time, null, DateTime.Today.Add(time.Time).ToString(string.IsNullOrEmpty(time.Format) ? "t" : time.Format), tap);
+                    return;
+                case Switch toggle:
+                    Field(lines, row, toggle, null, toggle.IsToggled ? "on" : "off", tap);
                     return;
                 case ActivityIndicator indicator:
                     if (indicator.IsRunning) Emit(lines, row, new Part { Shown = "(loading)" });

@@ -191,12 +191,6 @@ namespace AppDashBoard.Tests
             Assert.Equal("6", (string)group["groupCode"]);
         }
 
-        /// <summary>Scrolls the list on screen to its end: its last row appears, as the phone's scrolling shows it.</summary>
-        void ScrollToEnd()
-        {
-            var list = OnScreen<ListView>().Last(l => l.TemplatedItems.Count > 0);
-            app.Phone.OnMainThread(() => { list.SendCellAppearing(list.TemplatedItems[list.TemplatedItems.Count - 1]); return 0; });
-        }
 
         /// <summary>Keeps two files on the server, a picture and a PDF, and returns their paths joined by '@' as records hold them.</summary>
         string TwoFiles()
@@ -291,7 +285,7 @@ namespace AppDashBoard.Tests
             var shown = app.See("Về việc chỉnh trang vỉa hè tuyến 09");
             Assert.DoesNotContain("Quyết định thành lập tổ công tác", shown);
             Assert.DoesNotContain("tuyến 10", shown);
-            ScrollToEnd();
+            app.Phone.Scroll();
             app.See("Về việc chỉnh trang vỉa hè tuyến 10");
 
             app.Phone.Tap("\uF378");

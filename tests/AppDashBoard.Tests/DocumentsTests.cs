@@ -95,15 +95,7 @@ namespace AppDashBoard.Tests
             app.See("88/SXD-QLN");
             app.Phone.Tap("Đã xử lý");
             Assert.DoesNotContain("601/SXD-LT", app.See("611/SXD-LT"));
-            app.Phone.OnMainThread(() =>
-            {
-                Page page = app.Phone.App.MainPage;
-                while (page is FlyoutPage || page is NavigationPage || page is TabbedPage)
-                    page = page is FlyoutPage f ? f.Detail : page is NavigationPage n ? n.CurrentPage : ((TabbedPage)page).CurrentPage;
-                ListView Find(Element e) => e as ListView ?? ((IElementController)e).LogicalChildren.Select(Find).FirstOrDefault(x => x != null);
-                var list = Find(page);
-                ((IListViewController)list).SendCellAppearing(list.TemplatedItems[list.TemplatedItems.Count - 1]);
-            });
+            app.Phone.Scroll();
             app.See("601/SXD-LT");
         }
 

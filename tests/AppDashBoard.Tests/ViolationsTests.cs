@@ -78,8 +78,6 @@ namespace AppDashBoard.Tests
                 tap.SendTapped(slot);
         });
 
-        /// <summary>Turns on the page's "TÌM KIẾM NÂNG CAO" switch (the text screen lists no switches).</summary>
-        void ToggleAdvancedSearch() => app.Phone.OnMainThread(() => CurrentPage().Descendants().OfType<Switch>().First().IsToggled = true);
 
         /// <summary>Taps the page's view of that x:Name (a tab showing only a count).</summary>
         void TapNamed(string name) => app.Phone.OnMainThread(() =>
@@ -208,7 +206,7 @@ namespace AppDashBoard.Tests
             app.See("Quảng cáo sai quy định");
             app.Phone.Tap("Quảng cáo sai quy định");                   // type filter
             Lists("88, Nguyễn Huệ, Phường 1", "85, Nguyễn Huệ, Phường 1");
-            ToggleAdvancedSearch();
+            app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             PickWhenLoaded("Chọn Phường", "Phường 1");                   // ward filter
             Lists("88, Nguyễn Huệ, Phường 1", "86, Nguyễn Huệ, Phường 1");
             PickWhenLoaded("Chọn Đường", "Nguyễn Huệ");                  // street filter
@@ -337,7 +335,7 @@ namespace AppDashBoard.Tests
             }
             Open("Xử lý");
             app.See("15, Nguyễn Huệ, Phường 1");
-            ToggleAdvancedSearch();
+            app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             app.See("Chưa xử lý\n" + inTime + "\n" + overdue + "\n");    // the tabs' counts
             TapNamed("lbl_quahan");
             Lists("15, Nguyễn Huệ, Phường 1", "14, Nguyễn Huệ, Phường 1");
