@@ -27,7 +27,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 				icon.FontSize = 18;
 				icon.VerticalOptions = LayoutOptions.Center;
 				// "attach_file" draws as an icon only with this font resource.
-				icon.FontFamily = (string)Application.Current.Resources["MaterialIcons"];
+				icon.FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["MaterialIcons"];
 				grid.Children.Add(icon);
 
 				Label info = new Label();
