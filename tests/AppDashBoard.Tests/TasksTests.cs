@@ -381,9 +381,9 @@ namespace AppDashBoard.Tests
             app.See("Họp giao ban đầu tuần");
             app.Phone.Tap("plus");
             app.See("Chọn người chủ trì");
-            // The form loads attendees, rooms, then chairs: once the chair is there, all are.
+            // The form loads its chairs and rooms side by side: pick each once it is there.
             Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn người chủ trì", "Nguyễn Văn An"); return true; }), app.Phone.Show());
-            app.Phone.Pick("Chọn địa điểm", "Hội trường");
+            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn địa điểm", "Hội trường"); return true; }), app.Phone.Show());
             app.Phone.Type("Nhập nội dung", "Họp bàn kế hoạch chỉnh trang đô thị");
             // The attendee list loads beside the others: open its picker again until it is there.
             Assert.True(SpinUntil(() =>
