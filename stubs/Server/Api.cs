@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -71,6 +72,19 @@ namespace ServerStandIn
         public long FormLong(string key) => long.TryParse(Form(key), out var v) ? v : 0;
 
         public JToken Json => string.IsNullOrWhiteSpace(Body) ? null : JToken.Parse(Body);
+
+        /// <summary>Keeps the uploaded part (the one named part, else the first) in "uploads" as "Upload/&lt;its name&gt;" and answers that path; null without a file.</summary>
+        public string KeepUpload(Store store, string part = null)
+        {
+            var file = (part == null ? null : FormData?.Files.GetFile(part)) ?? FormData?.Files.FirstOrDefault();
+            if (file == null) return null;
+            using var ms = new MemoryStream();
+            file.CopyTo(ms);
+            var path = "Upload/" + Path.GetFileName(file.FileName);
+            store.Delete("uploads", u => u.Str("Path") == path);
+            store.Insert("uploads", new JObject { ["Path"] = path, ["Base64"] = Convert.ToBase64String(ms.ToArray()) });
+            return path;
+        }
     }
 
     public class Api

@@ -309,17 +309,7 @@ namespace ServerStandIn.Endpoints
 
             // Record and inspection files: keep the uploaded part, answer its path (plain text) under the module's website root.
             foreach (var root in new[] { "qlxd.example/App", "vptt.example/App.Demo", "files.example/App.Portal", "portal.example/App.AlteZa", "portal.example" })
-                api.Post(root + "/Service_QLXD/api/UploadFileAlfrescoFTP", r =>
-                {
-                    var file = r.FormData?.Files.FirstOrDefault();
-                    if (file == null) return Reply.Plain("", 400);
-                    using var ms = new MemoryStream();
-                    file.CopyTo(ms);
-                    var path = "Upload/" + Path.GetFileName(file.FileName);
-                    store.Delete("uploads", u => u.Str("Path") == path);
-                    store.Insert("uploads", new JObject { ["Path"] = path, ["Base64"] = Convert.ToBase64String(ms.ToArray()) });
-                    return Reply.Plain(path);
-                });
+                api.Post(root + "/Service_QLXD/api/UploadFileAlfrescoFTP", r => r.KeepUpload(store) is string path ? Reply.Plain(path) : Reply.Plain("", 400));
 
             // Look-up lists (DanhMucDb): wards filter by district, streets by ward.
             foreach (var host in DanhMucHosts)

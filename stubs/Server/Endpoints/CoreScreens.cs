@@ -84,19 +84,8 @@ namespace ServerStandIn.Endpoints
 
             // FILE-01 (raw "~/Upload/<name>") and FILE-02 ("Upload/<name>" as a JSON string, which its callers put
             // after a site's root): keep the part "filedata".
-            Func<Call, string> keep = r =>
-            {
-                var file = r.FormData?.Files.GetFile("filedata") ?? r.FormData?.Files.FirstOrDefault();
-                if (file == null) return null;
-                using var ms = new MemoryStream();
-                file.CopyTo(ms);
-                var path = "Upload/" + Path.GetFileName(file.FileName);
-                store.Delete("uploads", u => u.Str("Path") == path);
-                store.Insert("uploads", new JObject { ["Path"] = path, ["Base64"] = Convert.ToBase64String(ms.ToArray()) });
-                return "~/" + path;
-            };
-            api.Post(Hosts.OfficeWeb + "/upload.ashx", r => Reply.Plain(keep(r) ?? ""));
-            api.Post(Hosts.OfficeWeb + "/Support/receiTypeFileFromApp", r => { var p = keep(r); return p == null ? Reply.Plain("") : (object)p.Substring(2); });
+            api.Post(Hosts.OfficeWeb + "/upload.ashx", r => { var p = r.KeepUpload(store, "filedata"); return Reply.Plain(p == null ? "" : "~/" + p); });
+            api.Post(Hosts.OfficeWeb + "/Support/receiTypeFileFromApp", r => { var p = r.KeepUpload(store, "filedata"); return p == null ? Reply.Plain("") : (object)p; });
 
             // FILE-03: the base64 content of a kept file named by its URL (null when unknown).
             api.Post(Hosts.OfficeApi + "/api/DownloadFile", r =>

@@ -256,17 +256,7 @@ namespace ServerStandIn.Endpoints
             // FILE-10..13 (and the schedule's FILE-09): keep the uploaded part, answer its URL as a JSON string.
             foreach (var root in new[] { "files.example/App.Example/ServiceAPI", "upload.example/App/ServiceAPI", "upload.example/ServiceAPI",
                                          "upload.example/App.Portal/ServiceAPI", "api.example/App.Portal/ServiceAPI" })
-                api.Post(root + "/api/UploadFileAlfresco/", r =>
-                {
-                    var file = r.FormData?.Files.FirstOrDefault();
-                    if (file == null) return Reply.Plain("", 400);
-                    using var ms = new MemoryStream();
-                    file.CopyTo(ms);
-                    var path = "Upload/" + Path.GetFileName(file.FileName);
-                    store.Delete("uploads", u => u.Str("Path") == path);
-                    store.Insert("uploads", new JObject { ["Path"] = path, ["Base64"] = Convert.ToBase64String(ms.ToArray()) });
-                    return "http://files.example/website/" + path;
-                });
+                api.Post(root + "/api/UploadFileAlfresco/", r => r.KeepUpload(store) is string path ? "http://files.example/website/" + path : (object)Reply.Plain("", 400));
 
             // TASK-15/16: missions per unit and one unit's missions; TASK-17/18: indicators likewise.
             api.Post(Hosts.PortalApi + "/api/GetDSNhiemVu", r =>
