@@ -5,7 +5,8 @@ using System.Collections.Generic;
 namespace FileManager.Plugin.Abstractions
 {
     /// <summary>Every status the app's callbacks test. The stand-in reports: uploads S200_Ok (2xx),
-    /// E401_Unauthorized (401) or Failed; downloads Downloading, then DownloadComplete or DownloadFailed.</summary>
+    /// E401_Unauthorized (401) or Failed; downloads Downloading, then DownloadComplete or DownloadFailed.
+    /// The upload callers name those two outcomes in several ways: the aliases at the end.</summary>
     public enum FileStatus
     {
         Unknown,
@@ -17,20 +18,20 @@ namespace FileManager.Plugin.Abstractions
         Downloaded,
         DownloadComplete,
         DownloadFailed,
-        Uploaded,
-        UploadFailed,
-        Completed,
-        Finished,
-        Success,
-        REQUEST_COMPLETED,
         S200_Ok,
         E401_Unauthorized,
-        REQUEST_FAILED,
-        Fail,
         Failed,
         Error,
         Cancelled,
         Deleted,
+        Uploaded = S200_Ok,
+        Completed = S200_Ok,
+        Finished = S200_Ok,
+        Success = S200_Ok,
+        REQUEST_COMPLETED = S200_Ok,
+        UploadFailed = Failed,
+        Fail = Failed,
+        REQUEST_FAILED = Failed,
     }
 
     public class FileResultStatus

@@ -165,13 +165,13 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         IUploadFile uploadFile = obj as IUploadFile;
                         switch (result.StatusCode)
                         {
-                            case FileStatus.S200_Ok:
+                            case FileStatus.Uploaded:
                                 itemFileUpload.IsUpload = false;
                                 // The server's DataResult is a JSON string literal, so it is
                                 // deserialized to get the plain URL.
                                 itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(uploadFile.DataResult);
                                 break;
-                            case FileStatus.Failed:
+                            case FileStatus.UploadFailed:
                                 // A failed upload drops the entry, so only successfully uploaded
                                 // files can contribute URLs to TepTin.
                                 ListFileUpLoad.Remove(itemFileUpload);
@@ -209,11 +209,11 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         IUploadFile fileUpLoad = obj as IUploadFile;
                         switch (result.StatusCode)
                         {
-                            case FileStatus.S200_Ok:
+                            case FileStatus.Uploaded:
                                 itemFileUpload.IsUpload = false;
                                 itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(fileUpLoad.DataResult);
                                 break;
-                            case FileStatus.Failed:
+                            case FileStatus.UploadFailed:
                                 ListFileUpLoad.Remove(itemFileUpload);
                                 fileid--;
                                 break;
@@ -271,11 +271,11 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             IUploadFile uploadFile = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.S200_Ok:
+                                case FileStatus.Uploaded:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(uploadFile.DataResult);
                                     break;
-                                case FileStatus.Failed:
+                                case FileStatus.UploadFailed:
                                     ListFileUpLoad.Remove(itemFileUpload);
                                     fileid--;
                                     App._common.Toast("Có lỗi xảy ra. Vui lòng thử lại", 4000, 3, "style", "background");

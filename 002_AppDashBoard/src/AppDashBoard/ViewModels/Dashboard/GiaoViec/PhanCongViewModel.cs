@@ -356,7 +356,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var inFileUpload = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.S200_Ok:
+                                case FileStatus.Completed:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(inFileUpload.DataResult);
                                     break;
@@ -406,7 +406,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var inFileUpload = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.S200_Ok:
+                                case FileStatus.Completed:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(inFileUpload.DataResult);
                                     break;
@@ -480,7 +480,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                 var inFileUpload = obj as IUploadFile;
                                 switch (result.StatusCode)
                                 {
-                                    case FileStatus.S200_Ok:
+                                    case FileStatus.Completed:
                                         itemFileUpload.IsUpload = false;
                                         itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(inFileUpload.DataResult);
                                         break;

@@ -193,7 +193,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var _result = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.S200_Ok:
+                                case FileStatus.REQUEST_COMPLETED:
                                     itemFileUpload.IsUpload = false;
                                     // The server response is a JSON-encoded string, so it is
                                     // deserialized to get the plain file URL.
@@ -249,7 +249,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         var _result = obj as IUploadFile;
                         switch (result.StatusCode)
                         {
-                            case FileStatus.S200_Ok:
+                            case FileStatus.REQUEST_COMPLETED:
                                 itemFileUpload.IsUpload = false;
                                 itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(_result.DataResult);
                                 break;
@@ -321,7 +321,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var _result = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.S200_Ok:
+                                case FileStatus.REQUEST_COMPLETED:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(_result.DataResult);
                                     break;

@@ -143,7 +143,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                     var linkResult = obj as IUploadFile;
                                     switch (result.StatusCode)
                                     {
-                                        case FileStatus.S200_Ok:
+                                        case FileStatus.Success:
                                             itemFileUpload.IsUpload = false;
                                             // The upload response body is a JSON string, so it is
                                             // deserialized to get the plain file URL.
@@ -152,7 +152,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                             break;
                                         // A failed upload removes its item from the list, so only
                                         // files that uploaded or are still uploading stay visible.
-                                        case FileStatus.Failed:
+                                        case FileStatus.Fail:
                                             ListFileUpLoad.Remove(itemFileUpload);
                                             fileid--;
                                             break;
@@ -205,12 +205,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             var linkResult = obj as IUploadFile;
                             switch (result.StatusCode)
                             {
-                                case FileStatus.S200_Ok:
+                                case FileStatus.Success:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile =
                                         JsonConvert.DeserializeObject<string>(linkResult.DataResult);
                                     break;
-                                case FileStatus.Failed:
+                                case FileStatus.Fail:
                                     ListFileUpLoad.Remove(itemFileUpload);
                                     fileid--;
                                     break;
@@ -287,13 +287,13 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                 var linkResult = obj as IUploadFile;
                                 switch (result.StatusCode)
                                 {
-                                    case FileStatus.S200_Ok:
+                                    case FileStatus.Success:
                                         itemFileUpload.IsUpload = false;
                                         itemFileUpload.UrlFile =
                                             JsonConvert.DeserializeObject<string>(linkResult.DataResult);
 
                                         break;
-                                    case FileStatus.Failed:
+                                    case FileStatus.Fail:
                                         ListFileUpLoad.Remove(itemFileUpload);
                                         fileid--;
                                         App._common.Toast(

@@ -553,7 +553,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                                 upload.FileUploadCallback += (obj, result) => {
                                     var item = obj as IUploadFile;
                                     switch (result.StatusCode) {
-                                        case FileStatus.S200_Ok:
+                                        case FileStatus.Finished:
                                             ListFileUpLoad[index].IsUpload = false;
                                             // The server reply is a JSON string. Deserializing it
                                             // removes the quotes and escapes, leaving the stored
@@ -606,7 +606,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                         upload.FileUploadCallback += (obj, result) => {
                             var item = obj as IUploadFile;
                             switch (result.StatusCode) {
-                                case FileStatus.S200_Ok:
+                                case FileStatus.Finished:
                                     itemFileUpload.IsUpload = false;
                                     itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(item.DataResult);
                                     break;
@@ -671,7 +671,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                                 upload.FileUploadCallback += (obj, result) => {
                                     var item = obj as IUploadFile;
                                     switch (result.StatusCode) {
-                                        case FileStatus.S200_Ok:
+                                        case FileStatus.Finished:
                                             itemFileUpload.IsUpload = false;
                                             itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(item.DataResult);
                                             break;
