@@ -311,8 +311,9 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void LeaderAssignsASubTaskAndItShowsInTheTasksHistory()
+        public void LeaderAssignsASubTaskWithAFileAndItShowsInTheTasksHistory()
         {
+            Samples("phan-cong.pdf");
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
             TapInTime();
@@ -321,6 +322,10 @@ namespace AppDashBoard.Tests
             app.See("Rà soát các công trình xây dựng không phép");
             app.Phone.Tap("Phân công");
             Assert.True(app.Phone.WaitFor("Nội dung phân công", TheApp.Wait), string.Join("\n", app.Phone.Errors) + app.Phone.Show());
+            app.Phone.Tap("Tệp đính kèm:");
+            app.Phone.Tap("Tập tin");
+            app.See("phan-cong.pdf");
+            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
             app.Phone.Tap("Chọn cán bộ/đơn vị phân công");
             app.See("Lê Văn Cường");
             app.Phone.Tap("Lê Văn Cường");
@@ -332,8 +337,15 @@ namespace AppDashBoard.Tests
             var sub = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Khảo sát 5 công trình đường Hai Bà Trưng");
             Assert.Equal(1, (long)sub["ParentID"]);
             Assert.Equal(13, (long)sub["NguoiXuLyID"]);
+            Assert.Contains("Upload/phan-cong.pdf", (string)sub["FileGiaoViec"]);
             Assert.Contains(app.Server.Store.Rows("giaoviec_quatrinh"), q => (long)q["GiaoViecID"] == 1 && ((string)q["NoiDung"]).Contains("Hai Bà Trưng"));
             SeeInHistory("Rà soát các công trình", "Phân công: Khảo sát 5 công trình đường Hai Bà Trưng");
+            app.Phone.Back();
+            Search("Khảo sát 5 công trình");
+            Assert.True(SpinUntil(() => app.Phone.Show().Split("Chi tiết").Length == 2), app.Phone.Show());
+            app.Phone.Tap("Chi tiết");
+            app.See("Giao cho: Lê Văn Cường");
+            app.See("phan-cong.pdf");
         }
 
         [Fact]

@@ -335,7 +335,7 @@ namespace QLXayDungModule.CommonsView
         private static T GetResource<T>(string key)
         {
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out var value))
-                return value is OnPlatform<string> onPlatform ? (T)(object)(string)onPlatform : (T)value;
+                return (T)AppDashBoard.Views.Chats.ChatFont.Value(value);
             return default(T);
         }
     }

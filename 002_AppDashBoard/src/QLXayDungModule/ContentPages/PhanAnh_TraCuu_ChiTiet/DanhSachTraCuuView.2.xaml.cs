@@ -30,8 +30,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
         /// </summary>
         private static object GetResource(string key)
         {
-            var value = Application.Current.Resources[key];
-            return value is OnPlatform<string> onPlatform ? (string)onPlatform : value;
+            return AppDashBoard.Views.Chats.ChatFont.Value(Application.Current.Resources[key]);
         }
 
         /// <summary>

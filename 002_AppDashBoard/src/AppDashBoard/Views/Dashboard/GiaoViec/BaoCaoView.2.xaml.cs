@@ -35,7 +35,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             // the application dictionary, whose indexer throws if the key is missing there too.
             if (Resources == null || !Resources.TryGetValue(key, out var value))
                 value = Application.Current.Resources[key];
-            return value is OnPlatform<string> font ? (string)font : value;
+            return AppDashBoard.Views.Chats.ChatFont.Value(value);
         }
 
         private Span BoldSpan(string text)

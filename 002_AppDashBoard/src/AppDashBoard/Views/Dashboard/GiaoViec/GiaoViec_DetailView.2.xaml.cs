@@ -102,9 +102,9 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             // Page resources win over application resources; if neither defines the font, null
             // leaves the default font, and the icon shows as the plain text "attach_file".
             if (Resources != null && Resources.TryGetValue("MaterialIcons", out var font))
-                return font is OnPlatform<string> f ? f : (string)font;
+                return AppDashBoard.Views.Chats.ChatFont.Name(font);
             if (Application.Current != null && Application.Current.Resources.TryGetValue("MaterialIcons", out font))
-                return font is OnPlatform<string> f ? f : (string)font;
+                return AppDashBoard.Views.Chats.ChatFont.Name(font);
             return null;
         }
     }

@@ -376,7 +376,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
         {
             if (Resources == null || !Resources.TryGetValue(key, out object value))
                 value = Application.Current.Resources[key];
-            return value is OnPlatform<T> onPlatform ? (T)onPlatform : (T)value;
+            return (T)AppDashBoard.Views.Chats.ChatFont.Value(value);
         }
 
 

@@ -91,9 +91,9 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             // Page resources are tried before application resources, so a page key overrides an
             // app key of the same name.
             if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
+                return AppDashBoard.Views.Chats.ChatFont.Value(value);
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
-                return value;
+                return AppDashBoard.Views.Chats.ChatFont.Value(value);
             // Null on a miss makes the callers' casts yield null, leaving the default font or
             // style instead of throwing.
             return null;
