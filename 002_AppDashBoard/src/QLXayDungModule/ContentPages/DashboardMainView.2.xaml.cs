@@ -1,5 +1,9 @@
 using AppDashBoard.Converters;
 using AppDashBoard.Modal;
+using QLXayDungModule.Models.BaoCao;
+using QLXayDungModule.Models.BaoCao.Chart;
+using QLXayDungModule.Models.GiamSat;
+using QLXayDungModule.Models.PhanAnh;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -24,6 +24,8 @@ namespace QLXayDungModule.Models
         ThiHanhQuyetDinh = 3,
         TraCuu = 4,
         TinRac = 5,
+        XetDuyet = 6,
+        Default = None,
     }
 
     public enum LoaiScreenGiayPhepXD

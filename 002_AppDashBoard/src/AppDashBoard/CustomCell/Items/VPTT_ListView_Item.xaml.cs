@@ -2,6 +2,8 @@ using AppDashBoard.CustomCell;
 using AppDashBoard.CustomCell.Partial;
 using AppDashBoard.InfiniteScrolling;
 using AppDashBoard.Models;
+using AppDashBoard.ViewModels.DashBoard.GiaoViecVM;
+using AppDashBoard.ViewModels.DashBoard.GiaoViecVM.CustomChildrenVM;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,22 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using QLXayDungModule.Helper.TelerikControl;
+using App.Resources;
+using QLXayDungModule.Model.CapPhepXD;
+using App.AppResources;
+using QLXayDungModule.Model.CongTrinh_KienTra;
+using QLVanBan_Model.ChiDaoDieuHanh;
+using QLXayDungModule.ViewModel.KiemTraCongTrinh;
+using QLXayDungModule.Model;
 
+using QLXayDungModule.Popups.GPXD;
+using QLXayDungModule.Popups.Options;
+using QLXayDungModule.Popups.Thongtinthuadat;
+using AppDashBoard.Api.DanhMuc;
+using AppDashBoard.Api;
+using AppDashBoard.Api.Xuly;
+using AppDashBoard.Popup.Utils;
+using AppDashBoard.Popup.Option;
 using PanCardView.Processors;
 using Xamarin.Essentials;
 

@@ -112,10 +112,12 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             // view model, and the other values do nothing.
             switch (viewModel.ScreenXuLy)
             {
-                case LoaiScreenXuLy.None:
+                case LoaiScreenXuLy.Default:
                     break;
                 case LoaiScreenXuLy.XuLy:
                     OnAnimationViewFilterState(true);
+                    break;
+                case LoaiScreenXuLy.XetDuyet:
                     break;
                 case LoaiScreenXuLy.LapQuyetDinh:
                     var xlParam = new XuLyParam

@@ -1,5 +1,11 @@
 using AppDashBoard.Commons;
+using AppDashBoard.Localizations;
+using AppDashBoard.Model;
 using AppDashBoard.ViewModels;
+using ModuleAPI.Common;
+using ModuleAPI.Common.Models;
+using QLXayDung;
+using QLXayDungModule.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

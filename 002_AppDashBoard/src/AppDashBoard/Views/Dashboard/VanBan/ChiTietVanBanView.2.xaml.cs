@@ -1,4 +1,6 @@
+using AppDashBoard.Common;
 using AppDashBoard.Extensions;
+using AppDashBoard.ViewModel.VanBan;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

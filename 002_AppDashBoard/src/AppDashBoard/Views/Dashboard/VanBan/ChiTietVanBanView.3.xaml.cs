@@ -1,5 +1,7 @@
 using AppDashBoard.Converters;
 using AppDashBoard.Effects;
+using AppDashBoard.Models.ViewModelSearchObject;
+using AppDashBoard.Models.ViewModels.VanBanDen;
 using AppDashBoard.Services;
 using AppDashBoard.ViewModels.Dashboard.VanBan;
 

@@ -1,11 +1,15 @@
 using AppDashBoard.Converters;
 using AppDashBoard.CustomCell;
 using AppDashBoard.CustomCell.Partial;
+using AppDashBoard.CustomCell.QuaTrinh;
+using AppDashBoard.CustomCell.Utils;
 using AppDashBoard.Effects;
 using AppDashBoard.Extensions;
 using AppDashBoard.Models;
 using AppDashBoard.Services;
 using AppDashBoard.Utils;
+using AppDashBoard.Utils.Database;
+using AppDashBoard.Views.Dashboard.QuaTrinh;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

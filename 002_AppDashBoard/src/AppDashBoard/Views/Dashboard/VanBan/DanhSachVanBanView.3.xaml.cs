@@ -1,3 +1,6 @@
+using AppDashBoard.ModalView;
+using AppDashBoard.Models.CongViec.VanBan;
+using AppDashBoard.Services.Dashboard.VanBan;
 using AppDashBoard.ViewModels;
 using AppDashBoard.ViewModels.Dashboard.VanBan;
 using Xamarin.Forms;

@@ -1,4 +1,5 @@
 using AppDashBoard.Models;
+using AppDashBoard.ViewModels.Dashboard.VPTT;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,14 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+using AppDashBoard.ViewModels.QLVBViewModels.TkVanBanViewModels;
+using AppDashBoard.ViewModels.Extensions;
 using AppDashBoard.Extensions;
+using AppDashBoard.Dependency;
 using AppDashBoard.Controls;
+using AppDashBoard.RestAPIs;
+using AppDashBoard.Authentication;
+using AppDashBoard.ViewModels.QLVBViewModels.VanBanDiViewModels;
 
 namespace AppDashBoard.Views.QLVB.TkVanBan
 {
