@@ -1,5 +1,5 @@
 // Stand-in for a user's hands on the phone: reads one command line (show, tap, hold, type, pick,
-// toggle, scroll, pull, back, quit) and does it on the device. Used by the start (standard input) and by the tests.
+// toggle, scroll, swipe, network, pull, back, quit) and does it on the device. Used by the start (standard input) and by the tests.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -40,6 +40,12 @@ namespace DeviceStandIn
                     case "toggle" when words.Count >= 2:
                         phone.Toggle(Rest(1));
                         break;
+                    case "swipe":
+                        phone.Swipe(words.Count > 1 && words[1].ToLowerInvariant() == "back");
+                        break;
+                    case "network" when words.Count == 2 && words[1].ToLowerInvariant() is "on" or "off":
+                        phone.Network = words[1].ToLowerInvariant() == "on" ? Xamarin.Essentials.NetworkAccess.Internet : Xamarin.Essentials.NetworkAccess.None;
+                        break;
                     case "pull":
                         phone.Pull();
                         break;
@@ -50,7 +56,7 @@ namespace DeviceStandIn
                         phone.Quit();
                         return "";
                     default:
-                        return "commands: show | tap TEXT | hold TEXT | type FIELD TEXT | pick FIELD ITEM | toggle FIELD | scroll | pull | back | quit (FIELD in \"...\" when it has spaces)\n";
+                        return "commands: show | tap TEXT | hold TEXT | type FIELD TEXT | pick FIELD ITEM | toggle FIELD | scroll | swipe [back] | network on|off | pull | back | quit (FIELD in \"...\" when it has spaces)\n";
                 }
             }
             catch (InvalidOperationException e)

@@ -9,6 +9,8 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Acr.UserDialogs;
@@ -86,6 +88,7 @@ namespace DeviceStandIn
                     foreach (ShareTextRequest request in e.NewItems ?? Array.Empty<object>())
                         phone.Open(new Dialog { Kind = "share", Title = request.Title, Message = request.Text });
                 };
+                System.Net.Http.HttpClient.DefaultProxy = new Radio(System.Net.Http.HttpClient.DefaultProxy);
                 // The phone stands at the district map's centre (001's CommonUrl).
                 Geolocation.CurrentPosition = new Location(10.6632623, 106.6938826);
                 return Current = phone;
@@ -191,6 +194,18 @@ namespace DeviceStandIn
             set => loop.Invoke(() => Connectivity.SetNetworkAccess(value));
         }
 
+        /// <summary>The phone's radio between the app and the network's route: while the network is off, each request goes to a loopback port that nothing listens on, and is refused.</summary>
+        sealed class Radio : IWebProxy
+        {
+            readonly IWebProxy route;
+            readonly Socket nowhere = new(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            public Radio(IWebProxy route) { this.route = route; nowhere.Bind(new IPEndPoint(IPAddress.Loopback, 0)); }
+            static bool On => Connectivity.NetworkAccess is NetworkAccess.Internet or NetworkAccess.ConstrainedInternet;
+            public ICredentials Credentials { get => route.Credentials; set => route.Credentials = value; }
+            public Uri GetProxy(Uri destination) => On ? route.GetProxy(destination) : new Uri("http://" + nowhere.LocalEndPoint + "/");
+            public bool IsBypassed(Uri host) => On && route.IsBypassed(host);
+        }
+
         /// <summary>Where the phone is (what Geolocation answers); null: no fix.</summary>
         public Location Position
         {
@@ -263,9 +278,13 @@ namespace DeviceStandIn
 
         // ---- input ----
 
+        /// <summary>The part showing text; "TEXT#N" is the Nth of the parts showing TEXT, in screen order.</summary>
         static Part Find(IEnumerable<Part> parts, string text, Func<Part, bool> usable)
         {
             var list = parts.Where(usable).ToList();
+            int hash = text.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(text[(hash + 1)..], out var n) && n > 0 && !list.Any(p => p.Text == text))
+                return list.Where(p => string.Equals(p.Text, text[..hash], StringComparison.OrdinalIgnoreCase)).Skip(n - 1).FirstOrDefault();
             return list.FirstOrDefault(p => p.Text == text)
                 ?? list.FirstOrDefault(p => string.Equals(p.Text, text, StringComparison.OrdinalIgnoreCase))
                 ?? list.FirstOrDefault(p => p.Text != null && p.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
@@ -320,6 +339,15 @@ namespace DeviceStandIn
             if (list != null) { ((IListViewController)list).SendCellAppearing(list.TemplatedItems[^1]); return; }
             var items = Screen.ScrolledCollection(TopPage()) ?? throw Missing("A list to scroll", Model());
             items.SendRemainingItemsThresholdReached();
+        });
+
+        /// <summary>Swipes the page's carousel to its next item (back: its previous one).</summary>
+        public void Swipe(bool back = false) => loop.Invoke(() =>
+        {
+            ReturnToApp();
+            var (view, position, count) = Screen.Carousel(TopPage());
+            if (view == null) throw Missing("Something to swipe", Model());
+            view.SetValue(position, Math.Clamp((int)view.GetValue(position) + (back ? -1 : 1), 0, Math.Max(count - 1, 0)));
         });
 
         /// <summary>Turns the switch named field (by the label before it) on or off.</summary>

@@ -196,6 +196,18 @@ namespace DeviceStandIn
             element is VisualElement { IsVisible: false } ? Enumerable.Empty<Element>()
                 : new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Visible));
 
+        /// <summary>The first carousel on the page (a view with items shown one at a time at its Position), its position property and item count.</summary>
+        public static (BindableObject View, BindableProperty Position, int Count) Carousel(Page top)
+        {
+            foreach (var view in Shown<View>(top))
+            {
+                BindableProperty position = Property(view.GetType(), "Position"), items = Property(view.GetType(), "ItemsSource");
+                if (position != null && items != null && view.GetValue(items) is IEnumerable source)
+                    return (view, position, source.Cast<object>().Count());
+            }
+            return default;
+        }
+
         /// <summary>The first list on the page that a finger can pull down to refresh.</summary>
         public static ListView Pullable(Page top)
         {
@@ -230,6 +242,9 @@ namespace DeviceStandIn
             return () => held.Execute(view.GetValue(parameter));
         }
 
+        // Whether a view being walked, or one around it, has a tap of its own (not a list row's).
+        static bool gesture;
+
         static void Add(List<List<Part>> lines, string text) => lines.Add(new List<Part> { new Part { Shown = text } });
 
         static void Emit(List<List<Part>> lines, List<Part> row, Part part)
@@ -253,10 +268,10 @@ namespace DeviceStandIn
         {
             if (element == null) return;
             if (element is VisualElement visual && !visual.IsVisible) return;
-            var outerHold = hold;
-            if (element is View view) { tap = Taps(view, tap); hold = Holds(view) ?? hold; }
+            var (outerHold, outerGesture) = (hold, gesture);
+            if (element is View view) { tap = Taps(view, tap); hold = Holds(view) ?? hold; gesture |= Taps(view, null) != null; }
             try { WalkElement(element, tap, lines, row, page); }
-            finally { hold = outerHold; }
+            finally { (hold, gesture) = (outerHold, outerGesture); }
         }
 
         static void WalkElement(Element element, Action tap, List<List<Part>> lines, List<Part> row, Page page)
@@ -277,9 +292,9 @@ namespace DeviceStandIn
                         Emit(lines, row, new Part { Text = file, Shown = "[" + file + "]", Tap = imageButton.IsEnabled ? () => ((IButtonController)imageButton).SendClicked() : null });
                     return;
                 case Image image:
-                    // An image a finger can tap (its own tap gesture) or press long (in a message) shows as its source's name.
+                    // An image a finger can tap (its own tap gesture or its layout's) or press long (in a message) shows as its source's name.
                     var name = SourceName(image.Source);
-                    if (!string.IsNullOrEmpty(name) && (image.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || hold != null))
+                    if (!string.IsNullOrEmpty(name) && (gesture || hold != null))
                         Emit(lines, row, new Part { Text = name, Shown = "[" + name + "]", Tap = tap });
                     return;
                 case Entry entry:
@@ -300,6 +315,15 @@ namespace DeviceStandIn
                     return;
                 case TimePicker time:
                     Field(lines, row, time, null, DateTime.Today.Add(time.Time).ToString(string.IsNullOrEmpty(time.Format) ? "t" : time.Format), tap);
+                    return;
+                case RadioButton radio:
+                    var content = radio.Content?.ToString();
+                    if (!string.IsNullOrEmpty(content))
+                        Emit(lines, row, new Part { Text = content, Shown = (radio.IsChecked ? "(•) " : "( ) ") + content, Tap = () => { radio.IsChecked = true; tap?.Invoke(); } });
+                    return;
+                case WebView web:
+                    // The page itself is not drawn: the address it loads stands for it.
+                    if (web.Source is UrlWebViewSource url) Emit(lines, row, new Part { Text = url.Url, Shown = "(web page: " + url.Url + ")", Tap = tap });
                     return;
                 case Switch toggle:
                     Field(lines, row, toggle, null, toggle.IsToggled ? "on" : "off", tap);
@@ -324,6 +348,7 @@ namespace DeviceStandIn
             FileImageSource f => f.File,
             UriImageSource u when u.Uri != null => Uri.UnescapeDataString(u.Uri.Segments[^1]),
             FontImageSource g => g.Glyph,
+            StreamImageSource => "image",
             _ => null,
         };
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
+using Xamarin.Essentials;
 using Xunit;
 
 namespace AppDashBoard.Tests
@@ -334,9 +335,9 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             OpenChatMenu("Danh sách nhóm");
-            app.See("- Tổ kiểm tra vỉa hè");
+            app.See("| Tổ kiểm tra vỉa hè |");
             app.Phone.Tap("Đơn vị");
-            app.See("- Phòng Quản lý đô thị Quận");
+            app.See("| Phòng Quản lý đô thị Quận |");
             int UnitGroups() => app.Server.Store.Rows("chatgroups").Count(g => (string)g["groupCode"] == "2" && (long?)g["ID"] == 4);
             Assert.Equal(0, UnitGroups());
             app.Phone.Tap("Phòng Quản lý đô thị Quận");
@@ -345,7 +346,7 @@ namespace AppDashBoard.Tests
             var group = (long)app.Server.Store.Rows("chatgroups").Single(g => (string)g["groupCode"] == "2" && (long?)g["ID"] == 4)["groupId"];
             Assert.True(Member(app, group, 6) && Member(app, group, 1));
             app.Phone.Back();
-            app.See("- Phòng Quản lý đô thị Quận");
+            app.See("| Phòng Quản lý đô thị Quận |");
             app.Phone.Tap("Phòng Quản lý đô thị Quận");
             app.See("Nhập tin nhắn...");
             Assert.Equal(1, UnitGroups());
@@ -363,7 +364,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Ủy ban nhân dân Phường 1");
             app.Phone.Tap("dongy.png");
             // Only the unit's contacts are left to choose from.
-            Assert.DoesNotContain("Lê Văn Cường", app.See("- Phạm Thị Dung | Chủ tịch - Ủy ban nhân dân Phường 1"));
+            Assert.DoesNotContain("Lê Văn Cường", app.See("| Phạm Thị Dung | Chủ tịch - Ủy ban nhân dân Phường 1"));
             app.Phone.Tap("Phạm Thị Dung");
             app.Phone.Type("Nhập tên nhóm", name);
             app.Phone.Tap("dongy.png");
@@ -418,9 +419,9 @@ namespace AppDashBoard.Tests
                     ["CreateDate"] = new DateTime(2024, 1, 1, 8, 0, 0).AddMinutes(i).ToString("yyyy-MM-dd HH:mm:ss"), ["Viewer"] = "1,3,", ["ViewerNumber"] = 2, ["IsDelete"] = false, ["fileName"] = "",
                 });
             OpenPrivateChat();
-            Assert.DoesNotContain("- Tin cũ số 1 |", app.See("Tin cũ số 55"));
+            Assert.DoesNotContain("| Tin cũ số 1 |", app.See("Tin cũ số 55"));
             app.Phone.Pull();
-            app.See("- Tin cũ số 1 |");
+            app.See("| Tin cũ số 1 |");
         }
 
         void Send(string text)
@@ -481,18 +482,18 @@ namespace AppDashBoard.Tests
             var text = Unique("Gửi lại giúp em");
             app.LogIn("chutich", "0901000001");
             OpenPrivateChat();
-            // The chat service is unreachable for the next send.
-            app.Server.Store.Insert("outages", new JObject { ["api"] = "Chat_InsertMessages" });
+            // Sent with the network off, the message fails; back on, it is resent from its mark.
             try
             {
+                app.Phone.Network = NetworkAccess.None;
                 Send(text);
                 app.See("Lỗi! Gửi lại.");
-                Assert.DoesNotContain(app.Server.Store.Rows("messages"), m => (string)m["Message"] == text);
-                app.Phone.Tap("refresh");
-                Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 2), "the resent message should be stored");
-                Eventually(() => !app.Phone.Show().Contains("Lỗi! Gửi lại."), "the failure mark should go");
             }
-            finally { app.Server.Store.Delete("outages", o => true); }
+            finally { app.Phone.Network = NetworkAccess.Internet; }
+            Assert.DoesNotContain(app.Server.Store.Rows("messages"), m => (string)m["Message"] == text);
+            app.Phone.Tap("refresh");
+            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 2), "the resent message should be stored");
+            Eventually(() => !app.Phone.Show().Contains("Lỗi! Gửi lại."), "the failure mark should go");
         }
 
         [Fact]

@@ -224,6 +224,9 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Thành phần kiểm tra", "Đội trật tự đô thị");
             app.Phone.Type("Số thửa", "12");
             app.Phone.Type("Số tờ", "3");
+            app.Phone.Tap("Thêm thửa đất");
+            app.Phone.Type("Số thửa#2", "13");
+            app.Phone.Type("Số tờ#2", "4");
             app.Phone.Type("Chủ đầu tư", "Nguyễn Văn A");
             app.Phone.Type("Số nhà", "12");
             app.Phone.Tap("Cập nhật");
@@ -242,6 +245,7 @@ namespace AppDashBoard.Tests
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104);
             Assert.Equal("21", row["SoBienBan"].ToString());
             Assert.Contains("\"SoThua\":12", row.Str("StrThuaDats"));
+            Assert.Contains("\"SoThua\":13", row.Str("StrThuaDats"));
             Assert.StartsWith("Upload/PhanAnhVPXD_", row["TepDinhKemBienBan"].ToString());
         }
 

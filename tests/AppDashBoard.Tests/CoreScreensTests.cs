@@ -223,12 +223,11 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Biên bản số: 15");
             app.See("# Đính kèm 1/3");
             // Swipes on: the PDF opens in the phone's document viewer, the video plays full screen.
-            var carousel = OnScreen<CarouselView.FormsPlugin.Abstractions.CarouselViewControl>()[0];
-            app.Phone.OnMainThread(() => carousel.Position = 1);
+            app.Phone.Swipe();
             app.See("# Đính kèm 2/3");
             app.Phone.Tap("Xem File");
             app.See("(toast: document ModalSlide_");
-            app.Phone.OnMainThread(() => carousel.Position = 2);
+            app.Phone.Swipe();
             app.See("# Đính kèm 3/3");
             app.Phone.Tap("icon_play_overlay.png");
             app.See("Thoát");
@@ -253,9 +252,8 @@ namespace AppDashBoard.Tests
             app.See("bb-hien-truong.jpg");
             app.Phone.Tap("bb-hien-truong.jpg");
             // The picture opens in the Alfresco viewer from its downloaded copy; the PDF in the phone's document viewer.
-            WaitUntil(() => OnScreen<WebView>().Any(w => (w.Source as UrlWebViewSource)?.Url?.EndsWith("bb-hien-truong.jpg") == true));
-            var shown = (UrlWebViewSource)OnScreen<WebView>()[0].Source;
-            Assert.Equal(Picture, System.IO.File.ReadAllBytes(shown.Url));
+            var shown = System.Text.RegularExpressions.Regex.Match(app.See("bb-hien-truong.jpg)"), @"\(web page: (.*bb-hien-truong\.jpg)\)").Groups[1].Value;
+            Assert.Equal(Picture, System.IO.File.ReadAllBytes(shown));
             app.Phone.Back();
             app.See("bb-bien-ban.pdf");
             app.Phone.Tap("bb-bien-ban.pdf");
@@ -292,6 +290,11 @@ namespace AppDashBoard.Tests
             app.See("125/UBND-VP");
             Assert.DoesNotContain("tabs:", app.Phone.Show());
             app.Phone.Back();
+
+            // Outgoing documents are another list: the incoming ones leave it.
+            app.Phone.Tap("Văn bản đi");
+            app.Phone.Tap(SearchButton);
+            WaitUntil(() => !app.Phone.Show().Contains("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026"));
 
             app.Phone.Tap("Hồ sơ");
             app.Phone.Type("Nhập nội dung cần tìm", "Xây dựng");
@@ -336,6 +339,12 @@ namespace AppDashBoard.Tests
             app.Phone.Settle();
             app.Phone.Tap("Lưu");
             app.See("Cập nhật thành công.");
+            // The menu shows the saved picture (a stream image), and it still opens the profile.
+            app.Phone.Tap("Chấp nhận");
+            app.Phone.Tap("☰");
+            app.Phone.Tap("image");
+            app.Phone.Back();
+            app.See("# Thông tin cá nhân");
             var avatar = (string)app.Server.Store.Find("users", u => (string)u["UserName"] == "chuyenvien")["UrlImage"];
             Assert.StartsWith("/Upload/UserImg_", avatar);
             Assert.Contains(app.Server.Store.Rows("uploads"), u => "/" + (string)u["Path"] == avatar);
@@ -419,26 +428,8 @@ namespace AppDashBoard.Tests
             app.See("Thống kê văn bản đến");
             app.Phone.Tap("Thống kê văn bản đến");
             app.See("# Thống kê văn bản đến");
-            WaitUntil(() => OnScreen<WebView>().Any());
-            var web = OnScreen<WebView>()[0];
             var row = app.Server.Store.Find("loaithongke", l => (string)l["tenLoaiTK"] == "Thống kê văn bản đến");
-            Assert.Equal((string)row["url"], app.Phone.OnMainThread(() => (web.Source as UrlWebViewSource)?.Url));
-        }
-
-        [Fact]
-        public void LosingAndRegainingTheConnectionShowsToasts()
-        {
-            app.LogIn("chutich", "0901000001");
-            try
-            {
-                Connectivity.SetNetworkAccess(NetworkAccess.None);
-                app.See("(toast: Không tìm thấy kết nối)");
-            }
-            finally
-            {
-                Connectivity.SetNetworkAccess(NetworkAccess.Internet);
-            }
-            app.See("(toast: Đã kết nối)");
+            app.See("(web page: " + (string)row["url"] + ")");
         }
     }
 }

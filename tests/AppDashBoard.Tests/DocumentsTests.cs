@@ -19,19 +19,11 @@ namespace AppDashBoard.Tests
                 Assert.True(DateTime.Now < until, "still showing " + text + ":\n" + app.Phone.Show());
         }
 
-        /// <summary>Taps a button of the home tab by its text (the "Văn bản" tab's title would take the screen's tap first).</summary>
-        void HomeButton(string text)
+        /// <summary>Taps the home tab's tile "Văn bản": the second "Văn bản" on the screen, after the tab of that name.</summary>
+        void DocumentsTile()
         {
-            app.SeeMainScreen();
-            app.Phone.OnMainThread(() =>
-            {
-                Page page = app.Phone.App.MainPage;
-                while (page is FlyoutPage || page is NavigationPage || page is TabbedPage)
-                    page = page is FlyoutPage f ? f.Detail : page is NavigationPage n ? n.CurrentPage : ((TabbedPage)page).Children[0];
-                Button Find(Element e) => e is Button b && b.Text == text ? b
-                    : ((IElementController)e).LogicalChildren.Select(Find).FirstOrDefault(x => x != null);
-                ((IButtonController)Find(page)).SendClicked();
-            });
+            app.See("[Văn bản]");
+            app.Phone.Tap("Văn bản#2");
         }
 
         /// <summary>The phone's file picker hands this one file (the device stand-in reads APPDASHBOARD_SAMPLES).</summary>
@@ -74,7 +66,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            HomeButton("Văn bản");
+            DocumentsTile();
             app.See("88/SXD-QLN");
             app.Phone.Tap("Phối hợp");
             Gone("88/SXD-QLN");
@@ -91,7 +83,7 @@ namespace AppDashBoard.Tests
         public void FinishedDocumentsArePaged()
         {
             app.LogIn("chutich", "0901000001");
-            HomeButton("Văn bản");
+            DocumentsTile();
             app.See("88/SXD-QLN");
             app.Phone.Tap("Đã xử lý");
             Assert.DoesNotContain("601/SXD-LT", app.See("611/SXD-LT"));
@@ -132,7 +124,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            HomeButton("Văn bản");
+            DocumentsTile();
             app.See("210/UBND-ĐT");
             app.Phone.Tap("Nội dung xử lý");
             app.See("Cập nhật nội dung xử lý");
@@ -241,7 +233,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            HomeButton("Văn bản");
+            DocumentsTile();
             app.See("88/SXD-QLN");
             app.Phone.Tap("Theo dõi");
             Gone("88/SXD-QLN");

@@ -4,7 +4,6 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using ServerStandIn;
 using ServerStandIn.Endpoints;
-using Xamarin.Forms;
 using Xunit;
 
 namespace AppDashBoard.Tests
@@ -68,40 +67,9 @@ namespace AppDashBoard.Tests
                 return app.Server.Store.Find("vipham", v => v.Long("ViPhamID") == id);
         }
 
-        /// <summary>
-        /// Taps the first photo slot (a picture with no text, which the text screen does not list).
-        /// </summary>
-        void TapPhotoSlot() => app.Phone.OnMainThread(() =>
-        {
-            var slot = CurrentPage().Descendants().OfType<AppDashBoard.Extensions.MediaViewCell>().First();
-            foreach (var tap in slot.Descendants().OfType<View>().SelectMany(v => v.GestureRecognizers).OfType<TapGestureRecognizer>())
-                tap.SendTapped(slot);
-        });
-
-
-        /// <summary>Taps the page's view of that x:Name (a tab showing only a count).</summary>
-        void TapNamed(string name) => app.Phone.OnMainThread(() =>
-        {
-            var view = CurrentPage().FindByName<View>(name);
-            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(view);
-        });
-
         /// <summary>Waits until the list shows the one place and not the other.</summary>
         void Lists(string shown, string hidden) =>
             Until(() => { var screen = app.Phone.Show(); return screen.Contains(shown) && !screen.Contains(hidden); });
-
-        /// <summary>The page on top (call on the main thread).</summary>
-        static Page CurrentPage()
-        {
-            Page page = Application.Current.MainPage;
-            while (true)
-            {
-                if (page.Navigation.ModalStack.Count > 0 && page == Application.Current.MainPage) { page = page.Navigation.ModalStack.Last(); continue; }
-                var inner = page switch { FlyoutPage f => f.Detail, NavigationPage n => n.CurrentPage, TabbedPage t => t.CurrentPage, _ => null };
-                if (inner == null) return page;
-                page = inner;
-            }
-        }
 
         [Fact]
         public void ReportAViolationWithAPhotoAtTheDevicesPositionIsStored()
@@ -111,7 +79,7 @@ namespace AppDashBoard.Tests
             Open("Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");          // the ward nearest the device's position
             var uploads = Uploads();
-            TapPhotoSlot();
+            app.Phone.Tap("camera.png");
             app.See("Chụp hình");
             app.Phone.Tap("Chụp hình");
             Until(() => Uploads() > uploads);
@@ -150,7 +118,7 @@ namespace AppDashBoard.Tests
             Open("Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");
             var uploads = Uploads("receiTypeFileFromApp");
-            TapPhotoSlot();
+            app.Phone.Tap("camera.png");
             app.See("Quay phim");
             app.Phone.Tap("Quay phim");
             app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", "17");
@@ -337,9 +305,9 @@ namespace AppDashBoard.Tests
             app.See("15, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             app.See("Chưa xử lý\n" + inTime + "\n" + overdue + "\n");    // the tabs' counts
-            TapNamed("lbl_quahan");
+            app.Phone.Tap(overdue.ToString());
             Lists("15, Nguyễn Huệ, Phường 1", "14, Nguyễn Huệ, Phường 1");
-            TapNamed("lbl_conhan");
+            app.Phone.Tap(inTime.ToString());
             Lists("14, Nguyễn Huệ, Phường 1", "15, Nguyễn Huệ, Phường 1");
         }
 
@@ -504,9 +472,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             Open("Thống kê tình hình xử lý");
-            string url = null;
-            Until(() => { app.Phone.OnMainThread(() => url = (CurrentPage().Descendants().OfType<WebView>().FirstOrDefault()?.Source as UrlWebViewSource)?.Url); return url != null; });
-            Assert.EndsWith("/ThongKe/ThongKeViPhamTongHop", url);
+            app.See("/ThongKe/ThongKeViPhamTongHop)");
         }
 
         [Fact]
