@@ -138,9 +138,7 @@ namespace ServerStandIn.Endpoints
                     .Skip(Math.Max(0, (int)r.FormLong("PageNumber"))).Take(size).Select(m => Chat.MessageRow(store, m)));
             });
 
-            // A row in "outages" (put there by a test) makes the next send fail as an unreachable service does.
-            api.Post(P("Chat_InsertMessages"), r => store.Delete("outages", o => o.Str("api") == "Chat_InsertMessages") > 0 ? Reply.Plain("", 503)
-                : Send(api, r, r.FormLong("groupId"), r.Form("userID"), new[] { r.Form("toUserID") }));
+            api.Post(P("Chat_InsertMessages"), r => Send(api, r, r.FormLong("groupId"), r.Form("userID"), new[] { r.Form("toUserID") }));
 
             api.Post(P("Chat_InsertMessageInGroup"), r =>
             {
