@@ -1,6 +1,5 @@
 using System.Linq;
 using ServerStandIn;
-using Xamarin.Forms;
 using Xunit;
 
 namespace AppDashBoard.Tests
@@ -21,43 +20,15 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(entry);
         }
 
-        /// <summary>
-        /// The handling panel's actions are icon buttons (font glyphs, no text) with their caption in
-        /// a label below; the device taps by text, so this taps the icon above the caption.
-        /// </summary>
-        void TapIconAbove(string caption)
-        {
-            var done = app.Phone.OnMainThread(() =>
-            {
-                var page = Top(app.Phone.App.MainPage);
-                var label = Descendants(page).OfType<Label>().LastOrDefault(l => l.Text == caption && l.Parent is Grid);
-                if (label == null) return false;
-                var icon = ((Grid)label.Parent).Children.OfType<ImageButton>()
-                    .First(b => Grid.GetColumn(b) == Grid.GetColumn(label) && Grid.GetRow(b) == Grid.GetRow(label) - 1);
-                ((IButtonController)icon).SendClicked();
-                return true;
-            });
-            Assert.True(done, "no icon captioned \"" + caption + "\":\n" + app.Phone.Show());
-        }
-
         /// <summary>The report list's filter panel (toolbar icon): one violation type, then "Lọc".</summary>
         void Filter(string type)
         {
             app.Phone.Tap("filled.png");
             app.See("Loại phản ánh:");
-            Choose(type);
+            app.Phone.Tap(type);
             app.Phone.Tap("Lọc");
             app.Phone.Settle();
         }
-
-        /// <summary>Taps an option (type or status tile) in the filter panel: the list rows show the same names.</summary>
-        void Choose(string option) =>
-            app.Phone.OnMainThread(() =>
-            {
-                var tile = Descendants(Top(app.Phone.App.MainPage)).OfType<AppDashBoard.Extensions.TappedViewAnimation>()
-                    .First(o => Descendants(o).OfType<Label>().Any(l => l.Text == option));
-                tile.Command.Execute(tile.CommandParameter);
-            });
 
         /// <summary>Picks the item once the picker's list has arrived from the server.</summary>
         void PickWhenLoaded(string field, string item) =>
@@ -66,26 +37,6 @@ namespace AppDashBoard.Tests
                 try { app.Phone.Pick(field, item); return true; }
                 catch (System.InvalidOperationException) { return false; }
             }, TheApp.Wait), "no \"" + item + "\" in \"" + field + "\":\n" + app.Phone.Show());
-
-        static Page Top(Page page)
-        {
-            if (page.Navigation.ModalStack.Count > 0) return Top(page.Navigation.ModalStack.Last());
-            switch (page)
-            {
-                case FlyoutPage f: return Top(f.Detail);
-                case NavigationPage n: return Top(n.CurrentPage);
-                case TabbedPage t: return Top(t.CurrentPage);
-                default: return page;
-            }
-        }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element e)
-        {
-            yield return e;
-            foreach (var c in ((IElementController)e).LogicalChildren)
-                foreach (var d in Descendants(c))
-                    yield return d;
-        }
 
         [Fact]
         public void ReportListsShowEachModesStatesAndOpenTheDetailWithItsDecision()
@@ -120,7 +71,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("filled.png");
             app.See("Chọn tình trạng:");
             PickWhenLoaded("Chọn phường", "Phường Tân Định");
-            Choose("Mới tiếp nhận");
+            app.Phone.Tap("Mới tiếp nhận");
             app.Phone.Tap("Lọc");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => !app.Phone.Show().Contains("12 Lê Lợi"), TheApp.Wait), "not filtered:\n" + app.Phone.Show());
             Assert.DoesNotContain("40 Hai Bà Trưng", app.See("8 Hai Bà Trưng"));
@@ -137,7 +88,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("8 Hai Bà Trưng", app.See("12 Lê Lợi"));
             app.Phone.Tap("xuly.png");
             app.See("Chức năng xử lý");
-            TapIconAbove("Phản hồi");
+            app.Phone.Tap("\uE85F"); // the handling panel's icon captioned "Phản hồi"
             app.See("Nội dung");
 
             app.Phone.Tap("Cập nhật");
@@ -213,7 +164,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("12 Lê Lợi", app.See("8 Hai Bà Trưng"));
             app.Phone.Tap("xuly.png");
             app.See("Chức năng xử lý");
-            TapIconAbove("Lập biên bản");
+            app.Phone.Tap("\uE85D"); // the handling panel's icon captioned "Lập biên bản"
             app.See("Thông tin thửa đất");
 
             app.Phone.Tap("Cập nhật");
@@ -452,7 +403,7 @@ namespace AppDashBoard.Tests
             Filter("Xây dựng sai phép");
             app.Phone.Tap("xuly.png");
             app.See("Chức năng xử lý");
-            TapIconAbove("Xử lý tại chổ");
+            app.Phone.Tap("\uE869"); // the handling panel's icon captioned "Xử lý tại chổ"
             app.See("Vi phạm:");
             app.Phone.Tap("Cập nhật");
             app.See("Vui lòng đính kèm thêm tập tin");
@@ -473,7 +424,7 @@ namespace AppDashBoard.Tests
             app.See("8 Hai Bà Trưng");
             app.Phone.Tap("xuly.png");
             app.See("Chức năng xử lý");
-            TapIconAbove("Chuyển biên bản");
+            app.Phone.Tap("\uE860"); // the handling panel's icon captioned "Chuyển biên bản"
             app.See("Chọn đơn vị chuyển");
             app.Phone.Tap("Cập nhật");
             app.See("Chưa chọn đơn vị nhận");
@@ -490,7 +441,7 @@ namespace AppDashBoard.Tests
                 catch (System.InvalidOperationException) { return false; }
             }, TheApp.Wait), "the list did not show the transferred report:\n" + app.Phone.Show());
             app.See("Chức năng xử lý");
-            TapIconAbove("Tin rác");
+            app.Phone.Tap("\uE872"); // the handling panel's icon captioned "Tin rác"
             app.See("Thông tin xử lý");
             app.Phone.Type("Nội dung", "Tin trùng");
             app.Phone.Tap("Cập nhật");
