@@ -337,6 +337,10 @@ namespace DeviceStandIn
                 case ItemsView items:
                     ItemRows(items, tap, lines, page);
                     return;
+                case View player when Property(player.GetType(), "Source") is { ReturnType: var type } source && type == typeof(string) && player.GetType().GetMethod("Play") != null:
+                    // A video view that its renderer plays (a string Source and a Play request): the address it plays stands for it.
+                    if (player.GetValue(source) is string video && !string.IsNullOrEmpty(video)) Emit(lines, row, new Part { Text = video, Shown = "(video: " + video + ")", Tap = tap });
+                    return;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Walk(child, tap, lines, row, page);

@@ -25,38 +25,6 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(row);
         }
 
-        /// <summary>Elements of type T on the page on top (its flyout detail, navigation and tab pages followed), list cells included.</summary>
-        List<T> OnScreen<T>() where T : Element => app.Phone.OnMainThread(() =>
-        {
-            Page page = app.Phone.App.MainPage;
-            if (page.Navigation.ModalStack.Count > 0) page = page.Navigation.ModalStack[^1];
-            while (true)
-            {
-                var inner = page switch
-                {
-                    FlyoutPage f => f.IsPresented ? f.Flyout : f.Detail, NavigationPage n => n.CurrentPage, TabbedPage t => t.CurrentPage, _ => null,
-                };
-                if (inner == null) break;
-                page = inner;
-            }
-            var found = new List<T>();
-            void Walk(Element e)
-            {
-                if (e is VisualElement v && !v.IsVisible) return;
-                if (e is T t) found.Add(t);
-                if (e is ListView list)
-                {
-                    var items = (Xamarin.Forms.ITemplatedItemsList<Cell>)list.TemplatedItems;
-                    var cells = list.IsGroupingEnabled ? Enumerable.Range(0, items.Count).SelectMany(g => items.GetGroup(g)) : items;
-                    foreach (var cell in cells)
-                        if (cell is ViewCell vc) Walk(vc.View);
-                }
-                foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child);
-            }
-            Walk(page);
-            return found;
-        });
-
         static void WaitUntil(Func<bool> done)
         {
             var until = DateTime.UtcNow + TheApp.Wait;
@@ -120,8 +88,6 @@ namespace AppDashBoard.Tests
             // The list narrows to the one Trưởng phòng of the Quận's committee.
             WaitUntil(() => !app.Phone.Show().Contains("Lê Văn Cường"));
             app.See("Trưởng phòng - Ủy ban nhân dân Quận");
-            // The choice is kept app-wide (the chat's user list reads it on return too): leave none behind.
-            app.Phone.OnMainThread(() => { AppDashBoard.App.listSearches = new List<string>(); AppDashBoard.App.listSearches_CV = new List<string>(); return 0; });
         }
 
         // The second picture of the violation record that OpenViolationImages makes, as the media host serves it.
@@ -230,8 +196,7 @@ namespace AppDashBoard.Tests
             app.Phone.Swipe();
             app.See("# Đính kèm 3/3");
             app.Phone.Tap("icon_play_overlay.png");
-            app.See("Thoát");
-            Assert.EndsWith("/Upload/bb-hien-truong.mp4", OnScreen<AppDashBoard.Extensions.MediaView.VideoPlayer>()[0].Source);
+            Assert.Contains("/Upload/bb-hien-truong.mp4)", app.See("(video: "));
         }
 
         [Fact]
