@@ -1,4 +1,4 @@
-// Stand-in for a user's hands on the phone: reads one command line (show, tap, hold, type, pick,
+// Stand-in for a user's hands on the phone: reads one command line (show [colours], tap, hold, type, pick,
 // toggle, scroll, swipe, network, pull, back, quit) and does it on the device. Used by the start (standard input) and by the tests.
 using System;
 using System.Collections.Generic;
@@ -20,8 +20,11 @@ namespace DeviceStandIn
             {
                 switch (words[0].ToLowerInvariant())
                 {
-                    case "show":
+                    case "show" when words.Count == 1:
                         break;
+                    case "show" when words.Count == 2 && words[1].ToLowerInvariant() == "colours":
+                        phone.Settle();
+                        return phone.Show(true);
                     case "tap" when words.Count >= 2:
                         phone.Tap(Rest(1));
                         break;
@@ -56,7 +59,7 @@ namespace DeviceStandIn
                         phone.Quit();
                         return "";
                     default:
-                        return "commands: show | tap TEXT | hold TEXT | type FIELD TEXT | pick FIELD ITEM | toggle FIELD | scroll | swipe [back] | network on|off | pull | back | quit (FIELD in \"...\" when it has spaces)\n";
+                        return "commands: show [colours] | tap TEXT | hold TEXT | type FIELD TEXT | pick FIELD ITEM | toggle FIELD | scroll | swipe [back] | network on|off | pull | back | quit (FIELD in \"...\" when it has spaces)\n";
                 }
             }
             catch (InvalidOperationException e)

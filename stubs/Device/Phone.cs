@@ -247,8 +247,8 @@ namespace DeviceStandIn
             return Screen.Build(this, TopPage(), Dialogs, dialogs.Showing(), showing, Snackbars());
         });
 
-        /// <summary>The screen as text: the page on top, then loading, toasts and dialogs.</summary>
-        public string Show() => Model().ToString();
+        /// <summary>The screen as text: the page on top, then loading, toasts and dialogs; with colours, each text's own colour.</summary>
+        public string Show(bool colours = false) => Model().ToString(colours);
 
         /// <summary>Waits until the screen shows text (anywhere in it); false if it did not within timeout.</summary>
         public bool WaitFor(string text, TimeSpan timeout)

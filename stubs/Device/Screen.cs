@@ -1,6 +1,7 @@
 // Stand-in for the phone's screen: instead of drawing the page on top, it lists in tree order what
 // a user would read on it (the title, tabs, toolbar, each visible text, list rows, toasts,
-// snackbars, dialogs and another app on top; a tappable image as [its source's name]) and
+// snackbars, dialogs and another app on top; a tappable image as [its source's name], a web page or
+// video as its address; on request each text's colour) and
 // remembers what a tap on each would do (Android's click and touch handling).
 using System;
 using System.Collections;
@@ -21,6 +22,7 @@ namespace DeviceStandIn
         public Action Tap;
         public Action Hold;
         public VisualElement Field;
+        public string Colour;
     }
 
     sealed class ScreenModel
@@ -29,16 +31,20 @@ namespace DeviceStandIn
         public Dialog Dialog;
         public IEnumerable<Part> Parts => Lines.SelectMany(l => l);
 
-        public override string ToString()
+        public override string ToString() => ToString(false);
+
+        /// <summary>The screen as text; with colours, each text that has a colour of its own is followed by "(in COLOUR)".</summary>
+        public string ToString(bool colours)
         {
             var text = new StringBuilder();
             foreach (var line in Lines)
             {
                 // "tabs:" and "toolbar:" head their line; the texts of a line are split by " | ".
                 bool headed = line.Count > 1 && line[0].Text == null && line[0].Shown.EndsWith(":");
+                string Shown(Part p) => colours && p.Colour != null ? p.Shown + " (in " + p.Colour + ")" : p.Shown;
                 text.AppendLine(headed
-                    ? line[0].Shown + " " + string.Join(" | ", line.Skip(1).Select(p => p.Shown))
-                    : string.Join(" | ", line.Select(p => p.Shown)));
+                    ? line[0].Shown + " " + string.Join(" | ", line.Skip(1).Select(Shown))
+                    : string.Join(" | ", line.Select(Shown)));
             }
             return text.ToString();
         }
@@ -280,11 +286,11 @@ namespace DeviceStandIn
             {
                 case Label label:
                     var text = label.FormattedText?.ToString() ?? label.Text;
-                    if (!string.IsNullOrWhiteSpace(text)) Emit(lines, row, new Part { Text = text.Trim(), Shown = text.Trim(), Tap = tap });
+                    if (!string.IsNullOrWhiteSpace(text)) Emit(lines, row, new Part { Text = text.Trim(), Shown = text.Trim(), Tap = tap, Colour = ColourName(label.TextColor) });
                     return;
                 case Button button:
                     if (!string.IsNullOrEmpty(button.Text))
-                        Emit(lines, row, new Part { Text = button.Text, Shown = "[" + button.Text + "]", Tap = button.IsEnabled ? () => ((IButtonController)button).SendClicked() : null });
+                        Emit(lines, row, new Part { Text = button.Text, Shown = "[" + button.Text + "]", Tap = button.IsEnabled ? () => ((IButtonController)button).SendClicked() : null, Colour = ColourName(button.TextColor) });
                     return;
                 case ImageButton imageButton:
                     var file = SourceName(imageButton.Source);
@@ -356,6 +362,11 @@ namespace DeviceStandIn
             _ => null,
         };
 
+        // A colour's name (Yellow), or #AARRGGBB when it has none; none for the platform's default colour.
+        static readonly Dictionary<Color, string> colourNames = typeof(Color).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+            .Where(f => f.FieldType == typeof(Color) && f.Name != nameof(Color.Default)).GroupBy(f => (Color)f.GetValue(null)).ToDictionary(g => g.Key, g => g.First().Name);
+        static string ColourName(Color colour) => colour == Color.Default ? null : colourNames.TryGetValue(colour, out var name) ? name : colour.ToHex();
+
         static void Field(List<List<Part>> lines, List<Part> row, VisualElement field, string name, string value, Action tap) =>
             Emit(lines, row, new Part { Text = name ?? value, Shown = "{" + (string.IsNullOrEmpty(name) ? "" : name + ": ") + value + "}", Field = field, Tap = tap });
 
@@ -374,7 +385,7 @@ namespace DeviceStandIn
                 case ViewCell viewCell: Walk(viewCell.View, tap, lines, row, page); break;
             }
             if (row.Count == 0) return;
-            row[0] = new Part { Text = row[0].Text, Shown = "- " + row[0].Shown, Tap = row[0].Tap, Hold = row[0].Hold, Field = row[0].Field };
+            row[0] = new Part { Text = row[0].Text, Shown = "- " + row[0].Shown, Tap = row[0].Tap, Hold = row[0].Hold, Field = row[0].Field, Colour = row[0].Colour };
             lines.Add(row);
         }
 
@@ -466,7 +477,7 @@ namespace DeviceStandIn
             var parts = new List<Part>();
             Walk(view, tap, lines, parts, page);
             if (parts.Count == 0) return;
-            parts[0] = new Part { Text = parts[0].Text, Shown = "- " + parts[0].Shown, Tap = parts[0].Tap, Hold = parts[0].Hold, Field = parts[0].Field };
+            parts[0] = new Part { Text = parts[0].Text, Shown = "- " + parts[0].Shown, Tap = parts[0].Tap, Hold = parts[0].Hold, Field = parts[0].Field, Colour = parts[0].Colour };
             lines.Add(parts);
         }
 

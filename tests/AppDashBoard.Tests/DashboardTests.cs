@@ -342,14 +342,7 @@ namespace AppDashBoard.Tests
         }
 
         /// <summary>The follow star shows yellow: the follow command has its answer (it ignores taps until then).</summary>
-        bool FollowShown() => app.Phone.OnMainThread(() =>
-        {
-            Page page = Application.Current.MainPage;
-            if (page.Navigation.ModalStack.Count > 0) page = page.Navigation.ModalStack[^1];
-            for (var inner = page; inner != null; inner = inner switch { FlyoutPage f => f.Detail, NavigationPage n => n.CurrentPage, TabbedPage t => t.CurrentPage, _ => null })
-                page = inner;
-            return page.Descendants().OfType<Label>().Any(l => l.Text == "Quan tâm" && l.TextColor == Color.Yellow);
-        });
+        bool FollowShown() => app.Phone.Show(colours: true).Contains("Quan tâm (in Yellow)");
 
         static bool SpinUntil(Func<bool> condition) => System.Threading.SpinWait.SpinUntil(condition, TheApp.Wait);
     }
