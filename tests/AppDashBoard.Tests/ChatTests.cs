@@ -207,7 +207,8 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tên nhóm", name);
             app.Phone.Tap("dongy.png");
             Eventually(() => Member(app, 1, 4), "Phạm Thị Dung (user 4) should be a member of group 1");
-            Assert.True(Member(app, 1, 1));
+            // The members it had stay.
+            Assert.True(Member(app, 1, 1) && Member(app, 1, 2) && Member(app, 1, 3));
             Eventually(() => (string)app.Server.Store.Find("chatgroups", g => (long)g["groupId"] == 1)["groupName"] == name, "group 1 should be renamed");
         }
 
@@ -462,10 +463,15 @@ namespace AppDashBoard.Tests
             OpenPrivateChat();
             Send(text);
             Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
-            // Opened again, the chat lists it from the server, with its id.
+            // Two answers sent within the same second.
+            string first = Unique("Dạ"), second = Unique("Em gửi ngay");
+            PeerSends(3, 1, first);
+            PeerSends(3, 1, second);
+            // Opened again, the chat lists it from the server, with its id, and the answers in the order they were sent.
             app.Phone.Back();
             OpenPrivateChat();
-            app.See(text);
+            var screen = app.See(second);
+            Assert.True(screen.IndexOf(text) < screen.IndexOf(first) && screen.IndexOf(first) < screen.IndexOf(second), screen);
 
             app.Phone.Hold(text);
             app.Phone.Tap("Xóa");

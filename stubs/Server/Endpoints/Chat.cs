@@ -42,7 +42,7 @@ namespace ServerStandIn.Endpoints
                 var rows = store.Rows("chatgroups", g => groups.Contains(g.Long("groupId"))).Select(g =>
                 {
                     var msgs = store.Rows("messages", m => m.Long("groupId") == g.Long("groupId") && !((bool?)m["IsDelete"] ?? false));
-                    var last = msgs.OrderBy(When).LastOrDefault();
+                    var last = msgs.OrderBy(When).ThenBy(m => m.Long("MessageID")).LastOrDefault();
                     var row = new JObject
                     {
                         ["groupId"] = g["groupId"], ["groupCode"] = g["groupCode"], ["groupName"] = g["groupName"], ["donviID"] = g.Str("donviID"),
@@ -81,7 +81,7 @@ namespace ServerStandIn.Endpoints
                 var since = DateTime.TryParse(r.Form("lastDate"), CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : DateTime.MinValue;
                 var groups = store.Rows("chatmembers", m => m.Str("userID") == userId).Select(m => m.Long("groupId")).ToHashSet();
                 var list = store.Rows("messages", m => (groupId == 0 ? groups.Contains(m.Long("groupId")) : m.Long("groupId") == groupId) && When(m) >= since)
-                    .OrderByDescending(When).AsEnumerable();
+                    .OrderByDescending(When).ThenByDescending(m => m.Long("MessageID")).AsEnumerable();
                 if (int.TryParse(r.Form("pageSize"), out var size) && size > 0)
                     list = list.Skip(Math.Max(0, (int)r.FormLong("pageNumber") - 1) * size).Take(size);
                 return new JArray(list.Select(m => MessageRow(store, m)));

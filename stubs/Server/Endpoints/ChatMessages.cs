@@ -53,13 +53,6 @@ namespace ServerStandIn.Endpoints
             return new JObject { ["ThongBao"] = g.Long("CreatedUserID"), ["IsDelete"] = false, ["Exixts"] = 1, ["SoLuong"] = ids.Count, ["ListUserID"] = IdList(ids) };
         }
 
-        private static JObject Contact(Store store, JObject u) => new JObject
-        {
-            ["UserId"] = u["UserID"], ["UserName"] = u["UserName"], ["FullName"] = u["FullName"], ["UrlImage"] = u["UrlImage"],
-            ["DonViId"] = u["DonViID"], ["TenDonVi"] = Contacts.Unit(store, u)?["TenDonVi"], ["TenPhongBan"] = Contacts.Department(store, u)?["TenPhongBan"],
-            ["TenChucVu"] = Contacts.Position(store, u)?["tenChucVu"], ["ChucVuID"] = u["ChucVuID"], ["SoDienThoai"] = u["Phone"], ["Email"] = u["Email"],
-        };
-
         private static JObject PrivateGroup(Store store, string me, string other)
         {
             var mine = store.Rows("chatmembers", m => m.Str("userID") == me).Select(m => m.Long("groupId")).ToHashSet();
@@ -134,7 +127,7 @@ namespace ServerStandIn.Endpoints
                 if (groupId == 0 && r.Form("groupCode") == "6")
                     groupId = PrivateGroup(store, r.Form("userID"), r.Form("toUserID"))?.Long("groupId") ?? -1;
                 var size = Math.Max(1, (int)r.FormLong("PageSize"));
-                return new JArray(store.Rows("messages", m => m.Long("groupId") == groupId).OrderByDescending(Chat.When)
+                return new JArray(store.Rows("messages", m => m.Long("groupId") == groupId).OrderByDescending(Chat.When).ThenByDescending(m => m.Long("MessageID"))
                     .Skip(Math.Max(0, (int)r.FormLong("PageNumber"))).Take(size).Select(m => Chat.MessageRow(store, m)));
             });
 
@@ -179,7 +172,14 @@ namespace ServerStandIn.Endpoints
             api.Post(P("Chat_GetListUserByGroupId"), r =>
             {
                 var ids = Members(store, r.FormLong("groupId")).ToHashSet();
-                return new JArray(store.Rows("users", u => ids.Contains(u.Str("UserID"))).Select(u => Contact(store, u)));
+                // idFlag: the group's creator, whom the member list marks.
+                var creator = store.Find("chatgroups", g => g.Long("groupId") == r.FormLong("groupId"))?.Long("CreatedUserID") ?? 0;
+                return new JArray(store.Rows("users", u => ids.Contains(u.Str("UserID"))).Select(u =>
+                {
+                    var c = Contacts.Contact(store, u);
+                    c["idFlag"] = creator;
+                    return c;
+                }));
             });
 
             // The user's personal and unit groups (code 2).
@@ -253,7 +253,7 @@ namespace ServerStandIn.Endpoints
             {
                 var me = r.Form("userID");
                 var mine = store.Rows("chatmembers", m => m.Str("userID") == me).Select(m => m.Long("groupId")).ToHashSet();
-                return new JArray(store.Rows("messages", m => mine.Contains(m.Long("groupId")) && !Chat.Seen(m, me)).OrderBy(Chat.When).Select(m => Chat.MessageRow(store, m)));
+                return new JArray(store.Rows("messages", m => mine.Contains(m.Long("groupId")) && !Chat.Seen(m, me)).OrderBy(Chat.When).ThenBy(m => m.Long("MessageID")).Select(m => Chat.MessageRow(store, m)));
             });
         }
     }
