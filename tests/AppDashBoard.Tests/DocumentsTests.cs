@@ -254,6 +254,12 @@ namespace AppDashBoard.Tests
             var asked = Dates();
             app.Phone.Type("Nhập số ngày", "3");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => Dates() > asked, TheApp.Wait), "the deadline was not asked of the server");
+            // Sent to nobody, the forward is refused and the document stays mine.
+            app.Phone.Tap("Chuyển");
+            app.See("Văn bản chưa được ký, có muốn tiếp tục?");
+            app.Phone.Tap("Có");
+            app.See("Tải không thành công, kiểm tra lại đường truyền.");
+            Assert.False((bool)Step(5)["DaXuLy"]);
             app.Phone.Tap("Tham mưu/Xử lý");
             app.See("Người dùng");
             app.Phone.Tap("Người dùng");
@@ -264,8 +270,12 @@ namespace AppDashBoard.Tests
             app.See("Phòng ban");
             app.Phone.Tap("Phòng ban");
             app.Phone.Tap("Phòng Quản lý đô thị");
+            app.Phone.Tap("Bộ phận Địa chính - Xây dựng");
             app.Phone.Tap("Lưu");
-            app.See("Phối hợp: Phòng Quản lý đô thị");
+            // Two departments in one role: each picker row has an id of its own.
+            var picked = app.See("Phối hợp: ");
+            Assert.Contains("Phòng Quản lý đô thị", picked);
+            Assert.Contains("Bộ phận Địa chính - Xây dựng", picked);
             app.Phone.Tap("Chọn theo dõi");
             app.See("Người dùng");
             app.Phone.Tap("Người dùng");
@@ -284,7 +294,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Có");
             app.See("Danh sách văn bản");
             var sent = app.Server.Store.Rows("vb_quatrinh").Skip(before).ToList();
-            Assert.Equal(new[] { "1:3", "2:2", "2:3", "3:2" }, sent.Select(q => q["LoaiXuLy"] + ":" + q["NguoiXuLyID"]).OrderBy(x => x));
+            Assert.Equal(new[] { "1:3", "2:2", "2:3", "2:4", "3:2" }, sent.Select(q => q["LoaiXuLy"] + ":" + q["NguoiXuLyID"]).OrderBy(x => x));
             var deadline = WorkingDaysFromToday(3);
             Assert.All(sent, q =>
             {
@@ -337,6 +347,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Chọn người xử lý");
             app.See("Lê Văn Cường");
             app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Chọn phòng ban");
+            app.Phone.Tap("Bộ phận Địa chính - Xây dựng");
             app.Phone.Tap("Chọn");
             app.See("Lê Văn Cường,");
             AttachSampleFile();
@@ -350,6 +362,8 @@ namespace AppDashBoard.Tests
             Assert.Equal("chuyenvien", (string)doc["NguoiXuLy"]);
             Assert.Equal(deadline.ToString("dd/MM/yyyy"), (string)doc["HanXuLy"]);
             Assert.Contains(doc["FileDinhKem"], f => (string)f["TenFile"] == "bao-cao.pdf");
+            // The department picked whole is a recipient too.
+            Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("chuyenvien, Bộ phận Địa chính - Xây dựng"));
         }
 
         /// <summary>Job 7: finish a document from the documents tab: refused without a file, done with one.</summary>

@@ -225,11 +225,11 @@ namespace ServerStandIn.Endpoints
             })));
             api.Get(Vb + "/GetDanhSachPhongBan/{user}/{dv}", r => new JArray(store.Rows("phongban").Select(p => new JObject
             {
-                ["PhongBanID"] = p["PhongBanID"], ["DonViID"] = p["DonViID"], ["TenDonVi"] = p["TenPhongBan"], ["TenVietTat"] = p["TenPhongBan"], ["MaDonVi"] = "PB" + p.Str("PhongBanID"), ["Cap"] = 1,
+                ["NguoiDungID"] = -p.Long("PhongBanID"), ["PhongBanID"] = p["PhongBanID"], ["DonViID"] = p["DonViID"], ["TenDonVi"] = p["TenPhongBan"], ["TenVietTat"] = p["TenPhongBan"], ["MaDonVi"] = "PB" + p.Str("PhongBanID"), ["Cap"] = 1,
             })));
 
-            // DOC-12: annotate and forward: the sender's step is done, each listed person (userId=phongBanId;
-            // a department picked whole comes as 0=phongBanId) gets a step.
+            // DOC-12: annotate and forward: each listed person (userId=phongBanId; a department picked whole
+            // comes as -phongBanId=phongBanId, the id its picker row carries) gets a step; then the sender's step is done.
             api.Post(Vb + "/VanBanDenChuyen", r =>
             {
                 var vanBanId = r.FormLong("VanBanID");
@@ -237,24 +237,24 @@ namespace ServerStandIn.Endpoints
                 var from = r.FormLong("UserID");
                 var deadline = DateTime.TryParseExact(r.Form("HanXuLy") ?? "", "HH:mm MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var h) ? Stamp(h) : null;
                 var leader = (bool?)User(from)?["IsLanhDaoDonVi"] ?? false;
+                var to = new List<(long user, int kind)>();
+                foreach (var (list, kind) in new[] { ("DanhSachXuLyChinh_json", 1), ("DanhSachPhoiHop_json", 2), ("DanhSachTheoDoi_json", 3) })
+                    foreach (var pair in (r.Form(list) ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries))
+                    foreach (var user in long.Parse(pair.Split('=')[0]) <= 0 ? store.Rows("users", u => u.Str("PhongBanID") == pair.Split('=')[1]).Select(u => u.Long("UserID")) : new[] { long.Parse(pair.Split('=')[0]) })
+                        to.Add((user, kind));
+                if (to.Count == 0) return 0;
                 store.Update("vb_quatrinh", q => q.Long("VanBanID") == vanBanId && q.Long("NguoiXuLyID") == from && !Done(q), q =>
                 {
                     q["DaXuLy"] = true; q["NoiDungXuLy"] = r.Form("YKienXuLy"); q["ButPhe"] = r.Form("NoiDungButPhe");
                 });
-                int n = 0;
-                foreach (var (list, kind) in new[] { ("DanhSachXuLyChinh_json", 1), ("DanhSachPhoiHop_json", 2), ("DanhSachTheoDoi_json", 3) })
-                    foreach (var pair in (r.Form(list) ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries))
-                    foreach (var user in pair.StartsWith("0=") ? store.Rows("users", u => u.Str("PhongBanID") == pair.Substring(2)).Select(u => u.Long("UserID")) : new[] { long.Parse(pair.Split('=')[0]) })
+                foreach (var (user, kind) in to)
+                    store.Insert("vb_quatrinh", new JObject
                     {
-                        store.Insert("vb_quatrinh", new JObject
-                        {
-                            ["VanBanID"] = vanBanId, ["NguoiXuLyID"] = user, ["NguoiChuyenID"] = from, ["LoaiXuLy"] = kind,
-                            ["ButPhe"] = r.Form("NoiDungButPhe"), ["NoiDungXuLy"] = r.Form("YKienXuLy"), ["HanXuLy"] = deadline,
-                            ["NgayChuyen"] = Stamp(DateTime.Now), ["ChiDao"] = leader, ["DaXuLy"] = false,
-                        }, "QuaTrinhID");
-                        n++;
-                    }
-                return n;
+                        ["VanBanID"] = vanBanId, ["NguoiXuLyID"] = user, ["NguoiChuyenID"] = from, ["LoaiXuLy"] = kind,
+                        ["ButPhe"] = r.Form("NoiDungButPhe"), ["NoiDungXuLy"] = r.Form("YKienXuLy"), ["HanXuLy"] = deadline,
+                        ["NgayChuyen"] = Stamp(DateTime.Now), ["ChiDao"] = leader, ["DaXuLy"] = false,
+                    }, "QuaTrinhID");
+                return to.Count;
             });
 
             // DOC-03: finish a step (and the document when it is the main handler's).

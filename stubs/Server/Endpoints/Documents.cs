@@ -197,7 +197,7 @@ namespace ServerStandIn.Endpoints
                 return One(new JObject { ["thoiHanXuLy"] = day.ToString("dd/MM/yyyy") });
             });
 
-            // DOC-34: forward a work item to the main handler picked (the others are noted in the history).
+            // DOC-34: forward a work item to the main handler picked, a person or a department (the others are noted in the history).
             api.Post(Lr + "/jsonws/xulyvanban/chuyen-van-ban-den", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -205,6 +205,11 @@ namespace ServerStandIn.Endpoints
                 var names = UserNames(store, a["lstNguoiNhans"]);
                 var main = (a["lstNguoiNhans"] as JArray ?? new JArray()).FirstOrDefault(i => (bool?)i["xuLyChinh"] ?? false);
                 var mainUser = main == null ? null : store.Find("users", u => u.Str("UserID") == (string)main["nguoiNhanId"]);
+                // Departments picked whole: named in the history; a main one hands the document to its head (highest position).
+                var pbs = a["lstPhongBanNhans"] as JArray ?? new JArray();
+                names.AddRange(pbs.Select(i => store.Find("phongban", p => p.Str("PhongBanID") == (string)i["phongBanNhanId"])?.Str("TenPhongBan")).Where(t => t != null));
+                var mainPb = pbs.FirstOrDefault(i => (bool?)i["xuLyChinh"] ?? false);
+                mainUser ??= mainPb == null ? null : store.Rows("users", u => u.Str("PhongBanID") == (string)mainPb["phongBanNhanId"]).OrderBy(u => u.Long("ChucVuID")).FirstOrDefault();
                 JObject doc = null;
                 var n = store.Update("qlvb_vanbanden", d => d.Str("CongViecId") == (string)a["congViecId"], d =>
                 {
