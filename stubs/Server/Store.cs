@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 namespace ServerStandIn
@@ -15,11 +17,19 @@ namespace ServerStandIn
         /// <summary>Every endpoint takes this lock around reads and writes of the tables.</summary>
         public object Sync { get; } = new object();
 
+        /// <summary>
+        /// The data file's text with its dates made: the file writes each date as days from the day the
+        /// server starts, "{day-3}" three days before (yyyy-MM-dd), "{day+2:dd/MM/yyyy}" two days after in that format.
+        /// </summary>
+        public static string Dated(string text) => Regex.Replace(text, @"\{day([+-]\d+)?(?::([^}]+))?\}", m =>
+            DateTime.Today.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0)
+                .ToString(m.Groups[2].Success ? m.Groups[2].Value : "yyyy-MM-dd", CultureInfo.InvariantCulture));
+
         /// <summary>The data file is one JSON object: each property is a table, an array of row objects.</summary>
         public static Store Load(string path)
         {
             var store = new Store();
-            var root = JObject.Parse(File.ReadAllText(path));
+            var root = JObject.Parse(Dated(File.ReadAllText(path)));
             foreach (var p in root.Properties())
             {
                 if (p.Value is JArray rows)

@@ -369,7 +369,7 @@ namespace AppDashBoard.Tests
             app.See("98/GPXD");
             app.Phone.Tap("Số lượt kiểm tra: 1");
             app.See("Lần kiểm tra thứ 1");
-            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
             Assert.Contains("Thi công đúng giấy phép", app.See("Số BB: 3/BB-KT"));
             app.Phone.Back();
             app.See("98/GPXD");
@@ -379,7 +379,7 @@ namespace AppDashBoard.Tests
             app.See("8 Hai Bà Trưng, Phường Tân Định");
             app.Phone.Tap("Số lượt phản ánh: 1");
             app.See("Lần phản ánh thứ 1");
-            app.Phone.Tap("Lần phản ánh thứ 1 (05/03/2024 )");
+            app.Phone.Tap($"Lần phản ánh thứ 1 ({TheApp.Day(0)} )");
             app.See("Thông tin phản ánh");
             Assert.Contains("Xây nhà trên đất nông nghiệp", app.See("Mới tiếp nhận"));
         }
@@ -432,7 +432,7 @@ namespace AppDashBoard.Tests
             // The work's reports.
             app.Phone.Back();
             app.Phone.Tap("Số lượt phản ánh: 1");
-            app.See("Lần phản ánh thứ 1 (05/03/2024 )");
+            app.See($"Lần phản ánh thứ 1 ({TheApp.Day(0)} )");
         }
             [Fact]
         public void OnSiteHandlingTransferAndSpamAreEachStoredAndMoveTheReportOn()
@@ -507,7 +507,7 @@ namespace AppDashBoard.Tests
             app.See("#Số BB: 14/BB-QLDT");
             app.Phone.Tap("#Số BB: 14/BB-QLDT");
             app.See("Thông tin lập biên bản");
-            Assert.Contains("Xây sai thiết kế tầng 3", app.See("Số BB: 14/BB-QLDT ( 09:00 22/02/2024 )"));
+            Assert.Contains("Xây sai thiết kế tầng 3", app.See($"Số BB: 14/BB-QLDT ( 09:00 {TheApp.Day(-7)} )"));
         }
 
         [Fact]
@@ -521,7 +521,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("125/GPXD", app.See("98/GPXD"));
             app.Phone.Tap("Số lượt kiểm tra: 1");
             app.See("Lần kiểm tra thứ 1");
-            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
             Assert.Contains("Thi công đúng giấy phép", app.See("Số BB: 3/BB-KT"));
         }
             [Fact]

@@ -249,7 +249,7 @@ namespace AppDashBoard.Tests
             app.See("98/GPXD");
             app.Phone.Tap("Số lượt kiểm tra: 1");
             app.See("Lần kiểm tra thứ 1");
-            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
             app.See("bb-hien-truong.jpg");
             app.Phone.Tap("bb-hien-truong.jpg");
             // The picture opens in the Alfresco viewer from its downloaded copy; the PDF in the phone's document viewer.

@@ -266,9 +266,7 @@ namespace AppDashBoard.Tests
             app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Tra cứu");
             app.See("Tra cứu phản ánh hồ sơ");
-            app.See("Không tìm thấy kết quả!"); // the last 90 days: a pick before this load ends is dropped
-            app.Phone.Pick(DateTime.Today.AddDays(-90).ToString("d"), "2024-01-01");
-            app.See("Hồ sơ khai sinh chưa được trả"); // all four, reported in 2024
+            app.See("Hồ sơ khai sinh chưa được trả"); // the last 90 days: all four
             app.Phone.Tap("Đã xử lý");
             Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Hồ sơ khai sinh")), "the handled filter was not applied");
             app.See("Cán bộ tiếp dân chậm trễ");

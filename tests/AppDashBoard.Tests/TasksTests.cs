@@ -111,19 +111,14 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            app.Server.Store.Insert("lichcongtac", new JObject
-            {
-                ["noiDungCongViec"] = "Tiếp công dân định kỳ", ["ngayHop"] = "2099-01-07T14:00:00", ["tenPhongHop"] = "Phòng họp số 2",
-                ["nguoiChuTri"] = "Trần Thị Bình", ["thanhPhan"] = "Lê Văn Cường", ["donViID"] = 1, ["daDuyet"] = 1,
-            }, "lichCongTacID");
             app.Phone.Tap("Lịch công tác");
             var screen = app.See("Họp giao ban đầu tuần");
-            Assert.Contains("05/01/2099 - Thứ 2", screen);
+            Assert.Contains(TheApp.Day(0) + " - ", screen);
             Assert.DoesNotContain("Kiểm tra công trình đường Lê Lợi", screen);
             Assert.DoesNotContain("Tiếp công dân định kỳ", screen);
             app.Phone.Tap("Ủy ban");
             screen = app.See("Tiếp công dân định kỳ");
-            Assert.Contains("07/01/2099 - Thứ 4", screen);
+            Assert.Contains(TheApp.Day(2) + " - ", screen);
             Assert.Contains("Họp giao ban đầu tuần", screen);
         }
 

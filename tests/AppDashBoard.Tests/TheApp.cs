@@ -37,6 +37,10 @@ namespace AppDashBoard.Tests
             Phone.LoadApplication(() => new AppDashBoard.App());
         }
 
+        /// <summary>A date of the sample data, written there as days from today, as the screens show it.</summary>
+        public static string Day(int days, string format = "dd/MM/yyyy") =>
+            DateTime.Today.AddDays(days).ToString(format, System.Globalization.CultureInfo.InvariantCulture);
+
         /// <summary>Waits until the screen shows the text, or fails with the screen.</summary>
         public string See(string text)
         {
@@ -70,7 +74,7 @@ namespace AppDashBoard.Tests
         /// <summary>Puts the server stand-in's tables back to the sample data, at a test's first log-in, so no test sees another's writes.</summary>
         void ResetServerData()
         {
-            var sample = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(StandInServer.DefaultDataFile));
+            var sample = Newtonsoft.Json.Linq.JObject.Parse(Store.Dated(File.ReadAllText(StandInServer.DefaultDataFile)));
             lock (Server.Store.Sync)
                 foreach (var table in sample.Properties())
                 {
