@@ -266,27 +266,19 @@ namespace AppDashBoard.Tests
         public void SearchFindsDocumentsAndCaseFilesByKeywordPagedAndRefusesAnEmptyOne()
         {
             app.LogIn("chutich", "0901000001");
-            // Ten more documents on the keyword: eleven in all, ten a page.
-            for (int n = 1; n <= 10; n++)
-            {
-                var doc = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanDenId"] == 1).DeepClone();
-                doc.Remove("VanBanDenId");
-                doc["TrichYeu"] = $"Về việc chỉnh trang vỉa hè tuyến {n:00}";
-                app.Server.Store.Insert("qlvb_vanbanden", doc, "VanBanDenId");
-            }
             app.Phone.Tap("Tìm kiếm");
             app.See("Nhập nội dung cần tìm");
             app.Phone.Tap(SearchButton);
             app.See("(toast: Vui lòng nhập nội dung tìm kiếm.)");
 
-            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
+            app.Phone.Type("Nhập nội dung cần tìm", "UBND");       // eleven documents' numbers, ten a page
             app.Phone.Tap(SearchButton);
             app.See("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
-            var shown = app.See("Về việc chỉnh trang vỉa hè tuyến 09");
-            Assert.DoesNotContain("Quyết định thành lập tổ công tác", shown);
-            Assert.DoesNotContain("tuyến 10", shown);
+            var shown = app.See("Về việc chỉnh trang hẻm 12 Lê Lợi");
+            Assert.DoesNotContain("Hướng dẫn cấp phép xây dựng", shown);
+            Assert.DoesNotContain("Kế hoạch tuyên truyền an toàn giao thông", shown);
             app.Phone.Scroll();
-            app.See("Về việc chỉnh trang vỉa hè tuyến 10");
+            app.See("Kế hoạch tuyên truyền an toàn giao thông");
 
             app.Phone.Tap("\uF378");
             app.See("125/UBND-VP");
@@ -297,6 +289,11 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập nội dung cần tìm", "Xây dựng");
             app.Phone.Tap(SearchButton);
             Assert.DoesNotContain("000.00.01.H01-260106-0002", app.See("Số biên nhận: 000.00.01.H01-260107-0003"));
+            app.Phone.Type("Nhập nội dung cần tìm", "H01");        // all 24 dossiers' numbers, twenty a page
+            app.Phone.Tap(SearchButton);
+            Assert.DoesNotContain("H01-260121-0021", app.See("Số biên nhận: 000.00.01.H01-260120-0020"));
+            app.Phone.Scroll();
+            app.See("Số biên nhận: 000.00.01.H01-260124-0024");
         }
 
         [Fact]
@@ -359,6 +356,9 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đóng");
             app.See("Thêm lọc danh bạ theo phòng ban");
             Assert.Contains(app.Server.Store.Rows("gopy"), g => (string)g["NoiDung"] == "Thêm lọc danh bạ theo phòng ban" && (string)g["Username"] == "truongphong");
+            Assert.DoesNotContain("Đề nghị bổ sung tìm kiếm", app.Phone.Show());   // thirteen in all, ten a page
+            app.Phone.Scroll();
+            app.See("Đề nghị bổ sung tìm kiếm");
 
             app.Phone.Type("Nhập nội dung cần tìm", "phòng ban");
             app.Phone.Tap(SearchButton);
