@@ -151,7 +151,7 @@ namespace AppDashBoard.Tests
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101)["TinhTrangID"].ToString() == "5", TheApp.Wait), "the reply was not stored");
             app.See("Lưu thành công");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungXuLy"].ToString());
+            Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungPhanHoi"].ToString());
             // Replied, the report leaves the list of reports to handle.
             app.See("Không tìm thấy dữ liệu");
         }
@@ -181,9 +181,12 @@ namespace AppDashBoard.Tests
             // The figures: reminders per violation type, works not yet inspected, the inspected works per unit (list icon).
             app.See("Công trình chưa kiểm tra: 1");
             app.Phone.Tap("list.png");
-            Assert.Contains("Quận 1\n[1]\n[1]\n[0]", app.See("Không vi phạm"));
+            Assert.Contains("Phường Đa Kao\n[1]\n[1]\n[0]", app.See("Phường Tân Định"));
             app.Phone.Tap("Đóng");
             Assert.Contains("8 Hai Bà Trưng", Open("Còn hạn 1", "12 Lê Lợi"));
+            app.Phone.Back();
+            // A report in hand for 20 days is past its week.
+            Assert.DoesNotContain("8 Hai Bà Trưng", Open("Quá hạn 1", "3 Hai Bà Trưng"));
             app.Phone.Back();
             Assert.Contains("Đã cấp phép duyệt | 2 | Đã khởi công | 1 | Đã kiểm tra | 1 | Vi phạm không phép | 1 | Vi phạm sai phép | 1", Open("Giám sát theo đơn vị", "Quận 1"));
             app.Phone.Back();
@@ -240,9 +243,9 @@ namespace AppDashBoard.Tests
             Assert.True(System.Threading.SpinWait.SpinUntil(() =>
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString() == "2", TheApp.Wait), "the record was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104);
-            Assert.Equal("21", row["SoBienBan"].ToString());
+            Assert.Equal("21", row["SoBB"].ToString());
             Assert.Contains("\"SoThua\":12", row.Str("StrThuaDats"));
-            Assert.StartsWith("Upload/PhanAnhVPXD_", row["TepDinhKemBienBan"].ToString());
+            Assert.StartsWith("Upload/PhanAnhVPXD_", row["FileBB"].ToString());
         }
 
         /// <summary>The phone's album hands this photo (the device stand-ins read APPDASHBOARD_SAMPLES).</summary>
@@ -460,8 +463,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => State(101) == "6", TheApp.Wait), "the on-site handling was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXuLy"].ToString());
-            Assert.StartsWith("Upload/", row["TepDinhKemXuLy"].ToString());
+            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXLTaiCho"].ToString());
+            Assert.StartsWith("Upload/", row["FileXLTaiCho"].ToString());
 
             // Transfer: refused without a unit, then stored with it; the report stays to handle.
             app.See("Không tìm thấy dữ liệu");
@@ -495,6 +498,7 @@ namespace AppDashBoard.Tests
             app.See("Danh sách các tin rác, tin lặp");
             app.Phone.Tap("Tin rác");
             app.See("8 Hai Bà Trưng");
+            app.See("Tin trùng");
         }
             [Fact]
         public void StatisticsDecisionListOpensTheRecordPanelOfADecision()

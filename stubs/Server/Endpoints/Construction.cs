@@ -22,6 +22,32 @@ namespace ServerStandIn.Endpoints
             ["XuLy_PhanAnhVPXD_TinRac"] = 9,
         };
 
+        /// <summary>Each step's form fields, stored under the names the list and detail read (PhanAnhVPXD_TraCuu_Result); Ngay* are dates.</summary>
+        static readonly Dictionary<string, (string Form, string Field)[]> Stored = new Dictionary<string, (string, string)[]>
+        {
+            ["XuLy_PhanAnhVPXD_LapBienBan"] = new[] { ("SoBienBan", "SoBB"), ("Sufix", "SufixSoBB"), ("NoiDungXuLy", "NoiDungXuLyBB"), ("TepDinhKemBienBan", "FileBB"),
+                ("NgayXuLy", "NgayLapBB"), ("TenCanBoXuLy", "NguoiXuLyBB"), ("StrThuaDats", "StrThuaDats"), ("ThanhPhanKiemTra", "ThanhPhanKiemTra") },
+            ["XuLy_PhanAnhVPXD_LapQuyetDinh"] = new (string, string)[0],
+            ["XuLy_PhanAnhVPXD_ThiHanhQuyetDinh"] = new[] { ("NoiDungXuLy", "NoiDungThiHanhQD"), ("TepDinhKemXuLy", "FileThiHanhQD"), ("NgayXuLy", "NgayThiHanhQD") },
+            ["XuLy_PhanAnhVPXD_PhanHoi"] = new[] { ("NoiDungXuLy", "NoiDungPhanHoi"), ("NgayXuLy", "NgayPhanHoi"), ("TenCanBoXuLy", "NguoiPhanHoi") },
+            ["XuLy_PhanAnhVPXD_XuLyTaiCho"] = new[] { ("NoiDungXuLy", "NoiDungXLTaiCho"), ("TepDinhKemXuLy", "FileXLTaiCho"), ("NgayXuLy", "NgayXLTaiCho"), ("TenCanBoXuLy", "NguoiXLTaiCho") },
+            ["XuLy_PhanAnhVPXD_ChuyenBienBan"] = new[] { ("NoiDungXuLy", "NoiDungChuyenBB"), ("NgayXuLy", "NgayChuyenBB"), ("TenCanBoXuLy", "NguoiChuyenBB"), ("DonViXuLyID", "DonViXuLyID") },
+            ["XuLy_PhanAnhVPXD_TinRac"] = new[] { ("NoiDungXuLy", "NoiDungXLTinRac"), ("NgayXuLy", "NgayXLTinRac"), ("TenCanBoXuLy", "NguoiXLTinRac") },
+        };
+
+        static DateTime? When(string v) => DateTime.TryParse(v, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d)
+            || DateTime.TryParse(v, out d) ? d : (DateTime?)null;
+
+        /// <summary>From/to dates of a request (the "to" day inclusive) on a row's date.</summary>
+        static bool InDates(string date, Call r)
+        {
+            DateTime? t = When(date), from = When(r.Form("TuNgay")), to = When(r.Form("DenNgay"));
+            return (from == null || t >= from.Value.Date) && (to == null || t < to.Value.Date.AddDays(1));
+        }
+
+        /// <summary>A report's deadline: its HanXuLy, else 7 days after it came in (as the violation service gives a new report).</summary>
+        static DateTime Due(JObject p) => When(p.Str("HanXuLy")) ?? (When(p.Str("ThoiGianPhanAnh")) ?? DateTime.MinValue).AddDays(7);
+
         public void Map(Api api)
         {
             var store = api.Store;
@@ -44,9 +70,9 @@ namespace ServerStandIn.Endpoints
                     (states.Count == 0 || states.Contains(p.Str("TinhTrangID"))) &&
                     (string.IsNullOrEmpty(maPhuong) || p.Is("MaPhuong", maPhuong)) &&
                     (string.IsNullOrEmpty(maQuan) || p.Is("MaQuan", maQuan)) &&
-                    (string.IsNullOrEmpty(r.Form("MaLoaiViPham")) || p.Is("MaLoaiViPham", r.Form("MaLoaiViPham"))) &&
+                    (string.IsNullOrEmpty(r.Form("MaLoaiViPham")) || p.Is("MaLoaiViPham", r.Form("MaLoaiViPham"))) && InDates(p.Str("ThoiGianPhanAnh"), r) &&
                     (string.IsNullOrEmpty(key) || (p.Str("ViTri") ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0))
-                    .OrderByDescending(p => p.Str("ThoiGianPhanAnh"));
+                    .OrderByDescending(p => When(p.Str("ThoiGianPhanAnh")));
             }
 
             JObject WithState(JObject p)
@@ -56,19 +82,21 @@ namespace ServerStandIn.Endpoints
                 return c;
             }
 
-            api.Post(Qlxd + "TraCuuPhanAnh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(WithState)));
-            // Reports awaiting enforcement, each with its latest decision not yet carried out.
-            JObject WithDecision(JObject p)
+            // Reports with their latest decision (awaiting enforcement: the latest not yet carried out).
+            JObject LatestDecision(JObject p, bool open) =>
+                store.Rows("qlxd_quyetdinh", x => x.Str("PhanAnhID") == p.Str("ID") && (!open || (bool?)x["DaThiHanh"] != true)).LastOrDefault();
+            JObject WithDecision(JObject p, bool open)
             {
                 var c = WithState(p);
-                var q = store.Rows("qlxd_quyetdinh", x => x.Str("PhanAnhID") == p.Str("ID") && (bool?)x["DaThiHanh"] != true).LastOrDefault();
+                var q = LatestDecision(p, open);
                 if (q != null)
                     foreach (var (to, from) in new[] { ("QuyetDinhID", "QuyetDinhID"), ("SoQD", "SoQD"), ("SufixSoQD", "SufixSoQD"), ("LoaiQD", "LoaiQD"),
                         ("NoiDungXuLyQD", "NoiDung"), ("NgayLapQD", "NgayQD"), ("FileQD", "TepDinhKem") })
                         c[to] = q[from];
                 return c;
             }
-            api.Post(Qlxd + "PhanAnhVPXD_TraCuuTinhTrangQuyetDinh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(WithDecision)));
+            api.Post(Qlxd + "TraCuuPhanAnh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(p => WithDecision(p, false))));
+            api.Post(Qlxd + "PhanAnhVPXD_TraCuuTinhTrangQuyetDinh/", r => new JArray(Page(Reports(r), r).Cast<JObject>().Select(p => WithDecision(p, true))));
             // The reports about one work, oldest first, each numbered (STT) in that order.
             JArray Numbered(IEnumerable<JObject> rows) => new JArray(rows.OrderBy(p => p.Str("ThoiGianPhanAnh"))
                 .Select((p, i) => { var c = WithState(p); c["STT"] = i + 1; return c; }));
@@ -96,12 +124,14 @@ namespace ServerStandIn.Endpoints
                 api.Post(Qlxd + step.Key + "/", r =>
                 {
                     var id = r.Form("ViPhamXayDungID") ?? r.Form("ID") ?? r.Form("ViPhamID");
+                    // Enforcing carries out the decision the list offered (the report's latest open one when the form names none).
+                    var decision = r.FormLong("QuyetDinhID") > 0 ? r.Form("QuyetDinhID") : store.Find("qlxd_phananh", p => p.Str("ID") == id) is JObject row ? LatestDecision(row, true)?.Str("QuyetDinhID") : null;
                     var changed = store.Update("qlxd_phananh", p => p.Str("ID") == id, p =>
                     {
                         p["TinhTrangID"] = step.Value;
-                        foreach (var f in new[] { "NoiDungXuLy", "SoBienBan", "Sufix", "TepDinhKemBienBan", "TepDinhKemXuLy", "StrThuaDats", "ThanhPhanKiemTra", "DonViXuLyID" })
-                            if (r.Form(f) != null) p[f] = r.Form(f);
-                        p["Ngay_" + step.Key] = DateTime.Now.ToString("s");
+                        foreach (var (form, field) in Stored[step.Key])
+                            if (field.StartsWith("Ngay")) p[field] = Date(r.Form(form)) ?? DateTime.Now.ToString("s");
+                            else if (r.Form(form) != null) p[field] = r.Form(form);
                     });
                     // A decision carries its handling rows as JSON (StrThongTinXuLyQD): one stored decision per row.
                     if (changed > 0 && step.Key == "XuLy_PhanAnhVPXD_LapQuyetDinh")
@@ -113,7 +143,7 @@ namespace ServerStandIn.Endpoints
                                 ["TepDinhKem"] = qd["TepDinhKemQuyetDinh"], ["NgayQD"] = qd["NgayXuLy"] ?? DateTime.Now.ToString("s"), ["DaThiHanh"] = false,
                             }, "QuyetDinhID");
                     if (changed > 0 && step.Key == "XuLy_PhanAnhVPXD_ThiHanhQuyetDinh")
-                        store.Update("qlxd_quyetdinh", q => q.Str("QuyetDinhID") == r.Form("QuyetDinhID"), q => q["DaThiHanh"] = true);
+                        store.Update("qlxd_quyetdinh", q => q.Str("QuyetDinhID") == decision, q => q["DaThiHanh"] = true);
                     return changed > 0;
                 });
             }
@@ -121,25 +151,59 @@ namespace ServerStandIn.Endpoints
             // Statistics (ThongKeXayDungDb on the portal host, ThongKeDb on the qlxd host), counted from the reports and decisions.
             const string Portal = "qlxd-portal.example/App/Service_QLXD/api/";
             string UnitName() => store.Find("qlxd_quanhuyen", x => true)?.Str("TenQuanHuyen");
+            // One row per ward (only the user's own when the request names one), counted from the store; the period runs from the earliest dated row to now.
             api.Post(Portal + "ThongTinThongKeCongTrinh/", r =>
             {
+                var wards = store.Rows("qlxd_phuongxa", x => r.FormLong("PhuongXaID") == 0 || x.Long("PhuongXaID") == r.FormLong("PhuongXaID"));
+                var permits = store.Rows("qlxd_giayphep");
+                var reports = store.Rows("qlxd_phananh", p => !p.Is("TinhTrangID", "9"));
+                var checks = store.Rows("qlxd_kiemtra");
                 var qd = store.Rows("qlxd_quyetdinh");
-                var xdkp = store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && !p.Is("TinhTrangID", "9"));
-                var inspected = store.Rows("qlxd_giayphep", g => Checks(g).Count > 0);
+                // Repairs (qlxd_suachua): DaDangKy when registered, IsViPham when not done as registered.
+                var repairs = store.Rows("qlxd_suachua");
+                string WardOf(JObject k) => k.Str("MaPhuong") ?? permits.FirstOrDefault(g => g.Str("ID") == k.Str("GiayPhepXayDungID"))?.Str("MaPhuong");
+                JArray Each(Func<string, JObject> counts) => new JArray(wards.Select(w =>
+                {
+                    var c = counts(w.Str("MaPhuongXa"));
+                    c["MaDonVi"] = w["MaPhuongXa"]; c["TenDonVi"] = w["TenPhuongXa"];
+                    return c;
+                }));
+                var first = permits.Select(g => g.Str("NgayCap")).Concat(reports.Select(p => p.Str("ThoiGianPhanAnh"))).Concat(checks.Select(k => k.Str("NgayKiemTra")))
+                    .Select(When).Where(d => d != null).DefaultIfEmpty(DateTime.Today).Min().Value;
                 return new JObject
                 {
-                    ["TuNgay"] = new DateTime(DateTime.Now.Year, 1, 1).ToString("s"), ["DenNgay"] = DateTime.Now.ToString("s"),
-                    ["QuyetDinhs"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(),
-                        ["ThucHienQDInt"] = qd.Count(q => (bool?)q["DaThiHanh"] == true), ["ChuaThucHienQDInt"] = qd.Count(q => (bool?)q["DaThiHanh"] != true) }),
-                    ["XayDungKhongPheps"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(), ["CountInt"] = xdkp.Count }),
-                    ["CapPhepXayDungs"] = new JArray(new JObject { ["MaDonVi"] = r.Form("MaDonVi"), ["TenDonVi"] = UnitName(), ["KiemTraCTInt"] = inspected.Count,
-                        ["KiemTraCT_ViPhamInt"] = inspected.Count(g => Checks(g).Any(Violating)), ["KiemTraCT_KhongViPhamInt"] = inspected.Count(g => !Checks(g).Any(Violating)) }),
-                    ["KiemTraViPhams"] = new JArray(), ["SuaChuaKhongDangKys"] = new JArray(), ["DangKySuaChuas"] = new JArray(),
+                    ["TuNgay"] = first.Date.ToString("s"), ["DenNgay"] = DateTime.Now.ToString("s"),
+                    ["QuyetDinhs"] = Each(m =>
+                    {
+                        var mine = qd.Where(q => reports.Any(p => p.Str("ID") == q.Str("PhanAnhID") && p.Is("MaPhuong", m))).ToList();
+                        return new JObject { ["ThucHienQDInt"] = mine.Count(q => (bool?)q["DaThiHanh"] == true), ["ChuaThucHienQDInt"] = mine.Count(q => (bool?)q["DaThiHanh"] != true) };
+                    }),
+                    ["XayDungKhongPheps"] = Each(m => new JObject { ["CountInt"] = reports.Count(p => p.Is("MaLoaiViPham", "XDKP") && p.Is("MaPhuong", m)) }),
+                    ["CapPhepXayDungs"] = Each(m =>
+                    {
+                        var inspected = permits.Where(g => g.Is("MaPhuong", m) && Checks(g).Count > 0).ToList();
+                        return new JObject { ["KiemTraCTInt"] = inspected.Count, ["KiemTraCT_ViPhamInt"] = inspected.Count(g => Checks(g).Any(Violating)),
+                            ["KiemTraCT_KhongViPhamInt"] = inspected.Count(g => !Checks(g).Any(Violating)) };
+                    }),
+                    ["KiemTraViPhams"] = Each(m => new JObject
+                    {
+                        ["KiemTraTotal_KhongPhepInt"] = checks.Where(k => k.Str("GiayPhepXayDungID") == null && Violating(k) && WardOf(k) == m).Select(k => k.Str("SoNha") + "|" + k.Str("DuongID")).Distinct().Count(),
+                        ["KiemTraTotal_SaiPhepInt"] = permits.Count(g => g.Is("MaPhuong", m) && Checks(g).Any(Violating)),
+                    }),
+                    ["SuaChuaKhongDangKys"] = Each(m => new JObject { ["CountInt"] = repairs.Count(x => x.Is("MaPhuong", m) && (bool?)x["DaDangKy"] != true) }),
+                    ["DangKySuaChuas"] = Each(m =>
+                    {
+                        var registered = repairs.Where(x => x.Is("MaPhuong", m) && (bool?)x["DaDangKy"] == true).ToList();
+                        return new JObject { ["SuaChuaInt"] = registered.Count, ["SuaChua_DungNoiDungInt"] = registered.Count(x => !Violating(x)), ["SuaChua_KhongDungNoiDungInt"] = registered.Count(Violating) };
+                    }),
                 };
             });
             // TinhTrang "2" = carried out, "1" = not yet.
+            // A ward's row of the statistics (MaDonViThongKe) opens that ward's rows.
+            bool OfWard(JObject row, Call r) => string.IsNullOrEmpty(r.Form("MaDonViThongKe")) || row.Is("MaPhuong", r.Form("MaDonViThongKe"));
             api.Post(Portal + "QuyetDinh_Lst/", r => new JArray(store.Rows("qlxd_quyetdinh", q =>
-                    string.IsNullOrEmpty(r.Form("TinhTrang")) || ((bool?)q["DaThiHanh"] == true) == (r.Form("TinhTrang") == "2"))
+                    (string.IsNullOrEmpty(r.Form("TinhTrang")) || ((bool?)q["DaThiHanh"] == true) == (r.Form("TinhTrang") == "2"))
+                    && OfWard(store.Find("qlxd_phananh", x => x.Str("ID") == q.Str("PhanAnhID")) ?? new JObject(), r))
                 .Select(q =>
                 {
                     var p = store.Find("qlxd_phananh", x => x.Str("ID") == q.Str("PhanAnhID"));
@@ -161,12 +225,12 @@ namespace ServerStandIn.Endpoints
                 c["GiayPhepXayDungID"] = g["ID"]; c["DienTich"] = g["DienTichXayDung"];
                 return c;
             }
-            api.Post(Portal + "CongTrinhDaCapPhep_LstCongTrinh_ByCapPhepAndKhoiCong/", r => Page(store.Rows("qlxd_giayphep", g =>
-                r.Form("IsKhoiCong") != "True" || g.Str("NgayKhoiCong") != null).Select(Work), r));
-            api.Post(Portal + "CongTrinhDaCapPhep_LstKiemTraViPham/", r => Page(store.Rows("qlxd_giayphep", g =>
+            api.Post(Portal + "CongTrinhDaCapPhep_LstCongTrinh_ByCapPhepAndKhoiCong/", r => Page(store.Rows("qlxd_giayphep", g => OfWard(g, r) &&
+                (r.Form("IsKhoiCong") != "True" || g.Str("NgayKhoiCong") != null)).Select(Work), r));
+            api.Post(Portal + "CongTrinhDaCapPhep_LstKiemTraViPham/", r => Page(store.Rows("qlxd_giayphep", g => OfWard(g, r) &&
                 Checks(g).Count > 0 && Checks(g).Any(Violating) == (r.Form("IsViPham") == "True")).Select(Work), r));
-            api.Post(Portal + "KiemTraViPham_LstSaiPhep/", r => Page(store.Rows("qlxd_giayphep", g => Checks(g).Any(Violating)).Select(Work), r));
-            JArray Unlicensed(Call r, Func<JObject, bool> keep) => Page(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && p.Str("SoNha") != null)
+            api.Post(Portal + "KiemTraViPham_LstSaiPhep/", r => Page(store.Rows("qlxd_giayphep", g => OfWard(g, r) && Checks(g).Any(Violating)).Select(Work), r));
+            JArray Unlicensed(Call r, Func<JObject, bool> keep) => Page(store.Rows("qlxd_phananh", p => p.Is("MaLoaiViPham", "XDKP") && p.Str("SoNha") != null && OfWard(p, r))
                 .GroupBy(p => p.Str("SoNha") + "|" + p.Str("DuongID") + "|" + p.Str("MaPhuong")).Select(g =>
                 {
                     var p = g.OrderByDescending(x => x.Str("ThoiGianPhanAnh")).First();
@@ -184,7 +248,7 @@ namespace ServerStandIn.Endpoints
             api.Post(Portal + "XayDungKhongPhep_LstCongTrinh/", r => Unlicensed(r, w => true));
             api.Post(Portal + "KiemTraViPham_LstKhongPhep/", r => Unlicensed(r, w => (bool)w["IsViPham"]));
             api.Post(Qlxd + "TraCuuPhanAnh_ThongKe/", r => new JArray(Page(store.Rows("qlxd_phananh", p =>
-                r.Form("IsConHan") == "True" && (p.Is("TinhTrangID", "1") || p.Is("TinhTrangID", "7"))).OrderByDescending(p => p.Str("ThoiGianPhanAnh")), r)
+                InHand(p, r) && (Due(p) >= DateTime.Now) == (r.Form("IsConHan") == "True")).OrderByDescending(p => When(p.Str("ThoiGianPhanAnh"))), r)
                 .Cast<JObject>().Select(WithState)));
 
             // The map (MapXayDungAPI): places whose address holds the keyword (permits and reports with a GPS position),
@@ -197,14 +261,28 @@ namespace ServerStandIn.Endpoints
                     .Where(x => x.Row["GPS_Lat"] != null && key.Length > 0 && (x.Address ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0)
                     .Select(x => new JObject { ["name"] = x.Address, ["street"] = x.Address.Split(',')[0], ["latitude"] = x.Row["GPS_Lat"], ["longitude"] = x.Row["GPS_Lng"] }));
             });
-            api.Post(Qlxd + "TimDuongDiMapApi/", r => new JArray(
-                new JObject { ["Lat"] = r.Form("TuX"), ["Lng"] = r.Form("TuY") }, new JObject { ["Lat"] = r.Form("DenX"), ["Lng"] = r.Form("Deny") }));
+            api.Post(Qlxd + "TimDuongDiMapApi/", r =>
+            {
+                double F(string k) => double.TryParse(r.Form(k), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : 0;
+                double lat1 = F("TuX"), lng1 = F("TuY"), lat2 = F("DenX"), lng2 = F("Deny");
+                // The straight line's length (haversine, metres), cut into points about 100 m apart.
+                double Rad(double x) => x * Math.PI / 180;
+                var h = Math.Pow(Math.Sin(Rad(lat2 - lat1) / 2), 2) + Math.Cos(Rad(lat1)) * Math.Cos(Rad(lat2)) * Math.Pow(Math.Sin(Rad(lng2 - lng1) / 2), 2);
+                var n = Math.Max(1, (int)Math.Ceiling(2 * 6371000 * Math.Asin(Math.Sqrt(h)) / 100));
+                return new JArray(Enumerable.Range(0, n + 1).Select(i => new JObject
+                {
+                    ["ID"] = i + 1, ["Lat"] = lat1 + (lat2 - lat1) * i / n, ["Lng"] = lng1 + (lng2 - lng1) * i / n,
+                }));
+            });
 
-            // Reminders: per violation type, the reports still being handled (new, transferred).
-            api.Post(Qlxd + "Get_lstThongKeNhacViec/", r => new JArray(store.Rows("qlxd_phananh", p => p.Is("TinhTrangID", "1") || p.Is("TinhTrangID", "7"))
+            // Reminders: per violation type, the reports of the user's ward (all for the district) still being handled (new, transferred), in time or overdue.
+            bool InHand(JObject p, Call r) => (p.Is("TinhTrangID", "1") || p.Is("TinhTrangID", "7"))
+                && (string.IsNullOrEmpty(r.Form("MaPhuongXa") ?? r.Form("MaPhuong")) || p.Is("MaPhuong", r.Form("MaPhuongXa") ?? r.Form("MaPhuong")));
+            api.Post(Qlxd + "Get_lstThongKeNhacViec/", r => new JArray(store.Rows("qlxd_phananh", p => InHand(p, r))
                 .GroupBy(p => p.Str("MaLoaiViPham")).Select(g => new JObject
                 {
-                    ["MaLoai"] = g.Key, ["TenLoai"] = g.First().Str("TenLoaiViPham"), ["DangXL"] = g.Count(), ["ConHan"] = g.Count(), ["QuaHan"] = 0,
+                    ["MaLoai"] = g.Key, ["TenLoai"] = g.First().Str("TenLoaiViPham"), ["DangXL"] = g.Count(),
+                    ["ConHan"] = g.Count(p => Due(p) >= DateTime.Now), ["QuaHan"] = g.Count(p => Due(p) < DateTime.Now),
                 })));
             api.Post(Qlxd + "Get_SoCongTrinhChuaKiemTra/", r => store.Rows("qlxd_giayphep", g => Checks(g).Count == 0).Count);
             // Supervision: the unit's figures (licensed, started, inspected, violations found, decisions issued and carried out).
@@ -223,8 +301,7 @@ namespace ServerStandIn.Endpoints
 
             // Building permits (qlxd_giayphep) and their inspections (qlxd_kiemtra). LoaiKiemTra: CXD not started,
             // DXD under construction, HT completed, empty = all.
-            string Date(string v) => DateTime.TryParse(v, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d)
-                || DateTime.TryParse(v, out d) ? d.ToString("s") : null;
+            string Date(string v) => When(v)?.ToString("s");
             List<JObject> Checks(JObject g) => store.Rows("qlxd_kiemtra", k => k.Str("GiayPhepXayDungID") == g.Str("ID")).OrderBy(k => k.Str("NgayKiemTra")).ToList();
             JObject Permit(JObject g)
             {
