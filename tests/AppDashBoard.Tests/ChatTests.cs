@@ -15,8 +15,10 @@ namespace AppDashBoard.Tests
         readonly TheApp app;
         public ChatTests(TheApp app) { this.app = app; }
 
+        void PeerSends(long from, long to, string text) => PeerSends(app, from, to, text);
+
         /// <summary>The peer's phone sends a private message, as its chat page does.</summary>
-        void PeerSends(long from, long to, string text)
+        internal static void PeerSends(TheApp app, long from, long to, string text)
         {
             using var http = new HttpClient();
             var g = JObject.Parse(http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_Insert_GroupPrivate",

@@ -317,24 +317,26 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void PushWithAConstructionKeyOpensTheReportsDetailWithThatKeysAction()
+        public void AnotherOfficersStepIsPushedWithItsConstructionKeyAndOpensTheReportsDetailWithThatKeysAction()
         {
             app.LogIn("chutich", "0901000001");
-            void Push(string key, string id)
+            // Trần Thị Bình (user 2) handles a report on her phone: her app posts the step.
+            void Step(string step, string report, params (string, string)[] fields)
             {
-                lock (app.Server.Store.Sync)
-                    ServerStandIn.Endpoints.Fcm.Hold(app.Server.Store, app.Phone.PushToken(),
-                        new Newtonsoft.Json.Linq.JObject { ["data"] = new Newtonsoft.Json.Linq.JObject { ["key"] = key, ["ID"] = id } });
+                var form = fields.ToDictionary(f => f.Item1, f => f.Item2);
+                form["ViPhamXayDungID"] = report; form["UserID"] = "2"; form["TenCanBoXuLy"] = "Trần Thị Bình";
+                using var http = new System.Net.Http.HttpClient();
+                http.PostAsync("http://qlxd.example/App/Service_QLXD/api/" + step + "/", new System.Net.Http.FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
                 app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
                 app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
             }
-            // A report's push offers the handling actions; a record's push leads on to the decision.
-            Push("PhanAnh_QLXD", "103");
+            // A record transferred to his unit offers the handling actions; a record made leads on to the decision.
+            Step("XuLy_PhanAnhVPXD_ChuyenBienBan", "101", ("DonViXuLyID", "1"), ("NoiDungXuLy", "Chuyển phòng xử lý"));
             app.See("Thông tin phản ánh");
-            Assert.Contains("Đã lập quyết định", app.See("30 Lê Lợi, Phường Bến Nghé"));
+            Assert.Contains("Đã chuyển", app.See("12 Lê Lợi, Phường Bến Nghé"));
             app.Phone.Tap("xuly.png");
             app.See("Chức năng xử lý");
-            Push("LapBienBan_QLXD", "102");
+            Step("XuLy_PhanAnhVPXD_LapBienBan", "102", ("SoBienBan", "17"), ("Sufix", "BB-QLDT"), ("NoiDungXuLy", "Xây sai thiết kế"));
             app.See("5 Đinh Tiên Hoàng, Phường Đa Kao");
             app.Phone.Tap("xuly.png");
             app.See("Chọn loại quyết định:");

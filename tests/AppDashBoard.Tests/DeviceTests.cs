@@ -1,5 +1,3 @@
-using Newtonsoft.Json.Linq;
-using ServerStandIn.Endpoints;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -17,19 +15,8 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.Phone.Tap("Trang chủ");
-            var token = app.Phone.PushToken();
-            // chuyenvien writes in the private chat (group 2) he has with chutich.
-            Fcm.Hold(app.Server.Store, token, new JObject
-            {
-                ["to"] = token,
-                ["data"] = new JObject
-                {
-                    ["text"] = "Chiều nay em nộp báo cáo vỉa hè",
-                    ["userID"] = "3", ["fullName"] = "Lê Văn Cường", ["avatar"] = "",
-                    ["groupId"] = "2", ["groupCode"] = "6", ["groupName"] = "", ["flagGroup"] = "0",
-                    ["imgFlag"] = "0", ["messageId"] = "4",
-                },
-            });
+            // chuyenvien writes in the private chat (group 2) he has with chutich; the chat service pushes it.
+            ChatTests.PeerSends(app, 3, 1, "Chiều nay em nộp báo cáo vỉa hè");
 
             app.See("(snackbar: Lê Văn Cường: Chiều nay em nộp báo cáo vỉa hè)");
             app.Phone.Tap("Lê Văn Cường: Chiều nay em nộp báo cáo vỉa hè");

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using ServerStandIn;
-using ServerStandIn.Endpoints;
 using Xamarin.Forms;
 using Xunit;
 
@@ -554,28 +553,32 @@ namespace AppDashBoard.Tests
             Until(() => !app.Phone.Show().Contains("57, Nguyễn Huệ, Phường 1"));
         }
 
-        /// <summary>A citizen's complaint about how the report was handled.</summary>
-        void Complaint(long id, string text)
+        /// <summary>A citizen's complaint about how the report was handled, as the citizens' app sends it.</summary>
+        static void Complaint(long id, string text)
         {
-            lock (app.Server.Store.Sync)
-                app.Server.Store.Insert("vp_phananh", new JObject { ["ViPhamId"] = id, ["TenNguoiPhanAnh"] = "Người dân", ["ThongTinLienLac"] = "0900000000",
-                    ["NoiDung"] = text, ["NgayPhanAnh"] = DateTime.Now, ["NguoiPhanHoi"] = null, ["CreateDate"] = DateTime.Now, ["IsPhanHoi"] = false }, "PhananhId");
+            using var http = new System.Net.Http.HttpClient();
+            http.PostAsync("http://portal.example/App.Portal/ServiceAPI/api/PhanAnhIns", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+            { ["ViPhamID"] = id.ToString(), ["TenNguoiPhanAnh"] = "Người dân", ["ThongTinLienLac"] = "0900000000", ["NoiDung"] = text, ["IsTraLoiPhanAnh"] = "false" })).Result.EnsureSuccessStatusCode();
         }
 
         [Fact]
-        public void ComplaintsAfterHandlingOpenTheDetailWhereTheReplyIsStored()
+        public void ComplaintsAfterHandlingSplitByDeadlineAndOpenTheDetailWhereTheReplyIsStored()
         {
             app.LogIn("chutich", "0901000001");
-            var id = Report("47", "Đã xử lý nhưng vẫn tái diễn", 5);
-            Complaint(id, "Quán vẫn bày bàn ghế ra vỉa hè");
             Open("Tin phản ánh sau xử lý");
-            app.See("47, Nguyễn Huệ, Phường 1");
+            // The shipped complaint is about report 5, past its deadline: it shows under "Quá hạn", not under "Còn hạn".
+            app.See("50, Nguyễn Huệ, Phường 1");
+            app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
+            app.Phone.Tap("Còn hạn");
+            Until(() => !app.Phone.Show().Contains("50, Nguyễn Huệ, Phường 1"));
+            app.Phone.Tap("Quá hạn");
+            app.See("50, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(ChiTiet);
-            app.See("Đã xử lý nhưng vẫn tái diễn");
-            app.See("Quán vẫn bày bàn ghế ra vỉa hè");
+            app.See("Ổ gà lớn giữa đường");
+            app.See("Đã xử lý nhưng ổ gà vẫn còn");
             app.Phone.Type("Nội dung phản ánh", "Phường sẽ kiểm tra lại");
             app.Phone.Tap("Gửi tin");
-            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == id && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; });
+            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; });
         }
 
         [Fact]
@@ -594,13 +597,11 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void PushWithKeyPASXLOpensTheComplaintsAndTheReplyIsStored()
+        public void ACitizensComplaintIsPushedAsPASXLToTheUnitAndTheReplyIsStored()
         {
-            app.LogIn("chutich", "0901000001");
-            var id = Report("78", "Đã báo cáo sau xử lý", 4);
-            Complaint(id, "Chưa hài lòng với kết quả");
-            lock (app.Server.Store.Sync)
-                Fcm.Hold(app.Server.Store, app.Phone.PushToken(), new JObject { ["data"] = new JObject { ["key"] = "PASXL", ["ID"] = id + "@4" } });
+            // Report 5 was handled by ward 1's unit, whose user is phuong1.
+            app.LogIn("phuong1", "0901000004");
+            Complaint(5, "Chưa hài lòng với kết quả");
             app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
             app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
             app.See("Chưa hài lòng với kết quả");
@@ -611,23 +612,24 @@ namespace AppDashBoard.Tests
             app.See("Nội dung phản ánh: }");             // sent: the field is cleared and the exchange reloaded
             app.See("Đã cử cán bộ kiểm tra lại\nTin gửi lúc");
             lock (app.Server.Store.Sync)
-                Assert.NotNull(app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == id && p.Str("NoiDung") == "Đã cử cán bộ kiểm tra lại" && p.Str("NguoiPhanHoi") == "chutich"));
+                Assert.NotNull(app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Đã cử cán bộ kiểm tra lại" && p.Str("NguoiPhanHoi") == "phuong1"));
         }
 
         [Fact]
-        public void PushWithKeyPADTOpensTheReportsDetailFromTheSnackbar()
+        public void ACitizensReportIsPushedAsPADTToTheWardsUnitAndOpensItsDetailFromTheSnackbar()
         {
-            app.LogIn("chutich", "0901000001");
-            var id = Report("77", "Xe máy đậu trên vỉa hè trước chợ");
-            lock (app.Server.Store.Sync)
-                Fcm.Hold(app.Server.Store, app.Phone.PushToken(), new JObject { ["data"] = new JObject { ["key"] = "PADT", ["ID"] = id.ToString() } });
+            app.LogIn("phuong1", "0901000004");
+            // A citizen's app sends a report in ward 1, which unit 2 (phuong1's) handles.
+            using (var http = new System.Net.Http.HttpClient())
+                http.PostAsync("http://portal.example/App.Portal/ServiceAPI/api/PhanAnhTrucTuyenIns", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+                { ["PhuongID"] = "1", ["DuongID"] = "2", ["SoNha"] = "77", ["LoaiViPhamID"] = "1", ["NoiDungPhanAnh"] = "Xe máy đậu trên vỉa hè trước chợ", ["NguoiPhanAnh"] = "Người dân" })).Result.EnsureSuccessStatusCode();
             app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
             app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
             app.See("Xe máy đậu trên vỉa hè trước chợ");
             app.Phone.Tap("Tin rác");                  // the route opens the detail in handling mode
             app.See("Bạn có muốn đưa tin này vào mục Tin Rác ?");
             app.Phone.Tap("Có");
-            Until(() => Row(id).Long("TinhTrangID") == 9);
+            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Xe máy đậu trên vỉa hè trước chợ").Long("TinhTrangID") == 9; });
         }
     }
 }

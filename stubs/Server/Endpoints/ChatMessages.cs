@@ -79,14 +79,7 @@ namespace ServerStandIn.Endpoints
                     data["messageId"] = m.Long("MessageID").ToString();
                     data["groupId"] = groupId.ToString();
                 }
-                foreach (var to in receivers.Where(x => x != sender))
-                    foreach (var t in store.Rows("tokens", t => t.Str("userID") == to))
-                    {
-                        var push = (JObject)payload.DeepClone();
-                        push["to"] = t.Str("token");
-                        Fcm.Hold(store, t.Str("token"), push);
-                        api.Log.Write($"chat push to user {to}: {push["notification"]?["title"]} / {push["data"]?["text"]}");
-                    }
+                Fcm.Push(api, receivers.Where(x => x != sender), payload, "chat");
             }
             return new JObject { ["MessageID"] = m.Long("MessageID"), ["senderId"] = m.Long("senderID"), ["receiverId"] = IdList(receivers), ["message"] = m["Message"] };
         }

@@ -35,6 +35,9 @@ namespace ServerStandIn.Endpoints
             ["XuLy_PhanAnhVPXD_TinRac"] = new[] { ("NoiDungXuLy", "NoiDungXLTinRac"), ("NgayXuLy", "NgayXLTinRac"), ("TenCanBoXuLy", "NguoiXLTinRac") },
         };
 
+        /// <summary>The construction keys the app's pushes know (KeyNotification).</summary>
+        static readonly string[] PushKeys = { "LapBienBan_QLXD", "ChuyenBienBan_QLXD", "PhanHoi_QLXD", "LapQuyetDinh_QLXD", "ThiHanhQuyetDinh_QLXD" };
+
         static DateTime? When(string v) => DateTime.TryParse(v, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d)
             || DateTime.TryParse(v, out d) ? d : (DateTime?)null;
 
@@ -144,6 +147,11 @@ namespace ServerStandIn.Endpoints
                             }, "QuyetDinhID");
                     if (changed > 0 && step.Key == "XuLy_PhanAnhVPXD_ThiHanhQuyetDinh")
                         store.Update("qlxd_quyetdinh", q => q.Str("QuyetDinhID") == decision, q => q["DaThiHanh"] = true);
+                    // The steps that have a push key (…_QLXD) tell the construction handlers (a transfer: the receiving unit's users), but the one acting.
+                    var key = step.Key.Replace("XuLy_PhanAnhVPXD_", "") + "_QLXD";
+                    if (changed > 0 && PushKeys.Contains(key))
+                        Fcm.Push(api, store.Rows("users", u => u.Str("UserID") != r.Form("UserID") && (step.Key == "XuLy_PhanAnhVPXD_ChuyenBienBan"
+                            ? u.Str("DonViID") == r.Form("DonViXuLyID") : !string.IsNullOrEmpty(u.Str("RoleNameXayDung")))).Select(u => u.Str("UserID")), Fcm.Notice(key, id), "construction");
                     return changed > 0;
                 });
             }

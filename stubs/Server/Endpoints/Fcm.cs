@@ -1,7 +1,9 @@
 // Stand-in for Firebase Cloud Messaging: POST https://fcm.googleapis.com/fcm/send keeps each
 // message for each target token (table "fcm_held"); the device stand-in collects them with
 // GET https://fcm.googleapis.com/fcm/standin/receive?token=X (a JSON array, removed once read).
+// The servers' own pushes (chat, reports) are held the same way by Push.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -12,6 +14,26 @@ namespace ServerStandIn.Endpoints
         /// <summary>Holds <paramref name="message"/> (the FCM payload) for the device of <paramref name="token"/>.</summary>
         public static void Hold(Store store, string token, JObject message) =>
             store.Insert("fcm_held", new JObject { ["token"] = token, ["message"] = message.DeepClone() }, "id");
+
+        /// <summary>Sends <paramref name="payload"/> to every device token of each user, as the servers push (chat, reports): each copy addressed "to" its token.</summary>
+        public static void Push(Api api, IEnumerable<string> userIds, JObject payload, string what)
+        {
+            foreach (var to in userIds.Distinct())
+                foreach (var t in api.Store.Rows("tokens", t => t.Str("userID") == to))
+                {
+                    var push = (JObject)payload.DeepClone();
+                    push["to"] = t.Str("token");
+                    Hold(api.Store, t.Str("token"), push);
+                    api.Log.Write($"{what} push to user {to}: {push["notification"]?["title"]} / {push["data"]?["text"] ?? push["data"]?["key"]}");
+                }
+        }
+
+        /// <summary>The push of a report's event: the app shows "Có 1 phản ánh từ người dân" and opens the route of <paramref name="key"/> for <paramref name="id"/>.</summary>
+        public static JObject Notice(string key, string id) => new JObject
+        {
+            ["notification"] = new JObject { ["title"] = "Thông báo", ["body"] = "Có 1 phản ánh từ người dân" },
+            ["data"] = new JObject { ["key"] = key, ["ID"] = id },
+        };
 
         public void Map(Api api)
         {

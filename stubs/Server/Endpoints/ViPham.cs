@@ -38,10 +38,11 @@ namespace ServerStandIn.Endpoints
             return (from == null || t >= from) && (to == null || t < to.Value.AddDays(1));
         }
 
-        /// <summary>"CXL" = not handled yet, "DXL" = handled, else a comma list of status ids.</summary>
+        /// <summary>"CXL" = not handled yet, "DXL" = handled, "CH"/"QH" = in time/overdue (the complaints' tabs), else a comma list of status ids.</summary>
         static bool StatusIs(JObject row, string tinhTrang)
         {
             if (!Has(tinhTrang)) return true;
+            if (tinhTrang == "CH" || tinhTrang == "QH") return DueIs(row, tinhTrang);
             var s = row.Long("TinhTrangID");
             if (tinhTrang == "CXL") return Open.Contains(s);
             if (tinhTrang == "DXL") return Done.Contains(s);
@@ -85,9 +86,15 @@ namespace ServerStandIn.Endpoints
         }
 
         List<string> TokensOfUnit(Api api, long donViId, string except = null) =>
-            api.Store.Rows("users", u => u.Long("DonViID") == donViId && !u.Is("UserName", except))
-                .SelectMany(u => api.Store.Rows("tokens", t => t.Long("userID") == u.Long("UserID")))
+            UsersOfUnit(api, donViId, except).SelectMany(u => api.Store.Rows("tokens", t => t.Str("userID") == u))
                 .Select(t => t.Str("token")).Where(t => !string.IsNullOrEmpty(t)).Distinct().ToList();
+
+        /// <summary>The ids of a unit's users (the ones a report's pushes go to), but the one acting.</summary>
+        List<string> UsersOfUnit(Api api, long donViId, string except = null) =>
+            api.Store.Rows("users", u => u.Long("DonViID") == donViId && !u.Is("UserName", except)).Select(u => u.Str("UserID")).ToList();
+
+        /// <summary>The push key of a report: PAHT for the infrastructure kind (LoaiPADT 4), else PADT.</summary>
+        static string KeyOf(JObject v) => v.Is("LoaiPADT", "4") ? "PAHT" : "PADT";
 
         JObject Handled(Api api, JObject row, string userName) => new JObject
         {
@@ -169,6 +176,7 @@ namespace ServerStandIn.Endpoints
                 row["DonViXuLyID"] = unit;
                 row["TenDonViXuLy"] = store.Find("donvi", d => d.Long("DonViID") == unit)?["TenDonVi"];
                 var added = store.Insert("vipham", row, "ViPhamID");
+                Fcm.Push(api, UsersOfUnit(api, unit), Fcm.Notice(KeyOf(added), added.Str("ViPhamID")), "report");
                 return new JObject { ["ID"] = added["ViPhamID"], ["ThongBao"] = "Gửi phản ánh thành công", ["Tokens"] = new JArray(TokensOfUnit(api, unit)) };
             });
 
@@ -241,6 +249,7 @@ namespace ServerStandIn.Endpoints
                         v["TenTinhTrang"] = "Đã chuyển"; v["DonViXuLyID"] = to; v["TenDonViXuLy"] = store.Find("donvi", d => d.Long("DonViID") == to)?["TenDonVi"];
                         v["NoiDungChuyen"] = r.Form("NoiDung"); v["NoiDungChuyenQuyetDinh"] = r.Form("NoiDung"); v["NguoiChuyen"] = r.Form("FullName"); v["ThoiGianChuyen"] = DateTime.Now;
                     }) == 0) return new JArray();
+                Fcm.Push(api, UsersOfUnit(api, to), Fcm.Notice(KeyOf(store.Find("vipham", v => v.Str("ViPhamID") == r.Form("ViPhamID"))), r.Form("ViPhamID")), "report");
                 return new JArray(store.Rows("users", u => u.Long("DonViID") == to).Select(u => new JObject
                 {
                     ["UserId"] = u["UserID"], ["Token"] = store.Rows("tokens", t => t.Long("userID") == u.Long("UserID")).Select(t => t.Str("token")).FirstOrDefault(),
@@ -312,6 +321,9 @@ namespace ServerStandIn.Endpoints
                     ["ViPhamId"] = v["ViPhamID"], ["TenNguoiPhanAnh"] = r.Form("TenNguoiPhanAnh"), ["ThongTinLienLac"] = r.Form("ThongTinLienLac"), ["NoiDung"] = r.Form("NoiDung"),
                     ["NgayPhanAnh"] = DateTime.Now, ["NguoiPhanHoi"] = r.Form("NguoiPhanHoi"), ["CreateDate"] = DateTime.Now, ["IsPhanHoi"] = reply,
                 }, "PhananhId");
+                // A citizen's complaint (not the unit's answer) goes to the unit that handled the report.
+                if (!reply)
+                    Fcm.Push(api, UsersOfUnit(api, v.Long("DonViXuLyID")), Fcm.Notice("PASXL", v.Str("ViPhamID") + "@" + v.Str("TinhTrangID")), "complaint");
                 return new JObject
                 {
                     ["PhanAnhToken"] = new JArray(TokensOfUnit(api, v.Long("DonViXuLyID"), r.Form("NguoiPhanHoi")).Select(t => new JObject { ["ID"] = v["ViPhamID"], ["Tokens"] = new JArray(t) })),
