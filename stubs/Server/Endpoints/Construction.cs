@@ -221,7 +221,7 @@ namespace ServerStandIn.Endpoints
                         ["LoaiQD"] = q["LoaiQD"], ["NoiDungXuLyQD"] = q["NoiDung"], ["NgayLapQD"] = q["NgayQD"], ["TinhTrang"] = (bool?)q["DaThiHanh"] == true ? 2 : 1,
                         // The report's record (biên bản), shown in the list's detail panel.
                         ["ThongTinBienBan"] = p?.Str("SoBB") == null ? null : p.Str("SoBB") + "/" + p.Str("SufixSoBB"), ["SoBB"] = p?["SoBB"], ["SufixSoBB"] = p?["SufixSoBB"],
-                        ["NoiDungXuLyBB"] = p?["NoiDungXuLyBB"] ?? p?["NoiDungXuLy"], ["NgayLapBB"] = p?["NgayLapBB"], ["FileBB"] = p?["TepDinhKemBienBan"], ["CanBoKiemTra"] = p?["NguoiXuLyBB"],
+                        ["NoiDungXuLyBB"] = p?["NoiDungXuLyBB"], ["NgayLapBB"] = p?["NgayLapBB"], ["FileBB"] = p?["FileBB"], ["CanBoKiemTra"] = p?["NguoiXuLyBB"],
                     };
                 })));
             // The statistics lists behind the dashboard: licensed works (all, started, or inspected with/without a violation),
