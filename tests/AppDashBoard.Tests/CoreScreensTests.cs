@@ -124,24 +124,12 @@ namespace AppDashBoard.Tests
             app.Phone.OnMainThread(() => { AppDashBoard.App.listSearches = new List<string>(); AppDashBoard.App.listSearches_CV = new List<string>(); return 0; });
         }
 
-        // The second picture of the violation record that OpenViolationImages makes, as the media host serves it.
+        // The second picture of the sample violation record at 77 Nguyễn Huệ, as the media host serves it.
         static readonly byte[] Picture = { 0xFF, 0xD8, 0xFF, 0xE0, 7, 8 };
 
-        /// <summary>Makes a violation record with two pictures (relative paths, as the server keeps them), then opens its second in the media viewer.</summary>
+        /// <summary>Opens the second of the two pictures of the sample record at 77 Nguyễn Huệ in the media viewer.</summary>
         string OpenViolationImages()
         {
-            lock (app.Server.Store.Sync)
-            {
-                var row = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("vipham", v => (long)v["ViPhamID"] == 2).DeepClone();
-                row.Remove("ViPhamID");
-                row["ViTri"] = "77, Nguyễn Huệ, Phường 1";
-                row["NoiDungPhanAnh"] = "Vật liệu xây dựng chiếm lòng đường";
-                row["ThoiGianPhanAnh"] = DateTime.Now;
-                row["URL1"] = "Upload/vp-truoc.jpg";
-                row["URL2"] = "Upload/vp-sau.jpg";
-                app.Server.Store.Insert("vipham", row, "ViPhamID");
-                app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/vp-sau.jpg", ["Base64"] = Convert.ToBase64String(Picture) });
-            }
             Menu("Xử lý phản ánh");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
@@ -192,32 +180,14 @@ namespace AppDashBoard.Tests
         }
 
 
-        /// <summary>Keeps two files on the server, a picture and a PDF, and returns their paths joined by '@' as records hold them.</summary>
-        string TwoFiles()
-        {
-            app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/bb-hien-truong.jpg", ["Base64"] = Convert.ToBase64String(Picture) });
-            app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/bb-bien-ban.pdf", ["Base64"] = Convert.ToBase64String(new byte[] { 0x25, 0x50, 0x44, 0x46 }) });
-            return "Upload/bb-hien-truong.jpg@Upload/bb-bien-ban.pdf";
-        }
-
         [Fact]
         public void RecordFilesOpenInTheMediaViewerPicturesAndDocuments()
         {
-            app.LogIn("chutich", "0901000001");
-            lock (app.Server.Store.Sync)
-            {
-                var row = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("vipham", v => (long)v["ViPhamID"] == 2).DeepClone();
-                row.Remove("ViPhamID");
-                row["ViTri"] = "88, Nguyễn Huệ, Phường 1";
-                row["ThoiGianPhanAnh"] = DateTime.Now;
-                row["NgayLapBB"] = DateTime.Now; row["SoBB"] = "15";
-                row["FileBB"] = TwoFiles() + "@Upload/bb-hien-truong.mp4";
-                app.Server.Store.Insert("vipham", row, "ViPhamID");
-            }
+            app.LogIn("chutich", "0901000001");     // the sample record at 77 Nguyễn Huệ keeps a picture, a PDF and a video
             Menu("Xử lý phản ánh");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
-            app.See("88, Nguyễn Huệ, Phường 1");
+            app.See("77, Nguyễn Huệ, Phường 1");
             app.Phone.Tap("\uF378");
             app.See("Biên bản số: 15");
             app.Phone.Tap("Biên bản số: 15");
@@ -238,9 +208,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void InspectionFilesOpenInTheAlfrescoViewerOrTheDocumentViewer()
         {
-            app.LogIn("chutich", "0901000001");
-            var files = TwoFiles();
-            app.Server.Store.Update("qlxd_kiemtra", k => (string)k["SoBB"] == "3", k => k["FileBB"] = files);
+            app.LogIn("chutich", "0901000001");     // the sample inspection's record keeps a picture and a PDF
             Menu("Xử lý xây dựng");
             app.See("Lịch sử công trình");
             app.Phone.Tap("Lịch sử công trình");
