@@ -16,8 +16,10 @@ namespace AppDashBoard.Tests
         readonly TheApp app;
         public ChatTests(TheApp app) { this.app = app; }
 
+        void PeerSends(long from, long to, string text) => PeerSends(app, from, to, text);
+
         /// <summary>The peer's phone sends a private message, as its chat page does.</summary>
-        void PeerSends(long from, long to, string text)
+        internal static void PeerSends(TheApp app, long from, long to, string text)
         {
             using var http = new HttpClient();
             var g = JObject.Parse(http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_Insert_GroupPrivate",
@@ -208,7 +210,8 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tên nhóm", name);
             app.Phone.Tap("dongy.png");
             Eventually(() => Member(app, 1, 4), "Phạm Thị Dung (user 4) should be a member of group 1");
-            Assert.True(Member(app, 1, 1));
+            // The members it had stay.
+            Assert.True(Member(app, 1, 1) && Member(app, 1, 2) && Member(app, 1, 3));
             Eventually(() => (string)app.Server.Store.Find("chatgroups", g => (long)g["groupId"] == 1)["groupName"] == name, "group 1 should be renamed");
         }
 
@@ -463,10 +466,15 @@ namespace AppDashBoard.Tests
             OpenPrivateChat();
             Send(text);
             Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
-            // Opened again, the chat lists it from the server, with its id.
+            // Two answers sent within the same second.
+            string first = Unique("Dạ"), second = Unique("Em gửi ngay");
+            PeerSends(3, 1, first);
+            PeerSends(3, 1, second);
+            // Opened again, the chat lists it from the server, with its id, and the answers in the order they were sent.
             app.Phone.Back();
             OpenPrivateChat();
-            app.See(text);
+            var screen = app.See(second);
+            Assert.True(screen.IndexOf(text) < screen.IndexOf(first) && screen.IndexOf(first) < screen.IndexOf(second), screen);
 
             app.Phone.Hold(text);
             app.Phone.Tap("Xóa");

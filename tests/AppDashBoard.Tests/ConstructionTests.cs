@@ -102,7 +102,7 @@ namespace AppDashBoard.Tests
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101)["TinhTrangID"].ToString() == "5", TheApp.Wait), "the reply was not stored");
             app.See("Lưu thành công");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungXuLy"].ToString());
+            Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungPhanHoi"].ToString());
             // Replied, the report leaves the list of reports to handle.
             app.See("Không tìm thấy dữ liệu");
         }
@@ -132,9 +132,12 @@ namespace AppDashBoard.Tests
             // The figures: reminders per violation type, works not yet inspected, the inspected works per unit (list icon).
             app.See("Công trình chưa kiểm tra: 1");
             app.Phone.Tap("list.png");
-            Assert.Contains("Quận 1\n[1]\n[1]\n[0]", app.See("Không vi phạm"));
+            Assert.Contains("Phường Đa Kao\n[1]\n[1]\n[0]", app.See("Phường Tân Định"));
             app.Phone.Tap("Đóng");
             Assert.Contains("8 Hai Bà Trưng", Open("Còn hạn 1", "12 Lê Lợi"));
+            app.Phone.Back();
+            // A report in hand for 20 days is past its week.
+            Assert.DoesNotContain("8 Hai Bà Trưng", Open("Quá hạn 1", "3 Hai Bà Trưng"));
             app.Phone.Back();
             Assert.Contains("Đã cấp phép duyệt | 2 | Đã khởi công | 1 | Đã kiểm tra | 1 | Vi phạm không phép | 1 | Vi phạm sai phép | 1", Open("Giám sát theo đơn vị", "Quận 1"));
             app.Phone.Back();
@@ -194,10 +197,10 @@ namespace AppDashBoard.Tests
             Assert.True(System.Threading.SpinWait.SpinUntil(() =>
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString() == "2", TheApp.Wait), "the record was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104);
-            Assert.Equal("21", row["SoBienBan"].ToString());
+            Assert.Equal("21", row["SoBB"].ToString());
             Assert.Contains("\"SoThua\":12", row.Str("StrThuaDats"));
             Assert.Contains("\"SoThua\":13", row.Str("StrThuaDats"));
-            Assert.StartsWith("Upload/PhanAnhVPXD_", row["TepDinhKemBienBan"].ToString());
+            Assert.StartsWith("Upload/PhanAnhVPXD_", row["FileBB"].ToString());
         }
 
         /// <summary>The phone's album hands this photo (the device stand-ins read APPDASHBOARD_SAMPLES).</summary>
@@ -269,24 +272,26 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void PushWithAConstructionKeyOpensTheReportsDetailWithThatKeysAction()
+        public void AnotherOfficersStepIsPushedWithItsConstructionKeyAndOpensTheReportsDetailWithThatKeysAction()
         {
             app.LogIn("chutich", "0901000001");
-            void Push(string key, string id)
+            // Trần Thị Bình (user 2) handles a report on her phone: her app posts the step.
+            void Step(string step, string report, params (string, string)[] fields)
             {
-                lock (app.Server.Store.Sync)
-                    ServerStandIn.Endpoints.Fcm.Hold(app.Server.Store, app.Phone.PushToken(),
-                        new Newtonsoft.Json.Linq.JObject { ["data"] = new Newtonsoft.Json.Linq.JObject { ["key"] = key, ["ID"] = id } });
+                var form = fields.ToDictionary(f => f.Item1, f => f.Item2);
+                form["ViPhamXayDungID"] = report; form["UserID"] = "2"; form["TenCanBoXuLy"] = "Trần Thị Bình";
+                using var http = new System.Net.Http.HttpClient();
+                http.PostAsync("http://qlxd.example/App/Service_QLXD/api/" + step + "/", new System.Net.Http.FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
                 app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
                 app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
             }
-            // A report's push offers the handling actions; a record's push leads on to the decision.
-            Push("PhanAnh_QLXD", "103");
+            // A record transferred to his unit offers the handling actions; a record made leads on to the decision.
+            Step("XuLy_PhanAnhVPXD_ChuyenBienBan", "101", ("DonViXuLyID", "1"), ("NoiDungXuLy", "Chuyển phòng xử lý"));
             app.See("Thông tin phản ánh");
-            Assert.Contains("Đã lập quyết định", app.See("30 Lê Lợi, Phường Bến Nghé"));
+            Assert.Contains("Đã chuyển", app.See("12 Lê Lợi, Phường Bến Nghé"));
             app.Phone.Tap("xuly.png");
             app.See("Chức năng xử lý");
-            Push("LapBienBan_QLXD", "102");
+            Step("XuLy_PhanAnhVPXD_LapBienBan", "102", ("SoBienBan", "17"), ("Sufix", "BB-QLDT"), ("NoiDungXuLy", "Xây sai thiết kế"));
             app.See("5 Đinh Tiên Hoàng, Phường Đa Kao");
             app.Phone.Tap("xuly.png");
             app.See("Chọn loại quyết định:");
@@ -324,7 +329,7 @@ namespace AppDashBoard.Tests
             app.See("98/GPXD");
             app.Phone.Tap("Số lượt kiểm tra: 1");
             app.See("Lần kiểm tra thứ 1");
-            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
             Assert.Contains("Thi công đúng giấy phép", app.See("Số BB: 3/BB-KT"));
             app.Phone.Back();
             app.See("98/GPXD");
@@ -334,7 +339,7 @@ namespace AppDashBoard.Tests
             app.See("8 Hai Bà Trưng, Phường Tân Định");
             app.Phone.Tap("Số lượt phản ánh: 1");
             app.See("Lần phản ánh thứ 1");
-            app.Phone.Tap("Lần phản ánh thứ 1 (05/03/2024 )");
+            app.Phone.Tap($"Lần phản ánh thứ 1 ({TheApp.Day(0)} )");
             app.See("Thông tin phản ánh");
             Assert.Contains("Xây nhà trên đất nông nghiệp", app.See("Mới tiếp nhận"));
         }
@@ -387,7 +392,7 @@ namespace AppDashBoard.Tests
             // The work's reports.
             app.Phone.Back();
             app.Phone.Tap("Số lượt phản ánh: 1");
-            app.See("Lần phản ánh thứ 1 (05/03/2024 )");
+            app.See($"Lần phản ánh thứ 1 ({TheApp.Day(0)} )");
         }
             [Fact]
         public void OnSiteHandlingTransferAndSpamAreEachStoredAndMoveTheReportOn()
@@ -415,8 +420,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => State(101) == "6", TheApp.Wait), "the on-site handling was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXuLy"].ToString());
-            Assert.StartsWith("Upload/", row["TepDinhKemXuLy"].ToString());
+            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXLTaiCho"].ToString());
+            Assert.StartsWith("Upload/", row["FileXLTaiCho"].ToString());
 
             // Transfer: refused without a unit, then stored with it; the report stays to handle.
             app.See("Không tìm thấy dữ liệu");
@@ -450,6 +455,7 @@ namespace AppDashBoard.Tests
             app.See("Danh sách các tin rác, tin lặp");
             app.Phone.Tap("Tin rác");
             app.See("8 Hai Bà Trưng");
+            app.See("Tin trùng");
         }
             [Fact]
         public void StatisticsDecisionListOpensTheRecordPanelOfADecision()
@@ -462,7 +468,7 @@ namespace AppDashBoard.Tests
             app.See("#Số BB: 14/BB-QLDT");
             app.Phone.Tap("#Số BB: 14/BB-QLDT");
             app.See("Thông tin lập biên bản");
-            Assert.Contains("Xây sai thiết kế tầng 3", app.See("Số BB: 14/BB-QLDT ( 09:00 22/02/2024 )"));
+            Assert.Contains("Xây sai thiết kế tầng 3", app.See($"Số BB: 14/BB-QLDT ( 09:00 {TheApp.Day(-7)} )"));
         }
 
         [Fact]
@@ -476,7 +482,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("125/GPXD", app.See("98/GPXD"));
             app.Phone.Tap("Số lượt kiểm tra: 1");
             app.See("Lần kiểm tra thứ 1");
-            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
             Assert.Contains("Thi công đúng giấy phép", app.See("Số BB: 3/BB-KT"));
         }
             [Fact]

@@ -90,24 +90,12 @@ namespace AppDashBoard.Tests
             app.See("Trưởng phòng - Ủy ban nhân dân Quận");
         }
 
-        // The second picture of the violation record that OpenViolationImages makes, as the media host serves it.
+        // The second picture of the sample violation record at 77 Nguyễn Huệ, as the media host serves it.
         static readonly byte[] Picture = { 0xFF, 0xD8, 0xFF, 0xE0, 7, 8 };
 
-        /// <summary>Makes a violation record with two pictures (relative paths, as the server keeps them), then opens its second in the media viewer.</summary>
+        /// <summary>Opens the second of the two pictures of the sample record at 77 Nguyễn Huệ in the media viewer.</summary>
         string OpenViolationImages()
         {
-            lock (app.Server.Store.Sync)
-            {
-                var row = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("vipham", v => (long)v["ViPhamID"] == 2).DeepClone();
-                row.Remove("ViPhamID");
-                row["ViTri"] = "77, Nguyễn Huệ, Phường 1";
-                row["NoiDungPhanAnh"] = "Vật liệu xây dựng chiếm lòng đường";
-                row["ThoiGianPhanAnh"] = DateTime.Now;
-                row["URL1"] = "Upload/vp-truoc.jpg";
-                row["URL2"] = "Upload/vp-sau.jpg";
-                app.Server.Store.Insert("vipham", row, "ViPhamID");
-                app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/vp-sau.jpg", ["Base64"] = Convert.ToBase64String(Picture) });
-            }
             Menu("Xử lý phản ánh");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
@@ -158,32 +146,14 @@ namespace AppDashBoard.Tests
         }
 
 
-        /// <summary>Keeps two files on the server, a picture and a PDF, and returns their paths joined by '@' as records hold them.</summary>
-        string TwoFiles()
-        {
-            app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/bb-hien-truong.jpg", ["Base64"] = Convert.ToBase64String(Picture) });
-            app.Server.Store.Insert("uploads", new Newtonsoft.Json.Linq.JObject { ["Path"] = "Upload/bb-bien-ban.pdf", ["Base64"] = Convert.ToBase64String(new byte[] { 0x25, 0x50, 0x44, 0x46 }) });
-            return "Upload/bb-hien-truong.jpg@Upload/bb-bien-ban.pdf";
-        }
-
         [Fact]
         public void RecordFilesOpenInTheMediaViewerPicturesAndDocuments()
         {
-            app.LogIn("chutich", "0901000001");
-            lock (app.Server.Store.Sync)
-            {
-                var row = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("vipham", v => (long)v["ViPhamID"] == 2).DeepClone();
-                row.Remove("ViPhamID");
-                row["ViTri"] = "88, Nguyễn Huệ, Phường 1";
-                row["ThoiGianPhanAnh"] = DateTime.Now;
-                row["NgayLapBB"] = DateTime.Now; row["SoBB"] = "15";
-                row["FileBB"] = TwoFiles() + "@Upload/bb-hien-truong.mp4";
-                app.Server.Store.Insert("vipham", row, "ViPhamID");
-            }
+            app.LogIn("chutich", "0901000001");     // the sample record at 77 Nguyễn Huệ keeps a picture, a PDF and a video
             Menu("Xử lý phản ánh");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
-            app.See("88, Nguyễn Huệ, Phường 1");
+            app.See("77, Nguyễn Huệ, Phường 1");
             app.Phone.Tap("\uF378");
             app.See("Biên bản số: 15");
             app.Phone.Tap("Biên bản số: 15");
@@ -202,9 +172,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void InspectionFilesOpenInTheAlfrescoViewerOrTheDocumentViewer()
         {
-            app.LogIn("chutich", "0901000001");
-            var files = TwoFiles();
-            app.Server.Store.Update("qlxd_kiemtra", k => (string)k["SoBB"] == "3", k => k["FileBB"] = files);
+            app.LogIn("chutich", "0901000001");     // the sample inspection's record keeps a picture and a PDF
             Menu("Xử lý xây dựng");
             app.See("Lịch sử công trình");
             app.Phone.Tap("Lịch sử công trình");
@@ -213,7 +181,7 @@ namespace AppDashBoard.Tests
             app.See("98/GPXD");
             app.Phone.Tap("Số lượt kiểm tra: 1");
             app.See("Lần kiểm tra thứ 1");
-            app.Phone.Tap("Lần kiểm tra thứ 1 (15/01/2024 )");
+            app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
             app.See("bb-hien-truong.jpg");
             app.Phone.Tap("bb-hien-truong.jpg");
             // The picture opens in the Alfresco viewer from its downloaded copy; the PDF in the phone's document viewer.
@@ -229,27 +197,19 @@ namespace AppDashBoard.Tests
         public void SearchFindsDocumentsAndCaseFilesByKeywordPagedAndRefusesAnEmptyOne()
         {
             app.LogIn("chutich", "0901000001");
-            // Ten more documents on the keyword: eleven in all, ten a page.
-            for (int n = 1; n <= 10; n++)
-            {
-                var doc = (Newtonsoft.Json.Linq.JObject)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanDenId"] == 1).DeepClone();
-                doc.Remove("VanBanDenId");
-                doc["TrichYeu"] = $"Về việc chỉnh trang vỉa hè tuyến {n:00}";
-                app.Server.Store.Insert("qlvb_vanbanden", doc, "VanBanDenId");
-            }
             app.Phone.Tap("Tìm kiếm");
             app.See("Nhập nội dung cần tìm");
             app.Phone.Tap(SearchButton);
             app.See("(toast: Vui lòng nhập nội dung tìm kiếm.)");
 
-            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
+            app.Phone.Type("Nhập nội dung cần tìm", "UBND");       // eleven documents' numbers, ten a page
             app.Phone.Tap(SearchButton);
             app.See("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
-            var shown = app.See("Về việc chỉnh trang vỉa hè tuyến 09");
-            Assert.DoesNotContain("Quyết định thành lập tổ công tác", shown);
-            Assert.DoesNotContain("tuyến 10", shown);
+            var shown = app.See("Về việc chỉnh trang hẻm 12 Lê Lợi");
+            Assert.DoesNotContain("Hướng dẫn cấp phép xây dựng", shown);
+            Assert.DoesNotContain("Kế hoạch tuyên truyền an toàn giao thông", shown);
             app.Phone.Scroll();
-            app.See("Về việc chỉnh trang vỉa hè tuyến 10");
+            app.See("Kế hoạch tuyên truyền an toàn giao thông");
 
             app.Phone.Tap("\uF378");
             app.See("125/UBND-VP");
@@ -265,6 +225,11 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập nội dung cần tìm", "Xây dựng");
             app.Phone.Tap(SearchButton);
             Assert.DoesNotContain("000.00.01.H01-260106-0002", app.See("Số biên nhận: 000.00.01.H01-260107-0003"));
+            app.Phone.Type("Nhập nội dung cần tìm", "H01");        // all 24 dossiers' numbers, twenty a page
+            app.Phone.Tap(SearchButton);
+            Assert.DoesNotContain("H01-260121-0021", app.See("Số biên nhận: 000.00.01.H01-260120-0020"));
+            app.Phone.Scroll();
+            app.See("Số biên nhận: 000.00.01.H01-260124-0024");
         }
 
         [Fact]
@@ -333,6 +298,9 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đóng");
             app.See("Thêm lọc danh bạ theo phòng ban");
             Assert.Contains(app.Server.Store.Rows("gopy"), g => (string)g["NoiDung"] == "Thêm lọc danh bạ theo phòng ban" && (string)g["Username"] == "truongphong");
+            Assert.DoesNotContain("Đề nghị bổ sung tìm kiếm", app.Phone.Show());   // thirteen in all, ten a page
+            app.Phone.Scroll();
+            app.See("Đề nghị bổ sung tìm kiếm");
 
             app.Phone.Type("Nhập nội dung cần tìm", "phòng ban");
             app.Phone.Tap(SearchButton);
