@@ -157,7 +157,7 @@ namespace AppDashBoard.Tests
             Assert.True((bool)Step(6)["DaXuLy"]);
         }
 
-        /// <summary>Job 4: documents awaiting my annotation.</summary>
+        /// <summary>Job 4: documents awaiting my annotation; a row's detail and its work group chat.</summary>
         [Fact]
         public void PendingAnnotations()
         {
@@ -166,6 +166,12 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Bút phê");
             var screen = app.See("210/UBND-ĐT");
             Assert.DoesNotContain("88/SXD-QLN", screen);
+            app.Phone.Tap("\uE85D");
+            app.See("Trích yếu: Về việc rà soát chỉ giới xây dựng tuyến đường Lê Lợi");
+            app.Phone.Back();
+            app.Phone.Tap("\uF2B6");
+            app.See("Nhập tin nhắn...");
+            Assert.Contains(app.Server.Store.Rows("chatgroups"), g => g["groupCode"].ToString() == "4" && g["ID"].ToString() == "1001");   // the document's work group
         }
 
         /// <summary>Job 5: directives addressed to me, with their state against the deadline.</summary>
@@ -290,6 +296,7 @@ namespace AppDashBoard.Tests
             {
                 Assert.Equal(1003, (long)q["VanBanID"]);
                 Assert.Equal("Giao anh Cường chủ trì", (string)q["ButPhe"]);
+                Assert.Equal("Theo dõi tiến độ thực hiện", (string)q["NoiDungXuLy"]);   // the step's opinion goes on
                 Assert.StartsWith(deadline.ToString("yyyy-MM-dd"), (string)q["HanXuLy"]);
             });
             Assert.True((bool)Step(5)["DaXuLy"]);

@@ -474,7 +474,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
 
                     // The deadline is formatted as "HH:mm MM/dd/yyyy" in the current culture, e.g.
                     // 14:05 03/07/2024. The third flag is always sent as "false".
-                    if (await quanLyVanBanDb.Save_VanBanDenChuyen(App._appSetting.UserID, App._appSetting.PhuongXaID.ToString(), QuaTrinhID, ButPheVanBanID.ToString(), NoiDung, YKXL, isCheckTinNhan.ToString(), isCheckHopThu.ToString(), "false", url_imageButPhe, Datetime.ToString("HH:mm MM/dd/yyyy"), _dicNguoiDung_thammuu, _dicNguoiDung_phoihop, _dicNguoiDung_theodoi) > 0)
+                    if (await quanLyVanBanDb.Save_VanBanDenChuyen(App._appSetting.UserID, App._appSetting.PhuongXaID.ToString(), QuaTrinhID, ButPheVanBanID.ToString(), NoiDung, QuaTrinhChuyen?.ykxl, isCheckTinNhan.ToString(), isCheckHopThu.ToString(), "false", url_imageButPhe, Datetime.ToString("HH:mm MM/dd/yyyy"), _dicNguoiDung_thammuu, _dicNguoiDung_phoihop, _dicNguoiDung_theodoi) > 0)
                     {
                         await NavigationService.NavigateBackAsync();
                     }

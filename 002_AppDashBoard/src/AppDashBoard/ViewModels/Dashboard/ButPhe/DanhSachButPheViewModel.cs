@@ -185,6 +185,50 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
 
             IsBusy = false;
         });
+
+        /// <summary>
+        /// Opens the work group of the tapped incoming document ("4"), as the document list does.
+        /// </summary>
+        public Command GoChat => new Command<LstVanBanModel>(async (obj) =>
+        {
+            if (IsBusy) return;
+            IsBusy = true;
+
+            _common.ShowLoading("Đang vào nhóm...");
+            var result = await ChatsDb.CheckGroupCongViec(obj.TrichYeu, "4", obj.VanBanDenID, App._appSetting.UserID, App._appSetting.DonViID);
+            _common.HideLoading();
+            if (result != null)
+            {
+                var nav = new NavigationParameters();
+                nav.Add("infoGroup", new Models.Chats.Lichsu.LichSuModel
+                {
+                    groupCode = result.groupCode,
+                    groupId = result.groupId,
+                    FullName = App._common.GetNameGroupCongViec(result.groupCode),
+                    groupName = result.groupName,
+                    FlagIDGroup = obj.VanBanDenID
+                });
+                await NavigationService.NavigateToAsync<Chats.ChatCongViecViewModel>(nav);
+            }
+
+            IsBusy = false;
+        });
+
+        /// <summary>
+        /// Opens the tapped document's directive view, with its step so it can be annotated there.
+        /// </summary>
+        public ICommand GoChiTiet => new Command<LstVanBanModel>(async (obj) =>
+        {
+            if (IsBusy) return;
+            IsBusy = true;
+
+            var nav = new NavigationParameters();
+            nav.Add("ButPheVanBanID", obj.VanBanDenID);
+            nav.Add("QuaTrinhID", obj.QuaTrinhID.ToString());
+            await NavigationService.NavigateToAsync<ChiTietVanBan_ChiDaoViewModel>(nav);
+
+            IsBusy = false;
+        });
         #endregion
 
         #region[File đính kèm]
