@@ -575,6 +575,7 @@ namespace AppDashBoard.Tests
             app.See("Quán vẫn bày bàn ghế ra vỉa hè");
             app.Phone.Type("Nội dung phản ánh", "Phường sẽ kiểm tra lại");
             app.Phone.Tap("Gửi tin");
+            app.See("Đã gửi phản ánh");             // the reply list is styled again without failing
             Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == id && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; });
         }
 
@@ -623,7 +624,10 @@ namespace AppDashBoard.Tests
                 Fcm.Hold(app.Server.Store, app.Phone.PushToken(), new JObject { ["data"] = new JObject { ["key"] = "PADT", ["ID"] = id.ToString() } });
             app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
             app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
-            app.See("Xe máy đậu trên vỉa hè trước chợ");
+            var screen = app.See("Xe máy đậu trên vỉa hè trước chợ");
+            // Not an "other" behaviour: only the grid that records a violation shows.
+            Assert.Contains("[Lập biên bản]", screen);
+            Assert.Single(screen.Split('\n'), l => l.Trim() == "[Tin rác]");
             app.Phone.Tap("Tin rác");                  // the route opens the detail in handling mode
             app.See("Bạn có muốn đưa tin này vào mục Tin Rác ?");
             app.Phone.Tap("Có");

@@ -19,7 +19,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
         public const string VIPHAMID_PARAM = "ViPhamID";
         public const string FROMPAGE_PARAM = "fromPage";
         public const string ISXULYLAI_PARAM = "IsXuLyLai";
-        bool _isQuyetDinh, _isBienBan, _isQuanTam,_isXuLyLai;
+        public const string ISHANHVIKHAC_PARAM = "IsHanhViKhac";
+        bool _isQuyetDinh, _isBienBan, _isQuanTam,_isXuLyLai, _isHanhViKhac;
         ViPhamDetail _chitietVP;
         public bool IsQuyetDinh { get => _isQuyetDinh; set => SetProperty(ref _isQuyetDinh, value); }
         public bool IsBienBan { get => _isBienBan; set => SetProperty(ref _isBienBan, value); }
@@ -29,6 +30,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
         /// equals the property name, so bindings still update.
         /// </summary>
         public bool IsXuLyLai { get => _isXuLyLai; set => SetProperty(ref _isXuLyLai, value, ISXULYLAI_PARAM); }
+        public bool IsHanhViKhac { get => _isHanhViKhac; set => SetProperty(ref _isHanhViKhac, value); }
         public ICommand QuanTamCommnand => new Command(async () =>
         {
             // The IsBusy check drops repeated taps while a request is running, so the follow
@@ -139,6 +141,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             if (parameters.ContainsKey(ISXULYLAI_PARAM))
             {
                 IsXuLyLai = (bool)parameters[ISXULYLAI_PARAM];
+            }
+
+            if (parameters.ContainsKey(ISHANHVIKHAC_PARAM))
+            {
+                IsHanhViKhac = (bool)parameters[ISHANHVIKHAC_PARAM];
             }
 
             // Only "BB" and "QD" switch on a mode flag; any other source page leaves both flags
