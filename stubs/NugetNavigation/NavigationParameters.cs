@@ -8,7 +8,7 @@ namespace NugetNavigation
     {
         void Add(string key, object value);
         bool ContainsKey(string key);
-        /// <summary>Throws KeyNotFoundException for a key that was not added.</summary>
+        /// <summary>Null for a key that was not added.</summary>
         object this[string key] { get; }
     }
 
@@ -21,7 +21,7 @@ namespace NugetNavigation
 
         public bool ContainsKey(string key) => _values.ContainsKey(key);
 
-        public object this[string key] => _values[key];
+        public object this[string key] => _values.TryGetValue(key, out var value) ? value : null;
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _values.GetEnumerator();
 

@@ -88,6 +88,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Hồ sơ");
             app.See("THỐNG KÊ THEO LĨNH VỰC");
             app.See("- Xây dựng | 1 | 1"); // BN-0102 in time, BN-0101 late
+            app.Phone.Tap("1");                // the in-time count opens its list
+            Assert.DoesNotContain("BN-0101", app.See("BN-0102"));
         }
 
         [Fact]
@@ -98,6 +100,8 @@ namespace AppDashBoard.Tests
             app.See("THỐNG KÊ THEO LOẠI ĐƠN");
             var screen = app.See("- Tố cáo | 1 | 0");
             Assert.Contains("- Khiếu nại | 0 | 1", screen);
+            app.Phone.Tap("1");                // Tố cáo in time opens the letters' list
+            app.See("KN-302");
         }
 
         [Fact]

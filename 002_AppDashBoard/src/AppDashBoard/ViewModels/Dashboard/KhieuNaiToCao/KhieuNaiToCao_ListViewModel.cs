@@ -53,15 +53,15 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
         }
 
         /// <summary>
-        /// Data is loaded only on Reappearing, so "key" and "phongBanId" must be present in the
-        /// parameters then; a missing key throws here.
+        /// Data is loaded only on Reappearing, so "key" must be present in the parameters then; a
+        /// missing "phongBanId" (the reminder page sends none) asks for every department.
         /// </summary>
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
             if (navigationType == NavigationType.Reappearing)
             {
                 _key = parameters["key"].ToString();
-                phongBanId = parameters["phongBanId"].ToString();
+                phongBanId = parameters["phongBanId"]?.ToString();
                 InitData();
             }
             return base.OnNavigationAsync(parameters, navigationType);
