@@ -16,19 +16,19 @@ namespace AppDashBoard.Tests
         public ChatTests(TheApp app) { this.app = app; }
 
         /// <summary>The peer's phone sends a private message, as its chat page does.</summary>
-        void PeerSends(long from, long to, string text)
+        void PeerSends(long from, long to, string text, bool push = true)
         {
             using var http = new HttpClient();
             var g = JObject.Parse(http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_Insert_GroupPrivate",
                 new FormUrlEncodedContent(new Dictionary<string, string> { ["userID"] = from.ToString(), ["toUserID"] = to.ToString(), ["donviID"] = "1" })).Result.Content.ReadAsStringAsync().Result);
             var name = (string)app.Server.Store.Find("users", u => (long)u["UserID"] == from)["FullName"];
-            var push = new JObject
+            var payload = new JObject
             {
                 ["notification"] = new JObject { ["title"] = name, ["body"] = text, ["sound"] = "default" },
                 ["data"] = new JObject { ["text"] = text, ["key"] = "", ["userID"] = from.ToString(), ["imgFlag"] = "0", ["avatar"] = "", ["fullName"] = name, ["groupId"] = (string)g["groupId"], ["groupCode"] = "6", ["groupName"] = "", ["flagGroup"] = "0", ["messageId"] = "", ["isReplay"] = "0", ["logout"] = "No", ["receiver_sender"] = "" },
             };
             http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_InsertMessages", new FormUrlEncodedContent(new Dictionary<string, string>
-            { ["userID"] = from.ToString(), ["toUserID"] = to.ToString(), ["message"] = text, ["imgFlag"] = "0", ["groupId"] = (string)g["groupId"], ["classFirebase"] = push.ToString() })).Result.EnsureSuccessStatusCode();
+            { ["userID"] = from.ToString(), ["toUserID"] = to.ToString(), ["message"] = text, ["imgFlag"] = "0", ["groupId"] = (string)g["groupId"], ["classFirebase"] = push ? payload.ToString() : "" })).Result.EnsureSuccessStatusCode();
         }
 
         static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -61,6 +61,14 @@ namespace AppDashBoard.Tests
                 app.Phone.Tap("Online");
                 var online = app.See("Đang hoạt động (");
                 Assert.Contains("- Lê Văn Cường", online.Split('\n').Select(l => l.Trim()));
+                // Trần Thị Bình's phone connects, then leaves: the open list follows the hub.
+                var second = new HubConnection("http://vptt.example/App/ServiceRealtime", new Dictionary<string, string> { ["UserID"] = "2", ["Token"] = "" });
+                second.CreateHubProxy("chat");
+                Assert.True(second.Start().Wait(TheApp.Wait));
+                bool Online(string name) => app.Phone.Show().Split('\n').Any(l => l.Trim() == "- " + name);
+                Eventually(() => Online("Trần Thị Bình"), "Trần Thị Bình came online");
+                second.Stop();
+                Eventually(() => !Online("Trần Thị Bình") && Online("Lê Văn Cường"), "Trần Thị Bình went offline");
             }
             finally { peer.Stop(); }
         }
@@ -410,17 +418,15 @@ namespace AppDashBoard.Tests
         public void OlderMessagesLoadWhenTheChatIsPulledDown()
         {
             app.LogIn("chutich", "0901000001");
-            // A page holds the 50 newest messages: the oldest of 55 earlier ones comes only with the next page.
+            // Lê Văn Cường's phone sends 55 messages; a page holds the 50 newest, the pull brings the rest and skips none.
             for (int i = 1; i <= 55; i++)
-                app.Server.Store.Insert("messages", new JObject
-                {
-                    ["MessageID"] = 1000 + i, ["groupId"] = 2, ["senderID"] = 3, ["Message"] = "Tin cũ số " + i, ["MessageType"] = "0",
-                    ["CreateDate"] = new DateTime(2024, 1, 1, 8, 0, 0).AddMinutes(i).ToString("yyyy-MM-dd HH:mm:ss"), ["Viewer"] = "1,3,", ["ViewerNumber"] = 2, ["IsDelete"] = false, ["fileName"] = "",
-                });
-            OpenPrivateChat();
-            Assert.DoesNotContain("- Tin cũ số 1 |", app.See("Tin cũ số 55"));
+                PeerSends(3, 1, "Tin cũ số " + i, push: false);
+            OpenChats();
+            app.Phone.Tap("Lê Văn Cường");
+            int Shown() => app.Phone.Show().Split('\n').Select(l => System.Text.RegularExpressions.Regex.Match(l, @"- Tin cũ số (\d+) \|")).Where(m => m.Success).Select(m => m.Groups[1].Value).Distinct().Count();
+            Eventually(() => Shown() == 50, "the first page should hold the 50 newest messages");
             app.Phone.Pull();
-            app.See("- Tin cũ số 1 |");
+            Eventually(() => Shown() == 55, "every older message should show after the pull");
         }
 
         void Send(string text)

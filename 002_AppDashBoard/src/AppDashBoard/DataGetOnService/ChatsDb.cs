@@ -12,7 +12,7 @@ namespace AppDashBoard.DataGetOnService
 {
     public class ChatsDb
     {
-        private static string pageSize_Chat = "20";
+        private static string pageSize_Chat = "50";
         private static string Url_Web = "http://office-portal.example/App.Portal/website/";
         private static string Url_DB = "http://office-portal.example/App.Portal/ServiceAPI";
         private static Services.Http.IHttpService _httpservice;

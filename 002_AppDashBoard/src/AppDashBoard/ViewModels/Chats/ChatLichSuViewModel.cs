@@ -70,7 +70,16 @@ namespace AppDashBoard.ViewModels.Chats
             MessagingCenter.Subscribe<string>(this, "countReadMessage", (s) => Device.BeginInvokeOnMainThread(LoadLocal));
             // A push for a chat that is not open: fetch the conversations again from the server.
             MessagingCenter.Subscribe<objdata>(this, "sendMessage_History", (item) => ChatsDb.GetAllMessage(App._appSetting.UserID, App._appSetting.DonViID));
+            // The hub says a user came or went: fetch who is online again. A cold start makes the
+            // realtime client on another thread, so it may not be there yet.
+            if (App._client != null)
+            {
+                App._client.OnRefreshUser += OnlineChanged;
+                App._client.OnDisConnected += OnlineChanged;
+            }
         }
+
+        private void OnlineChanged(string text, int userID) => Device.BeginInvokeOnMainThread(GetUserOnline);
 
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
@@ -84,6 +93,11 @@ namespace AppDashBoard.ViewModels.Chats
             MessagingCenter.Unsubscribe<string>(this, "reloadData_History");
             MessagingCenter.Unsubscribe<string>(this, "countReadMessage");
             MessagingCenter.Unsubscribe<objdata>(this, "sendMessage_History");
+            if (App._client != null)
+            {
+                App._client.OnRefreshUser -= OnlineChanged;
+                App._client.OnDisConnected -= OnlineChanged;
+            }
             base.Destroy();
         }
 
