@@ -215,6 +215,8 @@ namespace AppDashBoard.Tests
             app.See("Chức năng xử lý");
             TapIconAbove("Lập biên bản");
             app.See("Thông tin thửa đất");
+            // The address pickers start from the report's district, ward and street.
+            Assert.Contains("{Quận/Huyện: Quận 1 ▾}\n{Phường/Xã: Phường Tân Định ▾}", app.See("{Đường: Hai Bà Trưng ▾}"));
 
             app.Phone.Tap("Cập nhật");
             app.See("Chưa nhập số biên bản");
@@ -385,6 +387,19 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void WorksHistoryListsLicensedWorksThenUnlicensedAddresses()
+        {
+            OpenMenu("Xử lý xây dựng");
+            app.See("Lịch sử công trình");
+            app.Phone.Tap("Lịch sử công trình");
+            Assert.Contains("98/GPXD", app.See("125/GPXD"));
+            app.Phone.Tap("Không phép");
+            Assert.DoesNotContain("125/GPXD", app.See("8 Hai Bà Trưng, Phường Tân Định"));
+            app.Phone.Tap("Sai phép");
+            app.See("125/GPXD");
+        }
+
+        [Fact]
         public void InspectingAnUnlicensedWorkNeedsItsRecordAndAFileThenShowsInItsHistory()
         {
             UseSamples();
@@ -403,6 +418,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nội dung kiểm tra", "Xây 3 tầng không phép");
             app.Phone.Type("Số thửa", "12");
             app.Phone.Type("Số tờ", "3");
+            PickWhenLoaded("Quận/Huyện", "Quận 1");
             PickWhenLoaded("Phường/Xã", "Phường Tân Định");
             PickWhenLoaded("Đường", "Hai Bà Trưng");
             app.Phone.Type("Số nhà", "8");

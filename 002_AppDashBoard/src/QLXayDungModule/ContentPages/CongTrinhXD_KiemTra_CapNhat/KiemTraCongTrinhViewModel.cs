@@ -501,6 +501,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             if (IsPhanAnhXDKP)
             {
                 _maLoaiViPham = "XDKP";
+                InitDmQuan();
                 InitDmPhuong("786");
             }
             else

@@ -163,6 +163,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
             if (navigationType == NavigationType.New)
             {
                 InitControl();
+                InitData();
+                InitData_PhanAnh();
             }
 
             return base.OnNavigationAsync(parameters, navigationType);

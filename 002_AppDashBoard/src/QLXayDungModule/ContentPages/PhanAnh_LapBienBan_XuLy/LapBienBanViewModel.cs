@@ -155,6 +155,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
             set
             {
                 SetProperty(ref _selectedQuanHuyen, value);
+                IsShowPhuongXa = _selectedQuanHuyen != null;
                 // The district code is fixed, not taken from the selected item; only the name
                 // comes from it. While the first load is running, the ward list is not reloaded
                 // from here.
@@ -190,6 +191,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
             set
             {
                 SetProperty(ref _selectedPhuongXa, value);
+                IsShowDuong = _selectedPhuongXa != null;
                 if (_selectedPhuongXa != null)
                 {
                     ParamService.MaPhuong = _selectedPhuongXa.MaPhuongXa;
@@ -464,6 +466,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
                 SoNha = _chiTietViPham.SoNha;
                 ChuDauTu = _chiTietViPham.ChuDauTu;
                 ToKhom = _chiTietViPham.ToKhom;
+                await InitDmQuan(_chiTietViPham.MaQuan);
                 // Ward must be loaded before street, because the street list is filtered by ward
                 // code. Each loader preselects the item whose code matches the report. If no item
                 // matches, the selection becomes null and the matching ParamService fields are
