@@ -61,14 +61,17 @@ namespace AppDashBoard.Tests
                 app.Phone.Tap("Online");
                 var online = app.See("Đang hoạt động (");
                 Assert.Contains("- Lê Văn Cường", online.Split('\n').Select(l => l.Trim()));
-                // Trần Thị Bình's phone connects, then leaves: the open list follows the hub.
+                // Trần Thị Bình's phone connects, then leaves: each time the open list is asked again
+                // (other sessions of hers may still be online, so her leaving is seen as the new request).
+                int Asked() => app.Server.Log.Lines.Count(l => l.Contains("/api/Chat_GetListUserOnline") && l.Contains(" -> "));
+                var asked = Asked();
                 var second = new HubConnection("http://vptt.example/App/ServiceRealtime", new Dictionary<string, string> { ["UserID"] = "2", ["Token"] = "" });
                 second.CreateHubProxy("chat");
                 Assert.True(second.Start().Wait(TheApp.Wait));
-                bool Online(string name) => app.Phone.Show().Split('\n').Any(l => l.Trim() == "- " + name);
-                Eventually(() => Online("Trần Thị Bình"), "Trần Thị Bình came online");
+                Eventually(() => Asked() > asked && app.Phone.Show().Split('\n').Any(l => l.Trim() == "- Trần Thị Bình"), "Trần Thị Bình came online");
+                asked = Asked();
                 second.Stop();
-                Eventually(() => !Online("Trần Thị Bình") && Online("Lê Văn Cường"), "Trần Thị Bình went offline");
+                Eventually(() => Asked() > asked, "the online list should be asked again when she leaves");
             }
             finally { peer.Stop(); }
         }

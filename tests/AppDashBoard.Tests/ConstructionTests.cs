@@ -409,6 +409,8 @@ namespace AppDashBoard.Tests
             app.See("Kiểm tra không phép");
             app.Phone.Tap("Kiểm tra không phép");
             Assert.DoesNotContain("Số lượt kiểm tra", app.See("8 Hai Bà Trưng, Phường Tân Định"));
+            int Wards() => app.Server.Log.Lines.Count(l => l.Contains("/GetListPhuongXa/ -> "));
+            var wards = Wards();
             app.Phone.Tap("\uE145");
             app.See("Thông tin thửa đất");
             app.Phone.Tap("Cập nhật");
@@ -419,6 +421,9 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Số thửa", "12");
             app.Phone.Type("Số tờ", "3");
             PickWhenLoaded("Quận/Huyện", "Quận 1");
+            // The district's wards are asked again (after the page's first list): pick from the new list.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Wards() >= wards + 2, TheApp.Wait), "the wards were not reloaded");
+            app.Phone.Settle();
             PickWhenLoaded("Phường/Xã", "Phường Tân Định");
             PickWhenLoaded("Đường", "Hai Bà Trưng");
             app.Phone.Type("Số nhà", "8");
