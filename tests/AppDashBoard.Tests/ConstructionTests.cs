@@ -169,6 +169,8 @@ namespace AppDashBoard.Tests
             app.See("Chức năng xử lý");
             app.Phone.Tap("\uE85D"); // the handling panel's icon captioned "Lập biên bản"
             app.See("Thông tin thửa đất");
+            // The address pickers start from the report's district, ward and street.
+            Assert.Contains("{Quận/Huyện: Quận 1 ▾}\n{Phường/Xã: Phường Tân Định ▾}", app.See("{Đường: Hai Bà Trưng ▾}"));
 
             app.Phone.Tap("Cập nhật");
             app.See("Chưa nhập số biên bản");
@@ -345,6 +347,19 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void WorksHistoryListsLicensedWorksThenUnlicensedAddresses()
+        {
+            OpenMenu("Xử lý xây dựng");
+            app.See("Lịch sử công trình");
+            app.Phone.Tap("Lịch sử công trình");
+            Assert.Contains("98/GPXD", app.See("125/GPXD"));
+            app.Phone.Tap("Không phép");
+            Assert.DoesNotContain("125/GPXD", app.See("8 Hai Bà Trưng, Phường Tân Định"));
+            app.Phone.Tap("Sai phép");
+            app.See("125/GPXD");
+        }
+
+        [Fact]
         public void InspectingAnUnlicensedWorkNeedsItsRecordAndAFileThenShowsInItsHistory()
         {
             UseSamples();
@@ -354,6 +369,8 @@ namespace AppDashBoard.Tests
             app.See("Kiểm tra không phép");
             app.Phone.Tap("Kiểm tra không phép");
             Assert.DoesNotContain("Số lượt kiểm tra", app.See("8 Hai Bà Trưng, Phường Tân Định"));
+            int Wards() => app.Server.Log.Lines.Count(l => l.Contains("/GetListPhuongXa/ -> "));
+            var wards = Wards();
             app.Phone.Tap("\uE145");
             app.See("Thông tin thửa đất");
             app.Phone.Tap("Cập nhật");
@@ -363,6 +380,10 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nội dung kiểm tra", "Xây 3 tầng không phép");
             app.Phone.Type("Số thửa", "12");
             app.Phone.Type("Số tờ", "3");
+            PickWhenLoaded("Quận/Huyện", "Quận 1");
+            // The district's wards are asked again (after the page's first list): pick from the new list.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Wards() >= wards + 2, TheApp.Wait), "the wards were not reloaded");
+            app.Phone.Settle();
             PickWhenLoaded("Phường/Xã", "Phường Tân Định");
             PickWhenLoaded("Đường", "Hai Bà Trưng");
             app.Phone.Type("Số nhà", "8");
