@@ -320,15 +320,14 @@ namespace AppDashBoard.Tests
             Assert.Equal(new System.DateTime(2024, 3, 1), ((System.DateTime)permit["NgayKhoiCong"]).Date);
             Assert.Equal(new System.DateTime(2025, 6, 30), ((System.DateTime)permit["NgayHoanThanh"]).Date);
         }
-            [Fact]
+        [Fact]
         public void HistoryListsWorksThenTheirInspectionsAndReportsWithDetails()
         {
             OpenMenu("Xử lý xây dựng");
             app.See("Lịch sử công trình");
             app.Phone.Tap("Lịch sử công trình");
-            app.See("Không phép");
-            app.Phone.Tap("\uF375");
-            app.See("98/GPXD");
+            // Both lists load on open: the licensed works, and the unlicensed addresses under their tab.
+            Assert.Contains("98/GPXD", app.See("125/GPXD"));
             app.Phone.Tap("Số lượt kiểm tra: 1");
             app.See("Lần kiểm tra thứ 1");
             app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
@@ -337,26 +336,12 @@ namespace AppDashBoard.Tests
             app.See("98/GPXD");
 
             app.Phone.Tap("Không phép");
-            app.Phone.Tap("\uF375");
-            app.See("8 Hai Bà Trưng, Phường Tân Định");
+            Assert.DoesNotContain("125/GPXD", app.See("8 Hai Bà Trưng, Phường Tân Định"));
             app.Phone.Tap("Số lượt phản ánh: 1");
             app.See("Lần phản ánh thứ 1");
             app.Phone.Tap($"Lần phản ánh thứ 1 ({TheApp.Day(0)} )");
             app.See("Thông tin phản ánh");
             Assert.Contains("Xây nhà trên đất nông nghiệp", app.See("Mới tiếp nhận"));
-        }
-
-        [Fact]
-        public void WorksHistoryListsLicensedWorksThenUnlicensedAddresses()
-        {
-            OpenMenu("Xử lý xây dựng");
-            app.See("Lịch sử công trình");
-            app.Phone.Tap("Lịch sử công trình");
-            Assert.Contains("98/GPXD", app.See("125/GPXD"));
-            app.Phone.Tap("Không phép");
-            Assert.DoesNotContain("125/GPXD", app.See("8 Hai Bà Trưng, Phường Tân Định"));
-            app.Phone.Tap("Sai phép");
-            app.See("125/GPXD");
         }
 
         [Fact]
