@@ -50,7 +50,7 @@ namespace AppDashBoard.Tests
             return Phone.Show();
         }
 
-        /// <summary>Logs out the way a new install starts: no login kept, nothing remembered.</summary>
+        /// <summary>A new install: the app starts again on a fresh data folder (no login kept, nothing remembered); the phone keeps its own.</summary>
         public void LogOut()
         {
             var test = new System.Diagnostics.StackTrace().GetFrames()
@@ -61,15 +61,12 @@ namespace AppDashBoard.Tests
                 lastTest = test;
                 ResetServerData();
             }
-            Phone.OnMainThread(() =>
-            {
-                AppDashBoard.App._appSetting.IsLogin = false;
-                AppDashBoard.App._appSetting.IsRemember = false;
-            });
+            Environment.SetEnvironmentVariable("APPDASHBOARD_DATA", Directory.CreateDirectory(Path.Combine(DataDirectory, "install-" + ++installs)).FullName);
             Restart();
         }
 
         System.Reflection.MethodBase lastTest;
+        int installs;
 
         /// <summary>Puts the server stand-in's tables back to the sample data, at a test's first log-in, so no test sees another's writes.</summary>
         void ResetServerData()
