@@ -65,16 +65,17 @@ namespace AppDashBoard.Tests
             Assert.True(SpinUntil(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("App.Dashboard/ServiceRealtime/signalr/start"))));
             int Reloads() => app.Server.Log.Lines.Count(l => l.Contains("ThongKe_GiaoViec_Tong/13/"));
             var before = Reloads();
-            app.Server.Store.Insert("giaoviec", new JObject
+            // The head's app gives chuyenvien a task due tomorrow, then tells the others of it, as ThemGiaoViec does.
+            using var http = new System.Net.Http.HttpClient();
+            var task = JObject.Parse(http.PostAsync("http://portal.example/App.Portal/ServiceAPI/api/App_GiaoViec_Ins_V2/", new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string>
             {
-                ["NoiDungGiaoViec"] = "Báo cáo gấp số hộ lấn chiếm", ["NguoiGiaoID"] = 12, ["NguoiXuLyID"] = 13, ["DonViID"] = 1,
-                ["HanXuLy"] = System.DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), ["DaHoanThanh"] = false, ["TinhTrangID"] = 1,
-            }, "GiaoViecID");
-            // The head's app tells the others of the change, as ThemGiaoViec does.
+                ["NguoiGiaoViecID"] = "12", ["TenNguoiGiaoViec"] = "Trần Thị Bình", ["NoiDungGiaoViec"] = "Báo cáo gấp số hộ lấn chiếm",
+                ["HanXuLyGV"] = TheApp.Day(1, "yyyy-MM-dd") + " 17:00:00", ["TepTin"] = "", ["ListCB_DV"] = "CN_13,",
+            })).Result.Content.ReadAsStringAsync().Result);
             var hub = new HubConnection("http://dashboard.example/App.Dashboard/ServiceRealtime", new Dictionary<string, string> { ["UserID"] = "2", ["Token"] = "" });
             var proxy = hub.CreateHubProxy("chat");
             Assert.True(hub.Start().Wait(TheApp.Wait));
-            Assert.True(proxy.Invoke("realTimeData", new { loai = "GV", Id = 9, groupId = 0, userId = 0 }).Wait(TheApp.Wait));
+            Assert.True(proxy.Invoke("realTimeData", new { loai = "GV", Id = (long)task["GiaoViecID"], groupId = 0, list = "CN_13,", userId = 0, donviId = 0 }).Wait(TheApp.Wait));
             hub.Stop();
             app.See("Sắp đến hạn: 1");
             app.See("Còn hạn: 2");
