@@ -111,11 +111,17 @@ namespace AppDashBoard.Tests
         public void StatisticsShowFiguresRemindersSupervisionAndEachListWithItsDetail()
         {
             OpenMenu("Thống kê xây dựng");
-            // Two violations found by inspection: on the licensed work 98/GPXD (wrong permit) and at report 104's unlicensed address (no permit).
-            app.Server.Store.Insert("qlxd_kiemtra", new Newtonsoft.Json.Linq.JObject { ["GiayPhepXayDungID"] = 2, ["NgayKiemTra"] = "2024-02-10T09:00:00",
-                ["SoBB"] = "9", ["Sufix"] = "BB-KT", ["NoiDungXuLyBB"] = "Xây vượt tầng cho phép", ["IsViPham"] = true }, "ThongTinKiemTraID");
-            app.Server.Store.Insert("qlxd_kiemtra", new Newtonsoft.Json.Linq.JObject { ["SoNha"] = "8", ["DuongID"] = 3, ["MaPhuong"] = "P03",
-                ["NgayKiemTra"] = "2024-03-10T09:00:00", ["SoBB"] = "10", ["Sufix"] = "BB-KT", ["NoiDungXuLyBB"] = "Xây nhà không phép", ["IsViPham"] = true }, "ThongTinKiemTraID");
+            // Two violations found by inspection, as another officer's app saves them: on the licensed work 98/GPXD (wrong permit) and at report 104's unlicensed address (no permit).
+            void Inspect(string day, string number, string content, params (string Key, string Value)[] fields)
+            {
+                var form = fields.ToDictionary(f => f.Key, f => f.Value);
+                form["NgayXuLy"] = day + "T09:00:00"; form["SoBienBan"] = number; form["Sufix"] = "BB-KT"; form["NoiDungXuLy"] = content;
+                form["UserID"] = "2"; form["CanBoXuLy"] = "truongphong"; form["TenCanBoXuLy"] = "Trần Thị Bình"; form["MaQuan"] = "Q1";
+                using var http = new System.Net.Http.HttpClient();
+                Assert.Equal("true", http.PostAsync("http://qlxd.example/App/Service_QLXD/api/KiemTraThongTinXayDung/", new System.Net.Http.FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result);
+            }
+            Inspect(TheApp.Day(-30, "yyyy-MM-dd"), "9", "Xây vượt tầng cho phép", ("GiayPhepXayDungID", "2"), ("DuongID", "2"), ("MaPhuong", "P02"), ("MaLoaiViPham", "XDSP"));
+            Inspect(TheApp.Day(-10, "yyyy-MM-dd"), "10", "Xây nhà không phép", ("GiayPhepXayDungID", "0"), ("SoNha", "8"), ("DuongID", "3"), ("MaPhuong", "P03"), ("MaLoaiViPham", "XDKP"));
             app.See("Chưa thực hiện");
             app.Phone.Tap("Cập nhật");
             string Open(string button, string see) { app.See(button); app.Phone.Tap(button); return app.See(see); }
@@ -148,11 +154,11 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("125/GPXD", Open("Kiểm tra có vi phạm", "98/GPXD"));
             app.Phone.Back();
             Open("Xây dựng không phép", "8 Hai Bà Trưng");
-            Detail("Số lượt kiểm tra: 1", "Lần kiểm tra thứ 1 (10/03/2024 )", "Số BB: 10/BB-KT", "Xây nhà không phép");
+            Detail("Số lượt kiểm tra: 1", $"Lần kiểm tra thứ 1 ({TheApp.Day(-10)} )", "Số BB: 10/BB-KT", "Xây nhà không phép");
             Open("Vi phạm không phép", "8 Hai Bà Trưng");
-            Detail("Số lượt kiểm tra: 1", "Lần kiểm tra thứ 1 (10/03/2024 )", "Số BB: 10/BB-KT", "Xây nhà không phép");
+            Detail("Số lượt kiểm tra: 1", $"Lần kiểm tra thứ 1 ({TheApp.Day(-10)} )", "Số BB: 10/BB-KT", "Xây nhà không phép");
             Open("Vi phạm sai phép", "98/GPXD");
-            Detail("Số lượt kiểm tra: 2", "Lần kiểm tra thứ 1 (10/02/2024 )", "Số BB: 9/BB-KT", "Xây vượt tầng cho phép");
+            Detail("Số lượt kiểm tra: 2", $"Lần kiểm tra thứ 1 ({TheApp.Day(-30)} )", "Số BB: 9/BB-KT", "Xây vượt tầng cho phép");
             Open("Chưa thực hiện", "Phạt 20.000.000 đồng");
         }
 
