@@ -26,21 +26,43 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(entry);
         }
 
-        /// <summary>A report sent today in ward 1 (unit 2), waiting for handling; its id.</summary>
-        long Report(string place, string text, long status = 1)
+        /// <summary>Posts a form to the violation service, as another phone's app does; the answer.</summary>
+        static string Post(string endpoint, System.Collections.Generic.Dictionary<string, string> form)
         {
-            lock (app.Server.Store.Sync)
-            {
-                var row = (JObject)app.Server.Store.Find("vipham", v => v.Long("ViPhamID") == 2).DeepClone();
-                row.Remove("ViPhamID");
-                row["SoNha"] = place;
-                row["ViTri"] = place + ", Nguyễn Huệ, Phường 1";
-                row["NoiDungPhanAnh"] = text;
-                row["TinhTrangID"] = status;
-                row["ThoiGianPhanAnh"] = DateTime.Now;          // the newest, first in every list
-                row["HanXuLy"] = DateTime.Now.AddDays(7);
-                return app.Server.Store.Insert("vipham", row, "ViPhamID").Long("ViPhamID");
-            }
+            using var http = new System.Net.Http.HttpClient();
+            var reply = http.PostAsync("http://portal.example/App.Portal/ServiceAPI/api/" + endpoint, new System.Net.Http.FormUrlEncodedContent(form)).Result;
+            return reply.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>A citizen's app reports an advertisement at PLACE Nguyễn Huệ, ward 1 (unit 2 handles it): the newest report, first in every list; its id.</summary>
+        static long Report(string place, string text) =>
+            (long)JObject.Parse(Post("PhanAnhTrucTuyenIns", new() { ["PhuongID"] = "1", ["DuongID"] = "2", ["SoNha"] = place, ["LoaiViPhamID"] = "2", ["NoiDungPhanAnh"] = text, ["NguoiPhanAnh"] = "Người dân" }))["ID"];
+
+        /// <summary>An officer handles the report on her phone: her app posts the step.</summary>
+        static void Step(string endpoint, long id, string userName, params (string Key, string Value)[] fields)
+        {
+            var form = fields.ToDictionary(f => f.Key, f => f.Value);
+            form["ViPhamID"] = id.ToString(); form["UserName"] = userName; form["FullName"] = userName;
+            Post(endpoint, form);
+        }
+
+        /// <summary>Ward 1's officer records the report (status 2, waiting for a decision).</summary>
+        static void Record(long id) => Step("ViPhamUpd", id, "phuong1", ("SoBB", "9/BB-" + DateTime.Now.Year), ("NoiDungXuLy", "Lập biên bản"), ("DonViXuLyID", "2"));
+
+        /// <summary>Sends a report from this phone's form, with a photo.</summary>
+        void SendReport(string place, string ward, string street, string type, string text)
+        {
+            Open("Phản ánh và xử lý vi phạm");
+            app.See("Chọn Phường: Phường 1");
+            TakePhoto("camera.png");
+            app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", place);
+            PickWhenLoaded("Chọn Phường", ward);
+            PickWhenLoaded("Chọn Đường", street);
+            app.Phone.Tap(type);
+            app.Phone.Type("Nội dung báo cáo", text);
+            app.Phone.Tap("GỬI TIN");
+            app.See("Gửi phản ánh thành công");
+            app.Phone.Tap("Đóng");
         }
 
         /// <summary>Waits until the condition holds (at most TheApp.Wait).</summary>
@@ -79,12 +101,7 @@ namespace AppDashBoard.Tests
             app.LogIn("chuyenvien", "0901000003");
             Open("Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");          // the ward nearest the device's position
-            var uploads = Uploads();
-            app.Phone.Tap("camera.png");
-            app.See("Chụp hình");
-            app.Phone.Tap("Chụp hình");
-            Until(() => Uploads() > uploads);
-            app.Phone.Settle();
+            TakePhoto("camera.png");
             app.Phone.Tap("GỬI TIN");
             app.See("Vui lòng nhập số nhà hoặc địa điểm vi phạm");      // refused: no address
             app.Phone.Tap("Đóng");
@@ -158,17 +175,16 @@ namespace AppDashBoard.Tests
         [Fact]
         public void MySentReportsListTheReportAndOpenItsDetailAndWorkGroupChat()
         {
+            SamplePhoto();
             app.LogIn("chuyenvien", "0901000003");
-            var id = Report("88", "Biển quảng cáo dựng giữa lối đi");
-            foreach (var (place, field, value) in new[] { ("85", "LoaiViPhamID", "1"), ("86", "PhuongID", "2"), ("87", "DuongID", "1") })
-            {
-                var other = Report(place, "Phản ánh khác");               // differs from "88" in one filter only
-                lock (app.Server.Store.Sync)
-                    app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == other, v => v[field] = long.Parse(value));
-            }
-            var imei = AppDashBoard.App._common.GetImei().Result;
+            // Each of the others differs from "88" in the filters applied before it was hidden by one only.
+            SendReport("85", "Phường 1", "Nguyễn Huệ", "Lấn chiếm vỉa hè", "Phản ánh khác");
+            SendReport("86", "Phường 2", "Hai Bà Trưng", "Quảng cáo sai quy định", "Phản ánh khác");
+            SendReport("87", "Phường 1", "Lê Lợi", "Quảng cáo sai quy định", "Phản ánh khác");
+            SendReport("88", "Phường 1", "Nguyễn Huệ", "Quảng cáo sai quy định", "Biển quảng cáo dựng giữa lối đi");
+            long id;
             lock (app.Server.Store.Sync)
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") >= id, v => v["Imei"] = imei);
+                id = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Biển quảng cáo dựng giữa lối đi").Long("ViPhamID");
             Open("Xem nội dung đã gửi");
             app.See("85, Nguyễn Huệ, Phường 1");
             app.Phone.Tap("Trật tự đô thị");
@@ -177,9 +193,9 @@ namespace AppDashBoard.Tests
             Lists("88, Nguyễn Huệ, Phường 1", "85, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             PickWhenLoaded("Chọn Phường", "Phường 1");                   // ward filter
-            Lists("88, Nguyễn Huệ, Phường 1", "86, Nguyễn Huệ, Phường 1");
+            Lists("88, Nguyễn Huệ, Phường 1", "86, Hai Bà Trưng, Phường 2");
             PickWhenLoaded("Chọn Đường", "Nguyễn Huệ");                  // street filter
-            Lists("88, Nguyễn Huệ, Phường 1", "87, Nguyễn Huệ, Phường 1");
+            Lists("88, Nguyễn Huệ, Phường 1", "87, Lê Lợi, Phường 1");
             app.Phone.Tap(ChiTiet);
             app.See("Biển quảng cáo dựng giữa lối đi");
             app.Phone.Back();
@@ -215,6 +231,17 @@ namespace AppDashBoard.Tests
             Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
         }
 
+        /// <summary>Takes a photo with the camera button, and waits until it is uploaded.</summary>
+        void TakePhoto(string button)
+        {
+            var uploads = Uploads();
+            app.Phone.Tap(button);
+            app.See("Chụp hình");
+            app.Phone.Tap("Chụp hình");
+            Until(() => Uploads() > uploads);
+            app.Phone.Settle();
+        }
+
         int Uploads(string endpoint = "upload.ashx") => app.Server.Log.Lines.Count(l => l.Contains(endpoint));
 
         [Fact]
@@ -243,12 +270,7 @@ namespace AppDashBoard.Tests
             app.See("Hủy biên bản");
             app.Phone.Type("Nội dung xử lý", "Lập biên bản lấn chiếm");
             app.Phone.Type("Nhập tên chủ vi phạm", "Hộ kinh doanh số 55");
-            var uploads = Uploads();
-            app.Phone.Tap("\uE412");
-            app.See("Chụp hình");
-            app.Phone.Tap("Chụp hình");
-            Until(() => Uploads() > uploads);
-            app.Phone.Settle();
+            TakePhoto("\uE412");
             app.Phone.Tap("Gửi Tin");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
@@ -273,12 +295,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Gửi");
             app.See("Chưa chụp hình");                 // refused: no photo yet
             app.Phone.Tap("Đóng");
-            var uploads = Uploads();
-            app.Phone.Tap("\uE412");
-            app.See("Chụp hình");
-            app.Phone.Tap("Chụp hình");
-            Until(() => Uploads() > uploads);
-            app.Phone.Settle();
+            TakePhoto("\uE412");
             app.Phone.Tap("Gửi");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
@@ -293,23 +310,24 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             Report("14", "Còn hạn xử lý");
-            var late = Report("15", "Quá hạn xử lý");
             int inTime, overdue;
+            string late;                                     // the newest of the shipped reports past their due date
             lock (app.Server.Store.Sync)
             {
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == late, v => v["HanXuLy"] = DateTime.Now.AddDays(-1));
                 var open = app.Server.Store.Rows("vipham", v => (v.Long("TinhTrangID") == 1 || v.Long("TinhTrangID") == 7) && !v.Is("IsDelete", "true"));
-                overdue = open.Count(v => (DateTime)v["HanXuLy"] < DateTime.Now);
+                var lateOnes = open.Where(v => (DateTime)v["HanXuLy"] < DateTime.Now).OrderByDescending(v => (DateTime)v["ThoiGianPhanAnh"]).ToList();
+                overdue = lateOnes.Count;
                 inTime = open.Count - overdue;
+                late = lateOnes[0].Str("ViTri");
             }
             Open("Xử lý");
-            app.See("15, Nguyễn Huệ, Phường 1");
+            app.See("14, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             app.See("Chưa xử lý\n" + inTime + "\n" + overdue + "\n");    // the tabs' counts
             app.Phone.Tap(overdue.ToString());
-            Lists("15, Nguyễn Huệ, Phường 1", "14, Nguyễn Huệ, Phường 1");
+            Lists(late, "14, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(inTime.ToString());
-            Lists("14, Nguyễn Huệ, Phường 1", "15, Nguyễn Huệ, Phường 1");
+            Lists("14, Nguyễn Huệ, Phường 1", late);
         }
 
         [Fact]
@@ -360,7 +378,8 @@ namespace AppDashBoard.Tests
         public void PenaltyDecisionsListTransfersAReport()
         {
             app.LogIn("chutich", "0901000001");
-            var id = Report("45", "Biên bản chuyển quận quyết định", 2);
+            var id = Report("45", "Biên bản chuyển quận quyết định");
+            Record(id);
             Open("Quyết định xử phạt");
             app.See("45, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
@@ -382,18 +401,15 @@ namespace AppDashBoard.Tests
         {
             SamplePhoto();
             app.LogIn("chutich", "0901000001");
-            var id = Report("46", "Đã có quyết định, chờ kiểm tra khắc phục", 3);
+            var id = Report("46", "Đã có quyết định, chờ kiểm tra khắc phục");
+            Record(id);
+            Step("UpdateLapQuyetDinh", id, "phuong1", ("SoQD", "3/QĐ-XPHC"), ("LoaiQuyetDinhID", "1"), ("NoiDungQuyetDinh", "Phạt tiền"), ("DonViXuLyID", "2"));
             Open("Kiểm tra khắc phục sau xử lý");
             app.See("46, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Nhập nội dung báo cáo");
             app.Phone.Type("Nhập nội dung báo cáo", "Đã khắc phục xong");
-            var uploads = Uploads();
-            app.Phone.Tap("\uE412");
-            app.See("Chụp hình");
-            app.Phone.Tap("Chụp hình");
-            Until(() => Uploads() > uploads);
-            app.Phone.Settle();
+            TakePhoto("\uE412");
             app.Phone.Tap("Gửi");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
@@ -407,7 +423,8 @@ namespace AppDashBoard.Tests
         {
             SamplePhoto();
             app.LogIn("chutich", "0901000001");
-            var id = Report("44", "Đã lập biên bản, chờ quyết định", 2);
+            var id = Report("44", "Đã lập biên bản, chờ quyết định");
+            Record(id);
             Open("Quyết định xử phạt");
             app.See("44, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
@@ -417,12 +434,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Số quyết định", "12/QĐ-XPHC");
             app.Phone.Pick("Chọn loại quyết định", "Quyết định xử phạt vi phạm hành chính");   // from the server's list
             app.Phone.Type("Nội dung báo cáo", "Phạt tiền 2.000.000 đồng");
-            var uploads = Uploads();
-            app.Phone.Tap("\uE412");
-            app.See("Chụp hình");
-            app.Phone.Tap("Chụp hình");
-            Until(() => Uploads() > uploads);
-            app.Phone.Settle();
+            TakePhoto("\uE412");
             app.Phone.Tap("Gửi Tin");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
@@ -437,13 +449,10 @@ namespace AppDashBoard.Tests
         public void StatisticsCountTheStoresReportsAndDrillDownByTypeToADetail()
         {
             app.LogIn("chutich", "0901000001");
-            var here = Report("22", "Thống kê: phản ánh hôm nay");
-            var elsewhere = Report("23", "Thống kê: phản ánh phường 2");
+            Report("22", "Thống kê: phản ánh hôm nay");
             int month, all, ofType, ward, recorded;
             lock (app.Server.Store.Sync)
             {
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") >= here, v => v["SoBB"] = "9/BB-2026");   // both recorded
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == elsewhere, v => v["PhuongID"] = 2);
                 var rows = app.Server.Store.Rows("vipham", v => !v.Is("IsDelete", "true"));
                 var recent = rows.Where(v => (DateTime)v["ThoiGianPhanAnh"] >= DateTime.Today.AddDays(-30)).ToList();
                 month = recent.Count;
@@ -480,15 +489,16 @@ namespace AppDashBoard.Tests
         public void SpamListShowsSpam()
         {
             app.LogIn("chutich", "0901000001");
-            Report("33", "Tin rác hôm nay", 9);
+            Step("TinRac", Report("33", "Tin rác hôm nay"), "phuong1");
             Open("Tin rác, tin lặp");
             app.See("33, Nguyễn Huệ, Phường 1");
         }
 
         [Fact]
-        public void LookUpOpensTheDetailAndFollowsTheReport()
+        public void LookUpOpensTheDetailWhoseFollowListsTheReportAmongTheUsersFollowsOnly()
         {
             app.LogIn("chutich", "0901000001");
+            Report("49", "Phản ánh không quan tâm");
             var id = Report("66", "Lề đường bị đào bới không hoàn trả");
             Open("Tra cứu");
             app.See("66, Nguyễn Huệ, Phường 1");
@@ -498,6 +508,11 @@ namespace AppDashBoard.Tests
             int Follows() { lock (app.Server.Store.Sync) return app.Server.Store.Rows("vp_quantam", q => q.Long("ViPhamId") == id && q.Long("UserId") == userId).Count; }
             app.Phone.Tap("Quan tâm");
             Until(() => Follows() == 1);
+            Open("Danh sách vi phạm quan tâm");
+            var screen = app.See("66, Nguyễn Huệ, Phường 1");
+            Assert.DoesNotContain("49, Nguyễn Huệ, Phường 1", screen);
+            app.Phone.Tap(ChiTiet);
+            app.See("Lề đường bị đào bới không hoàn trả");
             app.Phone.Settle();
             app.Phone.Tap("Quan tâm");
             Until(() => Follows() == 0);
@@ -508,8 +523,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             var id = Report("57", "Phản ánh trùng, cần xóa");
-            lock (app.Server.Store.Sync)
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == id, v => v["IsXuLyLai"] = true);
+            Step("XuLyLaiViPham", id, "truongphong", ("DonViId", "1"), ("NoiDungXuLy", "Xử lý lại"));     // the district sends it back
             Open("Xử lý");
             app.See("57, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
@@ -522,12 +536,8 @@ namespace AppDashBoard.Tests
         }
 
         /// <summary>A citizen's complaint about how the report was handled, as the citizens' app sends it.</summary>
-        static void Complaint(long id, string text)
-        {
-            using var http = new System.Net.Http.HttpClient();
-            http.PostAsync("http://portal.example/App.Portal/ServiceAPI/api/PhanAnhIns", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
-            { ["ViPhamID"] = id.ToString(), ["TenNguoiPhanAnh"] = "Người dân", ["ThongTinLienLac"] = "0900000000", ["NoiDung"] = text, ["IsTraLoiPhanAnh"] = "false" })).Result.EnsureSuccessStatusCode();
-        }
+        static void Complaint(long id, string text) =>
+            Post("PhanAnhIns", new() { ["ViPhamID"] = id.ToString(), ["TenNguoiPhanAnh"] = "Người dân", ["ThongTinLienLac"] = "0900000000", ["NoiDung"] = text, ["IsTraLoiPhanAnh"] = "false" });
 
         [Fact]
         public void ComplaintsAfterHandlingSplitByDeadlineAndOpenTheDetailWhereTheReplyIsStored()
@@ -548,21 +558,6 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Gửi tin");
             app.See("Đã gửi phản ánh");             // the reply list is styled again without failing
             Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; });
-        }
-
-        [Fact]
-        public void FollowedReportsListShowsOnlyTheUsersFollows()
-        {
-            app.LogIn("chutich", "0901000001");
-            var id = Report("48", "Phản ánh được quan tâm");
-            Report("49", "Phản ánh không quan tâm");
-            lock (app.Server.Store.Sync)
-                app.Server.Store.Insert("vp_quantam", new JObject { ["ViPhamId"] = id, ["UserId"] = AppDashBoard.App._appSetting.UserID, ["DonViId"] = 1, ["IsQuanTam"] = true }, "ID");
-            Open("Danh sách vi phạm quan tâm");
-            var screen = app.See("48, Nguyễn Huệ, Phường 1");
-            Assert.DoesNotContain("49, Nguyễn Huệ, Phường 1", screen);
-            app.Phone.Tap(ChiTiet);
-            app.See("Phản ánh được quan tâm");
         }
 
         [Fact]
@@ -589,9 +584,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("phuong1", "0901000004");
             // A citizen's app sends a report in ward 1, which unit 2 (phuong1's) handles.
-            using (var http = new System.Net.Http.HttpClient())
-                http.PostAsync("http://portal.example/App.Portal/ServiceAPI/api/PhanAnhTrucTuyenIns", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
-                { ["PhuongID"] = "1", ["DuongID"] = "2", ["SoNha"] = "77", ["LoaiViPhamID"] = "1", ["NoiDungPhanAnh"] = "Xe máy đậu trên vỉa hè trước chợ", ["NguoiPhanAnh"] = "Người dân" })).Result.EnsureSuccessStatusCode();
+            Post("PhanAnhTrucTuyenIns", new() { ["PhuongID"] = "1", ["DuongID"] = "2", ["SoNha"] = "77", ["LoaiViPhamID"] = "1", ["NoiDungPhanAnh"] = "Xe máy đậu trên vỉa hè trước chợ", ["NguoiPhanAnh"] = "Người dân" });
             app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
             app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
             var screen = app.See("Xe máy đậu trên vỉa hè trước chợ");
