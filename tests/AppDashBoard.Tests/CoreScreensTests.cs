@@ -110,10 +110,10 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Danh bạ");
             app.See("Lê Văn Cường");
             app.Phone.Tap("\uE6A2");
-            app.See("Ủy ban nhân dân Quận");
+            app.See("Ủy ban nhân dân Quận | 3 thành viên");  // its users counted
             app.Phone.Tap("Ủy ban nhân dân Quận");
             app.Phone.Tap("Chức vụ");
-            app.See("Trưởng phòng");
+            app.See("Chuyên viên | 3 thành viên");
             app.Phone.Tap("Trưởng phòng");
             app.Phone.Tap("dongy.png");
             app.See("# Danh bạ");

@@ -71,8 +71,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Quá trình");
             app.See("Trần Thị Bình");
 
-            // the ward level goes by receiving unit first: reopen a ward file and start again
-            app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 103, f => f["ngayHoanThanh"] = null);
+            // the ward level (BN-0106 is open) goes by receiving unit first: start again from the home tab
             app.Restart();
             app.See("Hồ sơ cấp xã");
             app.Phone.Tap("Hồ sơ cấp xã");
@@ -170,10 +169,10 @@ namespace AppDashBoard.Tests
             app.See("Trật tự đô thị");
             app.Phone.Tap("Trật tự đô thị");
             app.See("THỐNG KÊ THEO LOẠI VI PHẠM");
-            app.Phone.Tap("1");
+            app.Phone.Tap("2");                      // Quảng cáo sai quy định: two waiting for a record, in time
             app.See("20, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(Detail);
-            app.See("Nội dung: Băng rôn quảng cáo treo trên cây");
+            app.See("Nội dung: Phản ánh trùng với tin đã xử lý"); // the newest of the two
             var before = app.Server.Store.Rows("vp_quantam").Count;
             app.Phone.Tap("Quan tâm");
             Assert.True(SpinUntil(() => app.Server.Store.Rows("vp_quantam").Count != before && FollowShown()), "the follow was not stored");
@@ -211,10 +210,11 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             app.See("Điểm nóng");
             app.Phone.Tap("Điểm nóng");
-            app.See("Quảng cáo sai quy định");
+            app.See("Tụ tập đua xe trái phép");     // the types of the hotline group only
+            Assert.DoesNotContain("Quảng cáo sai quy định", app.Phone.Show());
             app.Phone.Tap("1");
             app.See("Danh sách đường dây nóng");
-            app.See("10, Lê Lợi, Phường 1");
+            app.See("15, Lê Lợi, Phường 1");
         }
 
         [Fact]
@@ -227,8 +227,6 @@ namespace AppDashBoard.Tests
             int Approved() => app.Server.Store.Rows("dvc_donvithietke", u => (bool?)u["DaDuyet"] ?? false).Count;
             int count = app.Server.Store.Rows("dvc_donvithietke").Count, approved = Approved();
             // the first pending unit (the latest registered) has an account with a phone, to be told of the approval
-            var account = app.Server.Store.Insert("users", new JObject { ["UserName"] = "tkanphu", ["FullName"] = "Công ty CP Kiến trúc An Phú" }, "UserID");
-            app.Server.Store.Insert("tokens", new JObject { ["userID"] = account["UserID"], ["token"] = "anphu-phone" });
 
             app.Phone.Tap("Xác nhận đã duyệt");
             app.Phone.Tap("Đồng ý");

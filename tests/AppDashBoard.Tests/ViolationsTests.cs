@@ -540,9 +540,7 @@ namespace AppDashBoard.Tests
         public void HandlingListDeletesAReHandledReport()
         {
             app.LogIn("chutich", "0901000001");
-            var id = Report("57", "Phản ánh trùng, cần xóa");
-            lock (app.Server.Store.Sync)
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == id, v => v["IsXuLyLai"] = true);
+            const long id = 16;                        // the sample report sent back for handling again
             Open("Xử lý");
             app.See("57, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);

@@ -1,5 +1,6 @@
-// Stand-in for the directory services: the contacts list (DIR-01) and the unit and position
-// catalogs (CHAT-02, CHAT-03), read from tables users, donvi, phongban and chucvu.
+// Stand-in for the directory services: the contacts list (DIR-01: the units' staff, not the outside
+// accounts without a unit) and the unit and position catalogs (CHAT-02, CHAT-03, each with how many
+// users it has), read from tables users, donvi, phongban and chucvu.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -37,18 +38,22 @@ namespace ServerStandIn.Endpoints
         {
             // DIR-01: the whole contacts list (the app always sends the literal segment "null").
             api.Get(Hosts.PortalApi + "/api/DanhSachUserMaster/{userid}", r =>
-                new JArray(api.Store.Rows("users").OrderBy(u => u.Long("ThuTu")).Select(u => Contact(api.Store, u))));
+                new JArray(api.Store.Rows("users", u => u.Long("DonViID") != 0).OrderBy(u => u.Long("ThuTu")).Select(u => Contact(api.Store, u))));
 
             // CHAT-02: positions.
             api.Get(Hosts.ChatApi + "/api/getchucvu", r =>
-                new JArray(api.Store.Rows("chucvu").Select(c => new JObject { ["id"] = c["id"], ["maChucVu"] = c["maChucVu"], ["tenChucVu"] = c["tenChucVu"] })));
+                new JArray(api.Store.Rows("chucvu").Select(c => new JObject
+                {
+                    ["id"] = c["id"], ["maChucVu"] = c["maChucVu"], ["tenChucVu"] = c["tenChucVu"],
+                    ["intThanhVien"] = api.Store.Rows("users", u => u.Long("ChucVuID") == c.Long("id")).Count,
+                })));
 
             // CHAT-03: units.
             api.Get(Hosts.ChatApi + "/api/GetListDonVi_V2", r =>
                 new JArray(api.Store.Rows("donvi").Select(d => new JObject
                 {
                     ["ID"] = d["ID"], ["DonViID"] = d["DonViID"], ["MaDonVi"] = d["MaDonVi"], ["TenDonVi"] = d["TenDonVi"],
-                    ["intPhongBan"] = d["intPhongBan"], ["Quan"] = d["Quan"],
+                    ["intPhongBan"] = api.Store.Rows("users", u => u.Long("DonViID") == d.Long("DonViID")).Count, ["Quan"] = d["Quan"],
                 })));
         }
     }
