@@ -336,7 +336,7 @@ namespace AppDashBoard.Tests
             OpenChatMenu("Danh sách nhóm");
             app.See("- Tổ kiểm tra vỉa hè");
             app.Phone.Tap("Đơn vị");
-            app.See("- Phòng Quản lý đô thị Quận | 1 thành viên");
+            app.See("- Phòng Quản lý đô thị Quận | 2 thành viên");
             int UnitGroups() => app.Server.Store.Rows("chatgroups").Count(g => (string)g["groupCode"] == "2" && (long?)g["ID"] == 4);
             Assert.Equal(0, UnitGroups());
             app.Phone.Tap("Phòng Quản lý đô thị Quận");

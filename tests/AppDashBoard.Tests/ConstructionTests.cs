@@ -111,9 +111,9 @@ namespace AppDashBoard.Tests
         public void LookUpFiltersByStatusAndAWardOfTheUsersDistrict()
         {
             // A project-management officer is held to the user's district and picks one of its wards.
-            app.LogIn("chutich", "0901000001");
-            app.Server.Store.Update("users", u => u.Str("UserName") == "chutich", u => u["RoleNameXayDung"] = "CanBoGDDC_CoQuanQuanTriDuAn");
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("gddc", "0901000009");
+            app.Phone.Tap("☰");
+            app.Phone.Tap("Xử lý xây dựng");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
             Assert.Contains("8 Hai Bà Trưng", app.See("12 Lê Lợi"));

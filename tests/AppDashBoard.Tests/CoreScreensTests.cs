@@ -113,7 +113,7 @@ namespace AppDashBoard.Tests
             app.See("Ủy ban nhân dân Quận | 3 thành viên");  // its users counted
             app.Phone.Tap("Ủy ban nhân dân Quận");
             app.Phone.Tap("Chức vụ");
-            app.See("Chuyên viên | 3 thành viên");
+            app.See("Chuyên viên | 4 thành viên");
             app.Phone.Tap("Trưởng phòng");
             app.Phone.Tap("dongy.png");
             app.See("# Danh bạ");
