@@ -190,9 +190,9 @@ namespace AppDashBoard.Tests
         public void LateFileComplaintsListDetailAndFollow()
         {
             app.LogIn("chutich", "0901000001");
-            app.See("Hồ sơ trễ hạn");
+            app.See("Hồ sơ trễ hạn\nTổng: 3");      // the tile counts the complaints its page lists
             app.Phone.Tap("Hồ sơ trễ hạn");
-            app.See("Thái độ tiếp dân");
+            app.See("Tổng cộng\n2\n1");
             app.Phone.Tap("2");
             app.See("Hồ sơ khai sinh chưa được trả");
             app.Phone.Tap(Detail);

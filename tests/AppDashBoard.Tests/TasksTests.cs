@@ -303,6 +303,9 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("1");
             var screen = app.See("Tỷ lệ hồ sơ giải quyết đúng hạn");
             Assert.DoesNotContain("Số vụ vi phạm được xử lý", screen);
+            app.Phone.Back(); app.Phone.Back();
+            app.Phone.Tap("Chỉ tiêu cấp phường");     // the wards' indicators, not the district's units again
+            Assert.DoesNotContain("Ủy ban nhân dân Quận", app.See("Ủy ban nhân dân Phường 1"));
         }
 
         [Fact]

@@ -1,7 +1,8 @@
-// Stand-in for the home-screen statistics: STAT-01 (tiles, counted from table dashboard_items by
-// keyModule and TinhTrang ch/qh/dxl), TASK-03 (task totals, counted from table giaoviec) and the
+// Stand-in for the home-screen statistics: STAT-01 (tiles, counted from the rows of the page each
+// tile opens, as that page's service counts them; the names from table dashboard_modules), TASK-03 (task totals, counted from table giaoviec) and the
 // user's meetings between two days (table lichcongtac), which the home tab shows as today's reminders.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -18,26 +19,52 @@ namespace ServerStandIn.Endpoints
         {
             var store = api.Store;
 
-            // STAT-01: a district user sees every unit's items, a ward user their own unit's.
+            // STAT-01: tong = open rows, ch = in time, qh = late, dxl = handled, for the user's unit (or the unit in
+            // "phuong"): violations of the group (TTDT, ANTT; DDN of every ward, as the hotline page), citizen
+            // reports (HTDT), late-file complaints (HSTH), land records (HSDD), tasks of every unit (PCNV). The
+            // indicator rows count the district's (Huyen) or the wards' (Xa) indicators, ch = met, qh = not met, as
+            // their list shows them, and carry that level (1, 2) in donviID, which the row opens the list with.
             api.Post(Hosts.PortalApi + "/api/ThongKeTong_Dashboard", r =>
             {
                 var u = store.Find("users", x => x.Str("UserID") == r.Form("userID")) ?? Auth.UserByName(store, r.Form("UserName"));
                 if (u == null) return new JArray();
-                var unit = Contacts.Unit(store, u);
-                var district = (bool?)unit?["Quan"] ?? false;
-                var phuong = r.Form("phuong");
-                var items = store.Rows("dashboard_items", i =>
-                    (district || i.Long("donviID") == u.Long("DonViID")) &&
-                    (string.IsNullOrEmpty(phuong) || i.Str("donviID") == phuong));
+                var unit = long.TryParse(r.Form("phuong"), out var p) && p > 0 ? p : u.Long("DonViID");
+                var today = DateTime.Today;
+                (List<JObject> open, Func<JObject, bool> late, int done) Rows(string key)
+                {
+                    bool OfGroup(JObject v) => ViPhamStats.Types(store, key, "1").Any(t => t.Str("LoaiViPhamID") == v.Str("LoaiViPhamID"));
+                    var viewer = key == "DDN" ? 0 : unit;
+                    switch (key)
+                    {
+                        case "TTDT": case "ANTT": case "DDN":
+                            return (ViPhamStats.Open(store, viewer, "1", OfGroup), ViPhamStats.Late, ViPhamStats.Open(store, viewer, "1", OfGroup, true).Count);
+                        case "HTDT":
+                            return (ViPhamStats.Open(store, unit, "2"), ViPhamStats.Late, ViPhamStats.Open(store, unit, "2", null, true).Count);
+                        case "HSTH":
+                            var pahs = store.Rows("pahs", x => ViPhamStats.UnitSees(store, unit, x) && !x.Is("IsTinRac", "true"));
+                            return (pahs.Where(ViPhamStats.Waiting).ToList(), ViPhamStats.Late, pahs.Count(x => !ViPhamStats.Waiting(x)));
+                        case "HSDD":
+                            var land = store.Rows("datdai_hoso");
+                            return (land.Where(f => Statistics.IsOpen(f, "finishDate")).ToList(), f => Statistics.OpenIs(f, "QH", "appointDate", "finishDate"), land.Count(f => !Statistics.IsOpen(f, "finishDate")));
+                        case "PCNV":
+                            var tasks = store.Rows("nhiemvu");
+                            return (tasks.Where(n => !((bool?)n["IsHoanThanh"] ?? false)).ToList(), n => Tasks.Due(n) < today, tasks.Count(n => (bool?)n["IsHoanThanh"] ?? false));
+                        case "Huyen": case "Xa":
+                            var level = store.Rows("chitieu", c => (bool?)store.Find("donvi", d => d.Long("DonViID") == c.Long("DonViID"))?["Quan"] == (key == "Huyen"));
+                            return (level, c => !Tasks.Met(c), level.Count);
+                        default:
+                            return (new List<JObject>(), x => false, 0);
+                    }
+                }
                 return new JArray(store.Rows("dashboard_modules").Select(m =>
                 {
-                    var mine = items.Where(i => i.Is("keyModule", m.Str("keyModule"))).ToList();
-                    int Count(string state) => mine.Count(i => i.Is("TinhTrang", state));
+                    var key = m.Str("keyModule");
+                    var (open, late, done) = Rows(key);
                     return new JObject
                     {
-                        ["keyModule"] = m["keyModule"], ["name"] = m["name"], ["donviID"] = u.Str("DonViID"),
-                        ["qh"] = Count("qh"), ["ch"] = Count("ch"), ["dxl"] = Count("dxl"),
-                        ["tong"] = mine.Count.ToString(), ["TongVB"] = mine.Count,
+                        ["keyModule"] = key, ["name"] = m["name"], ["donviID"] = key == "Huyen" ? "1" : key == "Xa" ? "2" : unit.ToString(),
+                        ["qh"] = open.Count(late), ["ch"] = open.Count(x => !late(x)), ["dxl"] = done,
+                        ["tong"] = open.Count.ToString(), ["TongVB"] = open.Count,
                     };
                 }));
             });

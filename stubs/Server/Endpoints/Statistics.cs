@@ -21,7 +21,7 @@ namespace ServerStandIn.Endpoints
 
         static bool Has(string v) => !string.IsNullOrEmpty(v) && v != "0" && v != "null";
 
-        static bool IsOpen(JObject f, string finish) => Date(f.Str(finish)) == null;
+        public static bool IsOpen(JObject f, string finish) => Date(f.Str(finish)) == null;
 
         static bool Late(JObject f, string due, string finish)
         {
@@ -31,7 +31,7 @@ namespace ServerStandIn.Endpoints
         }
 
         /// <summary>Open files in the CH/QH state asked for ("" = both).</summary>
-        static bool OpenIs(JObject f, string kind, string due = "ngayHenTra", string finish = "ngayHoanThanh") =>
+        public static bool OpenIs(JObject f, string kind, string due = "ngayHenTra", string finish = "ngayHoanThanh") =>
             IsOpen(f, finish) && (kind == "QH" ? Late(f, due, finish) : kind == "CH" ? !Late(f, due, finish) : true);
 
         static JArray Page(IEnumerable<JObject> rows, string page, string size, int defaultSize = 10)

@@ -290,10 +290,10 @@ namespace ServerStandIn.Endpoints
                     && (r.Form("LoaiThongKe") == "Dat" ? Met(c) : r.Form("LoaiThongKe") != "KhongDat" || !Met(c)))));
         }
 
-        static DateTime Due(JObject n) =>
+        public static DateTime Due(JObject n) =>
             DateTime.TryParse(n.Str("ThoiHanBaoCao"), CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.Date : DateTime.MaxValue;
 
         /// <summary>An indicator is met when what was done reaches what was set.</summary>
-        static bool Met(JObject c) => (double?)c["SoThucHien"] >= (double?)c["SoGiao"];
+        public static bool Met(JObject c) => (double?)c["SoThucHien"] >= (double?)c["SoGiao"];
     }
 }

@@ -24,7 +24,7 @@ namespace ServerStandIn.Endpoints
         static DateTime? Date(string v) =>
             DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : (DateTime?)null;
 
-        static bool Late(JObject row) => (Date(row.Str("HanXuLy")) ?? DateTime.MaxValue) < DateTime.Now;
+        public static bool Late(JObject row) => (Date(row.Str("HanXuLy")) ?? DateTime.MaxValue) < DateTime.Now;
 
         static bool DueIs(JObject row, string han) => han == "QH" ? Late(row) : han == "CH" ? !Late(row) : true;
 
@@ -46,26 +46,41 @@ namespace ServerStandIn.Endpoints
             return stage == "BB" ? WaitBB.Contains(s) : stage == "QD" ? s == WaitQD : WaitBB.Contains(s) || s == WaitQD;
         }
 
+        static JObject Unit(Store store, long id) => store.Find("donvi", d => d.Long("DonViID") == id);
+        static bool District(Store store, long unitId) => Unit(store, unitId)?.Is("Quan", "true") ?? true;
+
+        /// <summary>Types of a group (NhomPA), when the catalog names groups; else every type of that LoaiPADT.</summary>
+        public static List<JObject> Types(Store store, string group, string padt)
+        {
+            var all = store.Rows("vp_loaivipham", t => !t.Has("LoaiPADT") || t.Is("LoaiPADT", padt));
+            return all.Any(t => t.Has("NhomPA")) && Has(group) ? all.Where(t => t.Is("NhomPA", group)).ToList() : all;
+        }
+
+        /// <summary>Open violations that a unit sees (the district unit sees every ward's); with <paramref name="handled"/>, the handled ones (not spam).</summary>
+        public static List<JObject> Open(Store store, long viewerUnit, string padt, Func<JObject, bool> where = null, bool handled = false) => store.Rows("vipham", v =>
+            !v.Is("IsDelete", "true") && v.Str("LoaiPADT") == padt && (handled ? !StageIs(v, "") && v.Long("TinhTrangID") != 9 : StageIs(v, "")) &&
+            (District(store, viewerUnit) || v.Long("DonViXuLyID") == viewerUnit) && (where == null || where(v)))
+            .Select(v =>
+            {
+                v["TenLoaiViPham"] = v.Str("TenLoaiViPham") ?? store.Find("vp_loaivipham", t => t.Str("LoaiViPhamID") == v.Str("LoaiViPhamID"))?.Str("TenLoaiViPham");
+                v["TenDonViXuLy"] ??= Unit(store, v.Long("DonViXuLyID"))?["TenDonVi"];
+                return v;
+            }).ToList();
+
+        /// <summary>A late-file complaint still waiting for handling.</summary>
+        public static bool Waiting(JObject p) => p.Long("TinhTrangID") == 1 && !p.Is("IsTinRac", "true");
+
+        /// <summary>The complaints that a unit sees (the district unit sees every unit's).</summary>
+        public static bool UnitSees(Store store, long viewerUnit, JObject p) => District(store, viewerUnit) || p.Long("DonViID") == viewerUnit;
+
         public void Map(Api api)
         {
             var store = api.Store;
-            JObject Unit(long id) => store.Find("donvi", d => d.Long("DonViID") == id);
-            bool District(long unitId) => Unit(unitId)?.Is("Quan", "true") ?? true;
+            JObject Unit(long id) => ViPhamStats.Unit(store, id);
+            bool District(long unitId) => ViPhamStats.District(store, unitId);
             JObject UserById(string id) => store.Find("users", u => u.Str("UserID") == id);
-
-            /// Types of a group (NhomPA), when the catalog names groups; else every type of that LoaiPADT.
-            List<JObject> Types(string group, string padt)
-            {
-                var all = store.Rows("vp_loaivipham", t => !t.Has("LoaiPADT") || t.Is("LoaiPADT", padt));
-                return all.Any(t => t.Has("NhomPA")) && Has(group) ? all.Where(t => t.Is("NhomPA", group)).ToList() : all;
-            }
-            string TypeName(JObject v) => v.Str("TenLoaiViPham") ?? store.Find("vp_loaivipham", t => t.Str("LoaiViPhamID") == v.Str("LoaiViPhamID"))?.Str("TenLoaiViPham");
-
-            /// Open violations that a unit sees (the district unit sees every ward's).
-            List<JObject> Open(long viewerUnit, string padt, Func<JObject, bool> where = null) => store.Rows("vipham", v =>
-                !v.Is("IsDelete", "true") && v.Str("LoaiPADT") == padt && StageIs(v, "") &&
-                (District(viewerUnit) || v.Long("DonViXuLyID") == viewerUnit) && (where == null || where(v)))
-                .Select(v => { v["TenLoaiViPham"] = TypeName(v); v["TenDonViXuLy"] ??= Unit(v.Long("DonViXuLyID"))?["TenDonVi"]; return v; }).ToList();
+            List<JObject> Types(string group, string padt) => ViPhamStats.Types(store, group, padt);
+            List<JObject> Open(long viewerUnit, string padt, Func<JObject, bool> where = null) => ViPhamStats.Open(store, viewerUnit, padt, where);
 
             JObject TypeCounts(JObject t, List<JObject> rows, string bbQ, string bbC, string qdQ, string qdC, string idName)
             {
@@ -148,7 +163,6 @@ namespace ServerStandIn.Endpoints
 
             // ---- late-file complaints (PAHS) ----
             string PahsType(JObject p) => store.Find("pahs_loai", t => t.Str("LoaiViPhamID") == p.Str("LoaiViPhamID"))?.Str("TenLoaiViPham");
-            bool Waiting(JObject p) => p.Long("TinhTrangID") == 1 && !p.Is("IsTinRac", "true");
             JObject Row(JObject p)
             {
                 p["TenLinhVuc"] = PahsType(p);
@@ -158,7 +172,7 @@ namespace ServerStandIn.Endpoints
                 return p;
             }
             List<JObject> Pahs(Func<JObject, bool> where) => store.Rows("pahs", where).Select(Row).ToList();
-            bool UnitSees(long viewerUnit, JObject p) => District(viewerUnit) || p.Long("DonViID") == viewerUnit;
+            bool UnitSees(long viewerUnit, JObject p) => ViPhamStats.UnitSees(store, viewerUnit, p);
 
             // VP-05: waiting complaints by type; "QH" = the whole district, else a ward code.
             api.Get(P + "ThongKeHoSoTheoLoaiVP/{maPhuong}", r =>
