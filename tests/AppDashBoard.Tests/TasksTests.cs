@@ -52,6 +52,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(app.Phone.Show().Split('\n').Select(l => l.Trim('[', ']', ' ')).First(l => l.StartsWith("Cần làm")));
             var screen = app.See("Báo cáo tình hình trật tự đô thị quý I");
             Assert.DoesNotContain("Rà soát các công trình xây dựng không phép", screen);
+            Assert.Contains("[Tôi giao (0)]", screen);   // each tab counts its own list
+            Assert.Contains("[Cần làm (1)]", screen);
         }
 
         [Fact]

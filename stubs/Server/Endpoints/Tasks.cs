@@ -59,7 +59,7 @@ namespace ServerStandIn.Endpoints
                     ["DuyetBaoCao"] = s == 3 ? "Đã duyệt" : s == 4 ? "Trả lại" : null,
                     ["NoiDungTraLai"] = t["NoiDungTraLai"], ["NgayDuyet"] = t["NgayDuyet"], ["TenNguoiDuyet"] = t["TenNguoiDuyet"],
                     ["TinhTrangID"] = s, ["TenTinhTrang"] = StateNames[s],
-                    ["totalCount"] = total, ["totalCount_XuLy"] = total,
+                    ["totalCount"] = total,
                 };
             }
 
@@ -114,15 +114,20 @@ namespace ServerStandIn.Endpoints
                 new JArray(store.Rows("giaoviec_quatrinh", q => q.Str("GiaoViecID") == r.Route("id")).OrderBy(q => q.Long("QuaTrinhID"))
                     .Select(q => { q["attachFileEntrys"] = Files(q.Str("UpLoadURL")); return q; })));
 
-            // TASK-04: "DV" the tasks a user gave (a leader: the whole unit's), "XL" the tasks they must do.
+            // TASK-04: "DV" the tasks a user gave (a leader: the whole unit's), "XL" the tasks they must do; every row
+            // carries both lists' totals (totalCount, totalCount_XuLy), which the tabs show.
             api.Post(Hosts.PortalApi + "/api/ThongKe_GiaoViecByUserID", r =>
             {
                 var me = r.FormLong("userID");
                 var leader = store.Find("users", u => u.Long("User_PortalID") == me)?.Str("RoleName") == "GiaoViec_LD";
-                var dv = r.Form("loaiTK") == "DV";
-                return Page(store.Rows("giaoviec", t => Deadline(t, r.Form("tinhTrang")) && (dv
-                    ? t.Long("NguoiGiaoID") == me || (leader && t.Str("DonViID") == r.Form("donviID"))
-                    : t.Long("NguoiXuLyID") == me)), r);
+                bool Given(JObject t) => t.Long("NguoiGiaoID") == me || (leader && t.Str("DonViID") == r.Form("donviID"));
+                bool ToDo(JObject t) => t.Long("NguoiXuLyID") == me;
+                var key = r.Form("keySearch");
+                var rows = store.Rows("giaoviec", t => Deadline(t, r.Form("tinhTrang"))
+                    && (string.IsNullOrEmpty(key) || (t.Str("NoiDungGiaoViec") ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0));
+                var page = Page(rows.Where(r.Form("loaiTK") == "DV" ? Given : ToDo), r);
+                foreach (var t in page) { t["totalCount"] = rows.Count(Given); t["totalCount_XuLy"] = rows.Count(ToDo); }
+                return page;
             });
 
             // TASK-05: "DGV" tasks the user gave, "DBC" those reported back to them; "ch"/"qh" one assignee's tasks from NguoiGiaoID.
