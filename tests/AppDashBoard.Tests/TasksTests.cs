@@ -474,6 +474,9 @@ namespace AppDashBoard.Tests
             var row = app.Server.Store.Find("lichcanhan", r => (string)r["NoiDung"] == "Tập huấn nghiệp vụ");
             Assert.StartsWith("2099-02-03", (string)row["NgayBatDau"]);
             Assert.StartsWith("2099-02-05", (string)row["NgayKetThuc"]);
+            app.Phone.Tap("Lịch công tác");                // the user's own schedule lists it
+            app.See("03/02/2099 - ");
+            app.See("Tập huấn nghiệp vụ");
         }
 
         [Fact]

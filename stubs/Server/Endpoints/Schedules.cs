@@ -22,7 +22,8 @@ namespace ServerStandIn.Endpoints
             JObject ByPortal(string id) => store.Find("users", u => u.Str("User_PortalID") == id);
             JObject ByMaster(string id) => store.Find("users", u => u.Str("User_MasterID") == id);
 
-            // SCH-02: approved entries from this week on, the user's own ("User": chaired or attended) or the unit's ("DV").
+            // SCH-02: approved entries from this week on, the user's own ("User": chaired or attended, and their
+            // personal entries that have not ended before this week) or the unit's ("DV").
             api.Post(Hosts.PortalApi + "/api/LichCongTac/", r =>
             {
                 var u = ByPortal(r.Form("UserID"));
@@ -31,6 +32,11 @@ namespace ServerStandIn.Endpoints
                     && When(l.Str("ngayHop")) >= monday
                     && (r.Form("LoaiLich") != "User" || u == null || (l.Str("nguoiChuTri") ?? "") == u.Str("FullName")
                         || (l.Str("thanhPhan") ?? "").Contains(u.Str("FullName"))));
+                if (r.Form("LoaiLich") == "User" && u != null)
+                    rows.AddRange(store.Rows("lichcanhan", c => c.Str("UserID") == u.Str("User_PortalID") && When(c.Str("NgayKetThuc")) >= monday).Select(c => new JObject
+                    {
+                        ["lichCongTacID"] = 0, ["ngayHop"] = c["NgayBatDau"], ["nguoiChuTri"] = u["FullName"], ["noiDungCongViec"] = c["NoiDung"], ["fileDinhKem"] = "",
+                    }));
                 return new JArray(rows.OrderBy(l => When(l.Str("ngayHop"))).Select(l => new JObject
                 {
                     ["LichCongTacID"] = l.Long("lichCongTacID"), ["NgayHop"] = When(l.Str("ngayHop")).ToString("dd/MM/yyyy"),
