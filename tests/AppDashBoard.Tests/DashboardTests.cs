@@ -25,14 +25,8 @@ namespace AppDashBoard.Tests
             app.See("Hài lòng khi nộp hồ sơ: 66.67%"); // 2 of the 3 stored ratings
             Assert.Contains("33.33%", app.See("Hài lòng khi trả hồ sơ: 100%"));
 
-            var today = DateTime.Today.ToString("yyyy-MM-dd");
-            app.Server.Store.Insert("lichcongtac", new JObject
-            {
-                ["noiDungCongViec"] = "Họp bàn kế hoạch chống ngập", ["ngayHop"] = today + "T15:30:00", ["tenPhongHop"] = "Phòng họp số 3",
-                ["nguoiChuTri"] = "Nguyễn Văn An", ["canBoID_ChuTri"] = "11", ["thanhPhanID"] = "12", ["donViID"] = 1, ["daDuyet"] = 1,
-            }, "lichCongTacID");
             app.Phone.Tap("Đồng bộ");
-            app.See("Họp bàn kế hoạch chống ngập");
+            app.See("Họp giao ban đầu tuần");   // today's meeting that the user chairs
 
             app.Phone.Tap("Hài lòng khi nộp hồ sơ: 66.67%");
             app.See("# Tỷ lệ đánh giá hài lòng nộp hồ sơ");
