@@ -112,20 +112,15 @@ namespace AppDashBoard.Tests
             Assert.Contains("THỐNG KÊ THEO LĨNH VỰC", screen);
             app.Phone.Back();
 
-            app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 105, f => f["ngayHoanThanh"] = DateTime.Today.ToString("yyyy-MM-dd"));
-            try
-            {
-                app.Phone.Tap("Đúng hạn: 66,67%");
-                app.See("THỐNG KÊ HỒ SƠ ĐÃ XỬ LÝ");
-                Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("0.00%")); // loaded: BN-0105 was finished late
-                app.Phone.Tap("Hồ sơ cấp huyện");
-                app.See("Phòng Quản lý đô thị");
-                app.Phone.Tap("Phòng Quản lý đô thị");
-                app.See("Xây dựng");
-                app.Phone.Tap("Xây dựng");
-                app.See("Cấp phép sửa chữa nhà");
-            }
-            finally { app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 105, f => f["ngayHoanThanh"] = "2024-01-22"); }
+            app.Phone.Tap("Đúng hạn: 66,67%");           // this year's finished files by level
+            app.See("THỐNG KÊ HỒ SƠ ĐÃ XỬ LÝ");
+            Assert.Contains("Hồ sơ cấp xã\n1\n50.00%", app.See("100.00%")); // BN-0104 late, BN-0103 on time; BN-0105 on time
+            app.Phone.Tap("Hồ sơ cấp huyện");
+            app.See("Phòng Quản lý đô thị");
+            app.Phone.Tap("Phòng Quản lý đô thị");
+            app.See("Xây dựng");
+            app.Phone.Tap("Xây dựng");
+            app.See("Cấp phép sửa chữa nhà");
         }
 
         [Fact]
