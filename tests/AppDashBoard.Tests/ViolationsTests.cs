@@ -323,24 +323,21 @@ namespace AppDashBoard.Tests
         public void HandlingListDueDateTabsSplitReportsInTimeFromOverdueOnes()
         {
             app.LogIn("chutich", "0901000001");
-            Report("14", "Còn hạn xử lý");
-            var late = Report("15", "Quá hạn xử lý");
             int inTime, overdue;
             lock (app.Server.Store.Sync)
             {
-                app.Server.Store.Update("vipham", v => v.Long("ViPhamID") == late, v => v["HanXuLy"] = DateTime.Now.AddDays(-1));
                 var open = app.Server.Store.Rows("vipham", v => (v.Long("TinhTrangID") == 1 || v.Long("TinhTrangID") == 7) && !v.Is("IsDelete", "true"));
                 overdue = open.Count(v => (DateTime)v["HanXuLy"] < DateTime.Now);
                 inTime = open.Count - overdue;
             }
             Open("Xử lý");
-            app.See("15, Nguyễn Huệ, Phường 1");
+            app.See("20, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             app.See("Chưa xử lý\n" + inTime + "\n" + overdue + "\n");    // the tabs' counts
             TapNamed("lbl_quahan");
-            Lists("15, Nguyễn Huệ, Phường 1", "14, Nguyễn Huệ, Phường 1");
+            Lists("10, Lê Lợi, Phường 1", "20, Nguyễn Huệ, Phường 1");     // due weeks ago / in a month
             TapNamed("lbl_conhan");
-            Lists("14, Nguyễn Huệ, Phường 1", "15, Nguyễn Huệ, Phường 1");
+            Lists("20, Nguyễn Huệ, Phường 1", "10, Lê Lợi, Phường 1");
         }
 
         [Fact]
