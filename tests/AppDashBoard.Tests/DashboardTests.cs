@@ -25,14 +25,8 @@ namespace AppDashBoard.Tests
             app.See("Hài lòng khi nộp hồ sơ: 66.67%"); // 2 of the 3 stored ratings
             Assert.Contains("33.33%", app.See("Hài lòng khi trả hồ sơ: 100%"));
 
-            var today = DateTime.Today.ToString("yyyy-MM-dd");
-            app.Server.Store.Insert("lichcongtac", new JObject
-            {
-                ["noiDungCongViec"] = "Họp bàn kế hoạch chống ngập", ["ngayHop"] = today + "T15:30:00", ["tenPhongHop"] = "Phòng họp số 3",
-                ["nguoiChuTri"] = "Nguyễn Văn An", ["canBoID_ChuTri"] = "11", ["thanhPhanID"] = "12", ["donViID"] = 1, ["daDuyet"] = 1,
-            }, "lichCongTacID");
             app.Phone.Tap("Đồng bộ");
-            app.See("Họp bàn kế hoạch chống ngập");
+            app.See("Họp giao ban đầu tuần");   // today's meeting that the user chairs
 
             app.Phone.Tap("Hài lòng khi nộp hồ sơ: 66.67%");
             app.See("# Tỷ lệ đánh giá hài lòng nộp hồ sơ");
@@ -71,8 +65,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Quá trình");
             app.See("Trần Thị Bình");
 
-            // the ward level goes by receiving unit first: reopen a ward file and start again
-            app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 103, f => f["ngayHoanThanh"] = null);
+            // the ward level (BN-0106 is open) goes by receiving unit first: start again from the home tab
             app.Restart();
             app.See("Hồ sơ cấp xã");
             app.Phone.Tap("Hồ sơ cấp xã");
@@ -123,20 +116,15 @@ namespace AppDashBoard.Tests
             Assert.Contains("THỐNG KÊ THEO LĨNH VỰC", screen);
             app.Phone.Back();
 
-            app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 105, f => f["ngayHoanThanh"] = DateTime.Today.ToString("yyyy-MM-dd"));
-            try
-            {
-                app.Phone.Tap("Đúng hạn: 66,67%");
-                app.See("THỐNG KÊ HỒ SƠ ĐÃ XỬ LÝ");
-                Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("0.00%")); // loaded: BN-0105 was finished late
-                app.Phone.Tap("Hồ sơ cấp huyện");
-                app.See("Phòng Quản lý đô thị");
-                app.Phone.Tap("Phòng Quản lý đô thị");
-                app.See("Xây dựng");
-                app.Phone.Tap("Xây dựng");
-                app.See("Cấp phép sửa chữa nhà");
-            }
-            finally { app.Server.Store.Update("iso_hoso", f => f.Long("hoSoMotCuaId") == 105, f => f["ngayHoanThanh"] = "2024-01-22"); }
+            app.Phone.Tap("Đúng hạn: 66,67%");           // this year's finished files by level
+            app.See("THỐNG KÊ HỒ SƠ ĐÃ XỬ LÝ");
+            Assert.Contains("Hồ sơ cấp xã\n1\n50.00%", app.See("100.00%")); // BN-0104 late, BN-0103 on time; BN-0105 on time
+            app.Phone.Tap("Hồ sơ cấp huyện");
+            app.See("Phòng Quản lý đô thị");
+            app.Phone.Tap("Phòng Quản lý đô thị");
+            app.See("Xây dựng");
+            app.Phone.Tap("Xây dựng");
+            app.See("Cấp phép sửa chữa nhà");
         }
 
         [Fact]
@@ -174,10 +162,10 @@ namespace AppDashBoard.Tests
             app.See("Trật tự đô thị");
             app.Phone.Tap("Trật tự đô thị");
             app.See("THỐNG KÊ THEO LOẠI VI PHẠM");
-            app.Phone.Tap("1");
+            app.Phone.Tap("2");                      // Quảng cáo sai quy định: two waiting for a record, in time
             app.See("20, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(Detail);
-            app.See("Nội dung: Băng rôn quảng cáo treo trên cây");
+            app.See("Nội dung: Phản ánh trùng với tin đã xử lý"); // the newest of the two
             var before = app.Server.Store.Rows("vp_quantam").Count;
             app.Phone.Tap("Quan tâm");
             Assert.True(SpinUntil(() => app.Server.Store.Rows("vp_quantam").Count != before && FollowShown()), "the follow was not stored");
@@ -195,9 +183,9 @@ namespace AppDashBoard.Tests
         public void LateFileComplaintsListDetailAndFollow()
         {
             app.LogIn("chutich", "0901000001");
-            app.See("Hồ sơ trễ hạn");
+            app.See("Hồ sơ trễ hạn\nTổng: 3");      // the tile counts the complaints its page lists
             app.Phone.Tap("Hồ sơ trễ hạn");
-            app.See("Thái độ tiếp dân");
+            app.See("Tổng cộng\n2\n1");
             app.Phone.Tap("2");
             app.See("Hồ sơ khai sinh chưa được trả");
             app.Phone.Tap(Detail);
@@ -215,10 +203,11 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             app.See("Điểm nóng");
             app.Phone.Tap("Điểm nóng");
-            app.See("Quảng cáo sai quy định");
+            app.See("Tụ tập đua xe trái phép");     // the types of the hotline group only
+            Assert.DoesNotContain("Quảng cáo sai quy định", app.Phone.Show());
             app.Phone.Tap("1");
             app.See("Danh sách đường dây nóng");
-            app.See("10, Lê Lợi, Phường 1");
+            app.See("15, Lê Lợi, Phường 1");
         }
 
         [Fact]
@@ -231,8 +220,6 @@ namespace AppDashBoard.Tests
             int Approved() => app.Server.Store.Rows("dvc_donvithietke", u => (bool?)u["DaDuyet"] ?? false).Count;
             int count = app.Server.Store.Rows("dvc_donvithietke").Count, approved = Approved();
             // the first pending unit (the latest registered) has an account with a phone, to be told of the approval
-            var account = app.Server.Store.Insert("users", new JObject { ["UserName"] = "tkanphu", ["FullName"] = "Công ty CP Kiến trúc An Phú" }, "UserID");
-            app.Server.Store.Insert("tokens", new JObject { ["userID"] = account["UserID"], ["token"] = "anphu-phone" });
 
             app.Phone.Tap("Xác nhận đã duyệt");
             app.Phone.Tap("Đồng ý");

@@ -52,6 +52,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(app.Phone.Show().Split('\n').Select(l => l.Trim('[', ']', ' ')).First(l => l.StartsWith("Cần làm")));
             var screen = app.See("Báo cáo tình hình trật tự đô thị quý I");
             Assert.DoesNotContain("Rà soát các công trình xây dựng không phép", screen);
+            Assert.Contains("[Tôi giao (0)]", screen);   // each tab counts its own list
+            Assert.Contains("[Cần làm (1)]", screen);
         }
 
         [Fact]
@@ -304,6 +306,9 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("1");
             var screen = app.See("Tỷ lệ hồ sơ giải quyết đúng hạn");
             Assert.DoesNotContain("Số vụ vi phạm được xử lý", screen);
+            app.Phone.Back(); app.Phone.Back();
+            app.Phone.Tap("Chỉ tiêu cấp phường");     // the wards' indicators, not the district's units again
+            Assert.DoesNotContain("Ủy ban nhân dân Quận", app.See("Ủy ban nhân dân Phường 1"));
         }
 
         [Fact]
@@ -482,6 +487,9 @@ namespace AppDashBoard.Tests
             var row = app.Server.Store.Find("lichcanhan", r => (string)r["NoiDung"] == "Tập huấn nghiệp vụ");
             Assert.StartsWith("2099-02-03", (string)row["NgayBatDau"]);
             Assert.StartsWith("2099-02-05", (string)row["NgayKetThuc"]);
+            app.Phone.Tap("Lịch công tác");                // the user's own schedule lists it
+            app.See("03/02/2099 - ");
+            app.See("Tập huấn nghiệp vụ");
         }
 
         [Fact]

@@ -309,7 +309,6 @@ namespace AppDashBoard.Tests
         public void HandlingListDueDateTabsSplitReportsInTimeFromOverdueOnes()
         {
             app.LogIn("chutich", "0901000001");
-            Report("14", "Còn hạn xử lý");
             int inTime, overdue;
             string late;                                     // the newest of the shipped reports past their due date
             lock (app.Server.Store.Sync)
@@ -321,13 +320,13 @@ namespace AppDashBoard.Tests
                 late = lateOnes[0].Str("ViTri");
             }
             Open("Xử lý");
-            app.See("14, Nguyễn Huệ, Phường 1");
+            app.See("20, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             app.See("Chưa xử lý\n" + inTime + "\n" + overdue + "\n");    // the tabs' counts
             app.Phone.Tap(overdue.ToString());
-            Lists(late, "14, Nguyễn Huệ, Phường 1");
+            Lists(late, "20, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(inTime.ToString());
-            Lists("14, Nguyễn Huệ, Phường 1", late);
+            Lists("20, Nguyễn Huệ, Phường 1", late);
         }
 
         [Fact]
@@ -522,8 +521,7 @@ namespace AppDashBoard.Tests
         public void HandlingListDeletesAReHandledReport()
         {
             app.LogIn("chutich", "0901000001");
-            var id = Report("57", "Phản ánh trùng, cần xóa");
-            Step("XuLyLaiViPham", id, "truongphong", ("DonViId", "1"), ("NoiDungXuLy", "Xử lý lại"));     // the district sends it back
+            const long id = 16;                        // the sample report sent back for handling again
             Open("Xử lý");
             app.See("57, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
