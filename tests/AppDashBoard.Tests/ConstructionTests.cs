@@ -140,6 +140,10 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("list.png");
             Assert.Contains("Phường Đa Kao\n[1]\n[1]\n[0]", app.See("Phường Tân Định"));
             app.Phone.Tap("Đóng");
+            // Repairs without a registration per ward (its panel's first tab): the shipped one in Phường Tân Định.
+            app.Phone.Tap("list.png#2");
+            app.See("Phường Đa Kao\n[0]\nPhường Tân Định\n[1]");
+            app.Phone.Tap("Đóng");
             Assert.Contains("8 Hai Bà Trưng", Open("Còn hạn 1", "12 Lê Lợi"));
             app.Phone.Back();
             // A report in hand for 20 days is past its week.
