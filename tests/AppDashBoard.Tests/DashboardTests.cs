@@ -81,8 +81,10 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Hồ sơ");
             app.See("THỐNG KÊ THEO LĨNH VỰC");
             app.See("- Xây dựng | 1 | 1"); // BN-0102 in time, BN-0101 late
-            app.Phone.Tap("1");                // the in-time count opens its list
-            Assert.DoesNotContain("BN-0101", app.See("BN-0102"));
+            app.Phone.Tap("1");                // the in-time count opens its list: BN-0102 only
+            var list = app.See("BN-0102");
+            Assert.DoesNotContain("BN-0101", list); // late
+            Assert.DoesNotContain("BN-0106", list); // in time, another field
         }
 
         [Fact]
@@ -93,8 +95,10 @@ namespace AppDashBoard.Tests
             app.See("THỐNG KÊ THEO LOẠI ĐƠN");
             var screen = app.See("- Tố cáo | 1 | 0");
             Assert.Contains("- Khiếu nại | 0 | 1", screen);
-            app.Phone.Tap("1");                // Tố cáo in time opens the letters' list
-            app.See("KN-302");
+            app.Phone.Tap("1");                // Khiếu nại late (first row) opens its list: KN-301 only
+            var list = app.See("KN-301");
+            Assert.DoesNotContain("KN-302", list); // in time
+            Assert.DoesNotContain("KN-303", list); // finished
         }
 
         [Fact]

@@ -148,9 +148,10 @@ namespace ServerStandIn.Endpoints
                         ["loaiHoSoId"] = g.Key, ["maLoaiHoSo"] = g.First()["maLoaiHoSo"], ["tenloaiHoSo"] = g.First()["tenLoaiHoSo"], ["linhVucID"] = g.First()["linhVucId"],
                     }))));
 
-            // STAT-09: open files of one procedure, CH or QH, paged (a bare array).
+            // STAT-09: open files of one procedure or field (maLinhVuc, from the reminders), CH or QH, paged (a bare array).
             api.Post(Hosts.VpdtDash + "/iso/get_danhsachhoso_loaiTK", r =>
-                Page(store.Rows("iso_hoso", f => OpenIs(f, r.Form("loaiTK")) && (!Has(r.Form("loaiHoSo")) || f.Str("loaiHoSoId") == r.Form("loaiHoSo")) && Match(f, r.Form("keySearch")))
+                Page(store.Rows("iso_hoso", f => OpenIs(f, r.Form("loaiTK")) && (!Has(r.Form("loaiHoSo")) || f.Str("loaiHoSoId") == r.Form("loaiHoSo")) &&
+                    (!Has(r.Form("maLinhVuc")) || f.Str("linhVucId") == r.Form("maLinhVuc")) && Match(f, r.Form("keySearch")))
                     .Select(f => HoSo(f, false)), r.Form("page"), r.Form("pageSize")));
 
             // STAT-11..14: finished files on time/late by level, receiving department, field, type.
@@ -206,12 +207,12 @@ namespace ServerStandIn.Endpoints
             api.Post(Hosts.PortalDash + "/kntc/thongke_KNTC", r => KntcTong(store.Rows("kntc_donthu"), new JObject { ["phongBanId"] = 0, ["tenPhongBan"] = "" }));  // STAT-21
             api.Post(Hosts.PortalDash + "/kntc/thongkebyDept_KNTC", r =>                                                                                            // STAT-22
                 new JArray(store.Rows("kntc_donthu").GroupBy(k => k.Long("phongBanId")).Select(g => KntcTong(g, new JObject { ["phongBanId"] = g.Key, ["tenPhongBan"] = g.First()["PhongTiepNhan"] }))));
-            // STAT-23: key 3 = pending in time, 4 = pending late (else every file); orgId = department.
+            // STAT-23: key 3 (the reminders' CGQ_TrongHan) = pending in time, 4 (CGQ_TreHan) = pending late (else every file); orgId = department.
             api.Post(Hosts.PortalDash + "/kntc/danhsachhoso_KNTC", r => new JObject
             {
                 ["listStatisticDept"] = Page(store.Rows("kntc_donthu", k =>
                     (!Has(r.Form("orgId")) || k.Str("phongBanId") == r.Form("orgId")) &&
-                    (r.Form("key") == "3" ? OpenIs(k, "CH", "NgayHenTra", "NgayHoanThanh") : r.Form("key") == "4" ? OpenIs(k, "QH", "NgayHenTra", "NgayHoanThanh") : true))
+                    (r.Form("key") is "3" or "CGQ_TrongHan" ? OpenIs(k, "CH", "NgayHenTra", "NgayHoanThanh") : r.Form("key") is "4" or "CGQ_TreHan" ? OpenIs(k, "QH", "NgayHenTra", "NgayHoanThanh") : true))
                     .Select(k => Kntc(k, false)), r.Form("page"), r.Form("pageSize")),
             });
             api.Post(Hosts.PortalDash + "/kntc/get_thongtindonthuKNTC", r =>                                                                                        // STAT-24

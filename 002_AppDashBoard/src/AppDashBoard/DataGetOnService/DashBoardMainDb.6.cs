@@ -35,9 +35,9 @@ namespace AppDashBoard.DataGetOnService
             return JsonConvertCommand<ThongKeIso_ThuTuc>.JsonToList(await httpService.CallHttpPostApi(url, dict, "https://vpdt.example/vi-dashboard-api-1.0"));
         }
         /// <summary>
-        /// ThuTucHanhChinhID is sent under the key "loaiHoSo". phanLoai is always "1".
+        /// ThuTucHanhChinhID is sent under the key "loaiHoSo", linhVucID under "maLinhVuc". phanLoai is always "1".
         /// </summary>
-        public static async Task<List<DanhSachHoSo>> ThongKeHoSoISO_DanhSach(string ThuTucHanhChinhID, string type, string keySearch,string PageIndex,string pageSize)
+        public static async Task<List<DanhSachHoSo>> ThongKeHoSoISO_DanhSach(string ThuTucHanhChinhID, string type, string keySearch,string PageIndex,string pageSize, string linhVucID)
         {
             var dict = new System.Collections.Generic.Dictionary<string, object>
             {
@@ -47,6 +47,7 @@ namespace AppDashBoard.DataGetOnService
                { "keySearch", keySearch },
                { "page", PageIndex },
                { "pageSize", pageSize },
+               { "maLinhVuc", linhVucID },
             };
             string url = "/iso/get_danhsachhoso_loaiTK";
             return JsonConvertCommand<DanhSachHoSo>.JsonToList(await httpService.CallHttpPostApi(url, dict, "https://vpdt.example/vi-dashboard-api-1.0"));

@@ -49,6 +49,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 // The procedure id and the CH/QH type are read only on forward navigation, so
                 // returning from the detail page keeps the list and scroll position.
                 thutucID = parameters["thuTucHanhChinhID"]?.ToString();
+                linhvucID = parameters["linhVucID"]?.ToString();
                 type = parameters["type"]?.ToString();
                 InitData();
             }
@@ -57,7 +58,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
 
         string thutucID;
         /// <summary>
-        /// It is never assigned here, so it is always sent as null to the list service.
+        /// The field id that the reminder page sends; the per-field page sends none (null).
         /// </summary>
         string linhvucID;
         string type;
@@ -267,7 +268,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                         // paging.
                         IsLoading = true;
                         PageIndex++;
-                        var lst = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10");
+                        var lst = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10", linhvucID);
                         if (lst != null)
                         {
                             // A page of 10 or more rows allows one more request, e.g. 10 rows
@@ -287,7 +288,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 };
                 // The first page is fetched after the collection is assigned so the view is bound
                 // before items arrive.
-                var rs = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10");
+                var rs = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10", linhvucID);
                 if (rs?.Count > 0)
                 {
                     DanhSachIso.AddRange(rs);
