@@ -331,14 +331,14 @@ namespace DeviceStandIn
             ((IListViewController)list).SendRefreshing();
         });
 
-        /// <summary>Scrolls the page's list to its end: its last row appears (a collection reaches its threshold).</summary>
+        /// <summary>Scrolls the page's list to its end: its last row appears (a collection reaches its threshold, unless that is -1).</summary>
         public void Scroll() => loop.Invoke(() =>
         {
             ReturnToApp();
             var list = Screen.ScrolledList(TopPage());
             if (list != null) { ((IListViewController)list).SendCellAppearing(list.TemplatedItems[^1]); return; }
             var items = Screen.ScrolledCollection(TopPage()) ?? throw Missing("A list to scroll", Model());
-            items.SendRemainingItemsThresholdReached();
+            if (items.RemainingItemsThreshold >= 0) items.SendRemainingItemsThresholdReached();
         });
 
         /// <summary>Swipes the page's carousel to its next item (back: its previous one).</summary>

@@ -494,13 +494,20 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void LookUpOpensTheDetailWhoseFollowListsTheReportAmongTheUsersFollowsOnly()
+        public void LookUpPagesAndOpensTheDetailWhoseFollowListsTheReportAmongTheUsersFollowsOnly()
         {
             app.LogIn("chutich", "0901000001");
             Report("49", "Phản ánh không quan tâm");
             var id = Report("66", "Lề đường bị đào bới không hoàn trả");
             Open("Tra cứu");
-            app.See("66, Nguyễn Huệ, Phường 1");
+            // Entry loads page 1 twice (README): once both have come, a category chosen and cleared loads it once, and a scroll the next page.
+            Until(() => app.Phone.Show().Split("66, Nguyễn Huệ, Phường 1").Length == 3);
+            app.Phone.Tap("Trật tự đô thị");
+            Lists("66, Nguyễn Huệ, Phường 1", "30, Hai Bà Trưng");
+            app.Phone.Tap("Trật tự đô thị");
+            Lists("30, Hai Bà Trưng", "66, Hai Bà Trưng");
+            app.Phone.Scroll();
+            app.See("66, Hai Bà Trưng, Phường 2");
             app.Phone.Tap(ChiTiet);
             app.See("Lề đường bị đào bới không hoàn trả");
             var userId = AppDashBoard.App._appSetting.UserID;
