@@ -216,10 +216,12 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("tabs:", app.Phone.Show());
             app.Phone.Back();
 
-            // Outgoing documents are another list: the incoming ones leave it.
+            // Outgoing documents are another list: the incoming ones leave it, the outgoing ones with the keyword show.
             app.Phone.Tap("Văn bản đi");
+            app.See("(•) Văn bản đi");
             app.Phone.Tap(SearchButton);
             WaitUntil(() => !app.Phone.Show().Contains("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026"));
+            app.See("Số phát hành: 16/KH-UBND | Nội dung trích yếu: Kế hoạch ra quân lập lại trật tự vỉa hè");
 
             app.Phone.Tap("Hồ sơ");
             app.Phone.Type("Nhập nội dung cần tìm", "Xây dựng");
