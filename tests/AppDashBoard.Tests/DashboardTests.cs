@@ -116,13 +116,14 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             app.See("Trễ hạn: 50%");
             app.Phone.Tap("Trễ hạn: 50%");
-            var screen = app.See("Hộ tịch");
-            Assert.Contains("THỐNG KÊ THEO LĨNH VỰC", screen);
+            app.See("Hộ tịch");
+            app.See("THỐNG KÊ THEO LĨNH VỰC");
             app.Phone.Back();
 
             app.Phone.Tap("Đúng hạn: 66,67%");           // this year's finished files by level
             app.See("THỐNG KÊ HỒ SƠ ĐÃ XỬ LÝ");
-            Assert.Contains("Hồ sơ cấp xã\n1\n50.00%", app.See("100.00%")); // BN-0104 late, BN-0103 on time; BN-0105 on time
+            app.See("100.00%");
+            app.See("Hồ sơ cấp xã\n1\n50.00%");         // BN-0104 late, BN-0103 on time; BN-0105 on time
             app.Phone.Tap("Hồ sơ cấp huyện");
             app.See("Phòng Quản lý đô thị");
             app.Phone.Tap("Phòng Quản lý đô thị");
