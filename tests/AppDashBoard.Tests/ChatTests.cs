@@ -112,9 +112,7 @@ namespace AppDashBoard.Tests
         {
             var text = Unique("Anh gửi lịch họp");
             app.LogIn("chutich", "0901000001");
-            OpenChats();
-            app.Phone.Tap("Lê Văn Cường");
-            app.See("Nhập tin nhắn...");
+            OpenPrivateChat();                          // the chat has loaded before he types
             Send(text);
             Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
             // The peer's phone opens the chat: it marks the group read and tells the others, as its chat page does.
