@@ -12,9 +12,9 @@ namespace AppDashBoard.Tests
         readonly TheApp app;
         public ConstructionTests(TheApp app) { this.app = app; }
 
-        void OpenMenu(string entry)
+        void OpenMenu(string entry, string userName = "chutich", string phoneNumber = "0901000001")
         {
-            app.LogIn("chutich", "0901000001");
+            app.LogIn(userName, phoneNumber);
             app.Phone.Tap("☰");
             app.See(entry);
             app.Phone.Tap(entry);
@@ -62,9 +62,7 @@ namespace AppDashBoard.Tests
         public void LookUpFiltersByStatusAndAWardOfTheUsersDistrict()
         {
             // A project-management officer is held to the user's district and picks one of its wards.
-            app.LogIn("gddc", "0901000009");
-            app.Phone.Tap("☰");
-            app.Phone.Tap("Xử lý xây dựng");
+            OpenMenu("Xử lý xây dựng", "gddc", "0901000009");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
             Assert.Contains("8 Hai Bà Trưng", app.See("12 Lê Lợi"));
