@@ -93,14 +93,20 @@ namespace AppDashBoard.Tests
         // The second picture of the sample violation record at 77 Nguyễn Huệ, as the media host serves it.
         static readonly byte[] Picture = { 0xFF, 0xD8, 0xFF, 0xE0, 7, 8 };
 
-        /// <summary>Opens the second of the two pictures of the sample record at 77 Nguyễn Huệ in the media viewer.</summary>
-        string OpenViolationImages()
+        /// <summary>Opens the detail of the sample record at 77 Nguyễn Huệ from the violation look-up.</summary>
+        void OpenRecordAt77()
         {
             Menu("Xử lý phản ánh");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
             app.See("77, Nguyễn Huệ, Phường 1");
             app.Phone.Tap("\uF378");
+        }
+
+        /// <summary>Opens the second of the two pictures of the sample record at 77 Nguyễn Huệ in the media viewer.</summary>
+        string OpenViolationImages()
+        {
+            OpenRecordAt77();
             app.See("[vp-sau.jpg]");
             app.Phone.Tap("vp-sau.jpg");
             return app.See("# Đính kèm 2/2");
@@ -150,11 +156,7 @@ namespace AppDashBoard.Tests
         public void RecordFilesOpenInTheMediaViewerPicturesAndDocuments()
         {
             app.LogIn("chutich", "0901000001");     // the sample record at 77 Nguyễn Huệ keeps a picture, a PDF and a video
-            Menu("Xử lý phản ánh");
-            app.See("Tra cứu");
-            app.Phone.Tap("Tra cứu");
-            app.See("77, Nguyễn Huệ, Phường 1");
-            app.Phone.Tap("\uF378");
+            OpenRecordAt77();
             app.See("Biên bản số: 15");
             app.Phone.Tap("Biên bản số: 15");
             app.See("# Đính kèm 1/3");
