@@ -102,6 +102,43 @@ namespace AppDashBoard.Tests
             return screen;
         }
 
+        /// <summary>Waits until the condition holds, or fails with what was awaited and the screen.</summary>
+        public void Until(Func<bool> condition, string what)
+        {
+            var end = DateTime.UtcNow + Wait;
+            while (!condition() && DateTime.UtcNow < end) System.Threading.Thread.Sleep(100);
+            Assert.True(condition(), what + ":\n" + Phone.Show());
+        }
+
+        /// <summary>Opens a row of the flyout menu; each further row given opens inside the one before.</summary>
+        public void OpenMenu(params string[] rows)
+        {
+            Phone.Tap("☰");
+            foreach (var row in rows)
+            {
+                See(row);
+                Phone.Tap(row);
+            }
+        }
+
+        /// <summary>Picks the item once the picker's list has come from the server.</summary>
+        public void PickWhenLoaded(string field, string item) =>
+            Until(() =>
+            {
+                try { Phone.Pick(field, item); return true; }
+                catch (InvalidOperationException) { return false; }
+            }, "no \"" + item + "\" in \"" + field + "\"");
+
+        /// <summary>The search tab's documents on "chỉnh trang": the plan "Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026" among them.</summary>
+        public void SearchDocuments()
+        {
+            Phone.Tap("Tìm kiếm");
+            See("Nhập nội dung cần tìm");
+            Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
+            Phone.Tap("\uF375");
+            See("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
+        }
+
         /// <summary>Waits until the screen shows no loading any more.</summary>
         public void WaitLoaded() =>
             Assert.True(System.Threading.SpinWait.SpinUntil(() => !Phone.Show().Contains("(loading"), Wait), "still loading:\n" + Phone.Show());
