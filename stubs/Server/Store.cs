@@ -29,13 +29,23 @@ namespace ServerStandIn
         public static Store Load(string path)
         {
             var store = new Store();
-            var root = JObject.Parse(Dated(File.ReadAllText(path)));
-            foreach (var p in root.Properties())
-            {
-                if (p.Value is JArray rows)
-                    store.tables[p.Name] = rows.OfType<JObject>().ToList();
-            }
+            store.Reload(path);
             return store;
+        }
+
+        /// <summary>Empties every table, written ones not in the file too, then loads the file's rows again: the store as the server started.</summary>
+        public void Reload(string path)
+        {
+            var root = JObject.Parse(Dated(File.ReadAllText(path)));
+            lock (Sync)
+            {
+                tables.Clear();
+                foreach (var p in root.Properties())
+                {
+                    if (p.Value is JArray rows)
+                        tables[p.Name] = rows.OfType<JObject>().ToList();
+                }
+            }
         }
 
         /// <summary>The live rows of a table (created empty when missing). Lock <see cref="Sync"/> while using it.</summary>

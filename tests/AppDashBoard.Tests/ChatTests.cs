@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using DeviceStandIn;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
-using Xamarin.Essentials;
 using Xunit;
 
 namespace AppDashBoard.Tests
@@ -14,12 +14,10 @@ namespace AppDashBoard.Tests
     public class ChatTests
     {
         readonly TheApp app;
-        public ChatTests(TheApp app) { this.app = app; }
-
-        void PeerSends(long from, long to, string text, bool push = true) => PeerSends(app, from, to, text, push);
+        public ChatTests(TheApp app) { this.app = app; app.Reset(); }
 
         /// <summary>The peer's phone sends a private message, as its chat page does.</summary>
-        internal static void PeerSends(TheApp app, long from, long to, string text, bool push = true)
+        void PeerSends(long from, long to, string text, bool push = true)
         {
             using var http = new HttpClient();
             var g = JObject.Parse(http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_Insert_GroupPrivate",
@@ -59,7 +57,7 @@ namespace AppDashBoard.Tests
                 Assert.Contains("| Anh xem giúp em báo cáo kiểm tra vỉa hè. | 1", screen);
                 Assert.Contains("- Lãnh đạo Quận | ", screen);
                 app.Phone.Type("Tìm kiếm trò chuyện", "Lãnh đạo");
-                Eventually(() => !app.Phone.Show().Contains("- Lê Văn Cường | "), "the search should leave only the matching conversations");
+                app.Until(() => !app.Phone.Show().Contains("- Lê Văn Cường | "), "the search should leave only the matching conversations");
                 app.See("- Lãnh đạo Quận | ");
                 app.Phone.Tap("Online");
                 var online = app.See("Đang hoạt động (");
@@ -71,10 +69,10 @@ namespace AppDashBoard.Tests
                 var second = new HubConnection("http://vptt.example/App/ServiceRealtime", new Dictionary<string, string> { ["UserID"] = "2", ["Token"] = "" });
                 second.CreateHubProxy("chat");
                 Assert.True(second.Start().Wait(TheApp.Wait));
-                Eventually(() => Asked() > asked && app.Phone.Show().Split('\n').Any(l => l.Trim() == "- Trần Thị Bình"), "Trần Thị Bình came online");
+                app.Until(() => Asked() > asked && app.Phone.Show().Split('\n').Any(l => l.Trim() == "- Trần Thị Bình"), "Trần Thị Bình came online");
                 asked = Asked();
                 second.Stop();
-                Eventually(() => Asked() > asked, "the online list should be asked again when she leaves");
+                app.Until(() => Asked() > asked, "the online list should be asked again when she leaves");
             }
             finally { peer.Stop(); }
         }
@@ -91,7 +89,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == 2), "the message should be stored in the private group 2");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == 2), "the message should be stored in the private group 2");
 
             app.LogIn("chuyenvien", "0901000003");
             OpenChats();
@@ -114,7 +112,7 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             OpenPrivateChat();                          // the chat has loaded before he types
             Send(text);
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
             // The peer's phone opens the chat: it marks the group read and tells the others, as its chat page does.
             using (var http = new HttpClient())
                 http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_UpdateMessageUnRead", new FormUrlEncodedContent(new Dictionary<string, string>
@@ -153,10 +151,12 @@ namespace AppDashBoard.Tests
             app.See("(snackbar: Trần Thị Bình: " + text + ")");
             app.Phone.Tap(text);
             app.See("Nhập tin nhắn...");
-            Assert.Equal("# Trần Thị Bình", app.See(text + " | Trần Thị Bình").Split('\n')[0].Trim());
+            var chat = app.See(text + " | Trần Thị Bình");
+            Assert.Equal("# Trần Thị Bình", chat.Split('\n')[0].Trim());
+            Assert.DoesNotContain("(snackbar:", chat);
             // The conversation list has taken the new conversation with its last message.
             app.Phone.Back();
-            Eventually(() => app.Phone.Show().Split('\n').Any(l => l.StartsWith("- Trần Thị Bình | ") && l.Contains(text)), "the conversation list should show the new message");
+            app.Until(() => app.Phone.Show().Split('\n').Any(l => l.StartsWith("- Trần Thị Bình | ") && l.Contains(text)), "the conversation list should show the new message");
         }
 
         [Fact]
@@ -182,18 +182,11 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be stored in group 1");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be stored in group 1");
         }
 
         static bool Member(TheApp app, long group, long user) =>
             app.Server.Store.Rows("chatmembers").Any(m => (long)m["groupId"] == group && (long)m["userID"] == user);
-
-        void Eventually(Func<bool> condition, string what)
-        {
-            var until = DateTime.Now + TheApp.Wait;
-            while (!condition() && DateTime.Now < until) System.Threading.Thread.Sleep(200);
-            Assert.True(condition(), what + "\n" + app.Phone.Show());
-        }
 
         void OpenGroupMenu(string group, string message)
         {
@@ -218,10 +211,10 @@ namespace AppDashBoard.Tests
             var name = Unique("Lãnh đạo");
             app.Phone.Type("Nhập tên nhóm", name);
             app.Phone.Tap("dongy.png");
-            Eventually(() => Member(app, 1, 4), "Phạm Thị Dung (user 4) should be a member of group 1");
+            app.Until(() => Member(app, 1, 4), "Phạm Thị Dung (user 4) should be a member of group 1");
             // The members it had stay.
             Assert.True(Member(app, 1, 1) && Member(app, 1, 2) && Member(app, 1, 3));
-            Eventually(() => (string)app.Server.Store.Find("chatgroups", g => (long)g["groupId"] == 1)["groupName"] == name, "group 1 should be renamed");
+            app.Until(() => (string)app.Server.Store.Find("chatgroups", g => (long)g["groupId"] == 1)["groupName"] == name, "group 1 should be renamed");
         }
 
         [Fact]
@@ -232,9 +225,9 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Rời khỏi nhóm");
             app.See("Bạn muốn rời khỏi nhóm này?");
             app.Phone.Tap("Đồng ý");
-            Eventually(() => !Member(app, 5, 1), "chutich (user 1) should have left group 5");
+            app.Until(() => !Member(app, 5, 1), "chutich (user 1) should have left group 5");
             app.See("Lãnh đạo Quận");
-            Eventually(() => !app.Phone.Show().Contains("Tổ tuyên truyền"), "the conversation list should no longer show the group");
+            app.Until(() => !app.Phone.Show().Contains("Tổ tuyên truyền"), "the conversation list should no longer show the group");
         }
 
         /// <summary>The phone's camera and file picker hand these (the device stand-ins read APPDASHBOARD_SAMPLES).</summary>
@@ -261,7 +254,7 @@ namespace AppDashBoard.Tests
 
             app.Phone.Tap("\uE61A");
             app.Phone.Tap("Chụp hình");
-            Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "1"), "an image message (type 1) should be stored");
+            app.Until(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "1"), "an image message (type 1) should be stored");
             var image = app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "1");
             Assert.StartsWith("/Upload/ChatImg_", (string)image["Message"]);
             // A tap on the image opens the viewer.
@@ -276,10 +269,10 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("\uE61A");
             app.Phone.Tap("Tập tin");
             app.See("a-bao-cao.pdf");
-            Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "4"), "a file message (type 4) should be stored");
+            app.Until(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "4"), "a file message (type 4) should be stored");
             Assert.StartsWith("Upload/a-bao-cao", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "4")["Message"]);
             // A tap downloads it and hands it to the phone's document viewer.
-            Eventually(() => { app.Phone.Tap("a-bao-cao.pdf"); app.Phone.Settle(); return app.Phone.ToastHistory.Any(t => t.StartsWith("document a-bao-cao")); }, "the file should open in the document viewer");
+            app.Until(() => { app.Phone.Tap("a-bao-cao.pdf"); app.Phone.Settle(); return app.Phone.ToastHistory.Any(t => t.StartsWith("document a-bao-cao")); }, "the file should open in the document viewer");
         }
 
         [Fact]
@@ -296,17 +289,13 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 6), "the message should be stored in the task's group (6)");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 6), "the message should be stored in the task's group (6)");
         }
 
         /// <summary>The search tab's document "Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026", then its chat button.</summary>
         void OpenDocumentChat()
         {
-            app.Phone.Tap("Tìm kiếm");
-            app.See("Nhập nội dung cần tìm");
-            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
-            app.Phone.Tap("\uF375");
-            app.See("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
+            app.SearchDocuments();
             app.Phone.Tap("\uF2B6");
             app.See("Nhập tin nhắn...");
         }
@@ -330,8 +319,8 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
-            Eventually(() => Joins() > joins && Member(app, groupId, 2), "the first send should add truongphong (user 2) to the document's group");
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == groupId), "the message should be stored in the document's group");
+            app.Until(() => Joins() > joins && Member(app, groupId, 2), "the first send should add truongphong (user 2) to the document's group");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == groupId), "the message should be stored in the document's group");
         }
 
         void OpenChatMenu(string row)
@@ -354,7 +343,7 @@ namespace AppDashBoard.Tests
             Assert.Equal(0, UnitGroups());
             app.Phone.Tap("Phòng Quản lý đô thị Quận");
             app.See("Nhập tin nhắn...");
-            Eventually(() => UnitGroups() == 1, "the unit's group should be created once");
+            app.Until(() => UnitGroups() == 1, "the unit's group should be created once");
             var group = (long)app.Server.Store.Rows("chatgroups").Single(g => (string)g["groupCode"] == "2" && (long?)g["ID"] == 4)["groupId"];
             Assert.True(Member(app, group, 6) && Member(app, group, 1));
             app.Phone.Back();
@@ -402,13 +391,13 @@ namespace AppDashBoard.Tests
             Assert.Equal("# Võ Thị Hạnh", app.Phone.Show().Split('\n')[0].Trim());
             // Opening it makes the private conversation (code 6) of the two on the server.
             JObject Private() => app.Server.Store.Rows("chatgroups").FirstOrDefault(g => (string)g["groupCode"] == "6" && Member(app, (long)g["groupId"], 1) && Member(app, (long)g["groupId"], 6));
-            Eventually(() => Private() != null, "a private conversation of users 1 and 6 should be made");
+            app.Until(() => Private() != null, "a private conversation of users 1 and 6 should be made");
             // The chat has its id once it asks for the conversation's history.
-            Eventually(() => Loads() > loads, "the chat should load the new conversation");
+            app.Until(() => Loads() > loads, "the chat should load the new conversation");
             app.Phone.Type("Nhập tin nhắn...", text);
             app.Phone.Tap("\uE163");
             app.See(text);
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == (long)Private()["groupId"]), "the message should be stored in it");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["senderID"] == 1 && (long)m["groupId"] == (long)Private()["groupId"]), "the message should be stored in it");
         }
         const string Incoming = "Anh xem giúp em báo cáo kiểm tra vỉa hè.";
 
@@ -429,9 +418,9 @@ namespace AppDashBoard.Tests
             OpenChats();
             app.Phone.Tap("Lê Văn Cường");
             int Shown() => app.Phone.Show().Split('\n').Select(l => System.Text.RegularExpressions.Regex.Match(l, @"\| Tin cũ số (\d+) \|")).Where(m => m.Success).Select(m => m.Groups[1].Value).Distinct().Count();
-            Eventually(() => Shown() == 50, "the first page should hold the 50 newest messages");
+            app.Until(() => Shown() == 50, "the first page should hold the 50 newest messages");
             app.Phone.Pull();
-            Eventually(() => Shown() == 55, "every older message should show after the pull");
+            app.Until(() => Shown() == 55, "every older message should show after the pull");
         }
 
         void Send(string text)
@@ -450,18 +439,18 @@ namespace AppDashBoard.Tests
 
             app.Phone.Hold(Incoming);
             app.Phone.Tap("Sao chép");
-            Eventually(() => Plugin.Clipboard.CrossClipboard.Current.GetTextAsync().Result == Incoming, "the message should be on the clipboard");
+            app.Until(() => Plugin.Clipboard.CrossClipboard.Current.GetTextAsync().Result == Incoming, "the message should be on the clipboard");
 
             var shared = Xamarin.Essentials.Share.Shared.Count;
             app.Phone.Hold(Incoming);
             app.Phone.Tap("Chia sẻ");
-            Eventually(() => Xamarin.Essentials.Share.Shared.Skip(shared).Any(r => r.Text == Incoming), "the message should be shared");
+            app.Until(() => Xamarin.Essentials.Share.Shared.Skip(shared).Any(r => r.Text == Incoming), "the message should be shared");
 
             app.Phone.Hold(Incoming);
             app.Phone.Tap("Trả lời");
             Send(text);
             // The reply is stored with the quoted sender and text before it.
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == "Lê Văn Cường☹" + Incoming + "☹" + text && (long)m["groupId"] == 2),
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == "Lê Văn Cường☹" + Incoming + "☹" + text && (long)m["groupId"] == 2),
                 "the reply should be stored with its quote");
         }
 
@@ -472,7 +461,7 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             OpenPrivateChat();
             Send(text);
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text), "the message should be stored");
             // Two answers sent within the same second.
             string first = Unique("Dạ"), second = Unique("Em gửi ngay");
             PeerSends(3, 1, first);
@@ -500,19 +489,19 @@ namespace AppDashBoard.Tests
             // Sent with the network off, the message fails; back on, it is resent from its mark.
             try
             {
-                app.Phone.Network = NetworkAccess.None;
+                DeviceCommands.Run(app.Phone, "network off");
                 Send(text);
                 app.See("Lỗi! Gửi lại.");
             }
-            finally { app.Phone.Network = NetworkAccess.Internet; }
+            finally { DeviceCommands.Run(app.Phone, "network on"); }
             Assert.DoesNotContain(app.Server.Store.Rows("messages"), m => (string)m["Message"] == text);
             app.Phone.Tap("refresh");
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 2), "the resent message should be stored");
-            Eventually(() => !app.Phone.Show().Contains("Lỗi! Gửi lại."), "the failure mark should go");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 2), "the resent message should be stored");
+            app.Until(() => !app.Phone.Show().Contains("Lỗi! Gửi lại."), "the failure mark should go");
         }
 
         [Fact]
-        public void VideoIsCompressedUploadedSentAndOpened()
+        public void VideoIsUploadedAsTakenSentAndOpened()
         {
             var samples = System.IO.Path.Combine(app.DataDirectory, "samples-video");
             System.IO.Directory.CreateDirectory(samples);
@@ -524,7 +513,7 @@ namespace AppDashBoard.Tests
             var before = app.Server.Store.Rows("messages").Count;
             app.Phone.Tap("\uE61A");
             app.Phone.Tap("Quay phim");
-            Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "2" && (long)m["groupId"] == 2), "a video message (type 2) should be stored");
+            app.Until(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "2" && (long)m["groupId"] == 2), "a video message (type 2) should be stored");
             var path = (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "2")["Message"];
             Assert.StartsWith("Upload/ChatVideo_", path);
             using var http = new HttpClient();
@@ -543,7 +532,7 @@ namespace AppDashBoard.Tests
             app.See("Nhóm trao đổi gần nhất");
             // The five latest private chats and groups, from the conversation list.
             app.Phone.Tap("Lãnh đạo Quận");
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == Incoming && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be forwarded to group 1");
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == Incoming && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be forwarded to group 1");
             app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
 
             // "More" lists every contact.
@@ -560,16 +549,12 @@ namespace AppDashBoard.Tests
         {
             const string summary = "Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026";
             app.LogIn("chutich", "0901000001");
-            app.Phone.Tap("Tìm kiếm");
-            app.See("Nhập nội dung cần tìm");
-            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
-            app.Phone.Tap("\uF375");
-            app.See(summary);
+            app.SearchDocuments();
             app.Phone.Hold(summary);
             app.Phone.Tap("Chuyển tiếp");
             app.See("Nhóm trao đổi gần nhất");
             app.Phone.Tap("Lãnh đạo Quận");
-            Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == summary && (long)m["groupId"] == 1 && (long)m["senderID"] == 1),
+            app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == summary && (long)m["groupId"] == 1 && (long)m["senderID"] == 1),
                 "the document's summary should be stored in group 1");
             app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
         }

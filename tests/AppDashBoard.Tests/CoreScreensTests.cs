@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
@@ -13,34 +12,20 @@ namespace AppDashBoard.Tests
     public class CoreScreensTests
     {
         readonly TheApp app;
-        public CoreScreensTests(TheApp app) { this.app = app; }
+        public CoreScreensTests(TheApp app) { this.app = app; app.Reset(); }
 
         // The icon glyph of the magnifier button beside every search field (TimKiem_InputView).
         const string SearchButton = "\uF375";
-
-        void Menu(string row)
-        {
-            app.Phone.Tap("☰");
-            app.See(row);
-            app.Phone.Tap(row);
-        }
-
-        static void WaitUntil(Func<bool> done)
-        {
-            var until = DateTime.UtcNow + TheApp.Wait;
-            while (!done() && DateTime.UtcNow < until) Thread.Sleep(50);
-            Assert.True(done());
-        }
 
         [Fact]
         public void MenuRowsOpenTheirPagesAndHomeReturnsToTheTabs()
         {
             app.LogIn("chutich", "0901000001");
-            Menu("Danh sách góp ý");
+            app.OpenMenu("Danh sách góp ý");
             app.See("Danh sách góp ý NBTT");
-            Menu("Danh sách nhắc việc");
+            app.OpenMenu("Danh sách nhắc việc");
             app.See("# Danh sách nhắc việc");
-            Menu("Trang chủ");
+            app.OpenMenu("Trang chủ");
             app.SeeMainScreen();
         }
 
@@ -55,7 +40,7 @@ namespace AppDashBoard.Tests
 
             app.Phone.Type("Tìm kiếm thành viên", "binh");
             app.Phone.Tap(SearchButton);
-            WaitUntil(() => !app.Phone.Show().Contains("Lê Văn Cường"));
+            app.Until(() => !app.Phone.Show().Contains("Lê Văn Cường"), "the search should leave only Trần Thị Bình");
             app.See("Trần Thị Bình");
 
             app.Phone.Tap("Trần Thị Bình");
@@ -86,7 +71,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("dongy.png");
             app.See("# Danh bạ");
             // The list narrows to the one Trưởng phòng of the Quận's committee.
-            WaitUntil(() => !app.Phone.Show().Contains("Lê Văn Cường"));
+            app.Until(() => !app.Phone.Show().Contains("Lê Văn Cường"), "the filter should leave only the Trưởng phòng");
             app.See("Trưởng phòng - Ủy ban nhân dân Quận");
         }
 
@@ -96,7 +81,7 @@ namespace AppDashBoard.Tests
         /// <summary>Opens the detail of the sample record at 77 Nguyễn Huệ from the violation look-up.</summary>
         void OpenRecordAt77()
         {
-            Menu("Xử lý phản ánh");
+            app.OpenMenu("Xử lý phản ánh");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
             app.See("77, Nguyễn Huệ, Phường 1");
@@ -113,21 +98,12 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void ViolationImageOpensInTheMediaViewerAtItsPosition()
+        public void MediaViewerOpensAtTheTappedImageAndSavesItToThePhone()
         {
             app.LogIn("chutich", "0901000001");
-            // The viewer opens at the tapped image, the second of the record's two.
-            var viewer = OpenViolationImages();
-            Assert.Contains("ic_download_white.png", viewer);
-        }
-
-        [Fact]
-        public void MediaViewerSavesTheImageToThePhone()
-        {
-            app.LogIn("chutich", "0901000001");
-            OpenViolationImages();
+            OpenViolationImages();      // at the tapped image, the second of the record's two
+            // The phone is new for each run, and no other test saves this picture.
             var saved = System.IO.Path.Combine(app.DataDirectory, "storage", "DCIM", "vp-sau.jpg");
-            if (System.IO.File.Exists(saved)) System.IO.File.Delete(saved);
             app.Phone.Tap("ic_download_white.png");
             app.See("(toast: Đã lưu vào thiết bị.)");
             Assert.Equal(Picture, System.IO.File.ReadAllBytes(saved));
@@ -175,7 +151,7 @@ namespace AppDashBoard.Tests
         public void InspectionFilesOpenInTheAlfrescoViewerOrTheDocumentViewer()
         {
             app.LogIn("chutich", "0901000001");     // the sample inspection's record keeps a picture and a PDF
-            Menu("Xử lý xây dựng");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Lịch sử công trình");
             app.Phone.Tap("Lịch sử công trình");
             app.See("Không phép");
@@ -222,7 +198,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Văn bản đi");
             app.See("(•) Văn bản đi");
             app.Phone.Tap(SearchButton);
-            WaitUntil(() => !app.Phone.Show().Contains("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026"));
+            app.Until(() => !app.Phone.Show().Contains("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026"), "the incoming documents should leave the list");
             app.See("Số phát hành: 16/KH-UBND | Nội dung trích yếu: Kế hoạch ra quân lập lại trật tự vỉa hè");
 
             app.Phone.Tap("Hồ sơ");
@@ -240,11 +216,7 @@ namespace AppDashBoard.Tests
         public void SearchResultTextIsCopiedByAPressLong()
         {
             app.LogIn("chutich", "0901000001");
-            app.Phone.Tap("Tìm kiếm");
-            app.See("Nhập nội dung cần tìm");
-            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
-            app.Phone.Tap(SearchButton);
-            app.See("Nội dung trích yếu: Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
+            app.SearchDocuments();
             app.Phone.Hold("Nội dung trích yếu: Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
             app.See("Sao chép");
             app.Phone.Tap("Sao chép");
@@ -288,7 +260,7 @@ namespace AppDashBoard.Tests
         public void FeedbackIsSentThenListedAndSearched()
         {
             app.LogIn("truongphong", "0901000002");
-            Menu("Danh sách góp ý");
+            app.OpenMenu("Danh sách góp ý");
             app.See("Danh sách góp ý NBTT");
             app.Phone.Tap("Góp ý");
             app.See("GỬI GÓP Ý");
@@ -308,20 +280,16 @@ namespace AppDashBoard.Tests
 
             app.Phone.Type("Nhập nội dung cần tìm", "phòng ban");
             app.Phone.Tap(SearchButton);
-            WaitUntil(() => !app.Phone.Show().Contains("Đề nghị bổ sung tìm kiếm"));
+            app.Until(() => !app.Phone.Show().Contains("Đề nghị bổ sung tìm kiếm"), "the search should leave only the matching feedback");
             app.See("Thêm lọc danh bạ theo phòng ban");
         }
 
         [Fact]
         public void ReminderIsAddedToTheDeviceCalendarListedAndEdited()
         {
-            // The device calendar outlives a test: start with none of its events, so the edit icon is this reminder's.
-            var calendars = Plugin.Calendars.CrossCalendars.Current;
-            foreach (var calendar in calendars.GetCalendarsAsync().Result)
-                foreach (var reminder in calendars.GetEventsAsync(calendar, DateTime.MinValue, DateTime.MaxValue).Result)
-                    calendars.DeleteEventAsync(calendar, reminder).Wait();
+            // The log-in's fresh install starts with an empty device calendar, so the edit icon is this reminder's.
             app.LogIn("chutich", "0901000001");
-            Menu("Danh sách nhắc việc");
+            app.OpenMenu("Danh sách nhắc việc");
             app.See("# Danh sách nhắc việc");
             app.Phone.Tap("ic_plus_white.png");
             app.See("Nhập tiêu đề");
@@ -359,7 +327,7 @@ namespace AppDashBoard.Tests
         public void StatisticsReportRowOpensTheWebPageWithItsAddressAndTitle()
         {
             app.LogIn("chutich", "0901000001");
-            Menu("Thống kê");
+            app.OpenMenu("Thống kê");
             app.See("Văn bản");
             app.Phone.Tap("Văn bản");
             app.See("Thống kê văn bản đến");

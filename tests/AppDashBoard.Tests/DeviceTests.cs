@@ -1,29 +1,14 @@
-using Xamarin.Essentials;
+using DeviceStandIn;
 using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>What reaches the app through the phone (issue 4): pushes shown as snackbars, the network.</summary>
+    /// <summary>What reaches the app through the phone (issue 4): pushes shown as snackbars (ChatTests), the network.</summary>
     [Collection("app")]
     public class DeviceTests
     {
         readonly TheApp app;
-        public DeviceTests(TheApp app) { this.app = app; }
-
-        [Fact]
-        public void ChatPushOnTheHomeTabShowsASnackbarWhoseTapOpensTheChat()
-        {
-            app.LogIn("chutich", "0901000001");
-            app.Phone.Tap("Trang chủ");
-            // chuyenvien writes in the private chat (group 2) he has with chutich; the chat service pushes it.
-            ChatTests.PeerSends(app, 3, 1, "Chiều nay em nộp báo cáo vỉa hè");
-
-            app.See("(snackbar: Lê Văn Cường: Chiều nay em nộp báo cáo vỉa hè)");
-            app.Phone.Tap("Lê Văn Cường: Chiều nay em nộp báo cáo vỉa hè");
-            app.See("Nhập tin nhắn");
-            var chat = app.See("Anh xem giúp em báo cáo kiểm tra vỉa hè.");
-            Assert.DoesNotContain("(snackbar:", chat);
-        }
+        public DeviceTests(TheApp app) { this.app = app; app.Reset(); }
 
         [Fact]
         public void LosingAndRegainingTheNetworkShowsTheAppsToasts()
@@ -31,12 +16,12 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             try
             {
-                app.Phone.Network = NetworkAccess.None;
+                DeviceCommands.Run(app.Phone, "network off");
                 app.See("(toast: Không tìm thấy kết nối)");
             }
             finally
             {
-                app.Phone.Network = NetworkAccess.Internet;
+                DeviceCommands.Run(app.Phone, "network on");
             }
             app.See("(toast: Đã kết nối)");
         }

@@ -7,22 +7,13 @@ namespace AppDashBoard.Tests
     public class LoginTests
     {
         readonly TheApp app;
-        public LoginTests(TheApp app) { this.app = app; }
+        public LoginTests(TheApp app) { this.app = app; app.Reset(); }
 
         [Fact]
-        public void FreshStartShowsTheLoginPage()
+        public void FreshStartShowsTheLoginPageWhichRefusesAnEmptyUserName()
         {
             app.LogOut();
-            var screen = app.See("Tên đăng nhập");
-            Assert.Contains("DASHBOARD", screen);
-            Assert.Contains("[Đăng nhập]", screen);
-        }
-
-        [Fact]
-        public void EmptyUserNameShowsTheAppsMessageAndStays()
-        {
-            app.LogOut();
-            app.See("Tên đăng nhập");
+            Assert.Contains("DASHBOARD", app.See("Tên đăng nhập"));
             app.Phone.Tap("Đăng nhập");
             app.See("Tài khoản không đúng.");
             app.Phone.Tap("Đóng");

@@ -53,33 +53,14 @@ namespace AppDashBoard.Tests
         /// <summary>A new install: the app starts again on a fresh data folder (no login kept, nothing remembered); the phone keeps its own.</summary>
         public void LogOut()
         {
-            var test = new System.Diagnostics.StackTrace().GetFrames()
-                .Select(f => f.GetMethod())
-                .FirstOrDefault(m => m != null && m.IsDefined(typeof(FactAttribute), false));
-            if (test != lastTest)
-            {
-                lastTest = test;
-                ResetServerData();
-            }
             Environment.SetEnvironmentVariable("APPDASHBOARD_DATA", Directory.CreateDirectory(Path.Combine(DataDirectory, "install-" + ++installs)).FullName);
             Restart();
         }
 
-        System.Reflection.MethodBase lastTest;
         int installs;
 
-        /// <summary>Puts the server stand-in's tables back to the sample data, at a test's first log-in, so no test sees another's writes.</summary>
-        void ResetServerData()
-        {
-            var sample = Newtonsoft.Json.Linq.JObject.Parse(Store.Dated(File.ReadAllText(StandInServer.DefaultDataFile)));
-            lock (Server.Store.Sync)
-                foreach (var table in sample.Properties())
-                {
-                    var rows = Server.Store.Table(table.Name);
-                    rows.Clear();
-                    rows.AddRange(((Newtonsoft.Json.Linq.JArray)table.Value).OfType<Newtonsoft.Json.Linq.JObject>());
-                }
-        }
+        /// <summary>Puts the server stand-in's store back to the shipped data (every table emptied, the sample rows loaded again); each test class's constructor calls it, so no test sees another's writes.</summary>
+        public void Reset() => Server.Store.Reload(StandInServer.DefaultDataFile);
 
         /// <summary>Logs a known user in as a person does: user name, then the code sent by SMS.</summary>
         public void LogIn(string userName, string phoneNumber)
