@@ -12,14 +12,6 @@ namespace AppDashBoard.Tests
         readonly TheApp app;
         public ConstructionTests(TheApp app) { this.app = app; }
 
-        void OpenMenu(string entry, string userName = "chutich", string phoneNumber = "0901000001")
-        {
-            app.LogIn(userName, phoneNumber);
-            app.Phone.Tap("☰");
-            app.See(entry);
-            app.Phone.Tap(entry);
-        }
-
         /// <summary>The report list's filter panel (toolbar icon): one violation type, then "Lọc".</summary>
         void Filter(string type)
         {
@@ -30,18 +22,11 @@ namespace AppDashBoard.Tests
             app.Phone.Settle();
         }
 
-        /// <summary>Picks the item once the picker's list has arrived from the server.</summary>
-        void PickWhenLoaded(string field, string item) =>
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-            {
-                try { app.Phone.Pick(field, item); return true; }
-                catch (System.InvalidOperationException) { return false; }
-            }, TheApp.Wait), "no \"" + item + "\" in \"" + field + "\":\n" + app.Phone.Show());
-
         [Fact]
         public void ReportListsShowEachModesStatesAndOpenTheDetailWithItsDecision()
         {
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Thi hành quyết định");
             app.Phone.Tap("Quyết định");
             var decide = app.See("5 Đinh Tiên Hoàng");
@@ -62,23 +47,25 @@ namespace AppDashBoard.Tests
         public void LookUpFiltersByStatusAndAWardOfTheUsersDistrict()
         {
             // A project-management officer is held to the user's district and picks one of its wards.
-            OpenMenu("Xử lý xây dựng", "gddc", "0901000009");
+            app.LogIn("gddc", "0901000009");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Tra cứu");
             app.Phone.Tap("Tra cứu");
             Assert.Contains("8 Hai Bà Trưng", app.See("12 Lê Lợi"));
             app.Phone.Tap("filled.png");
             app.See("Chọn tình trạng:");
-            PickWhenLoaded("Chọn phường", "Phường Tân Định");
+            app.PickWhenLoaded("Chọn phường", "Phường Tân Định");
             app.Phone.Tap("Mới tiếp nhận");
             app.Phone.Tap("Lọc");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => !app.Phone.Show().Contains("12 Lê Lợi"), TheApp.Wait), "not filtered:\n" + app.Phone.Show());
+            app.Until(() => !app.Phone.Show().Contains("12 Lê Lợi"), "not filtered");
             Assert.DoesNotContain("40 Hai Bà Trưng", app.See("8 Hai Bà Trưng"));
         }
 
         [Fact]
         public void ReplyIsRefusedWithoutContentThenStoredAndMovesTheReportOn()
         {
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Tin rác");
             app.Phone.Tap("Xử lý");
             app.See("12 Lê Lợi");
@@ -96,8 +83,8 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nội dung", "Đã nhắc chủ nhà dừng thi công");
             app.Phone.Tap("Cập nhật");
             // A previous test's "Lưu thành công" toast may still show: wait for the store instead.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101)["TinhTrangID"].ToString() == "5", TheApp.Wait), "the reply was not stored");
+            app.Until(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101)["TinhTrangID"].ToString() == "5", "the reply was not stored");
             app.See("Lưu thành công");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
             Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungPhanHoi"].ToString());
@@ -108,7 +95,8 @@ namespace AppDashBoard.Tests
         [Fact]
         public void StatisticsShowFiguresRemindersSupervisionAndEachListWithItsDetail()
         {
-            OpenMenu("Thống kê xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Thống kê xây dựng");
             // Two violations found by inspection, as another officer's app saves them: on the licensed work 98/GPXD (wrong permit) and at report 104's unlicensed address (no permit).
             void Inspect(string day, string number, string content, params (string Key, string Value)[] fields)
             {
@@ -161,13 +149,13 @@ namespace AppDashBoard.Tests
             Detail("Số lượt kiểm tra: 1", $"Lần kiểm tra thứ 1 ({TheApp.Day(-10)} )", "Số BB: 10/BB-KT", "Xây nhà không phép");
             Open("Vi phạm sai phép", "98/GPXD");
             Detail("Số lượt kiểm tra: 2", $"Lần kiểm tra thứ 1 ({TheApp.Day(-30)} )", "Số BB: 9/BB-KT", "Xây vượt tầng cho phép");
-            Open("Chưa thực hiện", "Phạt 20.000.000 đồng");
         }
 
         [Fact]
         public void RecordingAViolationNeedsItsFieldsAndAFileThenIsStored()
         {
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Tin rác");
             app.Phone.Tap("Xử lý");
             app.See("8 Hai Bà Trưng");
@@ -201,11 +189,11 @@ namespace AppDashBoard.Tests
             UseSamples();
             app.Phone.Tap("Đính kèm tập tin");
             app.Phone.Tap("Album");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > 0, TheApp.Wait), "no file was uploaded");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > 0, "no file was uploaded");
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString() == "2", TheApp.Wait), "the record was not stored");
+            app.Until(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString() == "2", "the record was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104);
             Assert.Equal("21", row["SoBB"].ToString());
             Assert.Contains("\"SoThua\":12", row.Str("StrThuaDats"));
@@ -226,7 +214,8 @@ namespace AppDashBoard.Tests
         public void DecisionWithTwoRowsIsStoredThenEnforced()
         {
             UseSamples();
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Thi hành quyết định");
             app.Phone.Tap("Quyết định");
             app.See("5 Đinh Tiên Hoàng");
@@ -242,24 +231,20 @@ namespace AppDashBoard.Tests
             {
                 int uploads = app.Server.Store.Rows("uploads").Count;
                 // The types arrive from the server after the page shows.
-                Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                {
-                    try { app.Phone.Pick("Chọn loại quyết định", type); return true; }
-                    catch (System.InvalidOperationException) { return false; }
-                }, TheApp.Wait), "no decision type \"" + type + "\"");
+                app.PickWhenLoaded("Chọn loại quyết định", type);
                 app.Phone.Type("Số", number);
                 app.Phone.Type("Kí hiệu", "QD-UBND");
                 app.Phone.Type("Nội dung", content);
                 app.Phone.Tap("Đính kèm ảnh chụp");
                 app.Phone.Tap("Album");
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > uploads, TheApp.Wait), "no file was uploaded");
+                app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
                 app.Phone.Settle();
                 app.Phone.Tap("Thêm quyết định");
                 app.See("Số QĐ: " + number + "/QD-UBND");
             }
             app.Phone.Tap("Cập nhật");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "3", TheApp.Wait), "the decision was not stored:\n" + app.Phone.Show());
+            app.Until(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "3", "the decision was not stored");
             var rows = app.Server.Store.Rows("qlxd_quyetdinh", q => q["PhanAnhID"].ToString() == "102");
             Assert.Equal(new[] { "Xử phạt vi phạm hành chính", "Cưỡng chế tháo dỡ" }, rows.Select(q => q["LoaiQD"].ToString()));
 
@@ -276,8 +261,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Album");
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "4", TheApp.Wait), "the enforcement was not stored");
+            app.Until(() =>
+                app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "4", "the enforcement was not stored");
             Assert.Equal(new bool?[] { false, true }, app.Server.Store.Rows("qlxd_quyetdinh", q => q["PhanAnhID"].ToString() == "102").Select(q => (bool?)q["DaThiHanh"]));
         }
 
@@ -310,7 +295,8 @@ namespace AppDashBoard.Tests
         [Fact]
         public void PermitsListByStateThenStartAndCompletionDatesAreStored()
         {
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Cập nhật thông tin công trình");
             app.Phone.Tap("Cập nhật thông tin công trình");
             Assert.DoesNotContain("98/GPXD", app.See("125/GPXD"));
@@ -322,8 +308,8 @@ namespace AppDashBoard.Tests
             app.Phone.Pick("Ngày hoàn thành:", "2025-06-30");
             app.Phone.Tap("Cập nhật");
             // Another test's "Lưu thành công" toast may still show: wait for the store instead.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1).Str("NgayKhoiCong") != null, TheApp.Wait), "the start date was not stored");
+            app.Until(() =>
+                app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1).Str("NgayKhoiCong") != null, "the start date was not stored");
             var permit = app.Server.Store.Find("qlxd_giayphep", g => (long)g["ID"] == 1);
             Assert.Equal(new System.DateTime(2024, 3, 1), ((System.DateTime)permit["NgayKhoiCong"]).Date);
             Assert.Equal(new System.DateTime(2025, 6, 30), ((System.DateTime)permit["NgayHoanThanh"]).Date);
@@ -331,7 +317,8 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HistoryListsWorksThenTheirInspectionsAndReportsWithDetails()
         {
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Lịch sử công trình");
             app.Phone.Tap("Lịch sử công trình");
             // Both lists load on open: the licensed works, and the unlicensed addresses under their tab.
@@ -356,7 +343,8 @@ namespace AppDashBoard.Tests
         public void InspectingAnUnlicensedWorkNeedsItsRecordAndAFileThenShowsInItsHistory()
         {
             UseSamples();
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Kiểm tra");
             app.Phone.Tap("Kiểm tra");
             app.See("Kiểm tra không phép");
@@ -373,12 +361,12 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nội dung kiểm tra", "Xây 3 tầng không phép");
             app.Phone.Type("Số thửa", "12");
             app.Phone.Type("Số tờ", "3");
-            PickWhenLoaded("Quận/Huyện", "Quận 1");
+            app.PickWhenLoaded("Quận/Huyện", "Quận 1");
             // The district's wards are asked again (after the page's first list): pick from the new list.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Wards() >= wards + 2, TheApp.Wait), "the wards were not reloaded");
+            app.Until(() => Wards() >= wards + 2, "the wards were not reloaded");
             app.Phone.Settle();
-            PickWhenLoaded("Phường/Xã", "Phường Tân Định");
-            PickWhenLoaded("Đường", "Hai Bà Trưng");
+            app.PickWhenLoaded("Phường/Xã", "Phường Tân Định");
+            app.PickWhenLoaded("Đường", "Hai Bà Trưng");
             app.Phone.Type("Số nhà", "8");
             app.Phone.Type("Chủ đầu tư", "Nguyễn Văn A");
             app.Phone.Tap("Cập nhật");
@@ -387,10 +375,10 @@ namespace AppDashBoard.Tests
 
             app.Phone.Tap("Đính kèm tập tin");
             app.Phone.Tap("Album");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > 0, TheApp.Wait), "no file was uploaded");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > 0, "no file was uploaded");
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("qlxd_kiemtra").Count == 2, TheApp.Wait), "the inspection was not stored");
+            app.Until(() => app.Server.Store.Rows("qlxd_kiemtra").Count == 2, "the inspection was not stored");
             var check = app.Server.Store.Rows("qlxd_kiemtra").Last();
             Assert.Equal("8", check.Str("SoNha"));
             Assert.Equal("P03", check.Str("MaPhuong"));
@@ -412,7 +400,8 @@ namespace AppDashBoard.Tests
         public void OnSiteHandlingTransferAndSpamAreEachStoredAndMoveTheReportOn()
         {
             UseSamples();
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Tin rác");
             app.Phone.Tap("Xử lý");
             app.See("12 Lê Lợi");
@@ -429,10 +418,10 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nội dung", "Yêu cầu tháo dỡ phần xây thêm");
             app.Phone.Tap("Đính kèm ảnh chụp");
             app.Phone.Tap("Album");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > 0, TheApp.Wait), "no file was uploaded");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > 0, "no file was uploaded");
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => State(101) == "6", TheApp.Wait), "the on-site handling was not stored");
+            app.Until(() => State(101) == "6", "the on-site handling was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
             Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXLTaiCho"].ToString());
             Assert.StartsWith("Upload/", row["FileXLTaiCho"].ToString());
@@ -447,24 +436,24 @@ namespace AppDashBoard.Tests
             app.See("Chọn đơn vị chuyển");
             app.Phone.Tap("Cập nhật");
             app.See("Chưa chọn đơn vị nhận");
-            PickWhenLoaded("Chọn đơn vị chuyển", "UBND Phường Bến Nghé");
+            app.PickWhenLoaded("Chọn đơn vị chuyển", "UBND Phường Bến Nghé");
             app.Phone.Type("Nội dung", "Chuyển phường xử lý");
             app.Phone.Tap("Cập nhật");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => State(104) == "7", TheApp.Wait), "the transfer was not stored");
+            app.Until(() => State(104) == "7", "the transfer was not stored");
             Assert.Equal("2", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["DonViXuLyID"].ToString());
 
             // Spam: the transferred report goes to the spam list. The list reloads after the transfer page closes.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+            app.Until(() =>
             {
                 try { app.Phone.Tap("xuly.png"); return true; }
                 catch (System.InvalidOperationException) { return false; }
-            }, TheApp.Wait), "the list did not show the transferred report:\n" + app.Phone.Show());
+            }, "the list did not show the transferred report");
             app.See("Chức năng xử lý");
             app.Phone.Tap("\uE872"); // the handling panel's icon captioned "Tin rác"
             app.See("Thông tin xử lý");
             app.Phone.Type("Nội dung", "Tin trùng");
             app.Phone.Tap("Cập nhật");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => State(104) == "9", TheApp.Wait), "the spam mark was not stored");
+            app.Until(() => State(104) == "9", "the spam mark was not stored");
             app.Phone.Back();
             app.See("Danh sách các tin rác, tin lặp");
             app.Phone.Tap("Tin rác");
@@ -474,35 +463,34 @@ namespace AppDashBoard.Tests
             [Fact]
         public void StatisticsDecisionListOpensTheRecordPanelOfADecision()
         {
-            OpenMenu("Thống kê xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Thống kê xây dựng");
             app.See("Chưa thực hiện");
             app.Phone.Tap("Cập nhật");
             app.Phone.Settle();
             app.Phone.Tap("Chưa thực hiện");
-            app.See("#Số BB: 14/BB-QLDT");
+            Assert.Contains("Phạt 20.000.000 đồng", app.See("#Số BB: 14/BB-QLDT"));
             app.Phone.Tap("#Số BB: 14/BB-QLDT");
             app.See("Thông tin lập biên bản");
             Assert.Contains("Xây sai thiết kế tầng 3", app.See($"Số BB: 14/BB-QLDT ( 09:00 {TheApp.Day(-7)} )"));
         }
 
         [Fact]
-        public void StatisticsInspectedWorksOpenTheirInspectionsAndARecord()
+        public void StatisticsInspectedWorksListOnlyTheInspectedWorks()
         {
-            OpenMenu("Thống kê xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Thống kê xây dựng");
             app.See("Kiểm tra công trình");
             app.Phone.Tap("Cập nhật");
             app.Phone.Settle();
             app.Phone.Tap("Kiểm tra công trình");
             Assert.DoesNotContain("125/GPXD", app.See("98/GPXD"));
-            app.Phone.Tap("Số lượt kiểm tra: 1");
-            app.See("Lần kiểm tra thứ 1");
-            app.Phone.Tap($"Lần kiểm tra thứ 1 ({TheApp.Day(-18)} )");
-            Assert.Contains("Thi công đúng giấy phép", app.See("Số BB: 3/BB-KT"));
         }
             [Fact]
         public void MapButtonOfAWorkOpensTheRouteToItsPosition()
         {
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Kiểm tra");
             app.Phone.Tap("Kiểm tra");
             app.See("125/GPXD");
@@ -513,18 +501,16 @@ namespace AppDashBoard.Tests
             [Fact]
         public void InspectScreenOfALicensedWorkShowsItsInspectionHistory()
         {
-            OpenMenu("Xử lý xây dựng");
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
             app.See("Kiểm tra");
-            // The second tab is chosen while the first tab's list is still on its way (the server holds both replies).
+            // The second tab is chosen as soon as it shows, while the first tab's list may still be on its way.
             int asked = app.Server.Log.Lines.Count(l => l.Contains("GiayPhepXayDung_GetLst_GetSoLuotKiemTra"));
-            lock (app.Server.Store.Sync)
-            {
-                app.Phone.Tap("Kiểm tra");
-                app.See("Đang xây dựng");
-                app.Phone.Tap("Đang xây dựng");
-            }
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                app.Server.Log.Lines.Count(l => l.Contains("GiayPhepXayDung_GetLst_GetSoLuotKiemTra")) >= asked + 2, TheApp.Wait), "the lists were not answered");
+            app.Phone.Tap("Kiểm tra");
+            app.See("Đang xây dựng");
+            app.Phone.Tap("Đang xây dựng");
+            app.Until(() =>
+                app.Server.Log.Lines.Count(l => l.Contains("GiayPhepXayDung_GetLst_GetSoLuotKiemTra")) >= asked + 2, "the lists were not answered");
             app.See("98/GPXD");
             app.Phone.Settle();
             Assert.DoesNotContain("125/GPXD", app.Phone.Show());

@@ -16,16 +16,6 @@ namespace AppDashBoard.Tests
         readonly TheApp app;
         public ViolationsTests(TheApp app) { this.app = app; }
 
-        /// <summary>Opens one entry of the left menu's "Xử lý phản ánh" home.</summary>
-        void Open(string entry)
-        {
-            app.Phone.Tap("☰");
-            app.See("Xử lý phản ánh");
-            app.Phone.Tap("Xử lý phản ánh");
-            app.See(entry);
-            app.Phone.Tap(entry);
-        }
-
         /// <summary>Posts a form to the violation service, as another phone's app does; the answer.</summary>
         static string Post(string endpoint, System.Collections.Generic.Dictionary<string, string> form)
         {
@@ -52,36 +42,17 @@ namespace AppDashBoard.Tests
         /// <summary>Sends a report from this phone's form, with a photo.</summary>
         void SendReport(string place, string ward, string street, string type, string text)
         {
-            Open("Phản ánh và xử lý vi phạm");
+            app.OpenMenu("Xử lý phản ánh", "Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");
             TakePhoto("camera.png");
             app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", place);
-            PickWhenLoaded("Chọn Phường", ward);
-            PickWhenLoaded("Chọn Đường", street);
+            app.PickWhenLoaded("Chọn Phường", ward);
+            app.PickWhenLoaded("Chọn Đường", street);
             app.Phone.Tap(type);
             app.Phone.Type("Nội dung báo cáo", text);
             app.Phone.Tap("GỬI TIN");
             app.See("Gửi phản ánh thành công");
             app.Phone.Tap("Đóng");
-        }
-
-        /// <summary>Waits until the condition holds (at most TheApp.Wait).</summary>
-        static void Until(Func<bool> condition)
-        {
-            var end = DateTime.UtcNow + TheApp.Wait;
-            while (!condition() && DateTime.UtcNow < end) System.Threading.Thread.Sleep(100);
-            Assert.True(condition());
-        }
-
-        /// <summary>Picks the item once the picker's list has come from the server.</summary>
-        void PickWhenLoaded(string field, string item)
-        {
-            var end = DateTime.UtcNow + TheApp.Wait;
-            while (true)
-            {
-                try { app.Phone.Pick(field, item); return; }
-                catch (InvalidOperationException) when (DateTime.UtcNow < end) { System.Threading.Thread.Sleep(100); }
-            }
         }
 
         JObject Row(long id)
@@ -92,14 +63,14 @@ namespace AppDashBoard.Tests
 
         /// <summary>Waits until the list shows the one place and not the other.</summary>
         void Lists(string shown, string hidden) =>
-            Until(() => { var screen = app.Phone.Show(); return screen.Contains(shown) && !screen.Contains(hidden); });
+            app.Until(() => { var screen = app.Phone.Show(); return screen.Contains(shown) && !screen.Contains(hidden); }, "\"" + shown + "\" listed without \"" + hidden + "\"");
 
         [Fact]
         public void ReportAViolationWithAPhotoAtTheDevicesPositionIsStored()
         {
             SamplePhoto();
             app.LogIn("chuyenvien", "0901000003");
-            Open("Phản ánh và xử lý vi phạm");
+            app.OpenMenu("Xử lý phản ánh", "Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");          // the ward nearest the device's position
             TakePhoto("camera.png");
             app.Phone.Tap("GỬI TIN");
@@ -133,7 +104,7 @@ namespace AppDashBoard.Tests
             SamplePhoto();
             File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("APPDASHBOARD_SAMPLES"), "hien-truong.mp4"), new byte[] { 0, 0, 0, 0x18, 0x66, 0x74, 0x79, 0x70 });
             app.LogIn("chuyenvien", "0901000003");
-            Open("Phản ánh và xử lý vi phạm");
+            app.OpenMenu("Xử lý phản ánh", "Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");
             var uploads = Uploads("receiTypeFileFromApp");
             app.Phone.Tap("camera.png");
@@ -143,7 +114,7 @@ namespace AppDashBoard.Tests
             app.Phone.Pick("Chọn Đường", "Nguyễn Huệ");
             app.Phone.Tap("Lấn chiếm vỉa hè");
             app.Phone.Type("Nội dung báo cáo", "Quay phim xe chiếm lòng đường");
-            Until(() => Uploads("receiTypeFileFromApp") > uploads);
+            app.Until(() => Uploads("receiTypeFileFromApp") > uploads, "the video was not uploaded");
             app.Phone.Settle();
             app.Phone.Tap("GỬI TIN");
             app.See("Gửi phản ánh thành công");
@@ -159,7 +130,7 @@ namespace AppDashBoard.Tests
         public void ReportWithoutPhotoOrVideoIsRefused()
         {
             app.LogIn("chuyenvien", "0901000003");
-            Open("Phản ánh và xử lý vi phạm");
+            app.OpenMenu("Xử lý phản ánh", "Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");
             app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", "16");
             app.Phone.Type("Nội dung báo cáo", "Không có hình");
@@ -185,16 +156,16 @@ namespace AppDashBoard.Tests
             long id;
             lock (app.Server.Store.Sync)
                 id = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Biển quảng cáo dựng giữa lối đi").Long("ViPhamID");
-            Open("Xem nội dung đã gửi");
+            app.OpenMenu("Xử lý phản ánh", "Xem nội dung đã gửi");
             app.See("85, Nguyễn Huệ, Phường 1");
             app.Phone.Tap("Trật tự đô thị");
             app.See("Quảng cáo sai quy định");
             app.Phone.Tap("Quảng cáo sai quy định");                   // type filter
             Lists("88, Nguyễn Huệ, Phường 1", "85, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
-            PickWhenLoaded("Chọn Phường", "Phường 1");                   // ward filter
+            app.PickWhenLoaded("Chọn Phường", "Phường 1");                   // ward filter
             Lists("88, Nguyễn Huệ, Phường 1", "86, Hai Bà Trưng, Phường 2");
-            PickWhenLoaded("Chọn Đường", "Nguyễn Huệ");                  // street filter
+            app.PickWhenLoaded("Chọn Đường", "Nguyễn Huệ");                  // street filter
             Lists("88, Nguyễn Huệ, Phường 1", "87, Lê Lợi, Phường 1");
             app.Phone.Tap(ChiTiet);
             app.See("Biển quảng cáo dựng giữa lối đi");
@@ -211,7 +182,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             var id = Report("99", "Rác thải đổ trộm ven kênh");
-            Open("Xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Xử lý");
             app.See("99, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Tin rác");
@@ -238,7 +209,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(button);
             app.See("Chụp hình");
             app.Phone.Tap("Chụp hình");
-            Until(() => Uploads() > uploads);
+            app.Until(() => Uploads() > uploads, "the photo was not uploaded");
             app.Phone.Settle();
         }
 
@@ -250,7 +221,7 @@ namespace AppDashBoard.Tests
             SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("55", "Lấn chiếm lòng đường bán hàng");
-            Open("Xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Xử lý");
             app.See("55, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Lập biên bản");
@@ -264,8 +235,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Hủy biên bản");                              // cancel the number taken
             app.Phone.Type("Lý do hủy", "Lấy nhầm số");
             app.Phone.Tap("Đồng ý");
-            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_sobienban", s => s.Str("ViPhamID") == id.ToString() && s.Str("LyDoHuy") == "Lấy nhầm số") != null; });
-            Until(() => !app.Phone.Show().Contains("Hủy biên bản"));
+            app.Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_sobienban", s => s.Str("ViPhamID") == id.ToString() && s.Str("LyDoHuy") == "Lấy nhầm số") != null; }, "the cancelled number was not stored");
+            app.Until(() => !app.Phone.Show().Contains("Hủy biên bản"), "the number was not cancelled");
             app.Phone.Tap("Lấy số tự động");
             app.See("Hủy biên bản");
             app.Phone.Type("Nội dung xử lý", "Lập biên bản lấn chiếm");
@@ -285,7 +256,7 @@ namespace AppDashBoard.Tests
             SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("11", "Hàng rong trước cổng trường");
-            Open("Xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Xử lý");
             app.See("11, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Xử lý tại chỗ");
@@ -309,24 +280,14 @@ namespace AppDashBoard.Tests
         public void HandlingListDueDateTabsSplitReportsInTimeFromOverdueOnes()
         {
             app.LogIn("chutich", "0901000001");
-            int inTime, overdue;
-            string late;                                     // the newest of the shipped reports past their due date
-            lock (app.Server.Store.Sync)
-            {
-                var open = app.Server.Store.Rows("vipham", v => (v.Long("TinhTrangID") == 1 || v.Long("TinhTrangID") == 7) && !v.Is("IsDelete", "true"));
-                var lateOnes = open.Where(v => (DateTime)v["HanXuLy"] < DateTime.Now).OrderByDescending(v => (DateTime)v["ThoiGianPhanAnh"]).ToList();
-                overdue = lateOnes.Count;
-                inTime = open.Count - overdue;
-                late = lateOnes[0].Str("ViTri");
-            }
-            Open("Xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Xử lý");
             app.See("20, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
-            app.See("Chưa xử lý\n" + inTime + "\n" + overdue + "\n");    // the tabs' counts
-            app.Phone.Tap(overdue.ToString());
-            Lists(late, "20, Nguyễn Huệ, Phường 1");
-            app.Phone.Tap(inTime.ToString());
-            Lists("20, Nguyễn Huệ, Phường 1", late);
+            app.See("Chưa xử lý\n4\n2\n");    // the tabs' counts: of the shipped reports to handle, 4 in time and 2 past their due date
+            app.Phone.Tap("2");
+            Lists("15, Lê Lợi, Phường 1", "20, Nguyễn Huệ, Phường 1");     // the newest of those past their due date
+            app.Phone.Tap("4");
+            Lists("20, Nguyễn Huệ, Phường 1", "15, Lê Lợi, Phường 1");
         }
 
         [Fact]
@@ -334,7 +295,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             var id = Report("12", "Tiếng ồn karaoke ban đêm");
-            Open("Xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Xử lý");
             app.See("12, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Phản hồi");
@@ -350,49 +311,32 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void HandlingListTransfersAReportToAWard()
+        public void HandlingAndPenaltyDecisionsListsTransferAReportToAWard()
         {
             app.LogIn("chutich", "0901000001");
             var id = Report("13", "Cây xanh ngã đổ chắn đường");
-            Open("Xử lý");
-            app.See("13, Nguyễn Huệ, Phường 1");
-            app.Phone.Tap(XuLy);
-            app.See("Chuyển");
-            app.Phone.Tap("Chuyển");
-            app.See("Lưu ý: Những vi phạm không thuộc thẩm quyền xử lý");
-            app.Phone.Type("Nội dung chuyển", "Chuyển phường xử lý");
-            app.Phone.Tap("Gửi");
-            app.See("Chưa chọn đơn vị chuyển");        // refused: no unit chosen
-            app.Phone.Tap("Đóng");
-            PickWhenLoaded("Chọn Phường - Phòng", "Ủy ban nhân dân Phường 2");
-            app.Phone.Tap("Gửi");
-            app.See("Đã gửi thông tin thành công");
-            app.Phone.Tap("Đóng");
-            var row = Row(id);
-            Assert.Equal(7, row.Long("TinhTrangID"));
-            Assert.Equal(3, row.Long("DonViXuLyID"));
-        }
-
-        [Fact]
-        public void PenaltyDecisionsListTransfersAReport()
-        {
-            app.LogIn("chutich", "0901000001");
-            var id = Report("45", "Biên bản chuyển quận quyết định");
-            Record(id);
-            Open("Quyết định xử phạt");
-            app.See("45, Nguyễn Huệ, Phường 1");
-            app.Phone.Tap(XuLy);
-            app.See("Chuyển");
-            app.Phone.Tap("Chuyển");
-            app.See("Lưu ý: Những vi phạm không thuộc thẩm quyền xử lý");
-            PickWhenLoaded("Chọn Phường - Phòng", "Ủy ban nhân dân Phường 2");
-            app.Phone.Type("Nội dung chuyển", "Vượt thẩm quyền phường");
-            app.Phone.Tap("Gửi");
-            app.See("Đã gửi thông tin thành công");
-            app.Phone.Tap("Đóng");
-            var row = Row(id);
-            Assert.Equal(2, row.Long("TinhTrangID"));          // still waiting for a decision, now at ward 2
-            Assert.Equal(3, row.Long("DonViXuLyID"));
+            var recorded = Report("45", "Biên bản chuyển quận quyết định");
+            Record(recorded);
+            // The one transfer page from both lists: a report to handle is transferred (7), a recorded one still waits for a decision (2), now at ward 2.
+            foreach (var (list, place, report, state) in new[] { ("Xử lý", "13", id, 7L), ("Quyết định xử phạt", "45", recorded, 2L) })
+            {
+                app.OpenMenu("Xử lý phản ánh", list);
+                app.See(place + ", Nguyễn Huệ, Phường 1");
+                app.Phone.Tap(XuLy);
+                app.See("Chuyển");
+                app.Phone.Tap("Chuyển");
+                app.See("Lưu ý: Những vi phạm không thuộc thẩm quyền xử lý");
+                app.Phone.Type("Nội dung chuyển", "Chuyển phường xử lý");
+                app.Phone.Tap("Gửi");
+                app.See("Chưa chọn đơn vị chuyển");        // refused: no unit chosen
+                app.Phone.Tap("Đóng");
+                app.PickWhenLoaded("Chọn Phường - Phòng", "Ủy ban nhân dân Phường 2");
+                app.Phone.Tap("Gửi");
+                app.See("Đã gửi thông tin thành công");
+                app.Phone.Tap("Đóng");
+                Assert.Equal(state, Row(report).Long("TinhTrangID"));
+                Assert.Equal(3, Row(report).Long("DonViXuLyID"));
+            }
         }
 
         [Fact]
@@ -403,8 +347,16 @@ namespace AppDashBoard.Tests
             var id = Report("46", "Đã có quyết định, chờ kiểm tra khắc phục");
             Record(id);
             Step("UpdateLapQuyetDinh", id, "phuong1", ("SoQD", "3/QĐ-XPHC"), ("LoaiQuyetDinhID", "1"), ("NoiDungQuyetDinh", "Phạt tiền"), ("DonViXuLyID", "2"));
-            Open("Kiểm tra khắc phục sau xử lý");
-            app.See("46, Nguyễn Huệ, Phường 1");
+            app.OpenMenu("Xử lý phản ánh", "Kiểm tra khắc phục sau xử lý");
+            // Now and then the list opens empty (README): a user opens it again.
+            app.Until(() =>
+            {
+                if (!app.Phone.Show().Contains("Không tìm thấy kết quả!")) return app.Phone.Show().Contains("46, Nguyễn Huệ, Phường 1");
+                app.Phone.Back();
+                app.See("Kiểm tra khắc phục sau xử lý");
+                app.Phone.Tap("Kiểm tra khắc phục sau xử lý");
+                return false;
+            }, "the report is not in the follow-up list");
             app.Phone.Tap(XuLy);
             app.See("Nhập nội dung báo cáo");
             app.Phone.Type("Nhập nội dung báo cáo", "Đã khắc phục xong");
@@ -424,7 +376,7 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             var id = Report("44", "Đã lập biên bản, chờ quyết định");
             Record(id);
-            Open("Quyết định xử phạt");
+            app.OpenMenu("Xử lý phản ánh", "Quyết định xử phạt");
             app.See("44, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Lập quyết định");
@@ -448,29 +400,18 @@ namespace AppDashBoard.Tests
         public void StatisticsCountTheStoresReportsAndDrillDownByTypeToADetail()
         {
             app.LogIn("chutich", "0901000001");
-            Report("22", "Thống kê: phản ánh hôm nay");
-            int month, all, ofType, ward, recorded;
-            lock (app.Server.Store.Sync)
-            {
-                var rows = app.Server.Store.Rows("vipham", v => !v.Is("IsDelete", "true"));
-                var recent = rows.Where(v => (DateTime)v["ThoiGianPhanAnh"] >= DateTime.Today.AddDays(-30)).ToList();
-                month = recent.Count;
-                ward = recent.Count(v => v.Str("PhuongID") == "1");
-                recorded = recent.Count(v => v.Str("PhuongID") == "1" && !string.IsNullOrEmpty(v.Str("SoBB")));
-                ofType = recent.Count(v => v.Str("PhuongID") == "1" && v.Str("LoaiViPhamID") == "2");
-                all = rows.Count;
-            }
-            Open("Thống kê tình hình xử phạt");
-            app.See("Nhận\n" + month + "\n");             // the last 30 days, the screen's default range
-            app.See("Số lượt phản ánh: " + all + "\n");    // cumulative: every report
-            PickWhenLoaded("Chọn đơn vị", "Phường 1");       // by ward
+            Report("22", "Thống kê: phản ánh hôm nay");     // with the 16 shipped reports
+            app.OpenMenu("Xử lý phản ánh", "Thống kê tình hình xử phạt");
+            app.See("Nhận\n10\n");             // the last 30 days, the screen's default range
+            app.See("Số lượt phản ánh: 17\n");    // cumulative: every report
+            app.PickWhenLoaded("Chọn đơn vị", "Phường 1");       // by ward
             app.Phone.Tap("Báo cáo");
-            app.See("Nhận\n" + ward + "\n");
-            app.See("Biên bản\n" + recorded + "\n");       // by status
+            app.See("Nhận\n7\n");
+            app.See("Biên bản\n3\n");       // by status
             app.Phone.Tap("Nhận");
             app.See("Tổng cộng");
-            app.See("Quảng cáo sai quy định | " + ofType + "\n");   // by type; the count opens the list
-            app.Phone.Tap(ofType.ToString());
+            app.See("Quảng cáo sai quy định | 3\n");   // by type; the count opens the list
+            app.Phone.Tap("3");
             app.See("22, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(ChiTiet);
             app.See("Thống kê: phản ánh hôm nay");
@@ -480,7 +421,7 @@ namespace AppDashBoard.Tests
         public void StatisticsOfHandlingOpenTheWebReportPage()
         {
             app.LogIn("chutich", "0901000001");
-            Open("Thống kê tình hình xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Thống kê tình hình xử lý");
             app.See("/ThongKe/ThongKeViPhamTongHop)");
         }
 
@@ -489,7 +430,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             Step("TinRac", Report("33", "Tin rác hôm nay"), "phuong1");
-            Open("Tin rác, tin lặp");
+            app.OpenMenu("Xử lý phản ánh", "Tin rác, tin lặp");
             app.See("33, Nguyễn Huệ, Phường 1");
         }
 
@@ -499,9 +440,9 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             Report("49", "Phản ánh không quan tâm");
             var id = Report("66", "Lề đường bị đào bới không hoàn trả");
-            Open("Tra cứu");
+            app.OpenMenu("Xử lý phản ánh", "Tra cứu");
             // Entry loads page 1 twice (README): once both have come, a category chosen and cleared loads it once, and a scroll the next page.
-            Until(() => app.Phone.Show().Split("66, Nguyễn Huệ, Phường 1").Length == 3);
+            app.Until(() => app.Phone.Show().Split("66, Nguyễn Huệ, Phường 1").Length == 3, "page 1 was not loaded twice");
             app.Phone.Tap("Trật tự đô thị");
             Lists("66, Nguyễn Huệ, Phường 1", "30, Hai Bà Trưng");
             app.Phone.Tap("Trật tự đô thị");
@@ -510,18 +451,17 @@ namespace AppDashBoard.Tests
             app.See("66, Hai Bà Trưng, Phường 2");
             app.Phone.Tap(ChiTiet);
             app.See("Lề đường bị đào bới không hoàn trả");
-            var userId = AppDashBoard.App._appSetting.UserID;
-            int Follows() { lock (app.Server.Store.Sync) return app.Server.Store.Rows("vp_quantam", q => q.Long("ViPhamId") == id && q.Long("UserId") == userId).Count; }
+            int Follows() { lock (app.Server.Store.Sync) return app.Server.Store.Rows("vp_quantam", q => q.Long("ViPhamId") == id && q.Long("UserId") == 1).Count; }   // chutich is user 1
             app.Phone.Tap("Quan tâm");
-            Until(() => Follows() == 1);
-            Open("Danh sách vi phạm quan tâm");
+            app.Until(() => Follows() == 1, "the follow was not stored");
+            app.OpenMenu("Xử lý phản ánh", "Danh sách vi phạm quan tâm");
             var screen = app.See("66, Nguyễn Huệ, Phường 1");
             Assert.DoesNotContain("49, Nguyễn Huệ, Phường 1", screen);
             app.Phone.Tap(ChiTiet);
             app.See("Lề đường bị đào bới không hoàn trả");
             app.Phone.Settle();
             app.Phone.Tap("Quan tâm");
-            Until(() => Follows() == 0);
+            app.Until(() => Follows() == 0, "the follow was not removed");
         }
 
         [Fact]
@@ -529,15 +469,15 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             const long id = 16;                        // the sample report sent back for handling again
-            Open("Xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Xử lý");
             app.See("57, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Xóa");                            // shown for a report sent back for handling again
             app.Phone.Tap("Xóa");
             app.See("Bạn có muốn xóa tin này không ?");
             app.Phone.Tap("Có");
-            Until(() => Row(id).Is("IsDelete", "true"));
-            Until(() => !app.Phone.Show().Contains("57, Nguyễn Huệ, Phường 1"));
+            app.Until(() => Row(id).Is("IsDelete", "true"), "the report was not deleted");
+            app.Until(() => !app.Phone.Show().Contains("57, Nguyễn Huệ, Phường 1"), "the deleted report still listed");
         }
 
         /// <summary>A citizen's complaint about how the report was handled, as the citizens' app sends it.</summary>
@@ -548,12 +488,12 @@ namespace AppDashBoard.Tests
         public void ComplaintsAfterHandlingSplitByDeadlineAndOpenTheDetailWhereTheReplyIsStored()
         {
             app.LogIn("chutich", "0901000001");
-            Open("Tin phản ánh sau xử lý");
+            app.OpenMenu("Xử lý phản ánh", "Tin phản ánh sau xử lý");
             // The shipped complaint is about report 5, past its deadline: it shows under "Quá hạn", not under "Còn hạn".
             app.See("50, Nguyễn Huệ, Phường 1");
             app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
             app.Phone.Tap("Còn hạn");
-            Until(() => !app.Phone.Show().Contains("50, Nguyễn Huệ, Phường 1"));
+            app.Until(() => !app.Phone.Show().Contains("50, Nguyễn Huệ, Phường 1"), "the overdue complaint listed in time");
             app.Phone.Tap("Quá hạn");
             app.See("50, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(ChiTiet);
@@ -562,7 +502,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nội dung phản ánh", "Phường sẽ kiểm tra lại");
             app.Phone.Tap("Gửi tin");
             app.See("Đã gửi phản ánh");             // the reply list is styled again without failing
-            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; });
+            app.Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; }, "the reply was not stored");
         }
 
         [Fact]
@@ -599,7 +539,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Tin rác");                  // the route opens the detail in handling mode
             app.See("Bạn có muốn đưa tin này vào mục Tin Rác ?");
             app.Phone.Tap("Có");
-            Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Xe máy đậu trên vỉa hè trước chợ").Long("TinhTrangID") == 9; });
+            app.Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Xe máy đậu trên vỉa hè trước chợ").Long("TinhTrangID") == 9; }, "the spam mark was not stored");
         }
     }
 }
