@@ -504,10 +504,9 @@ namespace AppDashBoard.Tests
             app.LogIn("chutich", "0901000001");
             app.OpenMenu("Xử lý xây dựng");
             app.See("Kiểm tra");
-            // The second tab is chosen as soon as it shows, while the first tab's list may still be on its way.
+            // The second tab is chosen at once, while the first tab's list is still on its way.
             int asked = app.Server.Log.Lines.Count(l => l.Contains("GiayPhepXayDung_GetLst_GetSoLuotKiemTra"));
             app.Phone.Tap("Kiểm tra");
-            app.See("Đang xây dựng");
             app.Phone.Tap("Đang xây dựng");
             app.Until(() =>
                 app.Server.Log.Lines.Count(l => l.Contains("GiayPhepXayDung_GetLst_GetSoLuotKiemTra")) >= asked + 2, "the lists were not answered");
