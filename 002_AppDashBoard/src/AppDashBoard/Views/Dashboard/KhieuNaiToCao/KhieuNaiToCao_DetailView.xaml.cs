@@ -274,8 +274,8 @@ namespace AppDashBoard.Views.Dashboard.KhieuNaiToCao
                 ItemTemplate = new DataTemplate(() =>
                 {
                     var cell = new TextCell();
-                    cell.SetBinding(TextCell.TextProperty, new Binding("TrangThai"));
-                    cell.SetBinding(TextCell.DetailProperty, new Binding("LoaiXuLy"));
+                    cell.SetBinding(TextCell.TextProperty, new Binding("TenBuoc"));
+                    cell.SetBinding(TextCell.DetailProperty, new Binding("NguoiXuLy"));
                     return cell;
                 }),
                 HasUnevenRows = true,
