@@ -572,6 +572,14 @@ namespace AppDashBoard.Tests
             Eventually(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == summary && (long)m["groupId"] == 1 && (long)m["senderID"] == 1),
                 "the document's summary should be stored in group 1");
             app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
+
+            // a share to a person is kept as the recent conversations are read: the next share page lists them
+            app.Phone.Tap("Lê Văn Cường");
+            app.See("(toast: Đã chuyển đến Lê Văn Cường)");
+            app.Phone.Back();
+            app.Phone.Hold(summary);
+            app.Phone.Tap("Chuyển tiếp");
+            Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("Lê Văn Cường"));
         }
     }
 }

@@ -144,6 +144,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap(Detail);
             app.See("Chi tiết khiếu nại tố cáo");
             app.See("Nội dung: Tố cáo xây dựng trái phép");
+            app.Phone.Tap("Quá trình");
+            app.See("Tiếp nhận | Trần Thị Bình"); // the step and its handler
         }
 
         [Fact]
