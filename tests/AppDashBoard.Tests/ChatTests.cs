@@ -579,7 +579,7 @@ namespace AppDashBoard.Tests
             app.Phone.Back();
             app.Phone.Hold(summary);
             app.Phone.Tap("Chuyển tiếp");
-            Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("Lê Văn Cường"));
+            Assert.DoesNotContain("Không tìm thấy kết quả!", app.See("Tổ tuyên truyền")); // both lists, the recent people and groups
         }
     }
 }
