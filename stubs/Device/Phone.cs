@@ -369,7 +369,7 @@ namespace DeviceStandIn
             return label == null ? null : parts.Skip(parts.IndexOf(label) + 1).FirstOrDefault(p => p.Field != null);
         }
 
-        /// <summary>Types text into the entry, editor or search bar named field (or into an open prompt), then presses enter.</summary>
+        /// <summary>Types text into the entry, editor or search bar named field (or into an open prompt), then presses enter; a read-only one refuses it.</summary>
         public void Type(string field, string text) => loop.Invoke(() =>
         {
             ReturnToApp();
@@ -381,6 +381,7 @@ namespace DeviceStandIn
                 return;
             }
             var part = FieldNamed(model, field);
+            if (part?.Field is InputView { IsReadOnly: true }) throw new InvalidOperationException("The text field '" + field + "' is read-only");
             switch (part?.Field)
             {
                 case Entry entry:
