@@ -237,22 +237,11 @@ namespace AppDashBoard.Tests
             Eventually(() => !app.Phone.Show().Contains("Tổ tuyên truyền"), "the conversation list should no longer show the group");
         }
 
-        /// <summary>The phone's camera and file picker hand these (the device stand-ins read APPDASHBOARD_SAMPLES).</summary>
-        byte[] UseSamples()
-        {
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-chat");
-            System.IO.Directory.CreateDirectory(samples);
-            var photo = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4 };
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "hien-truong.jpg"), photo);
-            System.IO.File.WriteAllText(System.IO.Path.Combine(samples, "a-bao-cao.pdf"), "%PDF-1.4 bao cao");
-            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
-            return photo;
-        }
-
         [Fact]
         public void ImageAndFileAreUploadedSentAndServedBack()
         {
-            var photo = UseSamples();
+            // The phone's camera and file picker hand the shipped samples (stubs/samples, beside the start).
+            var photo = System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "samples", "hien-truong.jpg"));
             app.LogIn("chutich", "0901000001");
             OpenChats();
             app.Phone.Tap("Lê Văn Cường");
@@ -275,11 +264,11 @@ namespace AppDashBoard.Tests
 
             app.Phone.Tap("\uE61A");
             app.Phone.Tap("Tập tin");
-            app.See("a-bao-cao.pdf");
+            app.See("bao-cao.pdf");
             Eventually(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "4"), "a file message (type 4) should be stored");
-            Assert.StartsWith("Upload/a-bao-cao", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "4")["Message"]);
+            Assert.StartsWith("Upload/bao-cao", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "4")["Message"]);
             // A tap downloads it and hands it to the phone's document viewer.
-            Eventually(() => { app.Phone.Tap("a-bao-cao.pdf"); app.Phone.Settle(); return app.Phone.ToastHistory.Any(t => t.StartsWith("document a-bao-cao")); }, "the file should open in the document viewer");
+            Eventually(() => { app.Phone.Tap("bao-cao.pdf"); app.Phone.Settle(); return app.Phone.ToastHistory.Any(t => t.StartsWith("document bao-cao")); }, "the file should open in the document viewer");
         }
 
         [Fact]
@@ -514,11 +503,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void VideoIsCompressedUploadedSentAndOpened()
         {
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-video");
-            System.IO.Directory.CreateDirectory(samples);
-            var video = new byte[] { 0, 0, 0, 0x18, 0x66, 0x74, 0x79, 0x70, 0x6D, 0x70, 0x34, 0x32 };
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "hien-truong.mp4"), video);
-            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+            var video = System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "samples", "hien-truong.mp4"));
             app.LogIn("chutich", "0901000001");
             OpenPrivateChat();
             var before = app.Server.Store.Rows("messages").Count;

@@ -197,8 +197,7 @@ namespace AppDashBoard.Tests
             app.See("Vui lòng đính kèm thêm tập tin");
             Assert.Equal("1", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString());
 
-            // The album hands the sample photo (the device stand-in reads APPDASHBOARD_SAMPLES); it is uploaded first.
-            UseSamples();
+            // The album hands the shipped sample photo (stubs/samples); it is uploaded first.
             app.Phone.Tap("Đính kèm tập tin");
             app.Phone.Tap("Album");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("uploads").Count > 0, TheApp.Wait), "no file was uploaded");
@@ -213,19 +212,9 @@ namespace AppDashBoard.Tests
             Assert.StartsWith("Upload/PhanAnhVPXD_", row["FileBB"].ToString());
         }
 
-        /// <summary>The phone's album hands this photo (the device stand-ins read APPDASHBOARD_SAMPLES).</summary>
-        void UseSamples()
-        {
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-construction");
-            System.IO.Directory.CreateDirectory(samples);
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "hien-truong.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4 });
-            System.Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
-        }
-
         [Fact]
         public void DecisionWithTwoRowsIsStoredThenEnforced()
         {
-            UseSamples();
             OpenMenu("Xử lý xây dựng");
             app.See("Thi hành quyết định");
             app.Phone.Tap("Quyết định");
@@ -355,7 +344,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void InspectingAnUnlicensedWorkNeedsItsRecordAndAFileThenShowsInItsHistory()
         {
-            UseSamples();
             OpenMenu("Xử lý xây dựng");
             app.See("Kiểm tra");
             app.Phone.Tap("Kiểm tra");
@@ -411,7 +399,6 @@ namespace AppDashBoard.Tests
             [Fact]
         public void OnSiteHandlingTransferAndSpamAreEachStoredAndMoveTheReportOn()
         {
-            UseSamples();
             OpenMenu("Xử lý xây dựng");
             app.See("Tin rác");
             app.Phone.Tap("Xử lý");

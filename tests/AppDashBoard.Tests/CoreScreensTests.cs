@@ -256,11 +256,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ProfileShowsTheServersDetailsAndSavesANewAvatar()
         {
-            // The phone's album hands the first picture of the samples folder (APPDASHBOARD_SAMPLES).
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples");
-            System.IO.Directory.CreateDirectory(samples);
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "chan-dung.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 5, 6 });
-            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
+            // The phone's album hands the shipped sample picture (stubs/samples).
             app.LogIn("chuyenvien", "0901000003");
             app.Phone.Tap("☰");
             app.Phone.Tap("profile.png");

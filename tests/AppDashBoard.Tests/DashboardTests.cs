@@ -274,10 +274,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void LateFileHandledOnSiteAndForwardedToAWardAreStored()
         {
-            var samples = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pahs-samples-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(samples);
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "ho-so.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
-            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
             app.LogIn("chutich", "0901000001");
             JObject Pahs(long id) { lock (app.Server.Store.Sync) return app.Server.Store.Find("pahs", p => p.Long("PhanAnhHoSoID") == id); }
             void OpenList(string text)

@@ -26,16 +26,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Văn bản#2");
         }
 
-        /// <summary>The phone's file picker hands this one file (the device stand-in reads APPDASHBOARD_SAMPLES).</summary>
-        void SampleFile()
-        {
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-docs");
-            System.IO.Directory.CreateDirectory(samples);
-            System.IO.File.WriteAllText(System.IO.Path.Combine(samples, "bao-cao.pdf"), "%PDF-1.4 bao cao");
-            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
-        }
-
-        /// <summary>Picks the sample file for the page's attachments and waits until the portal has taken it.</summary>
+        /// <summary>Picks the shipped sample file (stubs/samples/bao-cao.pdf) for the page's attachments and waits until the portal has taken it.</summary>
         void AttachSampleFile()
         {
             int Uploads() => app.Server.Log.Lines.Count(l => l.Contains("delegate/upload ->"));
@@ -247,6 +238,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Chuyển");
             app.See("Chuyển văn bản");
             app.See("Theo dõi tiến độ thực hiện"); // the step's opinion, from the server
+            Assert.Throws<InvalidOperationException>(() => app.Phone.Type("Nhập ý kiến xử lý", "Khẩn trương triển khai")); // read-only: it is what is sent
             app.Phone.Type("Nhập nội dung", "Giao anh Cường chủ trì");
             int Dates() => app.Server.Log.Lines.Count(l => l.Contains("/api/GetDate/ ->"));
             var asked = Dates();
@@ -329,7 +321,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ForwardAPortalDocumentWithAFileAndAComputedDeadline()
         {
-            SampleFile();
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
             app.Phone.Tap("Văn bản");
@@ -369,7 +360,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void FinishAPortalDocumentNeedsAFile()
         {
-            SampleFile();
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
             app.Phone.Tap("Văn bản");

@@ -153,7 +153,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void StaffReportsATaskWithAFileAndItIsStoredWithItsHistory()
         {
-            Samples("bao-cao.pdf");
             app.LogIn("chuyenvien", "0901000003");
             app.SeeMainScreen();
             TapInTime();
@@ -314,7 +313,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void LeaderAssignsASubTaskWithAFileAndItShowsInTheTasksHistory()
         {
-            Samples("phan-cong.pdf");
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
             TapInTime();
@@ -325,7 +323,7 @@ namespace AppDashBoard.Tests
             Assert.True(app.Phone.WaitFor("Nội dung phân công", TheApp.Wait), string.Join("\n", app.Phone.Errors) + app.Phone.Show());
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
-            app.See("phan-cong.pdf");
+            app.See("bao-cao.pdf");
             Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
             app.Phone.Tap("Chọn cán bộ/đơn vị phân công");
             app.See("Lê Văn Cường");
@@ -338,7 +336,7 @@ namespace AppDashBoard.Tests
             var sub = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Khảo sát 5 công trình đường Hai Bà Trưng");
             Assert.Equal(1, (long)sub["ParentID"]);
             Assert.Equal(13, (long)sub["NguoiXuLyID"]);
-            Assert.Contains("Upload/phan-cong.pdf", (string)sub["FileGiaoViec"]);
+            Assert.Contains("Upload/bao-cao.pdf", (string)sub["FileGiaoViec"]);
             Assert.Contains(app.Server.Store.Rows("giaoviec_quatrinh"), q => (long)q["GiaoViecID"] == 1 && ((string)q["NoiDung"]).Contains("Hai Bà Trưng"));
             SeeInHistory("Rà soát các công trình", "Phân công: Khảo sát 5 công trình đường Hai Bà Trưng");
             app.Phone.Back();
@@ -346,7 +344,7 @@ namespace AppDashBoard.Tests
             Assert.True(SpinUntil(() => app.Phone.Show().Split("Chi tiết").Length == 2), app.Phone.Show());
             app.Phone.Tap("Chi tiết");
             app.See("Giao cho: Lê Văn Cường");
-            app.See("phan-cong.pdf");
+            app.See("bao-cao.pdf");
         }
 
         [Fact]
@@ -444,7 +442,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ApproverEditsAWaitingScheduleEntryAndAttachesAFile()
         {
-            Samples("giay-moi.pdf");
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
             Menu("Duyệt lịch");
@@ -456,7 +453,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập nội dung", "Họp triển khai PCCC mùa khô");
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
-            app.See("giay-moi.pdf");
+            app.See("bao-cao.pdf");
             Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
             app.Phone.Tap("Lưu");
             Assert.True(SpinUntil(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["noiDungCongViec"] == "Họp triển khai PCCC mùa khô"),
@@ -465,7 +462,7 @@ namespace AppDashBoard.Tests
             Assert.Equal("Nguyễn Văn An", (string)row["nguoiChuTri"]);
             Assert.Equal("Hội trường", (string)row["tenPhongHop"]);
             Assert.Equal("Lê Văn Cường", (string)row["thanhPhan"]);
-            Assert.Contains("giay-moi.pdf", (string)row["fileDinhKem"]);
+            Assert.Contains("bao-cao.pdf", (string)row["fileDinhKem"]);
         }
 
         [Fact]
@@ -512,14 +509,13 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HeadCreatesATaskWithAFileThatIsUploadedAndShownInItsDetail()
         {
-            Samples("ke-hoach.pdf");
             app.LogIn("truongphong", "0901000002");
             app.SeeMainScreen();
             app.Phone.Tap("Thêm giao việc");
             app.See("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
-            app.See("ke-hoach.pdf");
+            app.See("bao-cao.pdf");
             Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
             app.Phone.Tap("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
             app.See("Lê Văn Cường");
@@ -532,8 +528,8 @@ namespace AppDashBoard.Tests
             app.See("Giao việc thành công");
             var task = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Góp ý kế hoạch chỉnh trang vỉa hè");
             Assert.Equal("2099-03-01", (string)task["HanXuLy"]);
-            Assert.Contains("Upload/ke-hoach.pdf", (string)task["FileGiaoViec"]);
-            Assert.Contains(app.Server.Store.Rows("uploads"), u => (string)u["Path"] == "Upload/ke-hoach.pdf");
+            Assert.Contains("Upload/bao-cao.pdf", (string)task["FileGiaoViec"]);
+            Assert.Contains(app.Server.Store.Rows("uploads"), u => (string)u["Path"] == "Upload/bao-cao.pdf");
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
             TapInTime();
@@ -542,7 +538,7 @@ namespace AppDashBoard.Tests
             app.See("Người thực hiện: Lê Văn Cường");
             app.Phone.Tap("Chi tiết");
             app.See("Giao cho: Lê Văn Cường");
-            app.See("ke-hoach.pdf");
+            app.See("bao-cao.pdf");
         }
 
         /// <summary>Closes the success alert, opens the leader's list afresh, finds the one task, opens its detail and sees the text in its history.</summary>
@@ -560,16 +556,6 @@ namespace AppDashBoard.Tests
             app.See("Quá trình");
             app.Phone.Tap("Quá trình");
             app.See(text);
-        }
-
-        /// <summary>Makes the file picker offer one file of that name.</summary>
-        void Samples(string name)
-        {
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-tasks");
-            System.IO.Directory.CreateDirectory(samples);
-            foreach (var f in System.IO.Directory.GetFiles(samples)) System.IO.File.Delete(f);
-            System.IO.File.WriteAllText(System.IO.Path.Combine(samples, name), "%PDF-1.4 " + name);
-            System.Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
         }
 
         /// <summary>Types into the list's search box and taps its search icon.</summary>

@@ -97,7 +97,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ReportAViolationWithAPhotoAtTheDevicesPositionIsStored()
         {
-            SamplePhoto();
             app.LogIn("chuyenvien", "0901000003");
             Open("Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");          // the ward nearest the device's position
@@ -130,8 +129,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ReportAViolationWithAVideoUploadsItFirst()
         {
-            SamplePhoto();
-            File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("APPDASHBOARD_SAMPLES"), "hien-truong.mp4"), new byte[] { 0, 0, 0, 0x18, 0x66, 0x74, 0x79, 0x70 });
             app.LogIn("chuyenvien", "0901000003");
             Open("Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");
@@ -175,7 +172,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void MySentReportsListTheReportAndOpenItsDetailAndWorkGroupChat()
         {
-            SamplePhoto();
             app.LogIn("chuyenvien", "0901000003");
             // Each of the others differs from "88" in the filters applied before it was hidden by one only.
             SendReport("85", "Phường 1", "Nguyễn Huệ", "Lấn chiếm vỉa hè", "Phản ánh khác");
@@ -222,15 +218,6 @@ namespace AppDashBoard.Tests
             Assert.Equal(9, Row(id).Long("TinhTrangID"));
         }
 
-        /// <summary>A small photo in a sample folder of its own, which the camera stand-in hands out.</summary>
-        static void SamplePhoto()
-        {
-            var samples = Path.Combine(Path.GetTempPath(), "vptt-samples-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(samples);
-            File.WriteAllBytes(Path.Combine(samples, "hien-truong.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
-            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
-        }
-
         /// <summary>Takes a photo with the camera button, and waits until it is uploaded.</summary>
         void TakePhoto(string button)
         {
@@ -247,7 +234,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HandlingListRecordsAViolationWithANumberAndAPhoto()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("55", "Lấn chiếm lòng đường bán hàng");
             Open("Xử lý");
@@ -282,7 +268,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HandlingListHandlesAReportOnSiteWithAPhoto()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("11", "Hàng rong trước cổng trường");
             Open("Xử lý");
@@ -398,7 +383,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void FollowUpListReportsOnADecidedReport()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("46", "Đã có quyết định, chờ kiểm tra khắc phục");
             Record(id);
@@ -420,7 +404,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void PenaltyDecisionsListMakesADecisionOfTheServersTypeWithAPhoto()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("44", "Đã lập biên bản, chờ quyết định");
             Record(id);
