@@ -10,7 +10,7 @@ namespace AppDashBoard.Tests
     {
 
         readonly TheApp app;
-        public ConstructionTests(TheApp app) { this.app = app; }
+        public ConstructionTests(TheApp app) { this.app = app; app.Reset(); }
 
         /// <summary>The report list's filter panel (toolbar icon): one violation type, then "Lọc".</summary>
         void Filter(string type)
@@ -185,8 +185,7 @@ namespace AppDashBoard.Tests
             app.See("Vui lòng đính kèm thêm tập tin");
             Assert.Equal("1", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString());
 
-            // The album hands the sample photo (the device stand-in reads APPDASHBOARD_SAMPLES); it is uploaded first.
-            UseSamples();
+            // The album hands the shipped sample photo (stubs/samples); it is uploaded first.
             app.Phone.Tap("Đính kèm tập tin");
             app.Phone.Tap("Album");
             app.Until(() => app.Server.Store.Rows("uploads").Count > 0, "no file was uploaded");
@@ -201,19 +200,9 @@ namespace AppDashBoard.Tests
             Assert.StartsWith("Upload/PhanAnhVPXD_", row["FileBB"].ToString());
         }
 
-        /// <summary>The phone's album hands this photo (the device stand-ins read APPDASHBOARD_SAMPLES).</summary>
-        void UseSamples()
-        {
-            var samples = System.IO.Path.Combine(app.DataDirectory, "samples-construction");
-            System.IO.Directory.CreateDirectory(samples);
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(samples, "hien-truong.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4 });
-            System.Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
-        }
-
         [Fact]
         public void DecisionWithTwoRowsIsStoredThenEnforced()
         {
-            UseSamples();
             app.LogIn("chutich", "0901000001");
             app.OpenMenu("Xử lý xây dựng");
             app.See("Thi hành quyết định");
@@ -342,7 +331,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void InspectingAnUnlicensedWorkNeedsItsRecordAndAFileThenShowsInItsHistory()
         {
-            UseSamples();
             app.LogIn("chutich", "0901000001");
             app.OpenMenu("Xử lý xây dựng");
             app.See("Kiểm tra");
@@ -399,7 +387,6 @@ namespace AppDashBoard.Tests
             [Fact]
         public void OnSiteHandlingTransferAndSpamAreEachStoredAndMoveTheReportOn()
         {
-            UseSamples();
             app.LogIn("chutich", "0901000001");
             app.OpenMenu("Xử lý xây dựng");
             app.See("Tin rác");

@@ -14,7 +14,7 @@ namespace AppDashBoard.Tests
     public class ViolationsTests
     {
         readonly TheApp app;
-        public ViolationsTests(TheApp app) { this.app = app; }
+        public ViolationsTests(TheApp app) { this.app = app; app.Reset(); }
 
         /// <summary>Posts a form to the violation service, as another phone's app does; the answer.</summary>
         static string Post(string endpoint, System.Collections.Generic.Dictionary<string, string> form)
@@ -68,7 +68,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ReportAViolationWithAPhotoAtTheDevicesPositionIsStored()
         {
-            SamplePhoto();
             app.LogIn("chuyenvien", "0901000003");
             app.OpenMenu("Xử lý phản ánh", "Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");          // the ward nearest the device's position
@@ -101,8 +100,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ReportAViolationWithAVideoUploadsItFirst()
         {
-            SamplePhoto();
-            File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("APPDASHBOARD_SAMPLES"), "hien-truong.mp4"), new byte[] { 0, 0, 0, 0x18, 0x66, 0x74, 0x79, 0x70 });
             app.LogIn("chuyenvien", "0901000003");
             app.OpenMenu("Xử lý phản ánh", "Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");
@@ -146,7 +143,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void MySentReportsListTheReportAndOpenItsDetailAndWorkGroupChat()
         {
-            SamplePhoto();
             app.LogIn("chuyenvien", "0901000003");
             // Each of the others differs from "88" in the filters applied before it was hidden by one only.
             SendReport("85", "Phường 1", "Nguyễn Huệ", "Lấn chiếm vỉa hè", "Phản ánh khác");
@@ -193,15 +189,6 @@ namespace AppDashBoard.Tests
             Assert.Equal(9, Row(id).Long("TinhTrangID"));
         }
 
-        /// <summary>A small photo in a sample folder of its own, which the camera stand-in hands out.</summary>
-        static void SamplePhoto()
-        {
-            var samples = Path.Combine(Path.GetTempPath(), "vptt-samples-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(samples);
-            File.WriteAllBytes(Path.Combine(samples, "hien-truong.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
-            Environment.SetEnvironmentVariable("APPDASHBOARD_SAMPLES", samples);
-        }
-
         /// <summary>Takes a photo with the camera button, and waits until it is uploaded.</summary>
         void TakePhoto(string button)
         {
@@ -218,7 +205,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HandlingListRecordsAViolationWithANumberAndAPhoto()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("55", "Lấn chiếm lòng đường bán hàng");
             app.OpenMenu("Xử lý phản ánh", "Xử lý");
@@ -253,7 +239,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HandlingListHandlesAReportOnSiteWithAPhoto()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("11", "Hàng rong trước cổng trường");
             app.OpenMenu("Xử lý phản ánh", "Xử lý");
@@ -342,7 +327,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void FollowUpListReportsOnADecidedReport()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("46", "Đã có quyết định, chờ kiểm tra khắc phục");
             Record(id);
@@ -372,7 +356,6 @@ namespace AppDashBoard.Tests
         [Fact]
         public void PenaltyDecisionsListMakesADecisionOfTheServersTypeWithAPhoto()
         {
-            SamplePhoto();
             app.LogIn("chutich", "0901000001");
             var id = Report("44", "Đã lập biên bản, chờ quyết định");
             Record(id);
