@@ -86,9 +86,8 @@ namespace AppDashBoard.Tests
         /// <summary>Waits until the condition holds, or fails with what was awaited and the screen.</summary>
         public void Until(Func<bool> condition, string what)
         {
-            var end = DateTime.UtcNow + Wait;
-            while (!condition() && DateTime.UtcNow < end) System.Threading.Thread.Sleep(100);
-            Assert.True(condition(), what + ":\n" + Phone.Show());
+            for (var end = DateTime.UtcNow + Wait; !condition(); System.Threading.Thread.Sleep(100))
+                Assert.True(DateTime.UtcNow < end, what + ":\n" + Phone.Show());
         }
 
         /// <summary>Opens a row of the flyout menu; each further row given opens inside the one before.</summary>
