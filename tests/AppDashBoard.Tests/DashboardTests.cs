@@ -102,18 +102,10 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void ProcessedFilesChartShowsTheOnTimePercent()
-        {
-            app.LogIn("chutich", "0901000001");
-            var screen = app.See("Đúng hạn: 66,67%"); // 2 of the 3 finished files; the chart is filled before the label
-            Assert.Contains("66.67%", screen);
-            Assert.Contains("33.33%", screen);
-        }
-
-        [Fact]
         public void ProcessedFilesLateByFieldAndOnTimeByLevel()
         {
             app.LogIn("chutich", "0901000001");
+            Assert.Contains("Tổng\n66.67%\nĐúng hạn\n33.33%", app.See("Đúng hạn: 66,67%")); // 2 of the 3 finished files, in the on-time chart, filled before the label
             app.See("Trễ hạn: 50%");
             app.Phone.Tap("Trễ hạn: 50%");
             app.See("Hộ tịch");
@@ -173,9 +165,9 @@ namespace AppDashBoard.Tests
             app.See("Nội dung: Phản ánh trùng với tin đã xử lý"); // the newest of the two
             var before = app.Server.Store.Rows("vp_quantam").Count;
             app.Phone.Tap("Quan tâm");
-            Assert.True(SpinUntil(() => app.Server.Store.Rows("vp_quantam").Count != before && FollowShown()), "the follow was not stored");
+            app.Until(() => app.Server.Store.Rows("vp_quantam").Count != before && FollowShown(), "the follow was not stored");
             app.Phone.Tap("Quan tâm"); // unfollow again
-            Assert.True(SpinUntil(() => app.Server.Store.Rows("vp_quantam").Count == before));
+            app.Until(() => app.Server.Store.Rows("vp_quantam").Count == before, "the unfollow was not stored");
 
             app.Phone.Back(); app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Hạ tầng đô thị");
@@ -197,9 +189,9 @@ namespace AppDashBoard.Tests
             app.See("Chi tiết phản ánh");
             var before = app.Server.Store.Rows("pahs_quantam").Count;
             app.Phone.Tap("Quan tâm");
-            Assert.True(SpinUntil(() => app.Server.Store.Rows("pahs_quantam").Count == before + 1 && FollowShown()), "the follow was not stored");
+            app.Until(() => app.Server.Store.Rows("pahs_quantam").Count == before + 1 && FollowShown(), "the follow was not stored");
             app.Phone.Tap("Quan tâm");
-            Assert.True(SpinUntil(() => app.Server.Store.Rows("pahs_quantam").Count == before));
+            app.Until(() => app.Server.Store.Rows("pahs_quantam").Count == before, "the unfollow was not stored");
         }
 
         [Fact]
@@ -228,14 +220,14 @@ namespace AppDashBoard.Tests
 
             app.Phone.Tap("Xác nhận đã duyệt");
             app.Phone.Tap("Đồng ý");
-            Assert.True(SpinUntil(() => Approved() == approved + 1), "the approval was not stored");
+            app.Until(() => Approved() == approved + 1, "the approval was not stored");
             app.See("Đã duyệt thành công");
             app.Phone.Tap("Đóng");
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Công ty CP Kiến trúc An Phú")), "the approved unit stayed in the pending list");
+            app.Until(() => !app.Phone.Show().Contains("Công ty CP Kiến trúc An Phú"), "the approved unit stayed in the pending list");
 
             app.Phone.Tap("Xóa đơn vị");
             app.Phone.Tap("Đồng ý");
-            Assert.True(SpinUntil(() => app.Server.Store.Rows("dvc_donvithietke").Count == count - 1), "the unit was not deleted");
+            app.Until(() => app.Server.Store.Rows("dvc_donvithietke").Count == count - 1, "the unit was not deleted");
             app.See("Xóa thành công");
             app.Phone.Tap("Đóng");
             app.Phone.Tap("Đã duyệt");
@@ -257,14 +249,14 @@ namespace AppDashBoard.Tests
             Assert.Contains("[Chuyển]", screen);
             int Follows() => app.Server.Store.Rows("pahs_quantam", q => q.Long("PhanAnhHoSoID") == 701).Count;
             app.Phone.Tap("Quan tâm");
-            Assert.True(SpinUntil(() => Follows() == 1 && FollowShown()), "the follow was not stored");
+            app.Until(() => Follows() == 1 && FollowShown(), "the follow was not stored");
 
             app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Tra cứu");
             app.See("Tra cứu phản ánh hồ sơ");
             app.See("Hồ sơ khai sinh chưa được trả"); // the last 90 days: all four
             app.Phone.Tap("Đã xử lý");
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Hồ sơ khai sinh")), "the handled filter was not applied");
+            app.Until(() => !app.Phone.Show().Contains("Hồ sơ khai sinh"), "the handled filter was not applied");
             app.See("Cán bộ tiếp dân chậm trễ");
             app.Phone.Tap(Detail);
             app.See("Thông tin phản ánh hồ sơ");
@@ -305,39 +297,33 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("\uE412");
             app.Phone.Tap("Chụp hình");
             app.Phone.Type("Nội dung báo cáo", "Đã trả kết quả cho công dân");
-            Assert.True(SpinUntil(() => Uploads() > uploads), "the photo was not uploaded");
+            app.Until(() => Uploads() > uploads, "the photo was not uploaded");
             app.Phone.Settle();
             app.Phone.Tap("Gửi");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
-            Assert.True(SpinUntil(() => app.Phone.Show().StartsWith("# Thông tin phản ánh hồ sơ")), "it did not go back to the detail");
+            app.Until(() => app.Phone.Show().StartsWith("# Thông tin phản ánh hồ sơ"), "it did not go back to the detail");
             Assert.Equal(15, Pahs(701).Long("TinhTrangID"));
             Assert.Equal("Đã trả kết quả cho công dân", Pahs(701).Str("NoiDungBaoCaoSauXL"));
             Assert.EndsWith(".jpg@", Pahs(701).Str("URLBaoCaoSauXL"));
 
             OpenList("Hồ sơ sửa chữa nhà chưa có kết quả");
             app.Phone.Tap("2"); // the in-time count (702, 704): the one handled above is no longer listed
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Hồ sơ cấp phép xây dựng")), "the list kept the handled one");
+            app.Until(() => !app.Phone.Show().Contains("Hồ sơ cấp phép xây dựng"), "the list kept the handled one");
             app.See("Hồ sơ sửa chữa nhà chưa có kết quả");
             app.Phone.Tap("\uf2bd"); // the first row's handle button
             app.Phone.Tap("Chuyển");
-            Assert.True(SpinUntil(() => // once the wards have come from the server
-            {
-                try { app.Phone.Pick("Chọn Phòng Ban", "Ủy ban nhân dân Phường 2"); return true; }
-                catch (InvalidOperationException) { System.Threading.Thread.Sleep(100); return false; }
-            }), "the wards did not load");
+            app.PickWhenLoaded("Chọn Phòng Ban", "Ủy ban nhân dân Phường 2");
             app.Phone.Type("Nội dung chuyển", "Chuyển phường xử lý");
             app.Phone.Tap("Gửi");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
-            Assert.True(SpinUntil(() => !app.Phone.Show().StartsWith("# Chuyển Phòng Ban")), "it did not go back");
+            app.Until(() => !app.Phone.Show().StartsWith("# Chuyển Phòng Ban"), "it did not go back");
             Assert.Equal(3, Pahs(702).Long("DonViID"));
             Assert.Equal("Chuyển phường xử lý", Pahs(702).Str("NoiDungChuyen"));
         }
 
         /// <summary>The follow star shows yellow: the follow command has its answer (it ignores taps until then).</summary>
         bool FollowShown() => app.Phone.Show(colours: true).Contains("Quan tâm (in Yellow)");
-
-        static bool SpinUntil(Func<bool> condition) => System.Threading.SpinWait.SpinUntil(condition, TheApp.Wait);
     }
 }

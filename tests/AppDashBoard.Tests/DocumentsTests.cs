@@ -12,13 +12,6 @@ namespace AppDashBoard.Tests
         readonly TheApp app;
         public DocumentsTests(TheApp app) { this.app = app; }
 
-        /// <summary>Waits until the screen no longer shows the text (a list reloading after a tab tap).</summary>
-        void Gone(string text)
-        {
-            for (var until = DateTime.Now + TheApp.Wait; app.Phone.Show().Contains(text); System.Threading.Thread.Sleep(100))
-                Assert.True(DateTime.Now < until, "still showing " + text + ":\n" + app.Phone.Show());
-        }
-
         /// <summary>Taps the home tab's tile "Văn bản": the second "Văn bản" on the screen, after the tab of that name.</summary>
         void DocumentsTile()
         {
@@ -69,13 +62,14 @@ namespace AppDashBoard.Tests
             DocumentsTile();
             app.See("88/SXD-QLN");
             app.Phone.Tap("Phối hợp");
-            Gone("88/SXD-QLN");
+            app.Until(() => !app.Phone.Show().Contains("88/SXD-QLN"), "still showing 88/SXD-QLN");
             app.See("19/PQLĐT");
             app.Phone.Back();
+            var mark = app.Server.Log.Lines.Count;
             app.Phone.Tap("Chờ phát hành: 1");
             var screen = app.See("302/UBND-VP");
             Assert.DoesNotContain("301/UBND-VP", screen);
-            Assert.Contains("DanhSachVanBanCXL", string.Join("\n", app.Server.Log.Lines));
+            Assert.Contains(app.Server.Log.Lines.Skip(mark), l => l.Contains("DanhSachVanBanCXL"));
         }
 
         /// <summary>Job 1: the fourth tab (finished documents) is paged: its next page comes when its last row shows.</summary>
@@ -96,7 +90,7 @@ namespace AppDashBoard.Tests
         public void OpenADocumentItsFileAndHistory()
         {
             app.LogIn("chutich", "0901000001");
-            app.See("UBND Thành phố");
+            Assert.Contains("UBND Thành phố", app.See("Sở Xây dựng")); // the home tab counts them by source unit
             app.Phone.Tap("1"); // UBND Thành phố, within the deadline
             app.See("210/UBND-ĐT");
             app.Phone.Tap("210/UBND-ĐT");
@@ -106,16 +100,6 @@ namespace AppDashBoard.Tests
             app.See("document QLVB_ke-hoach.pdf");
             app.Phone.Tap("Quá trình");
             app.See("Người xử lý:");
-        }
-
-        /// <summary>Job 1: the home tab counts open incoming documents by source unit.</summary>
-        [Fact]
-        public void HomeCountsIncomingDocumentsBySource()
-        {
-            app.LogIn("chutich", "0901000001");
-            var screen = app.See("Sở Xây dựng");
-            Assert.Contains("UBND Thành phố", screen);
-            Assert.Contains("Chờ phát hành: 1", screen);
         }
 
         /// <summary>Job 3: a processing note, then finishing the document; both reach the server and the document leaves my list.</summary>
@@ -242,7 +226,7 @@ namespace AppDashBoard.Tests
             DocumentsTile();
             app.See("88/SXD-QLN");
             app.Phone.Tap("Theo dõi");
-            Gone("88/SXD-QLN");
+            app.Until(() => !app.Phone.Show().Contains("88/SXD-QLN"), "still showing 88/SXD-QLN");
             app.See("45/KH-UBND");
             app.Phone.Tap("Chuyển");
             app.See("Chuyển văn bản");
@@ -312,10 +296,7 @@ namespace AppDashBoard.Tests
         public void SearchOpensADocumentsPortalDetailWithItsAttachment()
         {
             app.LogIn("chutich", "0901000001");
-            app.Phone.Tap("Tìm kiếm");
-            app.Phone.Type("Nhập nội dung cần tìm", "chỉnh trang");
-            app.Phone.Tap("\uF375");
-            app.See("Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026");
+            app.SearchDocuments();
             app.Phone.Tap("\uF378");
             // The file's row can be tapped once the detail has loaded (an earlier toast may show its name sooner).
             Assert.True(System.Threading.SpinWait.SpinUntil(() =>
@@ -354,7 +335,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Chuyển");
             app.See("Đã chuyển thành công");
             app.Phone.Tap("Đồng ý");
-            Gone("Số văn bản: 1/VBĐ");
+            app.Until(() => !app.Phone.Show().Contains("Số văn bản: 1/VBĐ"), "still showing 1/VBĐ");
 
             var deadline = WorkingDaysFromToday(3);
             var doc = app.Server.Store.Find("qlvb_vanbanden", d => (long)d["CongViecId"] == 501);
@@ -383,7 +364,7 @@ namespace AppDashBoard.Tests
 
             AttachSampleFile();
             app.Phone.Tap("Kết thúc");
-            Gone("Kết thúc VB: 125/UBND-VP");
+            app.Until(() => !app.Phone.Show().Contains("Kết thúc VB: 125/UBND-VP"), "still finishing 125/UBND-VP");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => (bool)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanId"] == 101)["DaXuLy"], TheApp.Wait));
             Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("bao-cao.pdf"));
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -13,13 +12,6 @@ namespace AppDashBoard.Tests
     {
         readonly TheApp app;
         public TasksTests(TheApp app) { this.app = app; }
-
-        void Menu(string item)
-        {
-            app.Phone.Tap("☰");
-            app.See(item);
-            app.Phone.Tap(item);
-        }
 
         /// <summary>Taps the home tile "Còn hạn: N" whatever N the earlier tests left.</summary>
         void TapInTime()
@@ -64,7 +56,7 @@ namespace AppDashBoard.Tests
             app.SeeMainScreen();
             app.See("Còn hạn: 1");
             app.See("Sắp đến hạn: 0");
-            Assert.True(SpinUntil(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("App.Dashboard/ServiceRealtime/signalr/start"))));
+            app.Until(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("App.Dashboard/ServiceRealtime/signalr/start")), "no realtime connection");
             int Reloads() => app.Server.Log.Lines.Count(l => l.Contains("ThongKe_GiaoViec_Tong/13/"));
             var before = Reloads();
             // The head's app gives chuyenvien a task due tomorrow, then tells the others of it, as ThemGiaoViec does.
@@ -85,25 +77,11 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void TaskDetailShowsWhoGaveItToWhom()
-        {
-            app.LogIn("chutich", "0901000001");
-            app.SeeMainScreen();
-            TapInTime();
-            app.See("Rà soát các công trình xây dựng không phép");
-            Search("Kiểm tra hiện trạng vỉa hè");
-            app.See("Người thực hiện: Lê Văn Cường");
-            app.Phone.Tap("Chi tiết");
-            var screen = app.See("Giao cho: Lê Văn Cường");
-            Assert.Contains("Người giao: Trần Thị Bình", screen);
-        }
-
-        [Fact]
         public void MenuTasksIGaveListsThemWithTheirState()
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            Menu("Công việc đã giao");
+            app.OpenMenu("Công việc đã giao");
             var screen = app.See("Tổng hợp ý kiến cử tri");
             Assert.Contains("Đã duyệt", screen);
             Assert.DoesNotContain("Kiểm tra hiện trạng vỉa hè", screen);
@@ -130,24 +108,9 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            Menu("Duyệt lịch");
+            app.OpenMenu("Duyệt lịch");
             var screen = app.See("Kiểm tra công trình đường Lê Lợi");
             Assert.DoesNotContain("Họp giao ban đầu tuần", screen);
-        }
-
-        [Fact]
-        public void PersonalScheduleIsStoredAndEmptyContentRefused()
-        {
-            app.LogIn("chuyenvien", "0901000003");
-            app.SeeMainScreen();
-            Menu("Lịch cá nhân");
-            app.See("Nhập nội dung");
-            app.Phone.Tap("Lưu");
-            app.See("Vui lòng nhập nội dung.");
-            app.Phone.Type("Nhập nội dung", "Đi khảo sát hiện trường");
-            app.Phone.Tap("Lưu");
-            app.See("Đăng ký thành công");
-            Assert.Contains(app.Server.Store.Rows("lichcanhan"), r => (string)r["NoiDung"] == "Đi khảo sát hiện trường" && (long)r["UserID"] == 13);
         }
 
         [Fact]
@@ -165,7 +128,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
             app.See("bao-cao.pdf");
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
+            app.WaitLoaded();
             app.Phone.Type("Nhập nội dung giao việc ...", "Đã kiểm tra, vỉa hè bị lấn chiếm 20m");
             app.Phone.Tap("Gửi Báo Cáo");
             app.See("Đã báo cáo thành công");
@@ -180,47 +143,12 @@ namespace AppDashBoard.Tests
             TapInTime();
             app.See("Rà soát các công trình xây dựng không phép");
             Search("Kiểm tra hiện trạng vỉa hè");
-            Assert.True(SpinUntil(() => app.Phone.Show().Split("Chi tiết").Length == 2), app.Phone.Show());
+            app.Until(() => app.Phone.Show().Split("Chi tiết").Length == 2, "not one task found");
             app.Phone.Tap("Chi tiết");
             app.See("Nội dung báo cáo: Đã kiểm tra, vỉa hè bị lấn chiếm 20m");
             app.See("bao-cao.pdf");
             app.Phone.Tap("Quá trình");
             app.See("Báo cáo: Đã kiểm tra, vỉa hè bị lấn chiếm 20m");
-        }
-
-        [Fact]
-        public void HeadCreatesATaskForAPickedUserAndEmptyContentIsRefused()
-        {
-            app.LogIn("truongphong", "0901000002");
-            app.SeeMainScreen();
-            app.Phone.Tap("Thêm giao việc");
-            app.See("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
-            app.Phone.Tap("Thêm Mới");
-            app.See("Đồng ý");
-            app.Phone.Tap("Đồng ý");
-            app.Phone.Tap("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
-            app.See("Lê Văn Cường");
-            app.Phone.Tap("Lê Văn Cường");
-            app.Phone.Tap("Xong");
-            app.See("Nội dung giao việc");
-            app.Phone.Tap("Thêm Mới");
-            app.See("Vui lòng nhập nội dung giao việc");
-            app.Phone.Tap("Đồng ý");
-            Assert.Equal(8, app.Server.Store.Rows("giaoviec").Count);
-            app.Phone.Type("Nhập nội dung giao việc ...", "Lập danh sách hộ kinh doanh lấn chiếm");
-            var mark = app.Server.Log.Lines.Count;
-            Assert.True(SpinUntil(() => AppDashBoard.App._client?.ConnectionState == ConnectionState.Connected)); // the app tells others only when connected
-            app.Phone.Tap("Thêm Mới");
-            app.See("Giao việc thành công");
-            Assert.Contains(app.Server.Store.Rows("giaoviec"), t => (string)t["NoiDungGiaoViec"] == "Lập danh sách hộ kinh doanh lấn chiếm"
-                && (long)t["NguoiGiaoID"] == 12 && (long)t["NguoiXuLyID"] == 13);
-            Assert.True(SpinUntil(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("hub chat.realTimeData from user 2") && l.Contains("\"GV\""))));
-            app.LogIn("chuyenvien", "0901000003");
-            app.SeeMainScreen();
-            app.See("Còn hạn: 2"); // due today: in time and due soon
-            app.See("Sắp đến hạn: 1");
-            TapInTime();
-            app.See("Lập danh sách hộ kinh doanh lấn chiếm");
         }
 
         [Fact]
@@ -246,7 +174,7 @@ namespace AppDashBoard.Tests
             app.See("Đã thống kê 120 hộ");
             app.Phone.Tap("Duyệt");
             app.Phone.Tap("Đồng ý");
-            Assert.True(SpinUntil(() => (int)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 5)["TinhTrangID"] == 3));
+            app.Until(() => (int)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 5)["TinhTrangID"] == 3, "the approval was not stored");
             app.See("Không tìm thấy kết quả!");
 
             Search("Cập nhật bản đồ quy hoạch");
@@ -257,7 +185,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Thoát");
             app.Phone.Type("Nhập nội dung trả lại", "Thiếu phường 5");
             app.Phone.Tap("Trả lại");
-            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 6)["NoiDungTraLai"] == "Thiếu phường 5"));
+            app.Until(() => (string)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 6)["NoiDungTraLai"] == "Thiếu phường 5", "the return was not stored");
             Assert.Equal(4, (int)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 6)["TinhTrangID"]);
         }
 
@@ -266,7 +194,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            Menu("Công việc đã báo cáo");
+            app.OpenMenu("Công việc đã báo cáo");
             var screen = app.See("Khảo sát nhu cầu bãi giữ xe");
             Assert.Contains("Cần thêm 2 bãi giữ xe", screen);
             Assert.DoesNotContain("Rà soát các công trình xây dựng không phép", screen);
@@ -277,19 +205,19 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            Menu("Duyệt lịch");
+            app.OpenMenu("Duyệt lịch");
             app.See("Họp triển khai phòng cháy chữa cháy");
             app.Phone.Tap("done");
             app.Phone.Tap("Có");
             app.See("Duyệt thành công.");
             Assert.Equal(1, (int)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["daDuyet"]);
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Họp triển khai phòng cháy chữa cháy")));
+            app.Until(() => !app.Phone.Show().Contains("Họp triển khai phòng cháy chữa cháy"), "the approved entry stayed listed");
             app.See("Họp rà soát hồ sơ đất đai");
             app.Phone.Tap("delete");
             app.Phone.Tap("Có");
             app.See("Xóa thành công.");
             Assert.Null(app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 4));
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Họp rà soát hồ sơ đất đai")));
+            app.Until(() => !app.Phone.Show().Contains("Họp rà soát hồ sơ đất đai"), "the deleted entry stayed listed");
             app.See("Họp tổng kết phong trào thi đua");
             app.Phone.Tap("cancel");
             app.See("Hoãn lịch thành công.");
@@ -326,7 +254,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
             app.See("phan-cong.pdf");
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
+            app.WaitLoaded();
             app.Phone.Tap("Chọn cán bộ/đơn vị phân công");
             app.See("Lê Văn Cường");
             app.Phone.Tap("Lê Văn Cường");
@@ -334,7 +262,7 @@ namespace AppDashBoard.Tests
             app.See("Cán Bộ/Đơn Vị đã chọn: 1");
             app.Phone.Type("Nhập nội dung giao việc ...", "Khảo sát 5 công trình đường Hai Bà Trưng");
             app.Phone.Tap("Phân Công");
-            Assert.True(SpinUntil(() => app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Khảo sát 5 công trình đường Hai Bà Trưng") != null));
+            app.Until(() => app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Khảo sát 5 công trình đường Hai Bà Trưng") != null, "the sub-task was not stored");
             var sub = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Khảo sát 5 công trình đường Hai Bà Trưng");
             Assert.Equal(1, (long)sub["ParentID"]);
             Assert.Equal(13, (long)sub["NguoiXuLyID"]);
@@ -343,7 +271,7 @@ namespace AppDashBoard.Tests
             SeeInHistory("Rà soát các công trình", "Phân công: Khảo sát 5 công trình đường Hai Bà Trưng");
             app.Phone.Back();
             Search("Khảo sát 5 công trình");
-            Assert.True(SpinUntil(() => app.Phone.Show().Split("Chi tiết").Length == 2), app.Phone.Show());
+            app.Until(() => app.Phone.Show().Split("Chi tiết").Length == 2, "not one task found");
             app.Phone.Tap("Chi tiết");
             app.See("Giao cho: Lê Văn Cường");
             app.See("phan-cong.pdf");
@@ -361,8 +289,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Tác vụ");
             app.Phone.Tap("Xóa");
             app.Phone.Tap("Đồng ý");
-            Assert.True(SpinUntil(() => app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3) == null), string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("Người thực hiện: Lê Văn Cường")), app.Phone.Show());
+            app.Until(() => app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3) == null, "the task was not deleted");
+            app.Until(() => !app.Phone.Show().Contains("Người thực hiện: Lê Văn Cường"), "the task stayed listed");
         }
 
         [Fact]
@@ -380,8 +308,7 @@ namespace AppDashBoard.Tests
             app.See("Lê Văn Cường");
             app.Phone.Type("Nhập nội dung giao việc ...", "Kiểm tra vỉa hè đường Lê Lợi và Pasteur");
             app.Phone.Tap("Cập Nhật");
-            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3)["NoiDungGiaoViec"] == "Kiểm tra vỉa hè đường Lê Lợi và Pasteur"),
-                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            app.Until(() => (string)app.Server.Store.Find("giaoviec", t => (long)t["GiaoViecID"] == 3)["NoiDungGiaoViec"] == "Kiểm tra vỉa hè đường Lê Lợi và Pasteur", "the edit was not stored");
             SeeInHistory("Kiểm tra vỉa hè", "Sửa: Kiểm tra vỉa hè đường Lê Lợi và Pasteur");
         }
 
@@ -395,11 +322,11 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("plus");
             app.See("Chọn người chủ trì");
             // The form loads its chairs and rooms side by side: pick each once it is there.
-            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn người chủ trì", "Nguyễn Văn An"); return true; }), app.Phone.Show());
-            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn địa điểm", "Hội trường"); return true; }), app.Phone.Show());
+            app.PickWhenLoaded("Chọn người chủ trì", "Nguyễn Văn An");
+            app.PickWhenLoaded("Chọn địa điểm", "Hội trường");
             app.Phone.Type("Nhập nội dung", "Họp bàn kế hoạch chỉnh trang đô thị");
             // The attendee list loads beside the others: open its picker again until it is there.
-            Assert.True(SpinUntil(() =>
+            app.Until(() =>
             {
                 app.Phone.Tap("playlist_add");
                 app.See("Danh sách thành phần tham dự.");
@@ -407,13 +334,12 @@ namespace AppDashBoard.Tests
                 app.Phone.Back();
                 app.See("Chọn người chủ trì");
                 return false;
-            }), app.Phone.Show());
+            }, "no attendees");
             app.Phone.Tap("Lê Văn Cường");
             app.Phone.Tap("Lưu");
             app.See("Chọn người chủ trì");
             app.Phone.Tap("Lưu");
-            Assert.True(SpinUntil(() => app.Server.Store.Find("lichcongtac", l => (string)l["noiDungCongViec"] == "Họp bàn kế hoạch chỉnh trang đô thị") != null),
-                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            app.Until(() => app.Server.Store.Find("lichcongtac", l => (string)l["noiDungCongViec"] == "Họp bàn kế hoạch chỉnh trang đô thị") != null, "the entry was not stored");
             var row = app.Server.Store.Find("lichcongtac", l => (string)l["noiDungCongViec"] == "Họp bàn kế hoạch chỉnh trang đô thị");
             Assert.Equal("Nguyễn Văn An", (string)row["nguoiChuTri"]);
             Assert.Equal("Hội trường", (string)row["tenPhongHop"]);
@@ -425,17 +351,16 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            Menu("Duyệt lịch");
+            app.OpenMenu("Duyệt lịch");
             app.See("Họp triển khai phòng cháy chữa cháy");
             app.Phone.Tap("replay");
-            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn địa điểm", "Hội trường"); return true; }), app.Phone.Show());
+            app.PickWhenLoaded("Chọn địa điểm", "Hội trường");
             app.Phone.Pick(System.DateTime.Today.ToString("d"), "2099-01-10");
             app.Phone.Tap("Lưu");
             app.See("Vui lòng nhập lý do.");
             app.Phone.Type("Nhập nội dung", "Phòng họp số 2 đang sửa");
             app.Phone.Tap("Lưu");
-            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["lyDoDoi"] == "Phòng họp số 2 đang sửa"),
-                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            app.Until(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["lyDoDoi"] == "Phòng họp số 2 đang sửa", "the move was not stored");
             Assert.Equal("Hội trường", (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["tenPhongHop"]);
             Assert.StartsWith("2099-01-10", (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["ngayHop"]);
             app.See("Họp tổng kết phong trào thi đua");
@@ -447,20 +372,19 @@ namespace AppDashBoard.Tests
             Samples("giay-moi.pdf");
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
-            Menu("Duyệt lịch");
+            app.OpenMenu("Duyệt lịch");
             app.See("Họp triển khai phòng cháy chữa cháy");
-            Assert.True(SpinUntil(() => { app.Phone.Tap("edit"); return true; }), app.Phone.Show());
+            app.Phone.Tap("edit");
             app.See("Sửa lịch");
-            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn người chủ trì", "Nguyễn Văn An"); return true; }), app.Phone.Show());
-            Assert.True(SpinUntil(() => { app.Phone.Pick("Chọn địa điểm", "Hội trường"); return true; }), app.Phone.Show());
+            app.PickWhenLoaded("Chọn người chủ trì", "Nguyễn Văn An");
+            app.PickWhenLoaded("Chọn địa điểm", "Hội trường");
             app.Phone.Type("Nhập nội dung", "Họp triển khai PCCC mùa khô");
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
             app.See("giay-moi.pdf");
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
+            app.WaitLoaded();
             app.Phone.Tap("Lưu");
-            Assert.True(SpinUntil(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["noiDungCongViec"] == "Họp triển khai PCCC mùa khô"),
-                app.Phone.Show() + string.Join("\n", app.Server.Log.Lines.TakeLast(6)));
+            app.Until(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["noiDungCongViec"] == "Họp triển khai PCCC mùa khô", "the edit was not stored");
             var row = app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3);
             Assert.Equal("Nguyễn Văn An", (string)row["nguoiChuTri"]);
             Assert.Equal("Hội trường", (string)row["tenPhongHop"]);
@@ -469,12 +393,14 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void PersonalScheduleUsesTheDatesPickedInTheCalendar()
+        public void PersonalScheduleUsesTheDatesPickedInTheCalendarAndEmptyContentIsRefused()
         {
             app.LogIn("chuyenvien", "0901000003");
             app.SeeMainScreen();
-            Menu("Lịch cá nhân");
+            app.OpenMenu("Lịch cá nhân");
             app.See("Nhập nội dung");
+            app.Phone.Tap("Lưu");
+            app.See("Vui lòng nhập nội dung.");
             app.Phone.Tap(System.DateTime.Today.ToString("dd/MM/yyyy"));
             app.See("Chọn ngày");
             app.Phone.Pick("Từ ngày", "2099-02-03");
@@ -483,8 +409,9 @@ namespace AppDashBoard.Tests
             app.See("05/02/2099");
             app.Phone.Type("Nhập nội dung", "Tập huấn nghiệp vụ");
             app.Phone.Tap("Lưu");
-            Assert.True(SpinUntil(() => app.Server.Store.Find("lichcanhan", r => (string)r["NoiDung"] == "Tập huấn nghiệp vụ") != null), app.Phone.Show());
+            app.See("Đăng ký thành công");
             var row = app.Server.Store.Find("lichcanhan", r => (string)r["NoiDung"] == "Tập huấn nghiệp vụ");
+            Assert.Equal(13, (long)row["UserID"]);
             Assert.StartsWith("2099-02-03", (string)row["NgayBatDau"]);
             Assert.StartsWith("2099-02-05", (string)row["NgayKetThuc"]);
             app.Phone.Tap("Lịch công tác");                // the user's own schedule lists it
@@ -510,30 +437,43 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void HeadCreatesATaskWithAFileThatIsUploadedAndShownInItsDetail()
+        public void HeadCreatesATaskWithAFileForAPickedUserAndEmptyInputIsRefused()
         {
             Samples("ke-hoach.pdf");
+            var mark = app.Server.Log.Lines.Count;
             app.LogIn("truongphong", "0901000002");
             app.SeeMainScreen();
             app.Phone.Tap("Thêm giao việc");
             app.See("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
+            app.Phone.Tap("Thêm Mới");
+            app.See("Đồng ý");
+            app.Phone.Tap("Đồng ý");
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
             app.See("ke-hoach.pdf");
-            Assert.True(SpinUntil(() => !app.Phone.Show().Contains("(loading)")), app.Phone.Show());
+            app.WaitLoaded();
             app.Phone.Tap("Vui lòng chọn Cán Bộ/Đơn Vị phân công");
             app.See("Lê Văn Cường");
             app.Phone.Tap("Lê Văn Cường");
             app.Phone.Tap("Xong");
             app.See("Nội dung giao việc");
+            app.Phone.Tap("Thêm Mới");
+            app.See("Vui lòng nhập nội dung giao việc");
+            app.Phone.Tap("Đồng ý");
+            Assert.Equal(8, app.Server.Store.Rows("giaoviec").Count);
             app.Phone.Type("Nhập nội dung giao việc ...", "Góp ý kế hoạch chỉnh trang vỉa hè");
             app.Phone.Pick(System.DateTime.Today.ToString("dd/MM/yyyy"), "2099-03-01");
+            // the app tells others only when its realtime connection has started
+            app.Until(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("App.Dashboard/ServiceRealtime/signalr/start")), "no realtime connection");
             app.Phone.Tap("Thêm Mới");
             app.See("Giao việc thành công");
             var task = app.Server.Store.Find("giaoviec", t => (string)t["NoiDungGiaoViec"] == "Góp ý kế hoạch chỉnh trang vỉa hè");
+            Assert.Equal(12, (long)task["NguoiGiaoID"]);
+            Assert.Equal(13, (long)task["NguoiXuLyID"]);
             Assert.Equal("2099-03-01", (string)task["HanXuLy"]);
             Assert.Contains("Upload/ke-hoach.pdf", (string)task["FileGiaoViec"]);
             Assert.Contains(app.Server.Store.Rows("uploads"), u => (string)u["Path"] == "Upload/ke-hoach.pdf");
+            app.Until(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("hub chat.realTimeData from user 2") && l.Contains("\"GV\"")), "the others were not told");
             app.LogIn("chutich", "0901000001");
             app.SeeMainScreen();
             TapInTime();
@@ -541,7 +481,7 @@ namespace AppDashBoard.Tests
             Search("Góp ý kế hoạch");
             app.See("Người thực hiện: Lê Văn Cường");
             app.Phone.Tap("Chi tiết");
-            app.See("Giao cho: Lê Văn Cường");
+            Assert.Contains("Người giao: Trần Thị Bình", app.See("Giao cho: Lê Văn Cường"));
             app.See("ke-hoach.pdf");
         }
 
@@ -555,7 +495,7 @@ namespace AppDashBoard.Tests
             TapInTime();
             app.See("Rà soát các công trình xây dựng không phép");
             Search(search);
-            Assert.True(SpinUntil(() => app.Phone.Show().Split("Chi tiết").Length == 2), app.Phone.Show());
+            app.Until(() => app.Phone.Show().Split("Chi tiết").Length == 2, "not one task found");
             app.Phone.Tap("Chi tiết");
             app.See("Quá trình");
             app.Phone.Tap("Quá trình");
@@ -578,7 +518,5 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nhập nội dung cần tìm", text);
             app.Phone.Tap("\uF375");
         }
-
-        static bool SpinUntil(System.Func<bool> done) => SpinWait.SpinUntil(() => { try { return done(); } catch (System.Exception) { return false; } }, TheApp.Wait);
     }
 }
