@@ -61,15 +61,15 @@ namespace AppDashBoard.Tests
             app.SeeMainScreen();
             DocumentsTile();
             app.See("88/SXD-QLN");
+            var mark = app.Server.Log.Lines.Count;
             app.Phone.Tap("Phối hợp");
             app.Until(() => !app.Phone.Show().Contains("88/SXD-QLN"), "still showing 88/SXD-QLN");
             app.See("19/PQLĐT");
+            app.Until(() => app.Server.Log.Lines.Skip(mark).Any(l => l.Contains("DanhSachVanBanCXL")), "the tab's list was not asked of the server");
             app.Phone.Back();
-            var mark = app.Server.Log.Lines.Count;
             app.Phone.Tap("Chờ phát hành: 1");
             var screen = app.See("302/UBND-VP");
             Assert.DoesNotContain("301/UBND-VP", screen);
-            Assert.Contains(app.Server.Log.Lines.Skip(mark), l => l.Contains("DanhSachVanBanCXL"));
         }
 
         /// <summary>Job 1: the fourth tab (finished documents) is paged: its next page comes when its last row shows.</summary>

@@ -328,7 +328,7 @@ namespace AppDashBoard.Tests
             // The attendee list loads beside the others: open its picker again until it is there.
             app.Until(() =>
             {
-                app.Phone.Tap("playlist_add");
+                if (!app.Phone.Show().Contains("Danh sách thành phần tham dự.")) app.Phone.Tap("playlist_add"); // Until asks once more when done
                 app.See("Danh sách thành phần tham dự.");
                 if (app.Phone.WaitFor("Lê Văn Cường", System.TimeSpan.FromSeconds(1))) return true;
                 app.Phone.Back();
