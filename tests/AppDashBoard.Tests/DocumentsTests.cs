@@ -85,12 +85,12 @@ namespace AppDashBoard.Tests
             app.See("601/SXD-LT");
         }
 
-        /// <summary>Job 1: a source unit's incoming documents → a document: its detail, its attached file (opened) and its processing history.</summary>
+        /// <summary>Job 1: the home tab's counts of incoming documents by source unit → a unit's documents → a document: its detail, its attached file (opened) and its processing history.</summary>
         [Fact]
         public void OpenADocumentItsFileAndHistory()
         {
             app.LogIn("chutich", "0901000001");
-            Assert.Contains("UBND Thành phố", app.See("Sở Xây dựng")); // the home tab counts them by source unit
+            Assert.Contains("UBND Thành phố", app.See("Sở Xây dựng"));
             app.Phone.Tap("1"); // UBND Thành phố, within the deadline
             app.See("210/UBND-ĐT");
             app.Phone.Tap("210/UBND-ĐT");
