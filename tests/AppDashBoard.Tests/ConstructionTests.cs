@@ -186,9 +186,10 @@ namespace AppDashBoard.Tests
             Assert.Equal("1", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString());
 
             // The album hands the shipped sample photo (stubs/samples); it is uploaded first.
+            var uploads = app.Server.Store.Rows("uploads").Count;
             app.Phone.Tap("Đính kèm tập tin");
             app.Phone.Tap("Album");
-            app.Until(() => app.Server.Store.Rows("uploads").Count > 0, "no file was uploaded");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
             app.Until(() =>
@@ -361,9 +362,10 @@ namespace AppDashBoard.Tests
             app.See("Vui lòng đính kèm thêm tập tin");
             Assert.Single(app.Server.Store.Rows("qlxd_kiemtra"));
 
+            var uploads = app.Server.Store.Rows("uploads").Count;
             app.Phone.Tap("Đính kèm tập tin");
             app.Phone.Tap("Album");
-            app.Until(() => app.Server.Store.Rows("uploads").Count > 0, "no file was uploaded");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
             app.Until(() => app.Server.Store.Rows("qlxd_kiemtra").Count == 2, "the inspection was not stored");
@@ -403,9 +405,10 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             app.See("Vui lòng đính kèm thêm tập tin");
             app.Phone.Type("Nội dung", "Yêu cầu tháo dỡ phần xây thêm");
+            var uploads = app.Server.Store.Rows("uploads").Count;
             app.Phone.Tap("Đính kèm ảnh chụp");
             app.Phone.Tap("Album");
-            app.Until(() => app.Server.Store.Rows("uploads").Count > 0, "no file was uploaded");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
             app.Until(() => State(101) == "6", "the on-site handling was not stored");
