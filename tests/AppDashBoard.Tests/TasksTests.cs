@@ -48,8 +48,9 @@ namespace AppDashBoard.Tests
             app.See("Quá hạn: 1");
             app.See("Sắp đến hạn: 0");
             app.Phone.Tap("Quá hạn: 1");
-            app.See("Không tìm thấy kết quả!"); // "Tôi giao": none of the tasks the head gave is late
-            app.Phone.Tap(app.Phone.Show().Split('\n').Select(l => l.Trim('[', ']', ' ')).First(l => l.StartsWith("Cần làm")));
+            // "Tôi giao": none of the tasks the head gave is late; its empty first page still counts both tabs.
+            Assert.Contains("[Cần làm (1)]", app.See("[Tôi giao (0)]"));
+            app.Phone.Tap("Cần làm (1)");
             var screen = app.See("Báo cáo tình hình trật tự đô thị quý I");
             Assert.DoesNotContain("Rà soát các công trình xây dựng không phép", screen);
             Assert.Contains("[Tôi giao (0)]", screen);   // each tab counts its own list

@@ -115,7 +115,7 @@ namespace ServerStandIn.Endpoints
                     .Select(q => { q["attachFileEntrys"] = Files(q.Str("UpLoadURL")); return q; })));
 
             // TASK-04: "DV" the tasks a user gave (a leader: the whole unit's), "XL" the tasks they must do; every row
-            // carries both lists' totals (totalCount, totalCount_XuLy), which the tabs show.
+            // carries both lists' totals (totalCount, totalCount_XuLy), which the tabs show; an empty first page is one totals row (GiaoViecID -1).
             api.Post(Hosts.PortalApi + "/api/ThongKe_GiaoViecByUserID", r =>
             {
                 var me = r.FormLong("userID");
@@ -126,6 +126,7 @@ namespace ServerStandIn.Endpoints
                 var rows = store.Rows("giaoviec", t => Deadline(t, r.Form("tinhTrang"))
                     && (string.IsNullOrEmpty(key) || (t.Str("NoiDungGiaoViec") ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0));
                 var page = Page(rows.Where(r.Form("loaiTK") == "DV" ? Given : ToDo), r);
+                if (page.Count == 0 && r.FormLong("pageNum") <= 1) page.Add(new JObject { ["GiaoViecID"] = -1 });
                 foreach (var t in page) { t["totalCount"] = rows.Count(Given); t["totalCount_XuLy"] = rows.Count(ToDo); }
                 return page;
             });
