@@ -98,7 +98,7 @@ namespace AppDashBoard.Tests
         public void ReportAViolationWithAPhotoAtTheDevicesPositionIsStored()
         {
             SamplePhoto();
-            app.LogIn("chuyenvien", "0901000003");
+            app.LogIn("phuong1", "0901000004");
             Open("Phản ánh và xử lý vi phạm");
             app.See("Chọn Phường: Phường 1");          // the ward nearest the device's position
             TakePhoto("camera.png");
@@ -110,18 +110,21 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("GỬI TIN");
             app.See("Vui lòng chọn hành vi vi phạm");                    // refused: no type
             app.Phone.Tap("Đóng");
-            app.Phone.Tap("Lấn chiếm vỉa hè");
-            app.Phone.Type("Nội dung báo cáo", "Bàn ghế quán cà phê chiếm hết vỉa hè");
+            app.Phone.Tap("Hư hỏng mặt đường");             // an infrastructure type (LoaiPADT 4)
+            app.Phone.Type("Nội dung báo cáo", "Mặt đường sụt lún trước số 15");
             app.Phone.Tap("GỬI TIN");
             app.See("Gửi phản ánh thành công");
+            app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");       // pushed as PAHT to ward 1's unit, phuong1's
+            Assert.Contains(app.Server.Log.Lines, l => l.Contains("report push to user 4: Thông báo / PAHT"));
 
             JObject row;
             lock (app.Server.Store.Sync)
-                row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Bàn ghế quán cà phê chiếm hết vỉa hè");
+                row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Mặt đường sụt lún trước số 15");
             Assert.NotNull(row);
             Assert.Equal("1", row.Str("PhuongID"));
             Assert.Equal("2", row.Str("DuongID"));
-            Assert.Equal("1", row.Str("LoaiViPhamID"));
+            Assert.Equal("4", row.Str("LoaiViPhamID"));
+            Assert.Equal("4", row.Str("LoaiPADT"));                      // filed under its type's category, not the form's "1"
             Assert.StartsWith("10.66", row.Str("GPS_lat"));
             lock (app.Server.Store.Sync)
                 Assert.NotNull(app.Server.Store.Find("uploads", u => "/" + u.Str("Path") == row.Str("URL1")));

@@ -168,7 +168,7 @@ namespace ServerStandIn.Endpoints
                 row["ViTri"] = string.Join(", ", new[] { r.Form("SoNha"), (string)duong?["TenDuong"], (string)phuong["TenPhuong"] }.Where(Has));
                 row["TenLoaiViPham"] = loai?["TenLoaiViPham"];
                 row["MaLoaiViPham"] = loai?["MaLoaiViPham"];
-                row["LoaiPADT"] = Has(r.Form("LoaiPhanAnh")) ? r.Form("LoaiPhanAnh") : loai?.Str("LoaiPADT") ?? "1";
+                row["LoaiPADT"] = loai?.Str("LoaiPADT") ?? "1";
                 row["ThoiGianPhanAnh"] = DateTime.Now;
                 row["HanXuLy"] = DateTime.Now.AddDays(7);
                 row["TinhTrangID"] = 1;
