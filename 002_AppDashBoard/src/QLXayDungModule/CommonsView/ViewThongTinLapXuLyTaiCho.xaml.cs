@@ -40,7 +40,7 @@ namespace QLXayDungModule.CommonsView
                         // A null date still leaves the brackets, giving "Name (  )"; the format is
                         // 24-hour time, then day/month/year.
                         control.spanNguoiXLTaiCho.Text = item.NguoiXLTaiCho + @" ( " + item.NgayXLTaiCho?.ToString("HH:mm dd/MM/yyyy") + @" )";
-                        control.lblNoiDungXLTaiCho.Text = item.NoiDungXLTaiCho;
+                        control.lblNoiDungXLTaiCho.Text = item.NoiDungXuLyBB;
                         // When the new item has no files, the previous items source is left in
                         // place, so files from an earlier item can stay visible.
                         if (!string.IsNullOrEmpty(item.FileXLTaiCho))
