@@ -153,11 +153,13 @@ namespace AppDashBoard.Tests
             app.See("Hồ sơ đất đai");
             app.Phone.Tap("Hồ sơ đất đai");
             app.See("Đăng ký biến động");
-            app.Phone.Tap("1");
-            app.See("DD-402");
+            app.Phone.Tap("1#2");                    // late: DD-401, whose history is one step
+            app.See("DD-401");
             app.Phone.Tap(Detail);
             app.See("Chi tiết hồ sơ đất đai");
-            app.See("Ông bà Đinh Thị Yến");
+            app.See("Ông bà Mai Văn Phúc");
+            app.Phone.Tap("Quá trình");
+            app.See("Trần Thị Bình");
         }
 
         [Fact]
