@@ -362,7 +362,7 @@ namespace AppDashBoard.Tests
             Assert.Equal(deadline.ToString("dd/MM/yyyy"), (string)doc["HanXuLy"]);
             Assert.Contains(doc["FileDinhKem"], f => (string)f["TenFile"] == "bao-cao.pdf");
             // The department picked whole is a recipient too.
-            Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("chuyenvien, Bộ phận Địa chính - Xây dựng"));
+            Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("Lê Văn Cường, Bộ phận Địa chính - Xây dựng"));
         }
 
         /// <summary>Job 7: finish a document from the documents tab: refused without a file, done with one.</summary>

@@ -62,7 +62,7 @@ namespace ServerStandIn.Endpoints
 
         private static List<string> UserNames(Store store, JToken ids) =>
             (ids as JArray ?? new JArray()).Select(i => store.Find("users", u => u.Str("UserID") == (string)i["nguoiNhanId"]))
-                .Where(u => u != null).Select(u => u.Str("UserName")).ToList();
+                .Where(u => u != null).Select(u => u.Str("FullName")).ToList();
 
         /// <summary>The temp uploads (DOC-39) that a form's tepDinhKem names by fileTempId.</summary>
         private static IEnumerable<JObject> Uploads(Store store, JObject a) =>
