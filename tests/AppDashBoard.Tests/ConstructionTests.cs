@@ -78,7 +78,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ReplyIsRefusedWithoutContentThenStoredAndMovesTheReportOn()
         {
-            OpenMenu("Xử lý xây dựng");
+            OpenMenu("Xử lý xây dựng", "qldt", "0901000006");
             app.See("Tin rác");
             app.Phone.Tap("Xử lý");
             app.See("12 Lê Lợi");
@@ -101,6 +101,7 @@ namespace AppDashBoard.Tests
             app.See("Lưu thành công");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
             Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungPhanHoi"].ToString());
+            Assert.Contains(app.Server.Log.Lines, l => l.Contains("construction push to user 9: Thông báo / PhanHoi_QLXD"));   // to gddc's phone
             // Replied, the report leaves the list of reports to handle.
             app.See("Không tìm thấy dữ liệu");
         }
@@ -284,7 +285,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void AnotherOfficersStepIsPushedWithItsConstructionKeyAndOpensTheReportsDetailWithThatKeysAction()
         {
-            app.LogIn("chutich", "0901000001");
+            app.LogIn("qldt", "0901000006");
             // Trần Thị Bình (user 2) handles a report on her phone: her app posts the step.
             void Step(string step, string report, params (string, string)[] fields)
             {
@@ -295,8 +296,9 @@ namespace AppDashBoard.Tests
                 app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");
                 app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
             }
-            // A record transferred to his unit offers the handling actions; a record made leads on to the decision.
-            Step("XuLy_PhanAnhVPXD_ChuyenBienBan", "101", ("DonViXuLyID", "1"), ("NoiDungXuLy", "Chuyển phòng xử lý"));
+            // A record transferred to her unit (Phòng Quản lý đô thị, qldt's and gddc's) offers the handling actions; a record made leads on to the decision.
+            Step("XuLy_PhanAnhVPXD_ChuyenBienBan", "101", ("DonViXuLyID", "4"), ("NoiDungXuLy", "Chuyển phòng xử lý"));
+            Assert.Contains(app.Server.Log.Lines, l => l.Contains("construction push to user 9: Thông báo / ChuyenBienBan_QLXD"));
             app.See("Thông tin phản ánh");
             Assert.Contains("Đã chuyển", app.See("12 Lê Lợi, Phường Bến Nghé"));
             app.Phone.Tap("xuly.png");
@@ -434,7 +436,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             Assert.True(System.Threading.SpinWait.SpinUntil(() => State(101) == "6", TheApp.Wait), "the on-site handling was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXLTaiCho"].ToString());
+            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXuLyBB"].ToString());   // the name the detail reads
             Assert.StartsWith("Upload/", row["FileXLTaiCho"].ToString());
 
             // Transfer: refused without a unit, then stored with it; the report stays to handle.
