@@ -415,11 +415,20 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             app.Until(() => State(101) == "6", "the on-site handling was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXuLyBB"].ToString());   // the name the detail reads
+            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXuLyBB"].ToString());
             Assert.StartsWith("Upload/", row["FileXLTaiCho"].ToString());
+            // The look-up's detail of the report shows the text typed.
+            app.See("Không tìm thấy dữ liệu");
+            app.Phone.Back();
+            app.Phone.Tap("Tra cứu");
+            app.See("Đã xử lý tại chỗ");
+            app.Phone.Tap("forward.png#3"); // 12 Lê Lợi, the third report of the look-up
+            Assert.Contains("Yêu cầu tháo dỡ phần xây thêm", app.See("Người xử lý: Nguyễn Văn An"));
+            app.Phone.Back();
+            app.Phone.Back();
 
             // Transfer: refused without a unit, then stored with it; the report stays to handle.
-            app.See("Không tìm thấy dữ liệu");
+            app.Phone.Tap("Xử lý");
             Filter("Xây dựng không phép");
             app.See("8 Hai Bà Trưng");
             app.Phone.Tap("xuly.png");
