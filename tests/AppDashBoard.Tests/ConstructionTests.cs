@@ -81,6 +81,7 @@ namespace AppDashBoard.Tests
             Assert.Equal("1", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101)["TinhTrangID"].ToString());
 
             app.Phone.Type("Nội dung", "Đã nhắc chủ nhà dừng thi công");
+            var mark = app.Server.Log.Lines.Count;
             app.Phone.Tap("Cập nhật");
             // A previous test's "Lưu thành công" toast may still show: wait for the store instead.
             app.Until(() =>
@@ -88,7 +89,7 @@ namespace AppDashBoard.Tests
             app.See("Lưu thành công");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
             Assert.Equal("Đã nhắc chủ nhà dừng thi công", row["NoiDungPhanHoi"].ToString());
-            Assert.Contains(app.Server.Log.Lines, l => l.Contains("construction push to user 9: Thông báo / PhanHoi_QLXD"));   // to gddc's phone
+            Assert.Contains(app.Server.Log.Lines.Skip(mark), l => l.Contains("construction push to user 9: Thông báo / PhanHoi_QLXD"));   // to gddc's phone
             // Replied, the report leaves the list of reports to handle.
             app.See("Không tìm thấy dữ liệu");
         }
@@ -272,8 +273,9 @@ namespace AppDashBoard.Tests
                 app.Phone.Tap("Thông báo: Có 1 phản ánh từ người dân");
             }
             // A record transferred to her unit (Phòng Quản lý đô thị, qldt's and gddc's) offers the handling actions; a record made leads on to the decision.
+            var mark = app.Server.Log.Lines.Count;
             Step("XuLy_PhanAnhVPXD_ChuyenBienBan", "101", ("DonViXuLyID", "4"), ("NoiDungXuLy", "Chuyển phòng xử lý"));
-            Assert.Contains(app.Server.Log.Lines, l => l.Contains("construction push to user 9: Thông báo / ChuyenBienBan_QLXD"));
+            Assert.Contains(app.Server.Log.Lines.Skip(mark), l => l.Contains("construction push to user 9: Thông báo / ChuyenBienBan_QLXD"));
             app.See("Thông tin phản ánh");
             Assert.Contains("Đã chuyển", app.See("12 Lê Lợi, Phường Bến Nghé"));
             app.Phone.Tap("xuly.png");

@@ -82,10 +82,11 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đóng");
             app.Phone.Tap("Hư hỏng mặt đường");             // an infrastructure type (LoaiPADT 4)
             app.Phone.Type("Nội dung báo cáo", "Mặt đường sụt lún trước số 15");
+            var mark = app.Server.Log.Lines.Count;
             app.Phone.Tap("GỬI TIN");
             app.See("Gửi phản ánh thành công");
             app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");       // pushed as PAHT to ward 1's unit, phuong1's
-            Assert.Contains(app.Server.Log.Lines, l => l.Contains("report push to user 4: Thông báo / PAHT"));
+            Assert.Contains(app.Server.Log.Lines.Skip(mark), l => l.Contains("report push to user 4: Thông báo / PAHT"));
 
             JObject row;
             lock (app.Server.Store.Sync)
