@@ -519,6 +519,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Lãnh đạo Quận");
             app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == Incoming && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be forwarded to group 1");
             app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
+            app.WaitLoaded();                           // the page takes a tap once its send has ended
 
             // "More" lists every contact.
             app.Phone.Tap("Xem thêm");
@@ -542,6 +543,7 @@ namespace AppDashBoard.Tests
             app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == summary && (long)m["groupId"] == 1 && (long)m["senderID"] == 1),
                 "the document's summary should be stored in group 1");
             app.See("(toast: Đã chuyển đến Lãnh đạo Quận)");
+            app.WaitLoaded();                           // the page takes a tap once its send has ended
 
             // a share to a person is kept as the recent conversations are read: the next share page lists them
             app.Phone.Tap("Lê Văn Cường");
