@@ -26,7 +26,7 @@ namespace AppDashBoard.Tests
             var before = Uploads();
             app.Phone.Tap("\uE412");
             app.Phone.Tap("Tệp tin");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Uploads() > before, TheApp.Wait), "no upload");
+            app.Until(() => Uploads() > before, "no upload");
             app.Phone.Settle();
         }
 
@@ -114,13 +114,13 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Kết thúc");
             app.See("Kết thúc văn bản");
             // The page loads the step's earlier note into the field: type once that has come back.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Loads() > loads, TheApp.Wait));
+            app.Until(() => Loads() > loads, "the earlier note was not loaded");
             System.Threading.Thread.Sleep(300);
             app.Phone.Settle();
             app.Phone.Type("Nhập nội dung", "Đã rà soát xong");
             app.Phone.Tap("Lưu");
             app.See("Danh sách văn bản");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => (string)Step(6)["NoiDungXuLy"] == "Đã rà soát xong", TheApp.Wait), "the finish was not stored");
+            app.Until(() => (string)Step(6)["NoiDungXuLy"] == "Đã rà soát xong", "the finish was not stored");
             Assert.True((bool)Step(6)["DaXuLy"]);
         }
 
@@ -203,7 +203,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Chuyển");
             app.See("Văn bản chưa được ký, có muốn tiếp tục?");
             app.Phone.Tap("Có");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => app.Server.Store.Rows("vb_quatrinh").Any(q => (long)q["NguoiXuLyID"] == 2 && (string)q["ButPhe"] == "Đề nghị phòng phối hợp"), TheApp.Wait), "the forward was not stored");
+            app.Until(() => app.Server.Store.Rows("vb_quatrinh").Any(q => (long)q["NguoiXuLyID"] == 2 && (string)q["ButPhe"] == "Đề nghị phòng phối hợp"), "the forward was not stored");
             var sent = app.Server.Store.Rows("vb_quatrinh").Last();
             Assert.True((bool)app.Server.Store.Rows("vb_quatrinh").First(q => (long)q["NguoiXuLyID"] == 3 && (long)q["VanBanID"] == (long)sent["VanBanID"])["DaXuLy"]);
         }
@@ -227,7 +227,7 @@ namespace AppDashBoard.Tests
             int Dates() => app.Server.Log.Lines.Count(l => l.Contains("/api/GetDate/ ->"));
             var asked = Dates();
             app.Phone.Type("Nhập số ngày", "3");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Dates() > asked, TheApp.Wait), "the deadline was not asked of the server");
+            app.Until(() => Dates() > asked, "the deadline was not asked of the server");
             // Sent to nobody, the forward is refused and the document stays mine.
             app.Phone.Tap("Chuyển");
             app.See("Văn bản chưa được ký, có muốn tiếp tục?");
@@ -291,11 +291,11 @@ namespace AppDashBoard.Tests
             app.SearchDocuments();
             app.Phone.Tap("\uF378");
             // The file's row can be tapped once the detail has loaded (an earlier toast may show its name sooner).
-            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+            app.Until(() =>
             {
                 try { app.Phone.Tap("ke-hoach.pdf"); return true; }
                 catch (InvalidOperationException) { return false; }
-            }, TheApp.Wait), "the attachment row never showed:\n" + app.Phone.Show());
+            }, "the attachment row never showed");
             app.See("document VanBanDen_ke-hoach.pdf");
         }
             /// <summary>Job 7: the documents tab (being handled by me) → forward one with an uploaded file and the portal's computed deadline; it leaves my list.</summary>
@@ -313,7 +313,7 @@ namespace AppDashBoard.Tests
             int Deadlines() => app.Server.Log.Lines.Count(l => l.Contains("get-thoi-han-xu-ly") && l.Contains("->"));
             var asked = Deadlines();
             app.Phone.Type("Nhập số ngày", "3");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Deadlines() > asked, TheApp.Wait));
+            app.Until(() => Deadlines() > asked, "the deadline was not asked of the server");
             app.Phone.Tap("Xử lý chính");
             app.Phone.Tap("Chọn người xử lý");
             app.See("Lê Văn Cường");
@@ -355,7 +355,7 @@ namespace AppDashBoard.Tests
             AttachSampleFile();
             app.Phone.Tap("Kết thúc");
             app.Until(() => !app.Phone.Show().Contains("Kết thúc VB: 125/UBND-VP"), "still finishing 125/UBND-VP");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => (bool)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanId"] == 101)["DaXuLy"], TheApp.Wait));
+            app.Until(() => (bool)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanId"] == 101)["DaXuLy"], "the finish was not stored");
             Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("bao-cao.pdf"));
         }
     }

@@ -121,7 +121,7 @@ namespace AppDashBoard.Tests
 
         /// <summary>Waits until the screen shows no loading any more.</summary>
         public void WaitLoaded() =>
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => !Phone.Show().Contains("(loading"), Wait), "still loading:\n" + Phone.Show());
+            Until(() => !Phone.Show().Contains("(loading"), "still loading");
 
         /// <summary>The activation code the SMS gateway stand-in logged for the phone number.</summary>
         public string Code(string phone) => Server.Log.LastCode(phone);
