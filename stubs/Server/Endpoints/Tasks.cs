@@ -127,7 +127,8 @@ namespace ServerStandIn.Endpoints
                     && (string.IsNullOrEmpty(key) || (t.Str("NoiDungGiaoViec") ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0));
                 var page = Page(rows.Where(r.Form("loaiTK") == "DV" ? Given : ToDo), r);
                 if (page.Count == 0 && r.FormLong("pageNum") <= 1) page.Add(new JObject { ["GiaoViecID"] = -1 });
-                foreach (var t in page) { t["totalCount"] = rows.Count(Given); t["totalCount_XuLy"] = rows.Count(ToDo); }
+                int given = rows.Count(Given), toDo = rows.Count(ToDo);
+                foreach (var t in page) { t["totalCount"] = given; t["totalCount_XuLy"] = toDo; }
                 return page;
             });
 
