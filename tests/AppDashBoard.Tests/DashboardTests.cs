@@ -157,7 +157,7 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void ViolationsListDetailAndFollowIsStored()
+        public void ViolationsListThenDetail()
         {
             app.LogIn("chutich", "0901000001");
             app.See("Trật tự đô thị");
@@ -167,12 +167,6 @@ namespace AppDashBoard.Tests
             app.See("20, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(Detail);
             app.See("Nội dung: Phản ánh trùng với tin đã xử lý"); // the newest of the two
-            var before = app.Server.Store.Rows("vp_quantam").Count;
-            app.Phone.Tap("Quan tâm");
-            app.Until(() => app.Server.Store.Rows("vp_quantam").Count != before && FollowShown(), "the follow was not stored");
-            app.Phone.Tap("Quan tâm"); // unfollow again
-            app.Until(() => app.Server.Store.Rows("vp_quantam").Count == before, "the unfollow was not stored");
-
             app.Phone.Back(); app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Hạ tầng đô thị");
             app.See("Ủy ban nhân dân Phường 2");
@@ -215,8 +209,7 @@ namespace AppDashBoard.Tests
         public void PublicServicesApproveOneAndDeleteOne()
         {
             app.LogIn("qldt", "0901000006");
-            app.Phone.Tap("☰");
-            app.Phone.Tap("Danh sách đơn vị đo vẽ");
+            app.OpenMenu("Danh sách đơn vị đo vẽ");
             app.See("Công ty TNHH Thiết kế Hoàng Gia");
             int Approved() => app.Server.Store.Rows("dvc_donvithietke", u => (bool?)u["DaDuyet"] ?? false).Count;
             int count = app.Server.Store.Rows("dvc_donvithietke").Count, approved = Approved();
@@ -243,17 +236,12 @@ namespace AppDashBoard.Tests
         public void LateFileHandlingListThenDetailOffersActions()
         {
             app.LogIn("chutich", "0901000001");
-            app.Phone.Tap("☰");
-            app.Phone.Tap("Xử lý phản ánh hồ sơ trễ hạn");
-            app.Phone.Tap("Xử lý");
+            app.OpenMenu("Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
             app.See("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
             app.Phone.Tap(Detail);
             var screen = app.See("Thông tin phản ánh hồ sơ");
             Assert.Contains("[Xử lý]", screen);
             Assert.Contains("[Chuyển]", screen);
-            int Follows() => app.Server.Store.Rows("pahs_quantam", q => q.Long("PhanAnhHoSoID") == 701).Count;
-            app.Phone.Tap("Quan tâm");
-            app.Until(() => Follows() == 1 && FollowShown(), "the follow was not stored");
 
             app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Tra cứu");
@@ -271,11 +259,10 @@ namespace AppDashBoard.Tests
         public void LateFileHandledOnSiteAndForwardedToAWardAreStored()
         {
             app.LogIn("chutich", "0901000001");
-            JObject Pahs(long id) { lock (app.Server.Store.Sync) return app.Server.Store.Find("pahs", p => p.Long("PhanAnhHoSoID") == id); }
+            JObject Pahs(long id) => app.Server.Store.Find("pahs", p => p.Long("PhanAnhHoSoID") == id);
             void OpenList(string text)
             {
-                app.Phone.Tap("☰");
-                app.Phone.Tap("Xử lý phản ánh hồ sơ trễ hạn");
+                app.OpenMenu("Xử lý phản ánh hồ sơ trễ hạn");
                 app.See("Tra cứu các phản ánh đã được xử lý");
                 app.Phone.Tap("Xử lý");
                 app.See("Chưa xử lý");

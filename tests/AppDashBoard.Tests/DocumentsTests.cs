@@ -141,18 +141,6 @@ namespace AppDashBoard.Tests
             Assert.Contains(app.Server.Store.Rows("chatgroups"), g => g["groupCode"].ToString() == "4" && g["ID"].ToString() == "1001");   // the document's work group
         }
 
-        /// <summary>Job 5: directives addressed to me, with their state against the deadline.</summary>
-        [Fact]
-        public void DirectivesAddressedToMe()
-        {
-            app.LogIn("chuyenvien", "0901000003");
-            app.SeeMainScreen();
-            app.Phone.Tap("Chỉ đạo");
-            var screen = app.See("Giao chuyên viên chủ trì thực hiện");
-            Assert.Contains("Quá hạn", screen);
-            Assert.Contains("Phối hợp kiểm tra hiện trường", screen);
-        }
-
         /// <summary>Job 5: the home tab's directive counts by source unit → a unit's overdue directives → a directive's detail.</summary>
         [Fact]
         public void DirectivesBySourceUnitToDetail()
@@ -168,16 +156,18 @@ namespace AppDashBoard.Tests
             Assert.Contains("Số văn bản: 45/KH-UBND", screen);
         }
 
-        /// <summary>Job 5: a directive addressed to me → its detail and its processing history.</summary>
+        /// <summary>Job 5: directives addressed to me, with their state against the deadline → a directive's detail and its processing history.</summary>
         [Fact]
         public void DirectiveDetailAndHistory()
         {
             app.LogIn("chuyenvien", "0901000003");
             app.SeeMainScreen();
             app.Phone.Tap("Chỉ đạo");
-            app.See("Giao chuyên viên chủ trì thực hiện");
+            var screen = app.See("Giao chuyên viên chủ trì thực hiện");
+            Assert.Contains("Quá hạn", screen);
+            Assert.Contains("Phối hợp kiểm tra hiện trường", screen);
             app.Phone.Tap("Giao chuyên viên chủ trì thực hiện");
-            var screen = app.See("Số văn bản: 45/KH-UBND");
+            screen = app.See("Số văn bản: 45/KH-UBND");
             Assert.Contains("Trích yếu: Kế hoạch ra quân lập lại trật tự vỉa hè", screen);
             app.Phone.Tap("Quá trình");
             app.See("Người xử lý:");

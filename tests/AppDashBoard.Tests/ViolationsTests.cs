@@ -55,11 +55,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đóng");
         }
 
-        JObject Row(long id)
-        {
-            lock (app.Server.Store.Sync)
-                return app.Server.Store.Find("vipham", v => v.Long("ViPhamID") == id);
-        }
+        JObject Row(long id) => app.Server.Store.Find("vipham", v => v.Long("ViPhamID") == id);
 
         /// <summary>Waits until the list shows the one place and not the other.</summary>
         void Lists(string shown, string hidden) =>
@@ -88,17 +84,14 @@ namespace AppDashBoard.Tests
             app.See("(snackbar: Thông báo: Có 1 phản ánh từ người dân)");       // pushed as PAHT to ward 1's unit, phuong1's
             Assert.Contains(app.Server.Log.Lines.Skip(mark), l => l.Contains("report push to user 4: Thông báo / PAHT"));
 
-            JObject row;
-            lock (app.Server.Store.Sync)
-                row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Mặt đường sụt lún trước số 15");
+            var row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Mặt đường sụt lún trước số 15");
             Assert.NotNull(row);
             Assert.Equal("1", row.Str("PhuongID"));
             Assert.Equal("2", row.Str("DuongID"));
             Assert.Equal("4", row.Str("LoaiViPhamID"));
             Assert.Equal("4", row.Str("LoaiPADT"));                      // filed under its type's category, not the form's "1"
             Assert.StartsWith("10.66", row.Str("GPS_lat"));
-            lock (app.Server.Store.Sync)
-                Assert.NotNull(app.Server.Store.Find("uploads", u => "/" + u.Str("Path") == row.Str("URL1")));
+            Assert.NotNull(app.Server.Store.Find("uploads", u => "/" + u.Str("Path") == row.Str("URL1")));
         }
 
         [Fact]
@@ -119,12 +112,9 @@ namespace AppDashBoard.Tests
             app.Phone.Settle();
             app.Phone.Tap("GỬI TIN");
             app.See("Gửi phản ánh thành công");
-            JObject row;
-            lock (app.Server.Store.Sync)
-                row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Quay phim xe chiếm lòng đường");
+            var row = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Quay phim xe chiếm lòng đường");
             Assert.EndsWith(".mp4", row.Str("URL1"));
-            lock (app.Server.Store.Sync)
-                Assert.NotNull(app.Server.Store.Find("uploads", u => u.Str("Path") == row.Str("URL1")));
+            Assert.NotNull(app.Server.Store.Find("uploads", u => u.Str("Path") == row.Str("URL1")));
         }
 
         [Fact]
@@ -138,8 +128,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("GỬI TIN");
             app.See("Vui lòng thực hiện ít nhất 1 hình hoặc video");
             app.Phone.Tap("Đóng");
-            lock (app.Server.Store.Sync)
-                Assert.Null(app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Không có hình"));
+            Assert.Null(app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Không có hình"));
         }
 
         const string XuLy = "\uF2BD", Chat = "\uF2B6", ChiTiet = "\uF378";   // the row's icon buttons
@@ -153,9 +142,7 @@ namespace AppDashBoard.Tests
             SendReport("86", "Phường 2", "Hai Bà Trưng", "Quảng cáo sai quy định", "Phản ánh khác");
             SendReport("87", "Phường 1", "Lê Lợi", "Quảng cáo sai quy định", "Phản ánh khác");
             SendReport("88", "Phường 1", "Nguyễn Huệ", "Quảng cáo sai quy định", "Biển quảng cáo dựng giữa lối đi");
-            long id;
-            lock (app.Server.Store.Sync)
-                id = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Biển quảng cáo dựng giữa lối đi").Long("ViPhamID");
+            var id = app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Biển quảng cáo dựng giữa lối đi").Long("ViPhamID");
             app.OpenMenu("Xử lý phản ánh", "Xem nội dung đã gửi");
             app.See("85, Nguyễn Huệ, Phường 1");
             app.Phone.Tap("Trật tự đô thị");
@@ -173,8 +160,7 @@ namespace AppDashBoard.Tests
             app.See("88, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(Chat);
             app.See("Nhập tin nhắn...");
-            lock (app.Server.Store.Sync)
-                Assert.NotNull(app.Server.Store.Find("chatgroups", g => g.Str("groupCode") == "5" && g.Long("ID") == id));
+            Assert.NotNull(app.Server.Store.Find("chatgroups", g => g.Str("groupCode") == "5" && g.Long("ID") == id));
         }
 
         [Fact]
@@ -225,7 +211,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Hủy biên bản");                              // cancel the number taken
             app.Phone.Type("Lý do hủy", "Lấy nhầm số");
             app.Phone.Tap("Đồng ý");
-            app.Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_sobienban", s => s.Str("ViPhamID") == id.ToString() && s.Str("LyDoHuy") == "Lấy nhầm số") != null; }, "the cancelled number was not stored");
+            app.Until(() => app.Server.Store.Find("vp_sobienban", s => s.Str("ViPhamID") == id.ToString() && s.Str("LyDoHuy") == "Lấy nhầm số") != null, "the cancelled number was not stored");
             app.Until(() => !app.Phone.Show().Contains("Hủy biên bản"), "the number was not cancelled");
             app.Phone.Tap("Lấy số tự động");
             app.See("Hủy biên bản");
@@ -438,9 +424,9 @@ namespace AppDashBoard.Tests
             app.See("66, Hai Bà Trưng, Phường 2");
             app.Phone.Tap(ChiTiet);
             app.See("Lề đường bị đào bới không hoàn trả");
-            int Follows() { lock (app.Server.Store.Sync) return app.Server.Store.Rows("vp_quantam", q => q.Long("ViPhamId") == id && q.Long("UserId") == 1).Count; }   // chutich is user 1
+            int Follows() => app.Server.Store.Rows("vp_quantam", q => q.Long("ViPhamId") == id && q.Long("UserId") == 1).Count;   // chutich is user 1
             app.Phone.Tap("Quan tâm");
-            app.Until(() => Follows() == 1, "the follow was not stored");
+            app.Until(() => Follows() == 1 && app.Phone.Show(colours: true).Contains("Quan tâm (in Yellow)"), "the follow was not stored");
             app.OpenMenu("Xử lý phản ánh", "Danh sách vi phạm quan tâm");
             var screen = app.See("66, Nguyễn Huệ, Phường 1");
             Assert.DoesNotContain("49, Nguyễn Huệ, Phường 1", screen);
@@ -489,7 +475,7 @@ namespace AppDashBoard.Tests
             app.Phone.Type("Nội dung phản ánh", "Phường sẽ kiểm tra lại");
             app.Phone.Tap("Gửi tin");
             app.See("Đã gửi phản ánh");             // the reply list is styled again without failing
-            app.Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null; }, "the reply was not stored");
+            app.Until(() => app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Phường sẽ kiểm tra lại") != null, "the reply was not stored");
         }
 
         [Fact]
@@ -507,8 +493,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Gửi tin");
             app.See("Nội dung phản ánh: }");             // sent: the field is cleared and the exchange reloaded
             app.See("Đã cử cán bộ kiểm tra lại\nTin gửi lúc");
-            lock (app.Server.Store.Sync)
-                Assert.NotNull(app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Đã cử cán bộ kiểm tra lại" && p.Str("NguoiPhanHoi") == "phuong1"));
+            Assert.NotNull(app.Server.Store.Find("vp_phananh", p => p.Long("ViPhamId") == 5 && p.Str("NoiDung") == "Đã cử cán bộ kiểm tra lại" && p.Str("NguoiPhanHoi") == "phuong1"));
         }
 
         [Fact]
@@ -526,7 +511,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Tin rác");                  // the route opens the detail in handling mode
             app.See("Bạn có muốn đưa tin này vào mục Tin Rác ?");
             app.Phone.Tap("Có");
-            app.Until(() => { lock (app.Server.Store.Sync) return app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Xe máy đậu trên vỉa hè trước chợ").Long("TinhTrangID") == 9; }, "the spam mark was not stored");
+            app.Until(() => app.Server.Store.Find("vipham", v => v.Str("NoiDungPhanAnh") == "Xe máy đậu trên vỉa hè trước chợ").Long("TinhTrangID") == 9, "the spam mark was not stored");
         }
     }
 }
