@@ -527,7 +527,13 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Võ Thị Hạnh");
             app.See("(toast: Đã chuyển đến Võ Thị Hạnh)");
             var group = app.Server.Store.Rows("chatgroups").Single(g => (string)g["groupCode"] == "6" && Member(app, (long)g["groupId"], 6) && Member(app, (long)g["groupId"], 1));
-            Assert.Contains(app.Server.Store.Rows("messages"), m => (string)m["Message"] == Incoming && (long)m["groupId"] == (long)group["groupId"]);
+            // her row in the chat list opens her chat
+            app.Phone.Back(); app.Phone.Back(); app.Phone.Back();
+            app.See("- Võ Thị Hạnh");
+            app.Phone.Tap("Võ Thị Hạnh");
+            app.See(Incoming);
+            Send("Chào chị");
+            app.Until(() => new[] { Incoming, "Chào chị" }.All(t => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == t && (long)m["groupId"] == (long)group["groupId"])), "to her");
         }
 
         [Fact]

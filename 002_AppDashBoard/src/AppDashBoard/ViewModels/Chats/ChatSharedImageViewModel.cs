@@ -344,7 +344,7 @@ namespace AppDashBoard.ViewModels.Chats
 							message = _url,
 							imgFlag = Convert.ToInt32(imgFlag),
 							senderid = IDCrrrent,
-							receiverid = IDCrrrent + "," + id,
+							receiverid = id.ToString(),
 							Avatar = avatar,
 							FullName = fullName,
 							groupId = groupId,
