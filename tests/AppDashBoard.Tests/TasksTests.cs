@@ -41,7 +41,7 @@ namespace AppDashBoard.Tests
             app.See("Sắp đến hạn: 0");
             app.Phone.Tap("Quá hạn: 1");
             // "Tôi giao": none of the tasks the head gave is late; its empty first page still counts both tabs.
-            Assert.Contains("[Cần làm (1)]", app.See("[Tôi giao (0)]"));
+            Assert.Contains("[Tôi giao (0)]", app.See("[Cần làm (1)]")); // both start at (0)
             app.Phone.Tap("Cần làm (1)");
             var screen = app.See("Báo cáo tình hình trật tự đô thị quý I");
             Assert.DoesNotContain("Rà soát các công trình xây dựng không phép", screen);
