@@ -81,6 +81,7 @@ namespace AppDashBoard.Tests
             app.See("Vui lòng chọn hành vi vi phạm");                    // refused: no type
             app.Phone.Tap("Đóng");
             app.Phone.Tap("Hư hỏng mặt đường");             // an infrastructure type (LoaiPADT 4)
+            app.Phone.Tap("Đổ rác không đúng nơi quy định");
             app.Phone.Type("Nội dung báo cáo", "Mặt đường sụt lún trước số 15");
             var mark = app.Server.Log.Lines.Count;
             app.Phone.Tap("GỬI TIN");
@@ -94,8 +95,8 @@ namespace AppDashBoard.Tests
             Assert.NotNull(row);
             Assert.Equal("1", row.Str("PhuongID"));
             Assert.Equal("2", row.Str("DuongID"));
-            Assert.Equal("4", row.Str("LoaiViPhamID"));
-            Assert.Equal("4", row.Str("LoaiPADT"));                      // filed under its type's category, not the form's "1"
+            Assert.Equal("Hư hỏng mặt đường,Đổ rác không đúng nơi quy định", row.Str("TenLoaiViPham"));
+            Assert.Equal("4", row.Str("LoaiPADT"));                      // filed under its first type's category, not the form's "1"
             Assert.StartsWith("10.66", row.Str("GPS_lat"));
             lock (app.Server.Store.Sync)
                 Assert.NotNull(app.Server.Store.Find("uploads", u => "/" + u.Str("Path") == row.Str("URL1")));
@@ -113,7 +114,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Quay phim");
             app.Phone.Type("Số nhà hoặc mô tả địa điểm (bắt buộc)", "17");
             app.Phone.Pick("Chọn Đường", "Nguyễn Huệ");
-            app.Phone.Tap("Lấn chiếm vỉa hè");
+            app.Phone.Tap("Hư hỏng mặt đường");
             app.Phone.Type("Nội dung báo cáo", "Quay phim xe chiếm lòng đường");
             app.Until(() => Uploads("receiTypeFileFromApp") > uploads, "the video was not uploaded");
             app.Phone.Settle();
@@ -149,7 +150,7 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chuyenvien", "0901000003");
             // Each of the others differs from "88" in the filters applied before it was hidden by one only.
-            SendReport("85", "Phường 1", "Nguyễn Huệ", "Lấn chiếm vỉa hè", "Phản ánh khác");
+            SendReport("85", "Phường 1", "Nguyễn Huệ", "Hư hỏng mặt đường", "Phản ánh khác");
             SendReport("86", "Phường 2", "Hai Bà Trưng", "Quảng cáo sai quy định", "Phản ánh khác");
             SendReport("87", "Phường 1", "Lê Lợi", "Quảng cáo sai quy định", "Phản ánh khác");
             SendReport("88", "Phường 1", "Nguyễn Huệ", "Quảng cáo sai quy định", "Biển quảng cáo dựng giữa lối đi");

@@ -149,13 +149,13 @@ namespace ServerStandIn.Endpoints
                 return new JObject { ["ID"] = near["ID"], ["Json"] = "", ["ListDuongPhuong"] = list, ["ListDuongPhuongNew"] = list };
             });
 
-            // VP-17: a new report; the ward's unit handles it, due in 7 days.
+            // VP-17: a new report of one or more types (ids joined by ','); the ward's unit handles it, under the first type's category, due in 7 days.
             api.Post(P + "PhanAnhTrucTuyenIns", r =>
             {
                 var phuong = store.Find("vp_phuong", p => p.Str("PhuongID") == r.Form("PhuongID"));
                 if (phuong == null || !Has(r.Form("LoaiViPhamID")) || string.IsNullOrWhiteSpace(r.Form("NoiDungPhanAnh")))
                     return new JObject { ["ID"] = 0, ["ThongBao"] = "Thiếu thông tin phản ánh", ["Tokens"] = new JArray() };
-                var loai = store.Find("vp_loaivipham", l => l.Str("LoaiViPhamID") == r.Form("LoaiViPhamID"));
+                var loai = r.Form("LoaiViPhamID").Split(',').Select(id => store.Find("vp_loaivipham", l => l.Str("LoaiViPhamID") == id.Trim())).Where(l => l != null).ToList();
                 var unit = phuong.Long("DonViID");
                 var row = new JObject();
                 foreach (var key in new[] { "SoNha", "ToKhom", "PhuongID", "DuongID", "GPS_lat", "GPS_lng", "NoiDungPhanAnh", "LoaiViPhamID",
@@ -166,9 +166,9 @@ namespace ServerStandIn.Endpoints
                 row["TenDuong"] = duong?["TenDuong"];
                 row["TenQuan"] = "Quận";
                 row["ViTri"] = string.Join(", ", new[] { r.Form("SoNha"), (string)duong?["TenDuong"], (string)phuong["TenPhuong"] }.Where(Has));
-                row["TenLoaiViPham"] = loai?["TenLoaiViPham"];
-                row["MaLoaiViPham"] = loai?["MaLoaiViPham"];
-                row["LoaiPADT"] = loai?.Str("LoaiPADT") ?? "1";
+                row["TenLoaiViPham"] = string.Join(",", loai.Select(l => l.Str("TenLoaiViPham")));
+                row["MaLoaiViPham"] = string.Join(",", loai.Select(l => l.Str("MaLoaiViPham")));
+                row["LoaiPADT"] = loai.FirstOrDefault()?.Str("LoaiPADT") ?? "1";
                 row["ThoiGianPhanAnh"] = DateTime.Now;
                 row["HanXuLy"] = DateTime.Now.AddDays(7);
                 row["TinhTrangID"] = 1;
