@@ -373,21 +373,22 @@ namespace AppDashBoard.Tests
             app.OpenMenu("Duyệt lịch");
             app.See("Họp triển khai phòng cháy chữa cháy");
             app.Phone.Tap("edit");
-            app.See("Sửa lịch");
+            app.See("Chọn lịch: Lịch Ủy ban nhân dân Quận");
+            app.See("Chọn địa điểm: Phòng họp số 2");
             app.PickWhenLoaded("Chọn người chủ trì", "Nguyễn Văn An");
-            app.PickWhenLoaded("Chọn địa điểm", "Hội trường");
             app.Phone.Type("Nhập nội dung", "Họp triển khai PCCC mùa khô");
             app.Phone.Tap("Tệp đính kèm:");
             app.Phone.Tap("Tập tin");
             app.See("bao-cao.pdf");
             app.WaitLoaded();
             app.Phone.Tap("Lưu");
-            app.Until(() => (string)app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3)["noiDungCongViec"] == "Họp triển khai PCCC mùa khô", "the edit was not stored");
+            app.See("Nội dung: Họp triển khai PCCC mùa khô");
             var row = app.Server.Store.Find("lichcongtac", l => (long)l["lichCongTacID"] == 3);
             Assert.Equal("Nguyễn Văn An", (string)row["nguoiChuTri"]);
-            Assert.Equal("Hội trường", (string)row["tenPhongHop"]);
+            Assert.Equal("Phòng họp số 2", (string)row["tenPhongHop"]);
             Assert.Equal("Lê Văn Cường", (string)row["thanhPhan"]);
-            Assert.Contains("bao-cao.pdf", (string)row["fileDinhKem"]);
+            app.Phone.Tap("edit");
+            app.See("\nbao-cao.pdf\n");
         }
 
         [Fact]

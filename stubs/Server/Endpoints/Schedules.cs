@@ -66,15 +66,15 @@ namespace ServerStandIn.Endpoints
                 var lich = new JObject
                 {
                     ["LichCongTacID"] = l.Long("lichCongTacID"), ["NoiDungCongViec"] = l["noiDungCongViec"], ["NgayHop"] = When(l.Str("ngayHop")).ToString("yyyy-MM-ddTHH:mm:ss"),
-                    ["PhongHopID"] = l["phongHopID"], ["TenPhongHop"] = l["tenPhongHop"], ["NguoiChuTri"] = l["nguoiChuTri"], ["CanBoID_ChuTri"] = l["canBoID_ChuTri"],
-                    ["LoaiLich"] = l["loaiLich"], ["ChuanBi"] = l["chuanBi"], ["ThanhPhanThamDuNgoai"] = l["thanhPhanNgoai"], ["DiaDiemKhac"] = l["diaDiemKhac"],
+                    ["DMPhongHopID"] = l.Long("phongHopID"), ["TenPhongHop"] = l["tenPhongHop"], ["NguoiChuTri"] = l["nguoiChuTri"], ["CanBoID_ChuTri"] = l["canBoID_ChuTri"],
+                    ["LoaiLichID"] = l.Long("loaiLich"), ["ChuanBi"] = l["chuanBi"], ["ThanhPhanThamDuNgoai"] = l["thanhPhanNgoai"], ["DiaDiemKhac"] = l["diaDiemKhac"],
                 };
                 return new JObject
                 {
                     ["LichCongTac"] = lich, ["ThanhPhanTrongID"] = l["thanhPhanID"], ["TenThanhPhanTrong"] = l["thanhPhan"],
                     ["ThanhPhanNgoaiID"] = "", ["TenThanhPhanNgoai"] = l["thanhPhanNgoai"],
-                    ["TepDinhKem"] = new JArray((l.Str("fileDinhKem") ?? "").Split(new[] { '@', ';' }, StringSplitOptions.RemoveEmptyEntries)
-                        .Select(f => new JObject { ["FileName"] = System.IO.Path.GetFileName(f), ["FilePath"] = f, ["LichCongTacID"] = l.Long("lichCongTacID") })),
+                    ["TepDinhKem"] = new JArray(JArray.Parse(string.IsNullOrEmpty(l.Str("fileDinhKem")) ? "[]" : l.Str("fileDinhKem"))
+                        .Select(f => new JObject { ["FileName"] = f["FileName"], ["FilePath"] = f["FilePath"], ["UploadName"] = f["UrlFile"], ["LichCongTacID"] = l.Long("lichCongTacID") })),
                 };
             });
             api.Post(Hosts.LctApi + "/api/GetListThanhPhan/", r => new JArray(store.Rows("users", u => u.Str("DonViID") == r.Form("DonViID"))
