@@ -21,6 +21,7 @@ namespace ServerStandIn.Endpoints
             var store = api.Store;
             JObject ByPortal(string id) => store.Find("users", u => u.Str("User_PortalID") == id);
             JObject ByMaster(string id) => store.Find("users", u => u.Str("User_MasterID") == id);
+            JArray Files(JObject l) => JArray.Parse(string.IsNullOrEmpty(l.Str("fileDinhKem")) ? "[]" : l.Str("fileDinhKem")); // the app's ListFile_Upload rows
 
             // SCH-02: approved entries from this week on, the user's own ("User": chaired or attended, and their
             // personal entries that have not ended before this week) or the unit's ("DV").
@@ -41,7 +42,7 @@ namespace ServerStandIn.Endpoints
                 {
                     ["LichCongTacID"] = l.Long("lichCongTacID"), ["NgayHop"] = When(l.Str("ngayHop")).ToString("dd/MM/yyyy"),
                     ["GioHop"] = When(l.Str("ngayHop")).ToString("HH:mm"), ["NguoiChuTri"] = l["nguoiChuTri"], ["ThanhPhanThamDu"] = l["thanhPhan"],
-                    ["NoiDungCongViec"] = l["noiDungCongViec"], ["TenPhongHop"] = l["tenPhongHop"], ["DanhSachDinhKem"] = l["fileDinhKem"],
+                    ["NoiDungCongViec"] = l["noiDungCongViec"], ["TenPhongHop"] = l["tenPhongHop"], ["DanhSachDinhKem"] = string.Join("☺", Files(l).Select(f => f["UrlFile"] + "|" + f["FileName"])),
                     ["strSangChieu"] = When(l.Str("ngayHop")).Hour < 12 ? "Sáng" : "Chiều",
                 }));
             });
@@ -73,8 +74,7 @@ namespace ServerStandIn.Endpoints
                 {
                     ["LichCongTac"] = lich, ["ThanhPhanTrongID"] = l["thanhPhanID"], ["TenThanhPhanTrong"] = l["thanhPhan"],
                     ["ThanhPhanNgoaiID"] = "", ["TenThanhPhanNgoai"] = l["thanhPhanNgoai"],
-                    ["TepDinhKem"] = new JArray(JArray.Parse(string.IsNullOrEmpty(l.Str("fileDinhKem")) ? "[]" : l.Str("fileDinhKem"))
-                        .Select(f => new JObject { ["FileName"] = f["FileName"], ["FilePath"] = f["FilePath"], ["UploadName"] = f["UrlFile"], ["LichCongTacID"] = l.Long("lichCongTacID") })),
+                    ["TepDinhKem"] = new JArray(Files(l).Select(f => new JObject { ["FileName"] = f["FileName"], ["FilePath"] = f["FilePath"], ["UploadName"] = f["UrlFile"], ["LichCongTacID"] = l.Long("lichCongTacID") })),
                 };
             });
             api.Post(Hosts.LctApi + "/api/GetListThanhPhan/", r => new JArray(store.Rows("users", u => u.Str("DonViID") == r.Form("DonViID"))
