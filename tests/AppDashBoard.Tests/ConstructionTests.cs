@@ -249,8 +249,10 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("xuly.png");
             app.See("Đính kèm ảnh chụp");
             app.Phone.Type("Nội dung", "Đã tháo dỡ xong");
+            int before = app.Server.Store.Rows("uploads").Count;
             app.Phone.Tap("Đính kèm ảnh chụp");
             app.Phone.Tap("Album");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > before, "no file was uploaded"); // a send while it uploads is refused
             app.Phone.Settle();
             app.Phone.Tap("Cập nhật");
             app.Until(() =>
