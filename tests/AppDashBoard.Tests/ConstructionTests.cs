@@ -22,6 +22,16 @@ namespace AppDashBoard.Tests
             app.Phone.Settle();
         }
 
+        /// <summary>Attaches the album's picture through the button and waits for its upload: a send while a file uploads is refused.</summary>
+        void AttachFromAlbum(string button)
+        {
+            var uploads = app.Server.Store.Rows("uploads").Count;
+            app.Phone.Tap(button);
+            app.Phone.Tap("Album");
+            app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
+            app.Phone.Settle();
+        }
+
         [Fact]
         public void ReportListsShowEachModesStatesAndOpenTheDetailWithItsDecision()
         {
@@ -188,11 +198,7 @@ namespace AppDashBoard.Tests
             Assert.Equal("1", app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString());
 
             // The album hands the shipped sample photo (stubs/samples); it is uploaded first.
-            var uploads = app.Server.Store.Rows("uploads").Count;
-            app.Phone.Tap("Đính kèm tập tin");
-            app.Phone.Tap("Album");
-            app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
-            app.Phone.Settle();
+            AttachFromAlbum("Đính kèm tập tin");
             app.Phone.Tap("Cập nhật");
             app.Until(() =>
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 104)["TinhTrangID"].ToString() == "2", "the record was not stored");
@@ -221,16 +227,12 @@ namespace AppDashBoard.Tests
             // Two handling rows, each with its type from the server's list and a photo.
             foreach (var (type, number, content) in new[] { ("Xử phạt vi phạm hành chính", "15", "Phạt 30.000.000 đồng"), ("Cưỡng chế tháo dỡ", "16", "Tháo dỡ tầng 4") })
             {
-                int uploads = app.Server.Store.Rows("uploads").Count;
                 // The types arrive from the server after the page shows.
                 app.PickWhenLoaded("Chọn loại quyết định", type);
                 app.Phone.Type("Số", number);
                 app.Phone.Type("Kí hiệu", "QD-UBND");
                 app.Phone.Type("Nội dung", content);
-                app.Phone.Tap("Đính kèm ảnh chụp");
-                app.Phone.Tap("Album");
-                app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
-                app.Phone.Settle();
+                AttachFromAlbum("Đính kèm ảnh chụp");
                 app.Phone.Tap("Thêm quyết định");
                 app.See("Số QĐ: " + number + "/QD-UBND");
             }
@@ -249,11 +251,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("xuly.png");
             app.See("Đính kèm ảnh chụp");
             app.Phone.Type("Nội dung", "Đã tháo dỡ xong");
-            int before = app.Server.Store.Rows("uploads").Count;
-            app.Phone.Tap("Đính kèm ảnh chụp");
-            app.Phone.Tap("Album");
-            app.Until(() => app.Server.Store.Rows("uploads").Count > before, "no file was uploaded"); // a send while it uploads is refused
-            app.Phone.Settle();
+            AttachFromAlbum("Đính kèm ảnh chụp");
             app.Phone.Tap("Cập nhật");
             app.Until(() =>
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "4", "the enforcement was not stored");
@@ -368,11 +366,7 @@ namespace AppDashBoard.Tests
             app.See("Vui lòng đính kèm thêm tập tin");
             Assert.Single(app.Server.Store.Rows("qlxd_kiemtra"));
 
-            var uploads = app.Server.Store.Rows("uploads").Count;
-            app.Phone.Tap("Đính kèm tập tin");
-            app.Phone.Tap("Album");
-            app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
-            app.Phone.Settle();
+            AttachFromAlbum("Đính kèm tập tin");
             app.Phone.Tap("Cập nhật");
             app.Until(() => app.Server.Store.Rows("qlxd_kiemtra").Count == 2, "the inspection was not stored");
             var check = app.Server.Store.Rows("qlxd_kiemtra").Last();
@@ -411,11 +405,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             app.See("Vui lòng đính kèm thêm tập tin");
             app.Phone.Type("Nội dung", "Yêu cầu tháo dỡ phần xây thêm");
-            var uploads = app.Server.Store.Rows("uploads").Count;
-            app.Phone.Tap("Đính kèm ảnh chụp");
-            app.Phone.Tap("Album");
-            app.Until(() => app.Server.Store.Rows("uploads").Count > uploads, "no file was uploaded");
-            app.Phone.Settle();
+            AttachFromAlbum("Đính kèm ảnh chụp");
             app.Phone.Tap("Cập nhật");
             app.Until(() => State(101) == "6", "the on-site handling was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
