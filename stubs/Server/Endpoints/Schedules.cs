@@ -1,5 +1,5 @@
 // Stand-in for the work-schedule service (survey-server-endpoints.md SCH-02..19), answered from
-// tables lichcongtac (entries; daDuyet 0 waiting, 1 approved, 2 postponed), lct_diadiem (rooms),
+// tables lichcongtac (entries; daDuyet 0 waiting, 1 approved, 2 postponed, 3 not approved), lct_diadiem (rooms),
 // lct_thanhphan (attendees), lichcanhan (personal entries) and nhacnho (key-task reminders).
 using System;
 using System.Globalization;
@@ -21,6 +21,7 @@ namespace ServerStandIn.Endpoints
             var store = api.Store;
             JObject ByPortal(string id) => store.Find("users", u => u.Str("User_PortalID") == id);
             JObject ByMaster(string id) => store.Find("users", u => u.Str("User_MasterID") == id);
+            string TenLoaiLich(string id) => store.Find("donvi", d => d.Str("DonViID") == id) is JObject d ? "Lịch " + d.Str("TenDonVi") : null; // the calendar list's name for an id
             JArray Files(JObject l) => JArray.Parse(string.IsNullOrEmpty(l.Str("fileDinhKem")) ? "[]" : l.Str("fileDinhKem")); // the app's ListFile_Upload rows
 
             // SCH-02: approved entries from this week on, the user's own ("User": chaired or attended, and their
@@ -47,13 +48,13 @@ namespace ServerStandIn.Endpoints
                 }));
             });
 
-            // SCH-07..10: entries waiting for approval; approve (type 1) / cancel approval (2), postpone, delete.
+            // SCH-07..10: entries waiting for approval; approve (type 1) / reject (2), postpone, delete.
             api.Get(Hosts.LctApi + "/api/DanhSachDuyetLich/", r =>
                 new JArray(store.Rows("lichcongtac", l => l.Long("daDuyet") != 1).OrderBy(l => When(l.Str("ngayHop")))));
             api.Get(Hosts.LctApi + "/api/DuyetLich/{id}/{master}/{type}", r =>
                 store.Update("lichcongtac", l => l.Str("lichCongTacID") == r.Route("id"), l =>
                 {
-                    l["daDuyet"] = r.Route("type") == "1" ? 1 : 0; l["nguoiDuyet"] = ByMaster(r.Route("master"))?["FullName"];
+                    l["daDuyet"] = r.Route("type") == "1" ? 1 : 3; l["tinhTrang"] = r.Route("type") == "1" ? "Đã duyệt" : "Không duyệt"; l["nguoiDuyet"] = ByMaster(r.Route("master"))?["FullName"];
                 }));
             api.Get(Hosts.LctApi + "/api/HoanLich/{id}/{master}", r =>
                 store.Update("lichcongtac", l => l.Str("lichCongTacID") == r.Route("id"), l => { l["daDuyet"] = 2; l["tinhTrang"] = "Hoãn"; }));
@@ -84,7 +85,7 @@ namespace ServerStandIn.Endpoints
                 .Select(u => new JObject { ["CanBoID"] = u.Long("User_PortalID"), ["NguoiChuTri"] = u["FullName"], ["HoTen"] = u["FullName"] })));
             api.Get(Hosts.LctApi + "/api/GetListLichLamViecCua/", r => new JArray(store.Rows("donvi").Select(d => new JObject
             {
-                ["DonViID"] = d.Long("DonViID"), ["LoaiLichID"] = d.Long("DonViID"), ["TenDonVi"] = d["TenDonVi"], ["TenLoaiLich"] = "Lịch " + d.Str("TenDonVi"), ["MoTa"] = "", ["Used"] = true,
+                ["DonViID"] = d.Long("DonViID"), ["LoaiLichID"] = d.Long("DonViID"), ["TenDonVi"] = d["TenDonVi"], ["TenLoaiLich"] = TenLoaiLich(d.Str("DonViID")), ["MoTa"] = "", ["Used"] = true,
             })));
 
             // SCH-16/17: edit or add an entry (added entries wait for approval).
@@ -92,7 +93,7 @@ namespace ServerStandIn.Endpoints
             {
                 l["noiDungCongViec"] = r.Form("Noidung"); l["thanhPhanID"] = r.Form("ThanhPhan"); l["ngayHop"] = When(r.Form("NgayHop")).ToString("yyyy-MM-ddTHH:mm:ss");
                 l["phongHopID"] = r.Form("PhongBanID"); l["tenPhongHop"] = string.IsNullOrEmpty(r.Form("diaDiemKhac")) ? r.Form("PhongBan") : r.Form("diaDiemKhac");
-                l["nguoiChuTri"] = r.Form("NguoiChuTri"); l["canBoID_ChuTri"] = r.Form("CanBoID_ChuTri"); l["loaiLich"] = r.Form("LoaiLich");
+                l["nguoiChuTri"] = r.Form("NguoiChuTri"); l["canBoID_ChuTri"] = r.Form("CanBoID_ChuTri"); l["loaiLich"] = r.Form("LoaiLich"); l["tenLoaiLich"] = TenLoaiLich(r.Form("LoaiLich"));
                 l["thanhPhanNgoai"] = r.Form("ThanhPhanThamDuNgoai"); l["chuanBi"] = r.Form("ChuanBi"); l["fileDinhKem"] = r.Form("tepDinhKem");
                 l["diaDiemKhac"] = r.Form("diaDiemKhac"); l["donViID"] = r.FormLong("DonviID");
                 l["thanhPhan"] = string.Join(", ", (r.Form("ThanhPhan") ?? "").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
@@ -102,7 +103,9 @@ namespace ServerStandIn.Endpoints
             api.Post(Hosts.LctApi + "/api/ThemMoiLichCongTac/", r =>
             {
                 if (string.IsNullOrWhiteSpace(r.Form("Noidung"))) return -1;
-                var l = new JObject { ["daDuyet"] = 0, ["tinhTrang"] = "Chờ duyệt", ["nguoiDangKy"] = r.Form("UserName") };
+                var u = store.Find("users", x => x.Str("UserName") == r.Form("UserName"));
+                var l = new JObject { ["daDuyet"] = 0, ["tinhTrang"] = "Chờ duyệt", ["nguoiDangKy"] = r.Form("UserName"),
+                    ["phongBanDangKy"] = store.Find("phongban", b => u != null && b.Str("PhongBanID") == u.Str("PhongBanID"))?["TenPhongBan"] };
                 Fill(r)(l);
                 return store.Insert("lichcongtac", l, "lichCongTacID").Long("lichCongTacID");
             });

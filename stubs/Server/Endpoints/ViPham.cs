@@ -21,8 +21,9 @@ namespace ServerStandIn.Endpoints
 
         static bool Has(string v) => !string.IsNullOrEmpty(v) && v != "0" && v != "null";
 
+        /// <summary>A row's value may itself be a list (a report of several types): it matches when any of its items is in the list.</summary>
         static bool InList(string list, string value) =>
-            !Has(list) || list.Split(',').Select(s => s.Trim()).Contains(value ?? "");
+            !Has(list) || (value ?? "").Split(',').Select(s => s.Trim()).Intersect(list.Split(',').Select(s => s.Trim())).Any();
 
         static DateTime? Date(string v) =>
             DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : (DateTime?)null;
@@ -57,8 +58,9 @@ namespace ServerStandIn.Endpoints
             return han == "QH" ? due < DateTime.Now : han == "CH" ? due >= DateTime.Now : true;
         }
 
+        /// <summary>A picked type stands for its tab's category: a report of several types is filed under its first type's only.</summary>
         static bool Where(JObject row, Call r) =>
-            InList(r.Form("LoaiPADT"), row.Str("LoaiPADT")) &&
+            (Has(r.Form("LoaiViPhamID") ?? r.Form("LoaiVP")) || InList(r.Form("LoaiPADT"), row.Str("LoaiPADT"))) &&
             InList(r.Form("LoaiViPhamID") ?? r.Form("LoaiVP"), row.Str("LoaiViPhamID")) &&
             InList(r.Form("PhuongID"), row.Str("PhuongID")) &&
             InList(r.Form("DuongID"), row.Str("DuongID")) &&
