@@ -258,6 +258,8 @@ namespace AppDashBoard
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        try
+                        {
                         Realm _realm = Realm.GetInstance(_appSetting.UserName + ".db");
                         var page = PageUtilities.GetCurrentPage(Xamarin.Forms.Application.Current.MainPage).ToString();
                         string pageName = page.Substring(page.LastIndexOf(".") + 1);
@@ -347,6 +349,11 @@ namespace AppDashBoard
                                     }
                                 });
                             }
+                        }
+                        }
+                        catch(Exception ex)
+                        {
+                            WriteLogApp.ExceptionLog(ex, "App", "OpenNoifi");
                         }
                     });
                 }
