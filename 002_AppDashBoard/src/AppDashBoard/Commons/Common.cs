@@ -489,16 +489,17 @@ namespace AppDashBoard.Commons
             try
             {
                 ShowLoading("Đang tải tập tin");
-                // The cache name is built from loai and tenfile only. Two documents with the same
-                // file name under the same loai open the first cached copy without downloading.
-                string tenfilemoi = loai + '_' + tenfile;
+                // The cached copy keeps its name (loai and tenfile) in a folder of its own per loai
+                // and fileid; a fileid that is a path has its slashes replaced.
+                string tenfilemoi = Path.Combine((loai + '_' + fileid).Replace('/', '_'), loai + '_' + tenfile);
                 string filedir = GetPathFile(tenfilemoi);
+                Directory.CreateDirectory(Path.GetDirectoryName(filedir));
                 string fileConvertBase64 = "";
                 if (!File.Exists(filedir))
                 {
                     if (isLinkOnline)
                     {
-                        fileConvertBase64 = ConvertURLToBase64(url);
+                        fileConvertBase64 = await Task.Run(() => ConvertURLToBase64(url));
                     }
                     else
                     {
@@ -722,7 +723,7 @@ namespace AppDashBoard.Commons
                 {
                     if (isLinkOnline)
                     {
-                        fileConvertBase64 = ConvertURLToBase64(url);
+                        fileConvertBase64 = await Task.Run(() => ConvertURLToBase64(url));
                     }
                     else
                     {
@@ -1143,28 +1144,26 @@ namespace AppDashBoard.Commons
             where T : Permissions.BasePermission
         {
             // Only Granted returns true without side effects. Any other status either goes to the
-            // settings prompt or the system request, so true here can mean only that the user was
-            // sent on.
+            // settings prompt or the system request, and true is returned only when the system
+            // request is granted.
             var result = await permission.CheckStatusAsync();
             if (result == PermissionStatus.Granted)
                 return true;
             if (result == PermissionStatus.Denied)
             {
                 // On Denied the system will not ask again, so the user is offered the app settings
-                // instead. Choosing "Đồng ý" returns true before any permission change has
-                // happened.
+                // instead. Choosing "Đồng ý" opens the settings and returns false, as no
+                // permission has changed yet.
                 if (await Confirm("Quyền của ứng dụng", "Vui lòng bạn bật quyền cho ứng dụng!", "Đồng ý", "Đóng"))
                 {
                     DependencyService.Get<ISettingServices>().OpenAppSettings();
-                    return true;
+                    return false;
                 }
                 return false;
             }
 
-            // The outcome of RequestAsync is not read, and true is returned whatever the user
-            // answers.
-            await permission.RequestAsync();
-            return true;
+            // The outcome of RequestAsync decides the result.
+            return await permission.RequestAsync() == PermissionStatus.Granted;
         }
     }
 }
