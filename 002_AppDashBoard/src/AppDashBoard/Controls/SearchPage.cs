@@ -76,7 +76,7 @@ namespace AppDashBoard.Controls
         public string IconToolbar1
         {
             get { return (string)GetValue(SearchPage.IconToolbar1Property); }
-            set { SetValue(SearchPage.IconToolbar1Property, string.Empty); }
+            set { SetValue(SearchPage.IconToolbar1Property, value); }
         }
 
         public static readonly BindableProperty Toolbar2Property = BindableProperty.Create("Toolbar2", typeof(ICommand), typeof(SearchPage), null, BindingMode.OneWay);
@@ -89,7 +89,7 @@ namespace AppDashBoard.Controls
         public string IconToolbar2
         {
             get { return (string)GetValue(SearchPage.IconToolbar2Property); }
-            set { SetValue(SearchPage.IconToolbar2Property, string.Empty); }
+            set { SetValue(SearchPage.IconToolbar2Property, value); }
         }
 
         public static readonly BindableProperty Toolbar3Property = BindableProperty.Create("Toolbar3", typeof(ICommand), typeof(SearchPage), null, BindingMode.OneWay);
@@ -102,13 +102,13 @@ namespace AppDashBoard.Controls
         public string IconToolbar3
         {
             get { return (string)GetValue(SearchPage.IconToolbar3Property); }
-            set { SetValue(SearchPage.IconToolbar3Property, string.Empty); }
+            set { SetValue(SearchPage.IconToolbar3Property, value); }
         }
         public static readonly BindableProperty IconSearchProperty = BindableProperty.Create("IconSearch", typeof(string), typeof(SearchPage), null, BindingMode.OneWay);
         public string IconSearch
         {
             get { return (string)GetValue(SearchPage.IconSearchProperty); }
-            set { SetValue(SearchPage.IconSearchProperty, string.Empty); }
+            set { SetValue(SearchPage.IconSearchProperty, value); }
         }
     }
 }
