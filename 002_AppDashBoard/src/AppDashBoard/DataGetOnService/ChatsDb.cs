@@ -700,9 +700,11 @@ namespace AppDashBoard.DataGetOnService
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
+                    try
+                    {
                     var _realm = Realm.GetInstance(App._appSetting.UserName + ".db");
 
-                    var lstMessages = await GetListMessageByGroupId(App._appSetting.DonViID, App._appSetting.UserID, 0, dateTime_ToDay, "1000", type);
+                    var lstMessages = await GetListMessageByGroupId(App._appSetting.DonViID, App._appSetting.UserID, 0, dateTime_ToDay, "0", "1000", type);
 
                     if (lstMessages?.Count > 0)
                     {
@@ -716,7 +718,12 @@ namespace AppDashBoard.DataGetOnService
                         });
                     }
 
-                    tcs.SetResult(true);
+                    tcs.TrySetResult(true);
+                    }
+                    catch (Exception)
+                    {
+                        tcs.TrySetResult(false);
+                    }
                 });
             }
             catch (Exception)
