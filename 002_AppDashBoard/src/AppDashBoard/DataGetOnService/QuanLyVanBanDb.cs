@@ -1133,7 +1133,7 @@ namespace AppDashBoard.DataGetOnService
             var response = await CallAPIAsyncPost(url, data);
             if (!string.IsNullOrEmpty(response))
             {
-                return ConvertType<List<VBDen_TheoUser>>(response).FirstOrDefault();
+                return ConvertType<List<VBDen_TheoUser>>(response)?.FirstOrDefault();
             }
 
             return null;
