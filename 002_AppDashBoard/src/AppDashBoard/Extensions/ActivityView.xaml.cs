@@ -12,10 +12,10 @@ namespace AppDashBoard.Extensions
         }
 
         /// <summary>
-        /// Defaults to false, binds two-way, and has no property-changed callback.
+        /// Defaults to false, binds two-way, and mirrors changes onto the indicator.
         /// </summary>
         public static readonly BindableProperty IsRunningActivityProperty = BindableProperty.Create(nameof(IsRunningActivity),
-        typeof(bool), typeof(ActivityView), false, propertyChanged: null, defaultBindingMode: BindingMode.TwoWay);
+        typeof(bool), typeof(ActivityView), false, propertyChanged: (bindable, oldValue, newValue) => ((ActivityView)bindable).activity.IsRunning = (bool)newValue, defaultBindingMode: BindingMode.TwoWay);
         public bool IsRunningActivity
         {
             // Stores the value, then mirrors it onto the indicator named activity in the XAML.
