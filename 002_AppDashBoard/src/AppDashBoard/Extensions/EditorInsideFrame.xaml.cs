@@ -43,7 +43,7 @@ namespace AppDashBoard.Extensions
                 typeof(string),
                 typeof(EditorInsideFrame),
                 null,
-                BindingMode.OneWay,
+                BindingMode.TwoWay,
                 null,
                 (bindable, oldVal, newval) => { ((EditorInsideFrame)bindable).editorView.Text = (string)newval; },
                 null,
