@@ -14,6 +14,7 @@ namespace AppDashBoard.Extensions
         /// </summary>
         public static BindableProperty TitleProperty =
             BindableProperty.Create("TitleName", typeof(string), typeof(HeaderListView), null, BindingMode.OneWay, null, TitlePropertyChanged);
+        public static BindableProperty TitleNameProperty = TitleProperty;
         public static BindableProperty QuaHanProperty =
             BindableProperty.Create(nameof(QuaHan),
                                     typeof(string),
