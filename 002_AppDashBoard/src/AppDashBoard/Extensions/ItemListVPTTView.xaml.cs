@@ -171,6 +171,7 @@ namespace AppDashBoard.Extensions
                             formattedString.Spans.Add(new Span { Text = content.NoiDungPhanAnh });
                             control.lblNoiDungPA.FormattedText = formattedString;
                             control.stlNoiDungPA.IsVisible = true;
+                            control.lblNoiDungPA.IsVisible = true;
                         }
                         else
                         {
