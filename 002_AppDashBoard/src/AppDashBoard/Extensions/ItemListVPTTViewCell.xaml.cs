@@ -159,6 +159,7 @@ namespace AppDashBoard.Extensions
 						formatStr.Spans.Add(new Span { Text = "Nội dung phản ánh: ", FontAttributes = FontAttributes.Bold, FontSize = (double)Application.Current.Resources["SizeNormal"], });
 						formatStr.Spans.Add(new Span { Text = itemVPTTSource.NoiDungPhanAnh });
 						item.lblNoiDungPA.FormattedText = formatStr;
+						item.lblNoiDungPA.IsVisible = true;
 
 						// This shows the container, while the else branch hides only the inner
 						// label. A recycled cell can therefore keep stlNoiDungPA visible with its
