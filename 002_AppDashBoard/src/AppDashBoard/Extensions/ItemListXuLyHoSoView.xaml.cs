@@ -127,6 +127,10 @@ namespace AppDashBoard.Extensions
                             control.spanChuyen.Text = $"{item.NguoiChuyen} ( {thoiGianChuyen} ) - {item.NoiDungChuyen}";
                             control.gridChuyen.IsVisible = true;
                         }
+                        else
+                        {
+                            control.gridChuyen.IsVisible = false;
+                        }
                     }
                     else
                     {
