@@ -77,10 +77,13 @@ namespace AppDashBoard.Extensions
                     {
                         if (!string.IsNullOrEmpty(_itemHoSo.URL1))
                         {
-                            // The image is only replaced when URL1 has text, so an item without
-                            // one shows whatever the image already holds, or the loading
-                            // placeholder.
+                            // The image is set from URL1 when it has text, and cleared for an
+                            // item without one.
                             element.imgURL.Source = ImagevsVideoConverter(_itemHoSo.URL1);
+                        }
+                        else
+                        {
+                            element.imgURL.Source = null;
                         }
                         element.lblNoiDung.Text = "Nội dung: " + _itemHoSo.NoiDungPhanAnh;
                         // A missing time and DateTime.MinValue both show as an empty label instead
@@ -115,6 +118,10 @@ namespace AppDashBoard.Extensions
                                 // time still leaves the "(  )" in place.
                                 element.spanChuyen.Text = _itemHoSo.NguoiChuyen + " ( " + _strThoiGianChuyen + " ) - " + _itemHoSo.NoiDungChuyen;
                                 element.gridChuyen.IsVisible = true;
+                            }
+                            else
+                            {
+                                element.gridChuyen.IsVisible = false;
                             }
                         }
                         else
