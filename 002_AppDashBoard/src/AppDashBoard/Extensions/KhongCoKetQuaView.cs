@@ -5,7 +5,7 @@ namespace AppDashBoard.Extensions
     /// <summary>
     /// Empty-result placeholder; the page shows it only while IsHaveData is false.
     /// </summary>
-    public class KhongCoKetQuaView : ContentView
+    public partial class KhongCoKetQuaView : ContentView
     {
     }
 }
