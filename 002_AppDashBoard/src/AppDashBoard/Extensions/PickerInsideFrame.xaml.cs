@@ -114,7 +114,7 @@ namespace AppDashBoard.Extensions
         public static BindableProperty SelectedIndexProperty = BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(PickerInsideFrame), 0, BindingMode.OneWay);
 
 
-        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(PickerInsideFrame), default(object), BindingMode.OneWay, propertyChanged: (bindable, oldValue, newValue) =>
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(PickerInsideFrame), default(object), BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) =>
         {
             var @this = (PickerInsideFrame)bindable;
             // A selected item always shows the button; with nothing selected it is hidden only in
@@ -158,9 +158,9 @@ namespace AppDashBoard.Extensions
                 var @this = (PickerInsideFrame)bindable;
                 var status = (bool)newValue;
                 @this.activity.IsVisible = status;
-                // Does not hide the button while loading; it reapplies the clear-mode rule without
-                // checking whether an item is selected.
-                @this.imageButton.IsVisible = !@this.IsDelete;
+                // Does not hide the button while loading; it reapplies the same rule as a selection
+                // change.
+                @this.imageButton.IsVisible = @this.SelectedItem != null || !@this.IsDelete;
             });
 
 
@@ -172,12 +172,16 @@ namespace AppDashBoard.Extensions
 
         void ClearButton_Clicked(object sender, EventArgs e)
         {
-            // Clearing the picker raises its SelectedIndexChanged, so the command and event may
-            // run once from that handler and again below.
+            // Clearing the picker raises its SelectedIndexChanged when an index was selected, so the
+            // command and event run from that handler; otherwise they run below.
+            var hadSelection = pickerview.SelectedIndex != -1;
             pickerview.SelectedItem = null;
             this.SelectedItem = pickerview.SelectedItem;
-            SelectedIndexChangedCommand?.Execute(pickerview.SelectedItem);
-            SelectedIndexChanged?.Invoke(sender, e);
+            if (!hadSelection)
+            {
+                SelectedIndexChangedCommand?.Execute(pickerview.SelectedItem);
+                SelectedIndexChanged?.Invoke(sender, e);
+            }
         }
 
         /// <summary>
