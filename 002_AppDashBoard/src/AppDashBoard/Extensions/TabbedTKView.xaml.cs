@@ -108,15 +108,15 @@ namespace AppDashBoard.Extensions
 
         private void TextTap1_Btn_Clicked(object sender, EventArgs e)
         {
-            // The code is set before the command runs, so the highlight has already moved when the
+            // The highlight is moved before the command runs, so it has already moved when the
             // command sees the choice. Tapping the already active button sends the command again.
-            TapActive = "CH";
+            TapActivePropertyChanged(this, TapActive, "CH");
             TappedCommand?.Execute("CH");
         }
 
         private void TextTap2_Btn_Clicked(object sender, EventArgs e)
         {
-            TapActive = "QH";
+            TapActivePropertyChanged(this, TapActive, "QH");
             TappedCommand?.Execute("QH");
         }
     }
