@@ -67,9 +67,11 @@ namespace AppDashBoard.Models.Main
               }
               else
               {
-                  // Throws for null attendee text or one under 20 characters; longer text keeps
+                  // Null attendee text or one under 20 characters is shown as is; longer text keeps
                   // its first 20 characters plus "... ".
-                  ThanhPhanThamDuRutGon = ThanhPhanThamDu.Substring(0, 20) + "... ";
+                  ThanhPhanThamDuRutGon = ThanhPhanThamDu == null || ThanhPhanThamDu.Length < 20
+                      ? ThanhPhanThamDu
+                      : ThanhPhanThamDu.Substring(0, 20) + "... ";
                   TextXemThem = "xem thêm";
               }
           });
