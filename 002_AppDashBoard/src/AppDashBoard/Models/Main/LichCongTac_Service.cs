@@ -78,10 +78,11 @@ namespace AppDashBoard.Models.Main
               }
               else
               {
-                  // Substring throws when ThanhPhanThamDu is shorter than 20 characters, and a
-                  // null attendee text also throws; a 30-character text becomes its first 20
-                  // characters followed by "... ".
-                  ThanhPhanThamDuRutGon = ThanhPhanThamDu.Substring(0, 20) + "... ";
+                  // A missing attendee text or one shorter than 20 characters is shown as is;
+                  // a 30-character text becomes its first 20 characters followed by "... ".
+                  ThanhPhanThamDuRutGon = ThanhPhanThamDu == null || ThanhPhanThamDu.Length < 20
+                      ? ThanhPhanThamDu
+                      : ThanhPhanThamDu.Substring(0, 20) + "... ";
                   TextXemThem = "xem thêm";
               }
           });
