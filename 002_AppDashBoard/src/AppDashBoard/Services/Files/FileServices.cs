@@ -89,14 +89,14 @@ namespace AppDashBoard.Services.Files
         }
 
         /// <summary>
-        /// async void: exceptions thrown before OnOpenFileDocument's own try, such as a null or
-        /// dotless tenfile, are not observed by the caller.
+        /// async void: exceptions thrown before OnOpenFileDocument's own try, such as a null
+        /// tenfile, are not observed by the caller.
         /// </summary>
         public async void OpenFileDocument(string tenfile, string fileid, string url, string loai, bool isLinkOnline)
         {
-            // Throws if tenfile has no dot, since LastIndexOf returns -1; "report.docx" gives
+            // A tenfile with no dot gives an empty extension; "report.docx" gives
             // ".docx".
-            var filename = tenfile.Trim().Substring(tenfile.Trim().LastIndexOf("."), tenfile.Trim().Length - tenfile.Trim().LastIndexOf("."));
+            var filename = tenfile.Trim().LastIndexOf(".") < 0 ? "" : tenfile.Trim().Substring(tenfile.Trim().LastIndexOf("."), tenfile.Trim().Length - tenfile.Trim().LastIndexOf("."));
             // loai plus fileid make a stable name such as "vb_123.docx", so a file already
             // downloaded is opened from disk.
             var path = loai + "_" + fileid + filename;
