@@ -206,7 +206,7 @@ namespace AppDashBoard.Services.Http
                 await GetTokenAuthentication();
                 // Nếu mà AccessToken hết hơn thì phải get token access và truyen lai header
                 request = CreateDirectoryHelper.Clone(request);
-                request.Headers.Add(HttpRequestHeader.Authorization.ToString(), "Bearer " + App.AccessToken);
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", App.AccessToken);
                 response = await _httpClient.SendAsync(request);
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
@@ -332,7 +332,11 @@ namespace AppDashBoard.Services.Http
                             task.SetResult(null);
                             break;
                         }
-                    default: break;
+                    default:
+                        {
+                            task.TrySetResult(null);
+                            break;
+                        }
                 }
             };
 
