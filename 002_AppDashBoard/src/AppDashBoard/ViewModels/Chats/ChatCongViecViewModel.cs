@@ -459,7 +459,7 @@ namespace AppDashBoard.ViewModels.Chats
         });
         /// <summary>
         /// The message is added to the list right away as outgoing (IsIncoming true marks the
-        /// current user's side). sendMessage then fills in its server ID on the last list entry, or
+        /// current user's side). sendMessage then fills in its server ID on that list entry, or
         /// marks it failed.
         /// </summary>
         public Command OnClick_SendMessage => new Command(() =>
@@ -498,7 +498,7 @@ namespace AppDashBoard.ViewModels.Chats
                         IsGroup = true
                     });
                     GoBottom?.Execute(CurrencyList.LastOrDefault());
-                    sendMessage("0", TextMessage);
+                    sendMessage("0", TextMessage, CurrencyList.LastOrDefault());
                 }
                 IsBusy = false;
             }
@@ -760,14 +760,29 @@ namespace AppDashBoard.ViewModels.Chats
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = this.Item.groupId.ToString();
                 classFirebase.data.groupCode = this.Item.groupCode;
-                classFirebase.data.groupName = "";
+                classFirebase.data.groupName = Item.groupName;
                 classFirebase.data.logout = "No";
                 classFirebase.data.flagGroup = "0";
                 classFirebase.data.receiver_sender = "";
                 if (Item.groupId != 0)
                 {
                     // chat trong nhóm...
-                    var IndertMessage = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, item.Message, item.MessageType, Item.groupId, classFirebase);
+                    var content = item.Message;
+                    if ((item.MessageType == "1" || item.MessageType == "2") && !item.Message.StartsWith("http"))
+                    {
+                        // A video is compressed first, as Video_Up does.
+                        var _folderNew = CreateDirectoryHelper.CreateNewVideoPath();
+                        var value = item.MessageType == "1" ? await fileServices.UploadFile(item.Message, "ChatImg_", false)
+                            : await DependencyService.Get<IMobileFeature>().CompressVideo(item.Message, _folderNew) ? await fileServices.UploadFile(_folderNew, "ChatVideo_", true) : null;
+                        if (string.IsNullOrEmpty(value))
+                        {
+                            item.sended = true;
+                            return;
+                        }
+                        content = item.MessageType == "1" ? value.Replace("~", "") : value.Substring(1, value.Length - 2);
+                        classFirebase.data.text = "http://portal.example/App/website/" + content;
+                    }
+                    var IndertMessage = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, content, item.MessageType, Item.groupId, Item.groupCode, classFirebase);
                     if (IndertMessage != null)
                     {
                         item.sended = false;
@@ -784,7 +799,7 @@ namespace AppDashBoard.ViewModels.Chats
                             groupId = Item.groupId,
                             createDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             groupCode = Item.groupCode,
-                            groupName = "",
+                            groupName = Item.groupName,
                             messageid = IndertMessage.MessageID,
                             Metatitles = !string.IsNullOrEmpty(Item.FullName) ? App._common.RemoveUnicode(Item.FullName) : "",
                         };
@@ -964,7 +979,7 @@ namespace AppDashBoard.ViewModels.Chats
                 IsLoadingInit = false;
                 // With cached data already on screen, the server sync runs without scrolling, so
                 // the user's position is kept.
-                _ = Task.Run(() =>
+                Device.BeginInvokeOnMainThread(() =>
                   {
                       DongBo();
                   });
@@ -1108,14 +1123,11 @@ namespace AppDashBoard.ViewModels.Chats
         }
         private void RegisterMessageCenter()
         {
-            // Incoming push message for this screen. It is dropped while IsBusy is set, so a
-            // message that arrives during a send or another command is not shown until the next
-            // sync.
+            // Incoming push message for this screen. It is handled whether or not IsBusy is set,
+            // since IsBusy belongs to the user's own actions.
             MessagingCenter.Subscribe<objdata>(this, "sendMessage_CV", (listItem) =>
             {
-                if (!IsBusy)
                 {
-                    IsBusy = true;
                     if (this.Item.groupId.ToString() == listItem.groupId)
                     {
 
@@ -1168,7 +1180,6 @@ namespace AppDashBoard.ViewModels.Chats
                         GoBottom?.Execute(lastItem);
                         UpdateMessageUnRead();
                     }
-                    IsBusy = false;
                 }
 
             });
@@ -1187,7 +1198,7 @@ namespace AppDashBoard.ViewModels.Chats
         }
         /// <param name="imgFlag">0 text, 1 hinh</param> 
         /// <param name="tbody">noi dung</param>
-        private async void sendMessage(string imgFlag, string tbody)
+        private async void sendMessage(string imgFlag, string tbody, ListMessageDetail entry)
         {
             try
             {
@@ -1204,12 +1215,12 @@ namespace AppDashBoard.ViewModels.Chats
                         if (valueGroup != null)
                         {
                             listIdString = valueGroup;
-                            SendMessageLast(imgFlag, tbody, title);
+                            SendMessageLast(imgFlag, tbody, title, entry);
                         }
                     }
                     else
                     {
-                        SendMessageLast(imgFlag, tbody, title);
+                        SendMessageLast(imgFlag, tbody, title, entry);
                     }
                 }
                 else
@@ -1219,7 +1230,7 @@ namespace AppDashBoard.ViewModels.Chats
                     if (!string.IsNullOrEmpty(valueGroup))
                     {
                         listIdString = valueGroup;
-                        SendMessageLast(imgFlag, tbody, title);
+                        SendMessageLast(imgFlag, tbody, title, entry);
                     }
                 }
             }
@@ -1233,17 +1244,13 @@ namespace AppDashBoard.ViewModels.Chats
         /// Sends the text or a relative media path to the group and records the server message ID
         /// on the list entry.
         /// </summary>
-        private async void SendMessageLast(string imgFlag, string tbody, string title)
+        private async void SendMessageLast(string imgFlag, string tbody, string title, ListMessageDetail entry)
         {
             try
             {
                 ClassFirebase classFirebase = new ClassFirebase();
                 classFirebase.notification = new objNotifis();
                 classFirebase.data = new objdata();
-                // Assumes the message being sent is still the last item in the list. A message
-                // that arrives or is added before this point would receive the wrong ID or failure
-                // flag.
-                int count = CurrencyList.Count - 1;
 
                 if (imgFlag == "0" && IsShowReply)
                 {
@@ -1268,7 +1275,7 @@ namespace AppDashBoard.ViewModels.Chats
                 classFirebase.data.groupName = Item.groupName;
                 classFirebase.data.flagGroup = this.Item.FlagIDGroup.ToString();
                 classFirebase.data.logout = "No";
-                TextMessage = "";
+                if (imgFlag == "0") TextMessage = "";
                 // A one-to-one chat (groupId 0) is not sent from this screen; the message is only
                 // marked failed so it can be resent.
                 if (Item.groupId != 0)
@@ -1277,8 +1284,8 @@ namespace AppDashBoard.ViewModels.Chats
                     var checkGroup = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, tbody, imgFlag, Item.groupId, Item.groupCode, classFirebase);
                     if (checkGroup != null)
                     {
-                        CurrencyList[count].MessageID = checkGroup.MessageID;
-                        CurrencyList[count].IsShowDelete = true;
+                        entry.MessageID = checkGroup.MessageID;
+                        entry.IsShowDelete = true;
                         var avatarImage = App._common.GetIconGroup(Item.groupCode, Item.groupId);
                         var objectNew = new TinNhanLichSu
                         {
@@ -1307,12 +1314,12 @@ namespace AppDashBoard.ViewModels.Chats
                     }
                     else
                     {
-                        CurrencyList[count].sended = true;
+                        entry.sended = true;
                     }
                 }
                 else
                 {
-                    CurrencyList[count].sended = true;
+                    entry.sended = true;
                 }
             }
             catch (Exception)
@@ -1524,17 +1531,17 @@ namespace AppDashBoard.ViewModels.Chats
             });
 
             GoBottom?.Execute(CurrencyList.LastOrDefault());
-            // Upload path before sending: on failure the last list entry, which is assumed to be
-            // this image, is marked failed.
+            // Upload path before sending: on failure this image's list entry is marked failed.
+            var entry = CurrencyList.LastOrDefault();
             var value = await fileServices.UploadFile(path, "ChatImg_", false);
             if (!string.IsNullOrEmpty(value))
             {
                 var url = value.Replace("~", "");
-                sendMessage("1", url);
+                sendMessage("1", url, entry);
             }
             else
             {
-                CurrencyList.LastOrDefault().sended = true;
+                entry.sended = true;
             }
         }
         private async Task Video_Up(string path)
@@ -1554,6 +1561,7 @@ namespace AppDashBoard.ViewModels.Chats
                     IsGroup = true
                 });
                 GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var entry = CurrencyList.LastOrDefault();
                 // Compression and upload run without being awaited, so Video_Up returns as soon as
                 // the placeholder is shown, and its catch does not cover errors inside this task.
                 Task.Run(async () =>
@@ -1567,16 +1575,16 @@ namespace AppDashBoard.ViewModels.Chats
                             // The upload result is trimmed by one character at each end before
                             // use, for example "\"/v/a.mp4\"" becomes "/v/a.mp4".
                             var url = value.Substring(1, value.Length - 2);
-                            sendMessage("2", url);
+                            sendMessage("2", url, entry);
                         }
                         else
                         {
-                            CurrencyList.LastOrDefault().sended = true;
+                            entry.sended = true;
                         }
                     }
                     else
                     {
-                        CurrencyList.LastOrDefault().sended = true;
+                        entry.sended = true;
                     }
                 });
             }
@@ -1611,16 +1619,17 @@ namespace AppDashBoard.ViewModels.Chats
                             IsGroup = true,
                         });
                         GoBottom?.Execute(CurrencyList.LastOrDefault());
+                        var entry = CurrencyList.LastOrDefault();
                         var value = await fileServices.UploadFileByte(fileData.FileName, fileData.DataArray);
                         if (!String.IsNullOrEmpty(value))
                         {
                             var url = "http://portal.example/App/website/" + value.Substring(1, value.Length - 2);
-                            CurrencyList.LastOrDefault().Message = url;
-                            sendMessage("4", value.Substring(1, value.Length - 2));
+                            entry.Message = url;
+                            sendMessage("4", value.Substring(1, value.Length - 2), entry);
                         }
                         else
                         {
-                            CurrencyList.LastOrDefault().sended = true;
+                            entry.sended = true;
                         }
                     }
                     else
