@@ -37,7 +37,7 @@ namespace AppDashBoard.ViewModels.Chats
         ObservableCollection<Grouping<string, DanhBaObject>> _danhbaGrouped;
         ObservableCollection<ListDonVi> _listDV;
         ObservableCollection<ListChucVu> _listCV;
-        List<DanhBaObject> _datanotgroup;
+        List<DanhBaObject> _datanotgroup = new List<DanhBaObject>();
         public ObservableCollection<Grouping<string, DanhBaObject>> DanhbaGrouped
         {
             get => _danhbaGrouped; set
@@ -72,8 +72,8 @@ namespace AppDashBoard.ViewModels.Chats
                 {
                     foreach (var model in App.listSearches)
                     {
-                        // _datanotgroup stays null if the cache was empty or the cache read
-                        // failed, so every pass over it here needs the cache to have loaded.
+                        // _datanotgroup stays empty if the cache was empty or the cache read
+                        // failed.
                         foreach (var item in _datanotgroup)
                         {
                             if (item.DonViId?.ToString() == model)
