@@ -80,7 +80,7 @@ namespace AppDashBoard.ViewModels.Chats
                 Task.Run(() =>
                 {
                     // getDanhSachDonVi is async void, so this Task.Run finishes at once. ListDonVi
-                    // is then set from whatever thread the await continues on.
+                    // is then set on the main thread.
                     getDanhSachDonVi();
                 });
                 
@@ -89,10 +89,16 @@ namespace AppDashBoard.ViewModels.Chats
         }
         async void getDanhSachDonVi()
         {
-            var dataresult = await DataGetOnService.ChatsDb.GetListdonVi();
-            if (dataresult != null && dataresult.Count > 0)
+            try
             {
-                ListDonVi = new ObservableCollection<ListDonVi>(dataresult);
+                var dataresult = await DataGetOnService.ChatsDb.GetListdonVi();
+                if (dataresult != null && dataresult.Count > 0)
+                {
+                    Device.BeginInvokeOnMainThread(() => ListDonVi = new ObservableCollection<ListDonVi>(dataresult));
+                }
+            }
+            catch (System.Exception)
+            {
             }
         }
         async void getDanhSachNhom()
