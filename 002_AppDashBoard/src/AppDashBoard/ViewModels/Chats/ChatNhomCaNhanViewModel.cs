@@ -228,7 +228,7 @@ namespace AppDashBoard.ViewModels.Chats
                     if (CurrencyList == null)
                         CurrencyList = new ObservableCollection<ListMessageDetail>();
                     // Optimistic bubble shown before the send. sendMessage later fills in its
-                    // server ID by position, so it must be the last item when the send starts.
+                    // server ID on this bubble.
                     CurrencyList.Add(new ListMessageDetail()
                     {
                         Message = TextMessage,
@@ -245,7 +245,7 @@ namespace AppDashBoard.ViewModels.Chats
                         IsGroup = true
                     });
                     GoBottom?.Execute(CurrencyList.LastOrDefault());
-                    sendMessage("0", TextMessage);
+                    sendMessage("0", TextMessage, CurrencyList.LastOrDefault());
                 }
                 IsBusy = false;
             };
@@ -547,18 +547,33 @@ namespace AppDashBoard.ViewModels.Chats
                 classFirebase.data.fullName = fullNameCurrent;
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = Item.groupId.ToString();
-                // This payload uses group code "2" and an empty group name, while the Realm record
-                // below uses groupCode "6". This differs from sendMessage, which sets a group
-                // name.
+                // This payload and the Realm record below use group code "2" and the same group
+                // name as sendMessage.
                 classFirebase.data.groupCode = "2";
-                classFirebase.data.groupName = "";
+                classFirebase.data.groupName = !string.IsNullOrEmpty(Item.FullName) ? Item.FullName : "Trao đổi nhóm";
                 classFirebase.data.logout = "No";
                 classFirebase.data.flagGroup = "0";
                 classFirebase.data.receiver_sender = "";
                 if (Item.groupId != 0)
                 {
-                    ResultInsertMessage response = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, item.Message, item.MessageType,
-                                   Item.groupId, classFirebase);
+                    // A failed image or video still holds its local path: it is uploaded (a video
+                    // compressed first) as Image_Up and Video_Up do.
+                    var content = item.Message;
+                    if (item.MessageType == "1" || item.MessageType == "2")
+                    {
+                        var _folderNew = CreateDirectoryHelper.CreateNewVideoPath();
+                        var request = item.MessageType == "1" ? await fileServices.UploadFile(item.Message, "ChatImg_", false)
+                            : await DependencyService.Get<IMobileFeature>().CompressVideo(item.Message, _folderNew) ? await fileServices.UploadFile(_folderNew, "ChatVideo_", true) : null;
+                        if (string.IsNullOrEmpty(request))
+                        {
+                            item.sended = true;
+                            return;
+                        }
+                        content = item.MessageType == "1" ? request.Replace("~", "") : request.Substring(1, request.Length - 2);
+                        classFirebase.data.text = "http://office.example/App/website/" + content;
+                    }
+                    ResultInsertMessage response = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, content, item.MessageType,
+                                   Item.groupId, Item.groupCode, classFirebase);
                     if (response != null)
                     {
                         item.sended = false;
@@ -574,8 +589,8 @@ namespace AppDashBoard.ViewModels.Chats
                             FullName = Item.FullName,
                             groupId = Item.groupId,
                             createDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                            groupCode = "6",
-                            groupName = "",
+                            groupCode = "2",
+                            groupName = string.IsNullOrEmpty(Item.groupName) ? Item.FullName : Item.groupName,
                             messageid = response.MessageID,
                             Metatitles = !string.IsNullOrEmpty(Item.FullName) ? App._common.RemoveUnicode(Item.FullName) : "",
                         };
@@ -700,7 +715,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // The cached list is shown first and the server sync runs in the background.
                 // DongBo replaces CurrencyList wholesale, so any message added locally in between
                 // is dropped from view unless the server already has it.
-                Task.Run(() =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     DongBo();
                 });
@@ -873,16 +888,13 @@ namespace AppDashBoard.ViewModels.Chats
         {
             MessagingCenter.Subscribe<objdata>(this, "sendMessage_Room", (listItem) =>
             {
-                // A message that arrives while IsBusy is set, for example during a send, is
-                // dropped and not queued.
-                if (!IsBusy)
+                // Handled whether or not IsBusy is set, since IsBusy belongs to the user's own
+                // actions.
                 {
-                    IsBusy = true;
                     // Push messages for other groups are ignored; group IDs are compared as
                     // strings because objdata carries them as text.
                     if (Item.groupId.ToString() != listItem.groupId)
                     {
-                        IsBusy = false;
                         return;
                     }
                     string fileName = "";
@@ -932,7 +944,6 @@ namespace AppDashBoard.ViewModels.Chats
                     current.FlagReceiMessage = true;
                     GoBottom?.Execute(current);
                     UpdateMessageUnRead();
-                    IsBusy = false;
                 }
             });
         }
@@ -959,7 +970,7 @@ namespace AppDashBoard.ViewModels.Chats
                 GetListUserInGroup();
             }
         }
-        public async void sendMessage(string imgFlag, string tbody)
+        public async void sendMessage(string imgFlag, string tbody, ListMessageDetail row)
         {
             try
             {
@@ -968,10 +979,6 @@ namespace AppDashBoard.ViewModels.Chats
                 ClassFirebase classFirebase = new ClassFirebase();
                 classFirebase.notification = new objNotifis();
                 classFirebase.data = new objdata();
-                // Index of the optimistic bubble added just before this call. It is read before
-                // the await, but the list can grow during the upload, so the server ID is written
-                // to whatever sits at this position.
-                int count = CurrencyList.Count - 1;
                 if (imgFlag == "0")
                 {
                     if (IsShowReply)
@@ -1001,7 +1008,8 @@ namespace AppDashBoard.ViewModels.Chats
                 classFirebase.data.flagGroup = "0";
                 // Cleared only after the reply body and title have been built, since both read
                 // TextMessage.
-                TextMessage = "";
+                if (imgFlag == "0")
+                    TextMessage = "";
                 // A group ID of 0 is treated as not sendable; the bubble is flagged with sended =
                 // true. That flag is also what marks a failed send, and SendAgain clears it on
                 // success.
@@ -1010,8 +1018,8 @@ namespace AppDashBoard.ViewModels.Chats
                     ResultInsertMessage response = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, tbody, imgFlag, Item.groupId, Item.groupCode, classFirebase);
                     if (response != null)
                     {
-                        CurrencyList[count].MessageID = response.MessageID;
-                        CurrencyList[count].IsShowDelete = true;
+                        row.MessageID = response.MessageID;
+                        row.IsShowDelete = true;
                         TinNhanLichSu objectNew = new TinNhanLichSu()
                         {
                             message = title,
@@ -1041,11 +1049,11 @@ namespace AppDashBoard.ViewModels.Chats
                         });
                     }
                     else
-                        CurrencyList[count].sended = true;
+                        row.sended = true;
                 }
                 else
                 {
-                    CurrencyList[count].sended = true;
+                    row.sended = true;
                 }
             }
             catch (Exception ex)
@@ -1070,7 +1078,8 @@ namespace AppDashBoard.ViewModels.Chats
                     {
                         DateTime now = DateTime.Now;
                         CurrencyList.Add(new ListMessageDetail() { Message = fileData.FilePath, CreateDate = now, Avatar = urlAvatarCurrent, StrDate = now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture), IsIncoming = true, MessageType = "4", fileName = fileData.FileName, IsGroup = true });
-                        GoBottom?.Execute(CurrencyList.LastOrDefault());
+                        var row = CurrencyList.LastOrDefault();
+                        GoBottom?.Execute(row);
                         string request = await fileServices.UploadFileByte(fileData.FileName, fileData.DataArray);
                         if (!string.IsNullOrEmpty(request))
                         {
@@ -1078,12 +1087,12 @@ namespace AppDashBoard.ViewModels.Chats
                             // each end, such as JSON quotes, which are cut off. A response shorter
                             // than two characters would throw and fall to the catch.
                             string responseURL = request.Substring(1, request.Length - 2);
-                            CurrencyList.LastOrDefault().Message = "http://office.example/App/website/" + responseURL;
-                            sendMessage("4", responseURL);
+                            row.Message = "http://office.example/App/website/" + responseURL;
+                            sendMessage("4", responseURL, row);
                         }
                         else
                         {
-                            CurrencyList.LastOrDefault().sended = true;
+                            row.sended = true;
                         }
                     }
                     else
@@ -1105,10 +1114,11 @@ namespace AppDashBoard.ViewModels.Chats
             {
                 var _folderNew = CreateDirectoryHelper.CreateNewVideoPath();
                 CurrencyList.Add(new ListMessageDetail() { Message = path, CreateDate = DateTime.Now, Avatar = urlAvatarCurrent, StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture), IsIncoming = true, MessageType = "2", IsGroup = true });
-                GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var row = CurrencyList.LastOrDefault();
+                GoBottom?.Execute(row);
                 // Compression and upload run in the background without awaiting, so the command
-                // returns at once. LastOrDefault inside then marks whatever bubble is last when
-                // the work ends, which may not be this video if others were added meanwhile.
+                // returns at once. The result goes to this video's bubble, even if others were
+                // added meanwhile.
                 _ = Task.Run(async () =>
                 {
                     if (await DependencyService.Get<IMobileFeature>().CompressVideo(path, _folderNew))
@@ -1117,16 +1127,16 @@ namespace AppDashBoard.ViewModels.Chats
                         if (!string.IsNullOrEmpty(request))
                         {
                             string responseURL = request.Substring(1, request.Length - 2);
-                            sendMessage("2", responseURL);
+                            sendMessage("2", responseURL, row);
                         }
                         else
                         {
-                            CurrencyList.LastOrDefault().sended = true;
+                            row.sended = true;
                         }
                     }
                     else
                     {
-                        CurrencyList.LastOrDefault().sended = true;
+                        row.sended = true;
                     }
                 });
             }
@@ -1140,18 +1150,19 @@ namespace AppDashBoard.ViewModels.Chats
             try
             {
                 CurrencyList.Add(new ListMessageDetail() { Message = path, CreateDate = DateTime.Now, Avatar = urlAvatarCurrent, StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture), IsIncoming = true, MessageType = "1", IsGroup = true });
-                GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var row = CurrencyList.LastOrDefault();
+                GoBottom?.Execute(row);
                 string request = await fileServices.UploadFile(path, "ChatImg_", false);
                 if (!string.IsNullOrEmpty(request))
                 {
                     // Image uploads return a path with "~" and no wrapping characters, unlike file
                     // and video uploads, so they are cleaned differently.
                     string responseURL = request.Replace("~", "");
-                    sendMessage("1", responseURL);
+                    sendMessage("1", responseURL, row);
                 }
                 else
                 {
-                    CurrencyList.LastOrDefault().sended = true;
+                    row.sended = true;
                 }
             }
             catch (Exception e)
