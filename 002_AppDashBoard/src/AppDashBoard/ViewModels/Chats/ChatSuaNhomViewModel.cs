@@ -39,7 +39,7 @@ namespace AppDashBoard.ViewModels.Chats
 
         private ObservableCollection<DanhBaObject> _item;
         private ObservableCollection<DanhBaObject> _itemSelected;
-        private ObservableCollection<DanhBaObject> dataAll;
+        private ObservableCollection<DanhBaObject> dataAll = new ObservableCollection<DanhBaObject>();
         private ObservableCollection<ListDonVi> _listDV;
         private ObservableCollection<ListChucVu> _listCV;
 
@@ -381,19 +381,19 @@ namespace AppDashBoard.ViewModels.Chats
             {
                 IsLoading = true;
                 // Danh bạ lấy từ cache Akavache theo từng tên đăng nhập. Cache trống thì Items và
-                // dataAll giữ giá trị cũ (có thể là null).
+                // dataAll giữ giá trị cũ (Items có thể là null).
                 var dataPhone =  await BlobCache.LocalMachine.GetObject<ObservableCollection<AppDashBoard.Models.Main.DanhBaObject>>($"{App._appSetting.UserName}_DanhBa");
                 if(dataPhone?.Count>0)
                 {
                     Items = dataPhone;
                     dataAll = dataPhone;
                 }
-                GetListData(infoGroup.groupId);
             }
             catch (Exception ex)
             {
                 Debugger.Break();
             }
+            GetListData(infoGroup.groupId);
         }
 
 
@@ -418,7 +418,7 @@ namespace AppDashBoard.ViewModels.Chats
                             item.Avatar = "http://vptt.example/App/website/" + item.Avatar;
                             // Đánh dấu thành viên đã có trong danh bạ để ô chọn khớp với danh sách
                             // thành viên.
-                            foreach (var item2 in Items)
+                            foreach (var item2 in Items ?? Enumerable.Empty<DanhBaObject>())
                             {
                                 if (item2.UserId == item.Id)
                                 {
@@ -562,13 +562,12 @@ namespace AppDashBoard.ViewModels.Chats
                             {
                                 ListItemSelected = new ObservableCollection<DanhBaObject>();
                             }
-                            // Chọn tất cả sẽ thêm mọi dòng đang hiển thị mà không kiểm tra người
-                            // đã có sẵn, nên cùng một người có thể xuất hiện hai lần trong danh
-                            // sách.
+                            // Chọn tất cả sẽ thêm mọi dòng đang hiển thị chưa có trong danh sách
+                            // đã chọn.
                             foreach (var row in Items)
                             {
                                 row.IsSelected = true;
-                                if (row.UserId != IDCrrrent)
+                                if (row.UserId != IDCrrrent && !ListItemSelected.Any(x => x.UserId == row.UserId))
                                 {
                                     ListItemSelected.Add(new DanhBaObject
                                     {
@@ -600,6 +599,8 @@ namespace AppDashBoard.ViewModels.Chats
                     }
                     catch (Exception ex)
                     {
+                        IsBusy = false;
+                        common.HideLoading();
                         Debugger.Break();
                     }
                 });
