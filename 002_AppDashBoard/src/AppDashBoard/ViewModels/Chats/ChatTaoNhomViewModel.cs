@@ -44,7 +44,7 @@ namespace AppDashBoard.ViewModels.Chats
         /// Full unfiltered directory from the cache; search and the unit/position filter always
         /// start from this, never from Items.
         /// </summary>
-        private ObservableCollection<DanhBaObject> dataAll;
+        private ObservableCollection<DanhBaObject> dataAll = new ObservableCollection<DanhBaObject>();
 
         ObservableCollection<DanhBaObject> _itemSelected;
         public ObservableCollection<DanhBaObject> ListItemSelected { get => _itemSelected; set => SetProperty(ref _itemSelected, value); }
@@ -243,8 +243,8 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             return;
                         }
-                        // IsBusy blocks a second tap while the loop runs; if an exception is
-                        // thrown it stays true and the loading mask stays open.
+                        // IsBusy blocks a second tap while the loop runs; an exception resets it
+                        // and closes the loading mask.
                         IsBusy = true;
                         App._common.ShowLoading("Đang xử lý", Acr.UserDialogs.MaskType.Black);
                         IsSelected_All = !IsSelected_All;
@@ -262,12 +262,11 @@ namespace AppDashBoard.ViewModels.Chats
                                 item.IsSelected = true;
                                 // The current user is marked selected in the list but not added as
                                 // a member.
-                                if (item.UserId != IDCrrrent)
+                                if (item.UserId != IDCrrrent && !ListItemSelected.Any(x => x.UserId == item.UserId))
                                 {
                                     // Only the last word of the full name is kept as the chip
                                     // label, e.g. "Nguyen Van An" gives "An". Members already
-                                    // selected are added again, so the list can hold the same
-                                    // UserId twice.
+                                    // selected are skipped, so each UserId is held once.
                                     ListItemSelected.Add(new DanhBaObject()
                                     {
                                         UrlImage = item.UrlImage,
@@ -300,6 +299,8 @@ namespace AppDashBoard.ViewModels.Chats
                     }
                     catch (Exception)
                     {
+                        IsBusy = false;
+                        App._common.HideLoading();
                         Debugger.Break();
                     }
                 });
@@ -533,9 +534,9 @@ namespace AppDashBoard.ViewModels.Chats
                     catch (Exception)
                     {
                         IsBusy = false;
-                        // IsBusy is reset before the exception is thrown again, so the button
-                        // still works after a failure.
-                        throw;
+                        // IsBusy is reset before leaving, so the button still works after a
+                        // failure.
+                        Debugger.Break();
                     }
                 });
             }
