@@ -132,8 +132,9 @@ namespace AppDashBoard.ViewModels.Chats
         {
             if (groupId == Item.groupId)
             {
-                // This assumes the list is not empty when the event arrives for this group.
-                CurrencyList.LastOrDefault().IsSeem = true;
+                // The list may still be empty when the event arrives for this group.
+                var last = CurrencyList?.LastOrDefault();
+                if (last != null) last.IsSeem = true;
             }
         }
 
@@ -224,7 +225,7 @@ namespace AppDashBoard.ViewModels.Chats
                     GoBottom?.Execute(CurrencyList.LastOrDefault());
                 }
                 IsLoadingInit = false;
-                Task.Run(() =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     DongBo();
                 });
@@ -702,10 +703,35 @@ namespace AppDashBoard.ViewModels.Chats
                     IsShowReply = false;
                     mIt.data.isReplay = "1";
                 }
+                // Images and videos keep their local path until sent, so they are uploaded again
+                // before the message is stored.
+                var tbody = item.Message;
+                var isMedia = item.MessageType == "1" || item.MessageType == "2";
+                if (isMedia)
+                {
+                    string url;
+                    if (item.MessageType == "1")
+                    {
+                        url = await fileServices.UploadFile(item.Message, "ChatImg_", false);
+                        tbody = url?.Replace("~", "");
+                    }
+                    else
+                    {
+                        var _folderNew = AppDashBoard.Commons.CreateDirectoryHelper.CreateNewVideoPath();
+                        url = await DependencyService.Get<IMobileFeature>().CompressVideo(item.Message, _folderNew)
+                            ? await fileServices.UploadFile(_folderNew, "ChatVideo_", true) : null;
+                        tbody = string.IsNullOrEmpty(url) ? url : url.Substring(1, url.Length - 2);
+                    }
+                    if (string.IsNullOrEmpty(url))
+                    {
+                        item.sended = true;
+                        return;
+                    }
+                }
                 mIt.notification.body = body;
                 mIt.notification.title = fullNameCurrent;
                 mIt.notification.sound = "default";
-                mIt.data.text = item.Message;
+                mIt.data.text = isMedia ? UrlCurrent + tbody : tbody;
                 mIt.data.imgFlag = item.MessageType;
                 mIt.data.userID = IDCrrrent.ToString();
                 mIt.data.fullName = fullNameCurrent;
@@ -719,7 +745,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // Without a group id the message cannot be stored, so it stays marked as failed.
                 if (groupID != 0)
                 {
-                    var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, item.Message, item.MessageType,
+                    var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, tbody, item.MessageType,
                                                          groupID, mIt);
                     if (tinnhan != null)
                     {
@@ -969,7 +995,12 @@ namespace AppDashBoard.ViewModels.Chats
         /// added. For media, tbody is the server-relative path, and the portal URL is prefixed only
         /// in the push payload.
         /// </summary>
-        public async void sendMessageAsync(string imgFlag, string tbody)
+        public void sendMessageAsync(string imgFlag, string tbody)
+        {
+            sendMessageAsync(imgFlag, tbody, CurrencyList?.LastOrDefault());
+        }
+
+        private async void sendMessageAsync(string imgFlag, string tbody, ListMessageDetail row)
         {
             try
             {
@@ -982,9 +1013,6 @@ namespace AppDashBoard.ViewModels.Chats
                     data = new objdata()
                 };
 
-                // The index is captured before any await, so later additions to the list do not
-                // move which row gets the result.
-                var _count = CurrencyList.Count - 1;
                 if (imgFlag == "0" && IsShowReply)
                 {
                     // A text reply is rebuilt from the current reply state, which overrides tbody.
@@ -1009,14 +1037,14 @@ namespace AppDashBoard.ViewModels.Chats
                 mIt.data.flagGroup = "0";
                 mIt.data.receiver_sender = "";
                 // The input box is cleared only after the notification body has been read from it.
-                TextMessage = "";
+                if (imgFlag == "0") TextMessage = "";
                 if (groupID != 0)
                 {
                     var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, tbody, imgFlag, groupID, mIt);
                     if (tinnhan != null)
                     {
-                        CurrencyList[_count].MessageID = tinnhan.MessageID;
-                        CurrencyList[_count].IsShowDelete = true;
+                        row.MessageID = tinnhan.MessageID;
+                        row.IsShowDelete = true;
                         var _objectNew = new TinNhanLichSu()
                         {
                             message = body,
@@ -1042,12 +1070,12 @@ namespace AppDashBoard.ViewModels.Chats
                     }
                     else
                     {
-                        CurrencyList[_count].sended = true;
+                        row.sended = true;
                     }
                 }
                 else
                 {
-                    CurrencyList[_count].sended = true;
+                    row.sended = true;
                 }
             }
             catch (Exception) { }
@@ -1076,8 +1104,8 @@ namespace AppDashBoard.ViewModels.Chats
 
         /// <summary>
         /// Video is compressed into a new path and uploaded on a background task, so this method
-        /// returns before sending finishes. Failure flags the last row in the list, which may no
-        /// longer be this video if more messages have been added since.
+        /// returns before sending finishes. The result is applied to this video's own row, even
+        /// if more messages have been added since.
         /// </summary>
         private async Task Video_Up(string path)
         {
@@ -1095,7 +1123,8 @@ namespace AppDashBoard.ViewModels.Chats
                     IsIncoming = true,
                     MessageType = "2"
                 });
-                this.GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var videoRow = CurrencyList.LastOrDefault();
+                this.GoBottom?.Execute(videoRow);
 
                 Task.Run(async () =>
                 {
@@ -1108,16 +1137,16 @@ namespace AppDashBoard.ViewModels.Chats
                             // Drops the first and last characters of the upload response, the same
                             // way as for files.
                             var _url = url.Substring(1, url.Length - 2);
-                            sendMessageAsync("2", _url);
+                            sendMessageAsync("2", _url, videoRow);
                         }
                         else
                         {
-                            CurrencyList.LastOrDefault().sended = true;
+                            videoRow.sended = true;
                         }
                     }
                     else
                     {
-                        CurrencyList.LastOrDefault().sended = true;
+                        videoRow.sended = true;
                     }
                 });
             }
@@ -1140,18 +1169,19 @@ namespace AppDashBoard.ViewModels.Chats
                     IsIncoming = true,
                     MessageType = "1"
                 });
-                this.GoBottom?.Execute(CurrencyList.LastOrDefault());
+                var imageRow = CurrencyList.LastOrDefault();
+                this.GoBottom?.Execute(imageRow);
 
                 var url = await fileServices.UploadFile(path, "ChatImg_", false);
                 if (!string.IsNullOrEmpty(url))
                 {
                     // The image upload response has its "~" removed to give a relative path.
                     var _url = url.Replace("~", "");
-                    sendMessageAsync("1", _url);
+                    sendMessageAsync("1", _url, imageRow);
                 }
                 else
                 {
-                    this.CurrencyList.LastOrDefault().sended = true;
+                    imageRow.sended = true;
                 }
             }
             catch (Exception e)
