@@ -42,9 +42,8 @@ namespace AppDashBoard.ViewModels.Chats.Modal
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
             IsLoadingInit = true;
-            // The lists are set off the UI thread; the property change events are raised from that
-            // thread.
-            Task.Run(() =>
+            // The lists are set on the UI thread, so the property change events are raised there.
+            Device.BeginInvokeOnMainThread(() =>
             {
                 if (parameters.ContainsKey("ListDV"))
                 {
