@@ -69,12 +69,11 @@ namespace AppDashBoard.ViewModels.DanhBa
                 // A null list gives a null count, which is not equal to 0, so this branch runs and
                 // the foreach would then throw. The constructor sets both lists to empty lists on
                 // a background task.
-                if (App.listSearches?.Count != 0)
+                if (App.listSearches?.Count != 0 && _datanotgroup != null)
                 {
                     foreach (var item in App.listSearches)
                     {
-                        // This assumes the contacts have loaded. If _datanotgroup is still null
-                        // while unit ids are set, this loop throws.
+                        // Unit matching runs only once the contacts have loaded.
                         foreach (var obj in _datanotgroup)
                         {
                             if (obj.DonViId?.ToString() == item)
@@ -103,7 +102,7 @@ namespace AppDashBoard.ViewModels.DanhBa
                     {
                         foreach (var item in App.listSearches_CV)
                         {
-                            foreach (var obj in _datanotgroup)
+                            foreach (var obj in _datanotgroup ?? new List<DanhBaObject>())
                             {
                                 if (obj.ChucVuID?.ToString() == item)
                                 {
@@ -177,6 +176,8 @@ namespace AppDashBoard.ViewModels.DanhBa
                 return;
             }
             IsBusy = true;
+            try
+            {
             if (loai == "call")
             {
                 if (!string.IsNullOrEmpty(_danhbaItem.SoDienThoai))
@@ -224,7 +225,14 @@ namespace AppDashBoard.ViewModels.DanhBa
                     await NavigationService.NavigateToAsync(typeof(ChatingPrivatedViewModel), nav);
                 }
             }
-            IsBusy = false;
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
         /// <summary>
         /// Forces a fresh download. App.IsDanhBa is cleared first because DownLoadDanhBa does
