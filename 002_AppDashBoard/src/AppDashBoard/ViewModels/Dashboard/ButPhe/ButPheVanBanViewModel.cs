@@ -447,10 +447,13 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                     {
                         foreach (var item in _lstDanhSachNguoiDung_thammuu)
                         {
-                            // Every item in the list is sent, checked or not, keyed by user ID.
+                            // Only checked items are sent, keyed by user ID.
                             // Two items with the same NguoiDungID make Add throw, which lands in
                             // the catch and aborts the save.
-                            _dicNguoiDung_thammuu.Add(item.NguoiDungID.ToString(), item.PhongBanID.ToString());
+                            if (item.isCheck)
+                            {
+                                _dicNguoiDung_thammuu.Add(item.NguoiDungID.ToString(), item.PhongBanID.ToString());
+                            }
                         }
                     }
 
@@ -459,7 +462,10 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                     {
                         foreach (var item in _lstDanhSachNguoiDung_phoihop)
                         {
-                            _dicNguoiDung_phoihop.Add(item.NguoiDungID.ToString(), item.PhongBanID.ToString());
+                            if (item.isCheck)
+                            {
+                                _dicNguoiDung_phoihop.Add(item.NguoiDungID.ToString(), item.PhongBanID.ToString());
+                            }
                         }
                     }
 
@@ -468,7 +474,10 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                     {
                         foreach (var item in _lstDanhSachNguoiDung_theodoi)
                         {
-                            _dicNguoiDung_theodoi.Add(item.NguoiDungID.ToString(), item.PhongBanID.ToString());
+                            if (item.isCheck)
+                            {
+                                _dicNguoiDung_theodoi.Add(item.NguoiDungID.ToString(), item.PhongBanID.ToString());
+                            }
                         }
                     }
 
