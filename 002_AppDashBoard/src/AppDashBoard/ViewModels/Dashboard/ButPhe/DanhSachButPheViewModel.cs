@@ -67,45 +67,54 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                         IsLoading = true;
                         // load the next page
                         PageIndex++;
-                        var items = await quanLyVanBanDb.listButPheVanBanCXL(PageIndex);
-
-                        if (items?.Count > 0)
+                        try
                         {
-                            foreach (var item in items)
+                            var items = await quanLyVanBanDb.listButPheVanBanCXL(PageIndex);
+
+                            if (items?.Count > 0)
                             {
-                                item.Lst_FileDinhKem = new System.Collections.Generic.List<FileDinhKem>();
-                                // Server line breaks become spaces for single-line display. A null
-                                // TrangThai throws here.
-                                item.TrangThai = item.TrangThai.Replace("<br/>", " ");
-                                if (!string.IsNullOrEmpty(item.DanhSachDinhKem))
+                                foreach (var item in items)
                                 {
-                                    // Attachments come as entries separated by '☺', each
-                                    // "id|name". Entries without a '|' are skipped, and a
-                                    // non-numeric id makes int.Parse throw.
-                                    foreach (var itemFile in item.DanhSachDinhKem.Split('☺'))
+                                    item.Lst_FileDinhKem = new System.Collections.Generic.List<FileDinhKem>();
+                                    // Server line breaks become spaces for single-line display. A null
+                                    // TrangThai stays null.
+                                    item.TrangThai = item.TrangThai?.Replace("<br/>", " ");
+                                    if (!string.IsNullOrEmpty(item.DanhSachDinhKem))
                                     {
-                                        if (!string.IsNullOrEmpty(itemFile))
+                                        // Attachments come as entries separated by '☺', each
+                                        // "id|name". Entries without a '|' are skipped, and a
+                                        // non-numeric id makes int.Parse throw.
+                                        foreach (var itemFile in item.DanhSachDinhKem.Split('☺'))
                                         {
-                                            var itemSplit = itemFile.Split('|');
-                                            if (itemSplit != null && itemSplit.Length > 1)
+                                            if (!string.IsNullOrEmpty(itemFile))
                                             {
-                                                item.Lst_FileDinhKem.Add(new FileDinhKem
+                                                var itemSplit = itemFile.Split('|');
+                                                if (itemSplit != null && itemSplit.Length > 1)
                                                 {
-                                                    FileEntryId = int.Parse(itemSplit[0] ?? "0"),
-                                                    TenFile = itemSplit[1],
-                                                });
+                                                    item.Lst_FileDinhKem.Add(new FileDinhKem
+                                                    {
+                                                        FileEntryId = int.Parse(itemSplit[0] ?? "0"),
+                                                        TenFile = itemSplit[1],
+                                                    });
+                                                }
                                             }
                                         }
                                     }
                                 }
                             }
+
+                            // set can load more to false if result is less than pagesize
+                            IsPhanTrang = items?.Count >= 10;
+                            IsLoading = false;
+
+                            return items; // return the items that need to be added
                         }
-
-                        // set can load more to false if result is less than pagesize
-                        IsPhanTrang = items?.Count >= 10;
-                        IsLoading = false;
-
-                        return items; // return the items that need to be added
+                        catch (Exception)
+                        {
+                            PageIndex--;
+                            IsLoading = false;
+                            return new System.Collections.Generic.List<LstVanBanModel>();
+                        }
                     },
                     // optional: determine whether we can execute the load more command
                     // when implemented loader footer won't show when no more items can be loaded
@@ -125,7 +134,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                         foreach (var item in result)
                         {
                             item.Lst_FileDinhKem = new System.Collections.Generic.List<FileDinhKem>();
-                            item.TrangThai = item.TrangThai.Replace("<br/>", " ");
+                            item.TrangThai = item.TrangThai?.Replace("<br/>", " ");
                             if (!string.IsNullOrEmpty(item.DanhSachDinhKem))
                             {
                                 foreach (var itemFile in item.DanhSachDinhKem.Split('☺'))
