@@ -85,7 +85,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                 });
             }
         }
-        ObservableCollection<NguoiDung_PhongBan_Model> dataSearch_Last;
+        ObservableCollection<NguoiDung_PhongBan_Model> dataSearch_Last = new ObservableCollection<NguoiDung_PhongBan_Model>();
         List<ObjectNguoiDungPhongBanModel> dataSearch_Last_RollBack;
         public Command DanhbaItem
         {
@@ -98,15 +98,15 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                     IsBusy = true;
                     try
                     {
-                        // Ticking adds the item object itself. Unticking removes the first pick
-                        // with the same user ID, so picks loaded earlier are still found even when
-                        // they are different objects.
+                        // Ticking adds the item object itself. Unticking removes that object, or
+                        // else the first pick with the same user ID and department ID, so picks
+                        // loaded earlier are still found even when they are different objects.
                         obj.isCheck = !obj.isCheck;
                         if (obj.isCheck)
                             dataSearch_Last_RollBack.Add(obj);
                         else
 
-                            dataSearch_Last_RollBack.Remove(dataSearch_Last_RollBack.Where(x => x.NguoiDungID == obj.NguoiDungID).FirstOrDefault());
+                            dataSearch_Last_RollBack.Remove(dataSearch_Last_RollBack.Contains(obj) ? obj : dataSearch_Last_RollBack.Where(x => x.NguoiDungID == obj.NguoiDungID && x.PhongBanID == obj.PhongBanID).FirstOrDefault());
                     }
                     catch (Exception)
                     {
@@ -177,6 +177,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                     ListphongBan = ListphongBan.OrderBy(x => x.TenDonVi).ToList();
                 }
                 ObservableCollection<ObjectNguoiDungPhongBanModel> model;
+                if (ListphongBan != null)
                 foreach (var item in ListphongBan)
                 {
                     // The department group is created only when the first department arrives, so
@@ -234,13 +235,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                         {
                             foreach (var item2 in model)
                             {
-                                // Each earlier pick is matched in every group, once by user ID and
-                                // once by department ID, and only the first match in each group
+                                // Each earlier pick is matched in every group by user ID and
+                                // department ID together, and only the first match in each group
                                 // gets ticked.
-                                if (item.ObjectModel.Where(x => x.NguoiDungID == item2.NguoiDungID).Count() > 0)
-                                    item.ObjectModel.Where(x => x.NguoiDungID == item2.NguoiDungID).FirstOrDefault().isCheck = true;
-                                if (item.ObjectModel.Where(x => x.PhongBanID == item2.PhongBanID).Count() > 0)
-                                    item.ObjectModel.Where(x => x.PhongBanID == item2.PhongBanID).FirstOrDefault().isCheck = true;
+                                if (item.ObjectModel.Where(x => x.NguoiDungID == item2.NguoiDungID && x.PhongBanID == item2.PhongBanID).Count() > 0)
+                                    item.ObjectModel.Where(x => x.NguoiDungID == item2.NguoiDungID && x.PhongBanID == item2.PhongBanID).FirstOrDefault().isCheck = true;
                             }
                         }
                     }
