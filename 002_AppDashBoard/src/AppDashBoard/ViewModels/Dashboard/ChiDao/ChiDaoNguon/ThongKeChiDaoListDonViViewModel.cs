@@ -117,7 +117,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
             {
                 IsLoadingInit = true;
                 // bool.Parse on _capDoThongKe throws when that parameter is null or not a boolean;
-                // the catch then only clears the loading flag.
+                // the catch then clears the loading flag and marks the screen as having no data.
                 var danhsach = await quanLyVanBanDb.getListChiDao(_userID, _donViID, _boSoID, _loaiThongKe, bool.Parse(_capDoThongKe), _loaiChiDao, _quyen, _isPhongXuLy_CapDoPhong);
                 if (danhsach != null)
                 {
@@ -143,6 +143,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
             }
             catch (Exception)
             {
+                IsHaveData = false;
                 IsLoadingInit = false;
             }
         }
