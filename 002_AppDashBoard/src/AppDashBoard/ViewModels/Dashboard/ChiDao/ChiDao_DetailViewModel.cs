@@ -175,7 +175,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
         }
         /// <summary>
         /// Async void, so the caller does not wait and failures surface only through the catch
-        /// here; loading state stays on if an exception is thrown.
+        /// here, which clears the loading state.
         /// </summary>
         async void InItData(string ChiDaoID)
         {
@@ -197,6 +197,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
             }
             catch (Exception ex)
             {
+                IsHaveData = ChiTiet_ChiDao != null;
+                IsLoadingInit = false;
                 System.Diagnostics.Debugger.Break();
             }
         }
@@ -206,8 +208,9 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
             {
                 return new Command(async () =>
                 {
-                    // The loading dialog is shown before the busy check, so a second tap while
-                    // busy returns with the dialog still up.
+                    // The busy check runs before the loading dialog is shown, so a tap while
+                    // busy returns without showing it.
+                    if (IsBusy) { return; }
                     _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
