@@ -99,11 +99,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
             {
                 return new Command<ThongKeChiDao_List>(async (obj) =>
                 {
-                    _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy) { return; }
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
 
                         // obj comes from the tapped row's command parameter; a null row throws
                         // here and is caught below.
@@ -278,8 +278,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
             }
         }
         /// <summary>
-        /// Async void, so a search that starts while an earlier load is in flight can let the older
-        /// result land in the newer collection.
+        /// Async void; a search that starts while an earlier load is in flight makes the older
+        /// first page be discarded.
         /// </summary>
         private async void InitData()
         {
@@ -327,18 +327,18 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                     }
                 };
 
+                var list = DanhSachChiDao;
                 var result = await DashBoardMainDb.ChiDaoList(PageIndex.ToString(), type, _phongBanID.ToString(), KeyWork, userName, url);
+                if (list != DanhSachChiDao) { return; }
 
-                // A null first page leaves IsLoadingInit true and IsHaveData true, so the loading
-                // state is never cleared.
+                // A null first page shows no data and clears the loading state.
                 if (result != null)
                 {
                     DanhSachChiDao.AddRange(result);
                     IsPhanTrang = result?.Count >= 10; //loadmore
-
-                    IsHaveData = result?.Count > 0;
-                    IsLoadingInit = false;
                 }
+                IsHaveData = result?.Count > 0;
+                IsLoadingInit = false;
             }
             catch (Exception ex)
             {
