@@ -147,9 +147,10 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                 BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_TDCD", async () =>
                 {
                     return await ChiDaoOnService(0);
-                })
+                }, cacheValidationPredicate: fetched => fetched != null)
                 .Subscribe(cachedThenUpdatedThought =>
                 {
+                    IsLoadingInit = false;
                     // A null or empty fetch, such as when offline, leaves the cached table on
                     // screen.
                     if (cachedThenUpdatedThought?.Count > 0)
@@ -178,6 +179,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
             if (App.CheckIsNotConnect())
             {
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                App._common.HideLoading();
                 return null;
             }
 
