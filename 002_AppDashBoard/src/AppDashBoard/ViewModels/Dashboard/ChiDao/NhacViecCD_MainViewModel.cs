@@ -166,10 +166,14 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                         return;
                     IsBusy = true;
 
-                    // The loading mask is hidden inside ChiDaoOnService on success and failure,
-                    // but not on the no-network path, which returns before any hide call.
+                    // The loading mask is hidden inside ChiDaoOnService on success, failure
+                    // and the no-network path.
                     App._common.ShowLoading("Đang xử lý", Acr.UserDialogs.MaskType.Black);
-                    await ChiDaoOnService(1);
+                    var ketQua = await ChiDaoOnService(1);
+                    if (ketQua?.Count > 0)
+                    {
+                        TKChiDao_DonVi = new ObservableCollection<NhacViecCD_Main>(ketQua);
+                    }
                     IsBusy = false;
                 });
             }
@@ -189,7 +193,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                 Akavache.JsonSerializationMixin.GetAndFetchLatest(Akavache.BlobCache.LocalMachine, App._appSetting.UserName + "_NhacViecCD", async () =>
                 {
                     return await ChiDaoOnService(0);
-                })
+                }, cacheValidationPredicate: fetched => fetched != null)
                .Subscribe(cachedThenUpdatedThought =>
                {
                    // An empty or null result leaves the previous list in place, yet still marks
@@ -218,6 +222,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
         {
             if (App.CheckIsNotConnect())
             {
+                App._common.HideLoading();
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return null;
             }
