@@ -86,7 +86,6 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiTieu
 
         public Command GoChat => new Command<ListChiTieu>(async (obj) =>
         {
-            _common.ShowLoading("Đang vào nhóm...", MaskType.Black);
             try
             {
                 if (IsBusy)
@@ -94,6 +93,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiTieu
                     return;
                 }
                 IsBusy = true;
+                _common.ShowLoading("Đang vào nhóm...", MaskType.Black);
                 long ChiTieuID = long.Parse(obj.ChiTieuID);
                 string tengroup = obj.TenChiTieu;
                 var resChats = await ChatsDb.CheckGroupCongViec(tengroup, "15", ChiTieuID, App._appSetting.UserID, App._appSetting.DonViID);
@@ -121,6 +121,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiTieu
             }
             catch (Exception e)
             {
+                IsBusy = false;
                 _common.HideLoading();
 #if DEBUG
                 System.Diagnostics.Debugger.Break();
