@@ -138,7 +138,6 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
 
         public Command GoChat => new Command<Chilrden_List>(async (obj) =>
         {
-            _common.ShowLoading("Đang vào nhóm...", MaskType.Black);
             try
             {
                 if (IsBusy)
@@ -146,6 +145,7 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
                     return;
                 }
                 IsBusy = true;
+                _common.ShowLoading("Đang vào nhóm...", MaskType.Black);
                 long FileID = obj.fileId;
                 var resChats = await ChatsDb.CheckGroupCongViec("Hồ sơ đất đai - SBN: " + obj.receiptNumber, "14", FileID, App._appSetting.UserID, App._appSetting.DonViID);
                 if (resChats != null)
@@ -172,6 +172,7 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
             catch (Exception e)
             {
                 _common.HideLoading();
+                IsBusy = false;
 #if DEBUG
                 System.Diagnostics.Debugger.Break();
 #endif
