@@ -126,7 +126,7 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
                 var GetData = BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_HSDD", async () =>
                 {
                     return await DatDaiOnService();
-                });
+                }, cacheValidationPredicate: fetched => fetched != null);
                 GetData.Subscribe((cachedThenUpdatedThought) =>
                 {
                     if (cachedThenUpdatedThought?.Count > 0)
@@ -135,6 +135,10 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
                         IsLoadingInit = false;
                         ListDatDai = cachedThenUpdatedThought;
 
+                    }
+                    else
+                    {
+                        IsLoadingInit = false;
                     }
                 });
             }
@@ -153,6 +157,10 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
             if (App.CheckIsNotConnect())
             {
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                if (check == 1)
+                {
+                    App._common.HideLoading();
+                }
                 return null;
             }
             try
@@ -186,11 +194,16 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
                     return values.OrderByDescending(x => x.inProcessLate).ThenBy(x => x.inProcessOnTime).ToList();
                 }
                 IsHaveData = false;
+                if (check == 1)
+                {
+                    App._common.HideLoading();
+                }
                 return null;
             }
             catch (Exception e)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
                 App._common.HideLoading();
 #if DEBUG
                 System.Diagnostics.Debugger.Break();
