@@ -231,6 +231,8 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
         {
             if (App.CheckIsNotConnect())
             {
+                if (check == 1)
+                    App._common.HideLoading();
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return;
             }
@@ -276,6 +278,9 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
             catch (Exception)
             {
                 IsBusy = false;
+                IsLoadingInit = false;
+                if (check == 1)
+                    App._common.HideLoading();
 #if DEBUG
                 System.Diagnostics.Debugger.Break();
 #endif
