@@ -75,6 +75,8 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
                     OnLoadMore = async () =>
                     {
                         IsLoading = true;
+                        try
+                        {
                         pageIndex++;
                         var rs = await DashBoardMainDb.ThongKeTinNongDS(_appSetting.UserName, trangThai, tinhTrang, _appSetting.UserName, _appSetting.DonViID.ToString(), loaiViPhamID, pageIndex.ToString(), "10", KeyWork);
                         if(rs != null)
@@ -91,8 +93,12 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
                         }
 
                         IsPhanTrang = rs?.Count >= 10 ? true : false;
-                        IsLoading = false;
                         return rs;
+                        }
+                        finally
+                        {
+                            IsLoading = false;
+                        }
                     },
                     OnCanLoadMore = () =>
                     {
@@ -100,7 +106,9 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
                     }
                 };
 
+                var list = Items;
                 var result = await DashBoardMainDb.ThongKeTinNongDS(_appSetting.UserName, trangThai, tinhTrang, _appSetting.UserName, _appSetting.DonViID.ToString(), loaiViPhamID, pageIndex.ToString(), "10", KeyWork);
+                if (list != Items) return;
                 if (result != null)
                 {
                     foreach (var i in result)
@@ -121,7 +129,8 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
                 IsLoadingInit = false;
             } 
             catch ( Exception)
-            {IsBusy = false;
+            {IsLoadingInit = false;
+                _common.Toast("Có lỗi xảy ra", 2000, 3);
 #if DEBUG
                 System.Diagnostics.Debugger.Break();
 #endif
@@ -137,6 +146,7 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
                 return;
             IsBusy = true;
             KeyWork = value;
+            pageIndex = 1;
             InitData();
             IsBusy = false;
         });
@@ -171,10 +181,10 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
                 {
                     try
                     {
-                        _common.ShowLoading("Đang xử lý");
-
                         if (IsBusy) return;
                         IsBusy = true;
+
+                        _common.ShowLoading("Đang xử lý");
 
                         long _viPhamID = obj.ViPhamID.Value;
                         var resultCheckGroup = await ChatsDb.CheckGroupCongViec(obj.ViTri, "5", _viPhamID, App._appSetting.UserID, App._appSetting.DonViID);
@@ -202,6 +212,8 @@ namespace AppDashBoard.ViewModels.Dashboard.DuongDayNong
                     } catch(Exception)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
+                        _common.Toast("Có lỗi xảy ra", 2000, 3);
                     }
                 });
             }
