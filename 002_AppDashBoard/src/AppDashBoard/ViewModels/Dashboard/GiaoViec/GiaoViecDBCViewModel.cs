@@ -28,6 +28,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         private int pageSize = 20;
         private int pageNum;
         private string keySearch = "";
+        private int loadVersion;
         bool _isShowHome;
         private InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result> _listData;
         public InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result> ListData
@@ -55,6 +56,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         {
             IsHaveData = true;
             IsLoadingInit = true;
+            var version = ++loadVersion;
             try
             {
                 // Resets to the first page and replaces the whole collection, so a refresh or a
@@ -74,7 +76,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         
                         // Same preparation as the first-page loop below; the two must be kept
                         // identical or items from later pages would display differently.
-                        foreach(var item in page)
+                        if (page != null) foreach(var item in page)
                         {
                             if (!String.IsNullOrEmpty(item.FileGiaoViec))
                             {
@@ -140,6 +142,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 };
 
                 var data = await DashBoardMainDb.ThongKe_GiaoViecList(userID,App._appSetting.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (version != loadVersion)
+                    return;
                 // A null or empty first page shows the empty state instead of the list.
                 if (data?.Count > 0)
                 {
@@ -323,14 +327,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         {
             get => new Command<App_ThongKe_GiaoViecByUserID_Result>(async obj =>
             {
-                // The loading overlay appears before the busy check, so a repeat tap while busy
-                // leaves it showing.
-                App._common.ShowLoading("Đang vào nhóm...");
                 try
                 {
                     if (IsBusy)
                         return;
                     IsBusy = true;
+                    App._common.ShowLoading("Đang vào nhóm...");
 
                     var flagGiaoViecID = obj.GiaoViecID;
                     var groupName = obj.NoiDungGiaoViec;
