@@ -23,6 +23,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
     {
         bool isDV = false;
         int pageNum;
+        int loadVersion;
         InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result> _listData;
         public InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result> ListData
         {
@@ -45,6 +46,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         {
             IsHaveData = true;
             IsLoadingInit = true;
+            var version = ++loadVersion;
             try
             {
                 // Page numbering restarts on every reload, including search and refresh, so a new
@@ -64,7 +66,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         var items = await DashBoardMainDb.ThongKe_GiaoViecList(userID, App._appSetting.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
                         // This loop does the same per-item preparation as the initial load. A
                         // change to one must also be made in the other.
-                        foreach (App_ThongKe_GiaoViecByUserID_Result dt in items)
+                        foreach (App_ThongKe_GiaoViecByUserID_Result dt in items ?? Enumerable.Empty<App_ThongKe_GiaoViecByUserID_Result>())
                         {
                             if (!string.IsNullOrEmpty(dt.FileGiaoViec))
                             {
@@ -132,6 +134,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 // Page 1 is fetched directly rather than through OnLoadMore, so pageNum is still 1
                 // here.
                 var itss = await DashBoardMainDb.ThongKe_GiaoViecList(userID, App._appSetting.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (version != loadVersion)
+                    return;
                 if (itss?.Count > 0)
                 {
                     foreach (App_ThongKe_GiaoViecByUserID_Result dt in itss)
@@ -361,13 +365,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(
                  async (obj) =>
                  {
-                     // The loading overlay is shown before the busy check.
-                     App._common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.None);
                      try
                      {
                          if (IsBusy == true)
                              return;
                          IsBusy = true;
+                         App._common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.None);
                          var KeyID = obj.GiaoViecID;
                          var TenCV = obj.NoiDungGiaoViec;
                          resultDanhSachNhom _result = await ChatsDb.CheckGroupCongViec(TenCV, "17", KeyID, App._appSetting.UserID, App._appSetting.DonViID);
