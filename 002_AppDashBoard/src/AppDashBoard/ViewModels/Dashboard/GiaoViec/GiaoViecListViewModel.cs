@@ -126,9 +126,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         pageNum++;
                         var item = await DashBoardMainDb.ThongKe_GiaoViecList(userID, "" + App._appSetting.DonViID, loaitk
                                , isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
-                        // This loop runs without a null check on the result, unlike the initial
-                        // load, which checks ds?.Count first.
-                        foreach (var it in item)
+                        // A null result is read as an empty page here.
+                        foreach (var it in item ?? Enumerable.Empty<App_ThongKe_GiaoViecByUserID_Result>())
                         {
                             if (!string.IsNullOrEmpty(it.FileGiaoViec))
                             {
@@ -206,8 +205,10 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 // The first page is fetched after OnLoadMore is attached. IsPhanTrang is still at
                 // its old value from any earlier load until line 218 runs, so OnCanLoadMore may
                 // briefly report the previous state.
+                var current = ListData;
                 var ds = await DashBoardMainDb.ThongKe_GiaoViecList(userID, "" + App._appSetting.DonViID, loaitk
                        , isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (!ReferenceEquals(current, ListData)) return;
                 if (ds?.Count > 0)
                 {
                     foreach (var it in ds)
@@ -418,14 +419,13 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             {
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>((async obj =>
                 {
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
-                        // ShowLoading has already run before this busy check. An early return here
-                        // leaves the loading overlay visible, because the check is outside the
-                        // HideLoading paths.
+                        // ShowLoading runs only after this busy check, so an early return here
+                        // leaves no loading overlay visible.
                         if (IsBusy) return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         long giaoviecID = obj.GiaoViecID;
                         string NoiDungGiaoViec = obj.NoiDungGiaoViec;
                         // This looks up the chat group tied to this task's ID. A null result means
