@@ -83,6 +83,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             try
             {
                 pageNum = 1;
+                IsHaveData = false;
                 // A new collection replaces the old one on every reload, so pages from an earlier
                 // search or filter are never mixed with the new results.
                 ListData = new InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result>
@@ -90,6 +91,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                     OnLoadMore = async () =>
                     {
                         IsLoading = true;
+                        try
+                        {
 
                         // Incremented before the call, so the first scroll-triggered load asks for
                         // page 2; page 1 comes from the direct call below.
@@ -158,15 +161,24 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         // Items returned here are appended by the collection itself, which is why
                         // this branch never calls ListData.Add.
                         return await Task.FromResult(result);
+                        }
+                        catch (Exception)
+                        {
+                            pageNum--;
+                            IsLoading = false;
+                            return new System.Collections.Generic.List<App_ThongKe_GiaoViecByUserID_Result>();
+                        }
                     },
                     OnCanLoadMore = () =>
                     {
                         return IsPhanTrang;
                     }
                 };
+                var current = ListData;
 
 
                 var list = await DashBoardMainDb.ThongKe_GiaoViecByUserID(App._appSetting.PortalID.ToString(), App._appSetting.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (current != ListData) return;
                 if (list?.Count > 0)
                 {
                     // A single leading row with GiaoViecID -1 is the service's way of saying "no
@@ -240,8 +252,10 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             }
             catch (Exception)
             {
-                // Only IsLoading is cleared on failure; IsLoadingInit stays as the caller set it.
+                // On failure the loading flags are cleared and the empty state is shown.
                 IsLoading = false;
+                IsLoadingInit = false;
+                IsHaveData = true;
                 System.Diagnostics.Debugger.Break();
             }
         }
@@ -390,13 +404,11 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             {
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
                 {
-                    // The loading overlay is shown before the busy check, so a tap rejected as
-                    // busy returns without hiding it.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy) return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         var giaoviecID = obj.GiaoViecID;
                         var GroupName = obj.NoiDungGiaoViec;
 
