@@ -132,7 +132,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 // history fills in later.
                 IsLoadingInit = false;
                 // Not awaited, so exceptions here are not caught by the surrounding try; QuyTrinhs
-                // is also set from a background thread.
+                // is set on the main thread.
                 Task.Run(async () =>
                 {
                     var quytrinh = await DashBoardMainDb.ThongKe_GiaoViecQuaTrinh(GiaoViecID);
@@ -159,7 +159,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                 item.attachFileEntrys = ls;
                             }
                         }
-                        QuyTrinhs = new System.Collections.Generic.List<App_ThongKe_GiaoViec_QuaTrinhByID_Result>(quytrinh);
+                        Device.BeginInvokeOnMainThread(() => QuyTrinhs = new System.Collections.Generic.List<App_ThongKe_GiaoViec_QuaTrinhByID_Result>(quytrinh));
                     }
                 });
             }
@@ -353,12 +353,11 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             {
                 return new Command(async () =>
                 {
-                    // The overlay is shown before the busy check, so a rejected tap leaves it up.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy) return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
 
                         // Needs ChiTiet_GiaoViec loaded; before that or after an empty load this
                         // throws and the catch hides the overlay.
