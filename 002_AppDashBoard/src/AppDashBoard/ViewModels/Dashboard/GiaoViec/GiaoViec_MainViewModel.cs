@@ -202,7 +202,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 async () =>
                 {
                     return await GiaoViecOnService();
-                }).Subscribe(cachedThenUpdatedThought =>
+                }, cacheValidationPredicate: fetched => fetched != null).Subscribe(cachedThenUpdatedThought =>
                 {
                     // An empty or null fetch does not clear the cached rows already displayed, and
                     // IsLoadingInit stays true until the service method resets it.
@@ -230,6 +230,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             if (App.CheckIsNotConnect())
             {
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                IsLoadingInit = false;
                 return null;
             }
 
