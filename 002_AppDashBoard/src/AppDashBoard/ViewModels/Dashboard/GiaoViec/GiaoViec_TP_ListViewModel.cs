@@ -115,7 +115,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         /// <summary>
         /// Rebuilds the list from page 1 for the current tab, filter and search. It is async void,
         /// so callers that set IsBusy around it release the guard before the fetch finishes. Any
-        /// exception ends here without rethrowing, so the screen keeps whatever state it had.
+        /// exception ends here without rethrowing; the loaders are cleared and a notice is shown.
         /// </summary>
         async void InitData()
         {
@@ -130,7 +130,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         // load the next page
                         pageNum++;
                         var items = await DashBoardMainDb.ThongKe_GiaoViecByUserID(App._appSetting.PortalID.ToString(), App._appSetting.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
-                        foreach (App_ThongKe_GiaoViecByUserID_Result it in items)
+                        foreach (App_ThongKe_GiaoViecByUserID_Result it in items ?? Enumerable.Empty<App_ThongKe_GiaoViecByUserID_Result>())
                         {
                             it.IsHideButton = _isHideButton;
                             if (!string.IsNullOrEmpty(it.FileGiaoViec))
@@ -212,7 +212,9 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 {
                     loaitk = "XL";
                 }
+                var current = ListData;
                 var listdata = await DashBoardMainDb.ThongKe_GiaoViecByUserID(App._appSetting.PortalID.ToString(), App._appSetting.DonViID.ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (current != ListData) return;
                 if (listdata?.Count > 0)
                 {
                     IsHaveData = true;
@@ -295,6 +297,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             catch (Exception ex)
             {
                 IsLoading = false;
+                IsLoadingInit = false;
+                App._common.Toast("Không tải được dữ liệu");
                 Debugger.Break();
             }
         }
@@ -480,12 +484,11 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             {
                 return new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
                 {
-                    // The loading overlay is shown before the busy check.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy) { return; }
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         long giaoviecID = obj.GiaoViecID;
                         string nameGroup = obj.NoiDungGiaoViec;
                         // A group is looked up or created for this task, with the task text used
