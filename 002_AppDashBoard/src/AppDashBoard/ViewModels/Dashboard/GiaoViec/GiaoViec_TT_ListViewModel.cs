@@ -42,6 +42,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
 
         private string keySearch = "";
         private int pageSize = 20;
+        private int _loadVersion;
 
         public GiaoViec_TT_ListViewModel(INavigationService navigationService)
             : base(navigationService)
@@ -83,11 +84,13 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         /// </summary>
         private async void InitData()
         {
+            int version = ++_loadVersion;
             try
             {
                 // Must be reset before OnLoadMore can run. OnLoadMore pre-increments, so the first
                 // scroll asks for page 2.
                 pageNum = 1;
+                IsHaveData = false;
                 ListData = new InfiniteScrollCollection<App_ThongKe_GiaoViecByUserID_Result>
                 {
                     OnLoadMore = async () =>
@@ -98,10 +101,10 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         pageNum += 1;
                         string key = (App._appSetting.PortalID).ToString();
                         var result = await DashBoardMainDb.ThongKe_GiaoViecByUserID(key, (App._appSetting.DonViID).ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
-                        // Unlike the first page, a later page is not checked for null or for the
-                        // GiaoViecID == -1 marker. Its rows are returned as they are, for the
-                        // collection to append.
-                        foreach (var item in result)
+                        // Unlike the first page, a later page is not checked for the
+                        // GiaoViecID == -1 marker, and a null page is read as empty here. Its rows
+                        // are returned as they are, for the collection to append.
+                        foreach (var item in result ?? Enumerable.Empty<App_ThongKe_GiaoViecByUserID_Result>())
                         {
                             if (!string.IsNullOrEmpty(item.FileGiaoViec))
                             {
@@ -172,6 +175,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
 
                 // The first page is fetched directly, not through OnLoadMore, using pageNum 1.
                 var listData = await DashBoardMainDb.ThongKe_GiaoViecByUserID((App._appSetting.PortalID).ToString(), (App._appSetting.DonViID).ToString(), loaitk, hanxuly, keySearch, pageNum.ToString(), pageSize.ToString());
+                if (version != _loadVersion) return;
                 if (listData?.Count > 0)
                 {
                     // A single first row with GiaoViecID -1 marks "no data". In that case nothing
@@ -247,9 +251,13 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             }
             catch (Exception)
             {
-                // On failure IsLoadingInit stays true, so the initial loading state is not
-                // cleared.
+                // On failure the initial loading state is cleared and the empty state is shown.
                 IsLoading = false;
+                if (version == _loadVersion)
+                {
+                    IsLoadingInit = false;
+                    IsHaveData = true;
+                }
                 Debugger.Break();
             }
         }
@@ -364,15 +372,14 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
 
         public Command GoChat
         {
-            // The loading dialog is shown before the IsBusy check. An early return inside the try
-            // therefore leaves it on screen.
+            // The loading dialog is shown only after the IsBusy check passes.
             get => new Command<App_ThongKe_GiaoViecByUserID_Result>(async (obj) =>
             {
-                App._common.ShowLoading("Đang vào nhóm...");
                 try
                 {
                     if (IsBusy) return;
                     IsBusy = true;
+                    App._common.ShowLoading("Đang vào nhóm...");
                     long giaoViecId = obj.GiaoViecID;
                     string nameGroup = obj.NoiDungGiaoViec;
                     // This looks up the chat group for the task, using its content as the group
