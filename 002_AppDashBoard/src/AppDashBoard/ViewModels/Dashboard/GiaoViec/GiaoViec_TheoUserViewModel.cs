@@ -207,15 +207,15 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             {
                 IsLoadingInit = true;
                 IsHaveData = false;
+                TKGiaoViec = null;
 
-                // This key does not include userIDTK or tinhTrang. Drilling into a different
-                // leader or status first emits whatever list was cached last, and the fresh fetch
-                // then replaces it.
-                BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_TDGV_User",
+                // This key includes userIDTK and tinhTrang, so each leader and status keeps its
+                // own cached list, and the fresh fetch then replaces it.
+                BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_TDGV_User_" + userIDTK + "_" + tinhTrang,
                 async () =>
                 {
                     return await GiaoViecOnService();
-                }).Subscribe(cachedThenUpdatedThought =>
+                }, cacheValidationPredicate: fetched => fetched != null).Subscribe(cachedThenUpdatedThought =>
                 {
                     // A null or empty fetch does not replace rows already emitted from the cache.
                     if (cachedThenUpdatedThought?.Count > 0)
@@ -241,6 +241,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
             if (App.CheckIsNotConnect())
             {
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                IsLoadingInit = false;
                 return null;
             }
 
