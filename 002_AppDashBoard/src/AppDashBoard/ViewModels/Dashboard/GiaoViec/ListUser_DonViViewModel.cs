@@ -210,10 +210,9 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         {
                             foreach (var a in list)
                             {
-                                // An entry is skipped when either its DonViID or its UserID
-                                // matches any pinned entry; this is looser than the first-page
-                                // check in GetListUser, which compares by kind.
-                                var findIs = _lsttemp.Find(x => (x.DonViID == a.DonViID) || (x.UserID == a.UserID));
+                                // An entry is skipped when a pinned entry of the same kind
+                                // matches it, by DonViID for departments and UserID for people.
+                                var findIs = _lsttemp.Find(x => x.IsDonVi == a.IsDonVi && (x.IsDonVi ? x.DonViID == a.DonViID : x.UserID == a.UserID));
                                 if(findIs == null)
                                 {
                                     if (!a.IsDonVi)
@@ -261,9 +260,9 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 }
             }
 #pragma warning disable CS4014
-            // Runs in the background without waiting; the pinned entries are already shown while
+            // Starts without waiting; the pinned entries are already shown while
             // the first page loads.
-            Task.Run(() => GetListUser(keySearch, isDonVi: _isDonVi));
+            GetListUser(keySearch, isDonVi: _isDonVi);
 #pragma warning restore CS4014
         }
         /// <summary>
@@ -273,9 +272,14 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         async void GetListUser(string keySearch, bool? isDonVi = null)
         {
             pageIndex = 1;
+            var target = LstUser;
             try
             {
                 var list = await DashBoardMainDb.App_GetListUser_DonVi(keySearch, pageIndex + "", isDonVi + "", pageSize + "");
+                if (target != LstUser)
+                {
+                    return;
+                }
                 if (list != null)
                 {
                         if (_lsttemp?.Count > 0)
@@ -285,6 +289,10 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             int i = 0;
                              foreach (var b in _lsttemp)
                             {
+                                if (b.IsDonVi != A.IsDonVi)
+                                {
+                                    continue;
+                                }
                                 // A pinned department hides only the server row with the same
                                 // DonViID; a pinned person hides only the row with the same
                                 // UserID.
