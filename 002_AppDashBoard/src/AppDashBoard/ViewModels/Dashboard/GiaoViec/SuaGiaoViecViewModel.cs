@@ -82,6 +82,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 if(!GiaoViecParams.NguoiThucHienID.HasValue && !GiaoViecParams.DonViThucHienID.HasValue)
                 {
                     await App.Current.MainPage.DisplayAlert("", "Vui lòng chọn cán bộ/đơn vị phân công", "Đồng ý");
+                    IsLoading = false;
                     IsBusy = false;
                     App._common.HideLoading();
                     return;
@@ -90,6 +91,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 if(string.IsNullOrEmpty(GiaoViecParams.NoiDungGiaoViec))
                 {
                     await App.Current.MainPage.DisplayAlert("", "Vui lòng nhập nội dung giao việc", "Đồng ý");
+                    IsLoading = false;
                     IsBusy = false;
                     App._common.HideLoading();
                     return;
@@ -112,6 +114,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             // earlier partial list.
                             GiaoViecParams.TepTin = string.Empty;
                             await App.Current.MainPage.DisplayAlert("", "Vui lòng chờ up xong tập tin", "Đồng ý");
+                            IsLoading = false;
                             IsBusy = false;
                             App._common.HideLoading();
                             return;
@@ -392,8 +395,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
 
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
-            // Returning from the assignee picker overwrites the person. The unit ID is replaced
-            // only when the chosen entry is a unit, so an earlier unit ID is otherwise kept.
+            // Returning from the assignee picker overwrites the person. The unit ID becomes the
+            // chosen unit, or the chosen person's unit.
             if (navigationType == NavigationType.Return)
             {
                 if (parameters.ContainsKey("UserDonVi"))
@@ -406,6 +409,10 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                     if (result.IsDonVi)
                     {
                         GiaoViecParams.DonViThucHienID = result.DonViID.Value;
+                    }
+                    else
+                    {
+                        GiaoViecParams.DonViThucHienID = result.DonViID;
                     }
                 }
             }
@@ -431,6 +438,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
         /// </summary>
         async void GetChiTietGiaoViec(long giaoViecID)
         {
+            try
+            {
             GiaoViecItem = await DashBoardMainDb.ThongKe_GiaoViecChiTiet(giaoViecID.ToString());
             if (GiaoViecItem != null)
             {
@@ -465,6 +474,11 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         }
                     }
                 }    
+            }
+            }
+            catch (Exception e)
+            {
+                Crashes.TrackError(e);
             }
             
         }
