@@ -333,7 +333,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                     }
                     // A copy of the returned list is kept, so the list passed to the selection
                     // page next time starts from this selection.
-                    _ListSelect = new List<ListUser_DonVi_Result>(data);
+                    _ListSelect = data == null ? null : new List<ListUser_DonVi_Result>(data);
                 }
             }
 
