@@ -149,9 +149,10 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 // GetAndFetchLatest can call Subscribe twice, once with the cached list and again
                 // with fresh data. The cache key is per user only, so switching linhVucID can show
                 // another domain's cached list until the fetch finishes.
-                Akavache.BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_HSHC_ThuTuc", async () => await IsoThuTucOnService()).Subscribe(cachedThenUpdatedThought =>
+                Akavache.BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_HSHC_ThuTuc", async () => await IsoThuTucOnService(), cacheValidationPredicate: x => x != null).Subscribe(cachedThenUpdatedThought =>
                 {
-                    TKIso_DonVi = new ObservableCollection<ThongKeIso_ThuTuc>(cachedThenUpdatedThought);
+                    if (cachedThenUpdatedThought != null)
+                        TKIso_DonVi = new ObservableCollection<ThongKeIso_ThuTuc>(cachedThenUpdatedThought);
 
                 });
             }
