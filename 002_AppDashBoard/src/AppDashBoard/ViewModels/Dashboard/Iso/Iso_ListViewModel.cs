@@ -104,12 +104,10 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 {
                     try
                     {
-                        // The loading dialog is shown before the IsBusy check, so a repeated tap
-                        // returns early while the first tap's dialog is still up.
-                        _common.ShowLoading("Đang vào nhóm...");
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         // The group title is built from the receipt number and file type; "3" and
                         // the file id are passed along with the user and unit to look up or create
                         // the work group.
@@ -135,12 +133,13 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                             _common.HideLoading();
                         }
 
-                        // The exception path hides the loader but does not reset IsBusy.
+                        // The exception path hides the loader and also resets IsBusy.
                         IsBusy = false;
                     }
                     catch (Exception)
                     {
                         _common.HideLoading();
+                        IsBusy = false;
                     }
                 });
 
@@ -288,7 +287,9 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 };
                 // The first page is fetched after the collection is assigned so the view is bound
                 // before items arrive.
+                var list = DanhSachIso;
                 var rs = await DashBoardMainDb.ThongKeHoSoISO_DanhSach(thutucID, type, keySearch, PageIndex.ToString(), "10", linhvucID);
+                if (list != DanhSachIso) return;
                 if (rs?.Count > 0)
                 {
                     DanhSachIso.AddRange(rs);
