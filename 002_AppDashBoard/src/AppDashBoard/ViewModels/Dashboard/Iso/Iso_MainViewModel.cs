@@ -140,7 +140,8 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 //Get Data Async
                 BlobCache.LocalMachine.GetAndFetchLatest(
                         App._appSetting.UserName + "_HSHC_LinhVuc",
-                        async () => await IsoOnService()
+                        async () => await IsoOnService(),
+                        cacheValidationPredicate: x => x != null
                     )
                     .Subscribe(
                         (cachedThenUpdatedThought) =>
@@ -175,6 +176,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
             if (App.CheckIsNotConnect())
             {
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                if (check == 1) App._common.HideLoading();
                 return null;
             }
             try
@@ -228,6 +230,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 Debugger.Break();
                 IsLoadingInit = false;
                 IsHaveData = false;
+                if (check == 1) App._common.HideLoading();
                 return null ;
             }
         }
