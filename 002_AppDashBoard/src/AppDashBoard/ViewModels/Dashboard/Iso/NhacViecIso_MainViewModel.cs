@@ -111,9 +111,13 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
             if(IsBusy) return;
             IsBusy = true;
             App._common.ShowLoading("Đang xử lý");
-            // The refresh updates the totals and the timestamp. The returned list is not assigned
-            // here, so the rows keep their previous content.
-            await IsoOnService(1);
+            // The refresh updates the rows, the totals and the timestamp. A null result leaves the
+            // rows as they were.
+            var list = await IsoOnService(1);
+            if (list != null)
+            {
+                TKIso_DonVi = new ObservableCollection<ThongKeNVIso_Tong>(list);
+            }
             IsBusy = false;
             return;
         });
@@ -125,7 +129,8 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 //Get Data Async
                 BlobCache.LocalMachine.GetAndFetchLatest(
                         App._appSetting.UserName + "_HSHC_NhacViec",
-                        async () => await IsoOnService()
+                        async () => await IsoOnService(),
+                        cacheValidationPredicate: x => x != null
                     )
                     .Subscribe(
                         (cachedThenUpdatedThought) =>
@@ -157,6 +162,10 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
         {
             if (App.CheckIsNotConnect())
             {
+                if (check == 1)
+                {
+                    App._common.HideLoading();
+                }
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return null;
             }
@@ -206,6 +215,10 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
             {
                 // IsBusy is cleared so a failed refresh does not block later refreshes.
                 IsBusy = false;
+                if (check == 1)
+                {
+                    App._common.HideLoading();
+                }
                 IsLoadingInit = false;
                 IsHaveData = false;
                 Debugger.Break();
