@@ -257,6 +257,8 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
             }
             catch (Exception)
             {
+                IsHaveData = false;
+                IsLoadingInit = false;
                 Debugger.Break();
             }
         }
