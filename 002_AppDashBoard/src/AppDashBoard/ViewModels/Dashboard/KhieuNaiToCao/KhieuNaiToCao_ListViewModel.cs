@@ -88,16 +88,16 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
         });
 
         /// <summary>
-        /// ShowLoading runs before the IsBusy check, so a second tap while busy returns with the
-        /// loading indicator still showing.
+        /// The IsBusy check runs before ShowLoading, so a second tap while busy returns without
+        /// showing the loading indicator.
         /// </summary>
         public Command GoChat => new Command<ThongKeKNTC>(async (obj) =>
         {
             try
             {
-                _common.ShowLoading("Đang vào nhóm...");
                 if (IsBusy) return;
                 IsBusy = true;
+                _common.ShowLoading("Đang vào nhóm...");
                 // DonThuID must be a numeric string; a parse failure goes to the catch, which
                 // clears IsBusy and the loading indicator.
                 long id = long.Parse(obj.DonThuID);
@@ -305,7 +305,9 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
                 };
                 // The first page is fetched after the collection exists, so the binding shows an
                 // empty list until it arrives.
+                var list = DanhSachKNTC;
                 var data = await quanLyVanBanDb.ThongKeKhieuNaiToCao_DS(_key, phongBanId, PageIndex.ToString(), KeyWork);
+                if (list != DanhSachKNTC) return;
                 if (data != null)
                 {
                     DanhSachKNTC.AddRange(data);
@@ -320,6 +322,9 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
             }
             catch (Exception)
             {
+                IsLoadingInit = false;
+                IsHaveData = false;
+                _common.Toast("Không tải được dữ liệu");
                 System.Diagnostics.Debugger.Break();
             }
         }
