@@ -113,9 +113,12 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
             if (IsBusy) return;
             IsBusy = true;
             _common.ShowLoading("Đang xử lý");
-            // The refreshed list is not assigned to the collection; only the totals and the update
-            // time change.
-            await KNTCOnService();
+            // The refreshed list replaces the collection along with the totals and the update time.
+            var items = await KNTCOnService();
+            if (items != null)
+            {
+                NhacViec_KNTC_Tong = new ObservableCollection<NhacViec_KNTC_Tong>(items);
+            }
             _common.HideLoading();
             IsBusy = false;
         });
@@ -130,7 +133,8 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
                 // overwrite each other.
                 var backingStore = App._appSetting.UserName + "_KNTC_NhacViec";
                 var d = BlobCache.LocalMachine.GetAndFetchLatest(backingStore,
-                 async () => await KNTCOnService());
+                 async () => await KNTCOnService(),
+                 cacheValidationPredicate: items => items != null);
 
 
                 var cachedThenUpdatedThought = d.Subscribe(items =>
