@@ -97,6 +97,8 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
             }
             catch (Exception)
             {
+                IsHaveData = ChiTiet_PhanAnhHoSo != null ? true : false;
+                IsLoadingInit = false;
             }
         }
         public ICommand GoHomeCommand
