@@ -85,11 +85,9 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
                 {
                     try
                     {
-                        App._common.ShowLoading("Đang vào nhóm...");
-                        // The loading dialog is shown before the busy check, so a second tap while
-                        // busy returns with the dialog still open.
                         if (IsBusy) return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         // The literal "12" is passed as-is to pick the group type; the report ID
                         // becomes FlagIDGroup on the group model.
                         var _result = await ChatsDb.CheckGroupCongViec(obj.NoiDungPhanAnh, "12", obj.PhanAnhHoSoID, App._appSetting.UserID, App._appSetting.DonViID);
@@ -194,6 +192,7 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
 
         async void InitData()
         {
+            InfiniteScrollCollection<ThongKePhanAnhHoSo_List> current = null;
             try
             {
                 IsLoadingInit = true;
@@ -231,7 +230,9 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
                         return IsPhanTrang;
                     }
                 };
+                current = DanhSachPhanAnhHoSo;
                 List<ThongKePhanAnhHoSo_List> data = await DashBoardMainDb.ThongKePhanAnhHoSo_DS(_userName, _trangThai, _tinhTrang, _loaiViPhamID, _donViID, PageIndex.ToString(), KeyWord);
+                if (current != DanhSachPhanAnhHoSo) return;
                 if (data != null)
                 {
                     //add link
@@ -251,8 +252,14 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
             }
             catch (Exception)
             {
-                // On failure IsLoadingInit stays true and only IsBusy is cleared.
+                // On failure the initial loading state is cleared and a message is shown.
                 IsBusy = false;
+                if (current == null || current == DanhSachPhanAnhHoSo)
+                {
+                    IsLoadingInit = false;
+                    IsHaveData = false;
+                    App._common.Toast("Không tải được dữ liệu", 2000);
+                }
             }
         }
         public ICommand GoHomeCommand
