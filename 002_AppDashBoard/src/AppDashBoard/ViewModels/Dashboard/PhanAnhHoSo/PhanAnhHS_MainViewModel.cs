@@ -202,7 +202,7 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
                 Akavache.BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_PAHS", async () =>
                 {
                     return await PhanAnhHSOnService();
-                }).Subscribe((cachedThenUpdatedThought) =>
+                }, cacheValidationPredicate: x => x != null).Subscribe((cachedThenUpdatedThought) =>
                {
                    IsLoadingInit = false;
                    // A null result from the fetcher, such as when offline, leaves the cached list
@@ -229,6 +229,8 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
         {
             if (App.CheckIsNotConnect())
             {
+                if (check == 1)
+                    _common.HideLoading();
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
                 return null;
             }
