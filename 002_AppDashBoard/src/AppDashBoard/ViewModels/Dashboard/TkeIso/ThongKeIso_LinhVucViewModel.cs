@@ -180,6 +180,11 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
             catch (Exception)
             {
                 this.IsLoadingInit = false;
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                    _common.Toast("Không thể đồng bộ dữ liệu.", 3000, 3);
+                }
             }
         }
     }
