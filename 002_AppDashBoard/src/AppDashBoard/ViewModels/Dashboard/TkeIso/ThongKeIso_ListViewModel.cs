@@ -82,8 +82,8 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
             });
         }
         /// <summary>
-        /// The loading mask is shown before the busy check, so a tap while busy returns with the
-        /// mask still showing.
+        /// The loading mask is shown after the busy check, so a tap while busy returns without
+        /// showing it.
         /// </summary>
         public Command GoChat
         {
@@ -92,9 +92,9 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
                 try
                 {
 
-                    _common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.Black);
                     if (IsBusy) return;
                     IsBusy = true;
+                    _common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.Black);
                     // "3" is passed as is. The group title combines the receipt number and the
                     // case type name.
                     var group = await ChatsDb.CheckGroupCongViec("Hồ sơ: " + obj.soBienNhan + ", về việc "  + obj.tenLoaiHoSo, "3", obj.hoSoMotCuaId, _appSetting.UserID, _appSetting.DonViID);
@@ -120,6 +120,7 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
                 catch (Exception)
                 {
                     _common.HideLoading();
+                    IsBusy = false;
                 }
             });
         }
@@ -260,7 +261,9 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
                 };
                 // Uses the current PageIndex, which TimKiemCommand resets to 1. On first
                 // navigation it starts at its initial value of 1.
+                var list = DanhSachIso;
                 var data = await quanLyVanBanDb.ThongKeIsotheocap_DanhSach(donViID, linhVuc, loaiHoSo, loaiTK, keySearch, PageIndex.ToString(), "10", cap);
+                if (list != DanhSachIso) return;
                 if (data?.Count > 0)
                 {
                     DanhSachIso.AddRange(data);
