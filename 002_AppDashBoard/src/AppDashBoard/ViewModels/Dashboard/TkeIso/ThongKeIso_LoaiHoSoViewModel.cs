@@ -122,7 +122,7 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
             {
                 if (IsBusy) return;
                 IsBusy = true;
-                // The mask is hidden only after a successful reload. IsBusy is cleared before
+                // The mask is hidden once the reload ends, whether or not it succeeds. IsBusy is cleared before
                 // InitHub finishes.
                 _common.ShowLoading("Đang xử lý", Acr.UserDialogs.MaskType.Black);
                 InitHub(1);
@@ -157,6 +157,10 @@ namespace AppDashBoard.ViewModels.Dashboard.TkeIso
             catch (Exception)
             {
                 this.IsLoadingInit = false;
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                }
             }
         }
     }
