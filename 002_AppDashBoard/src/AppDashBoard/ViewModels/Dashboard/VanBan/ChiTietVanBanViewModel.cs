@@ -123,19 +123,15 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
             {
                 return new Command(async () =>
                 {
-                    // The loading mask is shown before the IsBusy check, so a second tap while
-                    // busy returns with the mask still up until the first call hides it.
-                    _common.ShowLoading("Đang vào nhóm...", MaskType.Black);
                     try
                     {
                         if (IsBusy) return;
                         IsBusy = true;
-                        // VanBanDenID >= 0 against a null vbden is false in C#, so a missing
-                        // incoming document falls through to VanBanDiID. An id of 0 still selects
-                        // the incoming branch here, while the two arguments below use > 0. An id
-                        // of 0 therefore pairs the incoming id with the outgoing subject and type
-                        // "5".
-                        long ID = ChiTiet_QuaTrinh.vbden?.VanBanDenID >= 0 ?
+                        _common.ShowLoading("Đang vào nhóm...", MaskType.Black);
+                        // VanBanDenID > 0 against a null vbden is false in C#, so a missing
+                        // incoming document falls through to VanBanDiID. The same > 0 test is used
+                        // by the two arguments below, so the id, subject and type always agree.
+                        long ID = ChiTiet_QuaTrinh.vbden?.VanBanDenID > 0 ?
                             long.Parse(ChiTiet_QuaTrinh.vbden?.VanBanDenID.ToString()) : long.Parse(ChiTiet_QuaTrinh.vbdi?.VanBanDiID.ToString());
                         // The subject and the group type ("4" for incoming, "5" for outgoing) are
                         // chosen by the same > 0 test, so they always agree with each other.
