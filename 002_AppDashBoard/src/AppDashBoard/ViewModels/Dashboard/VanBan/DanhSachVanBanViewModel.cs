@@ -152,16 +152,14 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
         /// </summary>
         public Command GoChat => new Command<LstVanBanModel>(async (joObject) =>
         {
-            // The loading dialog is shown before the busy check, so an early return while busy
-            // leaves it on screen.
-            _common.ShowLoading("Đang vào nhóm...");
-
             try
                 {
                 if (IsBusy)
                     return;
 
                 IsBusy = true;
+                // The loading dialog is shown only after the busy check passes.
+                _common.ShowLoading("Đang vào nhóm...");
                 
                 long ID = 0;
 	            // Any type other than "VanBanDi", including null, uses the incoming ID as the
@@ -411,7 +409,7 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
                 // Loads the first page directly instead of through OnLoadMore, so PageIndex is not
                 // increased for it.
                 var resultt = await quanLyVanBanDb.listVanBanCXL(_loaixuly, LoaiVanBan, phongBanID, nguoiXuLyID, trangThai, this.PageIndex, isCheckClickTong, _xuLyID);
-                // If the result is null, IsLoadingInit stays true and IsHaveData stays true.
+                // If the result is null, loading ends and the list is shown as having no data.
                 if (resultt != null)
                 {
                     foreach (var item in resultt)
@@ -472,6 +470,11 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
                     DanhSachVanBan.AddRange(resultt);
                     this.IsPhanTrang = resultt?.Count >= 10 ? true : false;
                     this.IsHaveData = resultt?.Count > 0 ? true : false;
+                    IsLoadingInit = false;
+                }
+                else
+                {
+                    this.IsHaveData = false;
                     IsLoadingInit = false;
                 }
             }
