@@ -75,7 +75,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
             }
             catch (Exception ex)
             {
-
+                IsHaveData = ChiTiet_VPTT != null;
+                IsLoadingInit = false;
             }
         }
 
@@ -102,11 +103,13 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                 {
                     if (IsBusy) return;
 
+                    if (ChiTiet_VPTT == null) return;
+
                     IsBusy = true;
                     var getQuanTam = await DataGetOnService.PhanAnhVPTTDb.ViPhamQuanTam(ChiTiet_VPTT.ViPhamID.ToString(),
                         App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
 
-                    if (getQuanTam != null)
+                    if (getQuanTam != null && getQuanTam.Any())
                         IsQuanTam = getQuanTam.FirstOrDefault().IsQuanTam;
 
                     IsBusy = false;
