@@ -87,17 +87,14 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
         });
         public ICommand GoChat => new Command<ListTraCuuViPham>(async (obj) =>
         {
-            // The loading indicator is shown before the busy check, so a tap while busy returns
-            // with the indicator still showing.
             try
             {
-                _common.ShowLoading("Đang xử lý");
-
                 if (IsBusy) return;
                 IsBusy = true;
+                _common.ShowLoading("Đang xử lý");
 
-                // The explicit cast throws if ViPhamID cannot be converted; the catch below only
-                // hides the loading indicator and leaves IsBusy set.
+                // The explicit cast throws if ViPhamID cannot be converted; the catch below
+                // hides the loading indicator and clears IsBusy.
                 long _viPhamID = (long)obj.ViPhamID;
 
                 // The "5" argument is passed as is; when no group comes back the user stays on
@@ -127,13 +124,14 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                     _common.HideLoading();
                 }
 
-                // Reached only when no exception is thrown; after a failure IsBusy stays true and
-                // the busy-guarded commands on this page stop responding.
+                // Reached only when no exception is thrown; after a failure the catch below
+                // clears IsBusy.
                 IsBusy = false;
             }
             catch (Exception)
             {
                 _common.HideLoading();
+                IsBusy = false;
             }
 
 
@@ -296,7 +294,9 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
 
                 // The first page is loaded outside OnLoadMore and added directly, so OnLoadMore is
                 // only ever used for page 2 onward.
+                var list = DanhSachVPTT;
                 List<ListTraCuuViPham> itemsInit = await DashBoardMainDb.ThongKeViPhamTratTu_DS(_loaipaid, _userName, _trangThai, _tinhTrang, _loaiViPhamID, _donViID, PageIndex.ToString(), KeyWork);
+                if (list != DanhSachVPTT) return;
 
                 if (itemsInit != null)
                 {
@@ -325,7 +325,9 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
             }
             catch (Exception)
             {
-                // On failure IsLoadingInit is not cleared, so the loading indicator can stay on.
+                // On failure the loading indicator is hidden and the empty state is shown.
+                IsLoadingInit = false;
+                IsHaveData = false;
                 IsBusy = false;
             }
         }
