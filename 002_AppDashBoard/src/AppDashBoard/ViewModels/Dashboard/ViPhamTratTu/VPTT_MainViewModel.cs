@@ -358,7 +358,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                 // GetAndFetchLatest can call the subscriber twice, once for the cache and once for
                 // the fetch. It never caches a null fetch result, because a null would replace
                 // good cached data.
-                BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_" + _loaitk, () => VPTTOnService(), null, null, false)
+                BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_" + _loaitk, () => VPTTOnService(), null, null, false, fetched => fetched != null)
                            .Subscribe(cachedThenUpdatedThought =>
                            {
                                IsLoadingInit = false;
