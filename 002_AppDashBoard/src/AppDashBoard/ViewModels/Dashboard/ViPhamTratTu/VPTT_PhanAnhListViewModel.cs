@@ -53,8 +53,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
         }
 
         /// <summary>
-        /// async void, so exceptions never reach the caller; the catch below only logs them and
-        /// leaves IsLoadingInit set.
+        /// async void, so exceptions never reach the caller; the catch below logs them and
+        /// clears IsLoadingInit.
         /// </summary>
         async void GetDsPhanAnhViPham()
         {
@@ -145,6 +145,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                IsHaveData = false;
+                IsLoadingInit = false;
             }
         }
 
@@ -203,14 +205,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
         {
             try
             {
-                // The loading dialog is shown before the busy check, so a rejected second tap
-                // leaves it visible.
-                App._common.ShowLoading("Đang xử lý");
                 if (IsBusy) return;
                 IsBusy = true;
+                App._common.ShowLoading("Đang xử lý");
 
-                // Throws if ViPhamID is null; the catch hides the loading dialog but leaves IsBusy
-                // set.
+                // Throws if ViPhamID is null; the catch hides the loading dialog and clears IsBusy.
                 long groupId = obj.ViPhamID.Value;
                 // The violation ID is used as the group key for the work chat; "5" is passed as-is
                 // to the chat service.
@@ -241,6 +240,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
             catch (Exception)
             {
                 App._common.HideLoading();
+                IsBusy = false;
             }
         });
 
