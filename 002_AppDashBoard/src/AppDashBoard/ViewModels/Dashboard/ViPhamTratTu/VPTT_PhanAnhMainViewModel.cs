@@ -140,7 +140,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                 // Key is per user name, so different users on one device never share cached
                 // totals; the cached value is emitted first, then the fetched one.
                 var arcticles = BlobCache.LocalMachine.GetAndFetchLatest($"{App._appSetting.UserName}_PhanAnh", async () => await VPTTOnService(),
-                    null, null, false);
+                    null, null, false, x => x != null);
                 // The subscriber can run twice (cached, then fresh); a null result, such as when
                 // offline, keeps whatever list is already shown.
                 arcticles.Subscribe((cachedThenUpdatedThought) =>
@@ -173,8 +173,12 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
             if (App.CheckIsNotConnect())
             {
                 _common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
-                // Offline returns null without hiding the loading dialog shown by a manual
+                // Offline returns null and hides the loading dialog shown by a manual
                 // refresh.
+                if (check == 1)
+                {
+                    _common.HideLoading();
+                }
                 return null;
             }
             else
