@@ -118,7 +118,7 @@ namespace AppDashBoard.ViewModels.DichVuCong
                 IsLoadingInit = true;
                 IsHaveData = true;
                 int pageIndex = 1;
-                DVC_ChuDauTu_DVTK_Lsts = new InfiniteScrollCollection<DVC_ChuDauTu_DVTK_LstChuaDanhGiaDVDV_Result>
+                var list = new InfiniteScrollCollection<DVC_ChuDauTu_DVTK_LstChuaDanhGiaDVDV_Result>
                 {
                     OnLoadMore = async () =>
                     {
@@ -138,7 +138,11 @@ namespace AppDashBoard.ViewModels.DichVuCong
                         return IsPhanTrang;
                     }
                 };
+                DVC_ChuDauTu_DVTK_Lsts = list;
                 var items1 = await GetDataOnService(pageIndex, keySearch);
+                // A newer search has replaced the collection; its own load owns the list and flags.
+                if (list != DVC_ChuDauTu_DVTK_Lsts)
+                    return;
                 if (items1 != null)
                 {
                     DVC_ChuDauTu_DVTK_Lsts.AddRange(items1);
