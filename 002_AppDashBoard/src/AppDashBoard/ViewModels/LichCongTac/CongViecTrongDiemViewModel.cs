@@ -60,21 +60,21 @@ namespace AppDashBoard.ViewModels.LichCongTac
                             Calendar Schedule = (await CrossCalendars.Current.GetCalendarsAsync()).Where(ca => ca.Name == "Dashboard_TALLERIA_" + App._appSetting.UserID).FirstOrDefault();
                             // Only events from today through 365 days ahead are searched, so older
                             // or later entries are not found or deleted.
-                            var events = await CrossCalendars.Current.GetEventsAsync(Schedule, DateTime.Now.Date, DateTime.Now.Date.AddDays(365).AddTicks(-1));
+                            var events = Schedule == null ? null : await CrossCalendars.Current.GetEventsAsync(Schedule, DateTime.Now.Date, DateTime.Now.Date.AddDays(365).AddTicks(-1));
                             if (events != null)
                                 if (events.Count > 0)
                                 {
                                     // delete tasks from device calendar
                                     CalendarEvent CalendarEvents = events.Where(x => x.Location == obj.ID.ToString()).FirstOrDefault();
-                                    del = await App._dependency.RecurringEvents()?.DeleteEvent(CalendarEvents);
+                                    if (CalendarEvents != null)
+                                        del = await App._dependency.RecurringEvents()?.DeleteEvent(CalendarEvents);
                                     // This blocks the calling thread for 1.5 seconds after the
                                     // calendar delete.
                                     System.Threading.Thread.Sleep(1500);
                                 }
-                            // Success needs both the server delete and the calendar delete; if no
-                            // events were found, del stays false and a failure is shown even after
-                            // the server deleted the reminder.
-                            if (sss != -1 && del)
+                            // Success depends on the server delete; the calendar delete is only
+                            // attempted when a matching event is found.
+                            if (sss != -1)
                             {
                                 InitData();
                                 App._common.Toast("Xóa thành công.", 2000, 3);
