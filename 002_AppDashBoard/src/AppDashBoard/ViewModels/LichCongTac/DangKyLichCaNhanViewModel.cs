@@ -113,15 +113,15 @@ namespace AppDashBoard.ViewModels.LichCongTac
                     IsBusy = true;
                     try
                     {
-                        // Resets the range to now through tomorrow at the same time of day. Gio
+                        // Resets the range to today's date through tomorrow's date. Gio
                         // and Gio_end are left unchanged.
                         if (NgayGio!=null)
                         {
-                            NgayGio = DateTime.Now;
+                            NgayGio = DateTime.Now.Date;
                         }
                         if (NgayGio_end != null)
                         {
-                            NgayGio_end = DateTime.Now.AddDays(1);
+                            NgayGio_end = DateTime.Now.AddDays(1).Date;
 
                         }
                     }
@@ -183,6 +183,8 @@ namespace AppDashBoard.ViewModels.LichCongTac
                     }
                     catch (Exception ex)
                     {
+                        App._common.HideLoading();
+                        App._common.Toast("Lỗi đường truyền..!.", 2000, 1, "style", "background");
                         System.Diagnostics.Debugger.Break();
                     }
                     IsBusy = false;
