@@ -79,8 +79,8 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich
                             return;
                         }
 
-                        // If an exception is thrown after this point, HideLoading is skipped and
-                        // the loading mask stays up.
+                        // If an exception is thrown after this point, the catch block hides
+                        // the loading mask and shows a message.
                         App._common.ShowLoading("", MaskType.None);
 
                         // Date and time are combined and sent as, for example, "2024/06/03 14:30";
@@ -102,6 +102,8 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich
                     }
                     catch (Exception)
                     {
+                        App._common.HideLoading();
+                        App._common.Toast("Lỗi đường truyền..!.", 2000, 1, "style", "background");
                         Debugger.Break();
                     }
 
