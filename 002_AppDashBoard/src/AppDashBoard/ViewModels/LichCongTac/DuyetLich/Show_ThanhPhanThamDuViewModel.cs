@@ -37,11 +37,10 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich
                         return;
                     IsBusy = true;
                     IsLoading = true;
-                    // An empty search text leaves the current grouping unchanged and does not
-                    // restore the full list.
-                    if (!string.IsNullOrEmpty(text))
+                    // An empty search text restores the full list.
+                    if (dataSearch_Last != null)
                     {
-                        string keyword = App._common.RemoveUnicode(text.ToLower());
+                        string keyword = string.IsNullOrEmpty(text) ? string.Empty : App._common.RemoveUnicode(text.ToLower());
                         if (dataSearch_Last?.Count > 0)
                         {
                             // The search ignores diacritics and case by normalising both sides, so
