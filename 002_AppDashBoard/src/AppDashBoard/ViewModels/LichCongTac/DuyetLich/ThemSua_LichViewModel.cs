@@ -149,9 +149,8 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
 
                 try {
                     // A place is required: either a venue selection or free text. The constructor
-                    // sets a blank venue object, so this check passes on a new entry until
-                    // XoaDiaDiemItem clears it or a venue lookup finds no match.
-                    if (LstDiaDiem_item == null && string.IsNullOrWhiteSpace(NoiDungDiaDiemKhac)) {
+                    // sets a blank venue object, and one without a code counts as no selection.
+                    if ((LstDiaDiem_item == null || string.IsNullOrEmpty(LstDiaDiem_item.Ma)) && string.IsNullOrWhiteSpace(NoiDungDiaDiemKhac)) {
                         App._common.Toast("Chưa nhập địa điểm", 1000, 1, "style", "background");
                         return;
 
@@ -310,9 +309,9 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                     }
                     else {
                         foreach (var item in LstThanhPhanThamDu_trong) {
-                            // This is a substring test on the comma-joined code string, not an
-                            // exact match on one code.
-                            if (_thanhphan.Contains(item.Ma)) {
+                            // Each code is matched whole, between commas, in the comma-joined code
+                            // string.
+                            if (("," + _thanhphan).Contains("," + item.Ma + ",")) {
                                 item.isCheck = true;
                             }
                             else {
@@ -320,7 +319,7 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                             }
                         }
                         foreach (var item in LstThanhPhanThamDu_Ngoai) {
-                            if (_thanhphanngoai.Contains(item.Ma)) {
+                            if (("," + _thanhphanngoai).Contains("," + item.Ma + ",")) {
                                 item.isCheck = true;
                             }
                             else {
@@ -547,24 +546,24 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                                 var header = new Dictionary<string, string>();
                                 // Every upload sends the category header PhanLoai=LCT.
                                 header.Add("PhanLoai","LCT");
-                                // The callback finds the entry by this position, not by reference.
+                                // The callback updates the entry by reference, not by position.
                                 int index = ListFileUpLoad.IndexOf(itemFileUpload);
                                 var upload = CrossFileManager.Current.CreateFileUpload("http://api.example/App.Portal/ServiceAPI/api/UploadFileAlfresco/",filename, file.Path, header: header);
                                 upload.FileUploadCallback += (obj, result) => {
                                     var item = obj as IUploadFile;
                                     switch (result.StatusCode) {
                                         case FileStatus.Finished:
-                                            ListFileUpLoad[index].IsUpload = false;
+                                            itemFileUpload.IsUpload = false;
                                             // The server reply is a JSON string. Deserializing it
                                             // removes the quotes and escapes, leaving the stored
                                             // URL, which XemFile later opens.
-                                            ListFileUpLoad[index].UrlFile = JsonConvert.DeserializeObject<string>(item.DataResult);
+                                            itemFileUpload.UrlFile = JsonConvert.DeserializeObject<string>(item.DataResult);
                                             break;
                                         case FileStatus.Cancelled:
                                             // A cancelled upload removes its entry, so the list
                                             // only keeps files that were accepted or are still in
                                             // progress.
-                                            ListFileUpLoad.Remove(ListFileUpLoad[index]);
+                                            ListFileUpLoad.Remove(itemFileUpload);
                                             fileid--;
                                             break;
                                         default:
