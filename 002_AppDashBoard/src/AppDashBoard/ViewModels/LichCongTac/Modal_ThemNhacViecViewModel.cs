@@ -63,7 +63,7 @@ namespace AppDashBoard.ViewModels.LichCongTac
             set
             {
                 SetProperty(ref _ngayKetThuc, value);
-                // In add mode the submit button is enabled only when the end date is strictly
+                // In add mode the repetition picker is enabled only when the end date is strictly
                 // after the start date. In edit mode it is enabled unconditionally at load.
                 if (!_isUpdate)
                     IsEnableHN = _ngayKetThuc > NgayBatDau;
@@ -185,7 +185,7 @@ namespace AppDashBoard.ViewModels.LichCongTac
             try
             {
                 // nếu ngày kết thúc nhỏ hơn ngày bắt đầu thì hiện thông báo
-                if (NgayKetThuc < NgayBatDau)
+                if (NgayKetThuc + GioKetThuc < NgayBatDau + GioBatDau)
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("", "Ngày/giờ kết thúc không được nhỏ hơn ngày/giờ bắt đầu", "Đóng"); ;
                     IsBusy = false;
@@ -380,7 +380,6 @@ namespace AppDashBoard.ViewModels.LichCongTac
                     var _event_tam = new CalendarEvent();
                     var _reminders_tam = new CalendarEventReminder
                     {
-                        TimeBefore = _congViecTrongDiem.NgayNhacNho.TimeOfDay,
                         Method = CalendarReminderMethod.Display
                     };
                     _event_tam.Start = _congViecTrongDiem.NgayNhacNho;
@@ -392,8 +391,8 @@ namespace AppDashBoard.ViewModels.LichCongTac
                     _event_tam.Reminders.Add(_reminders_tam);
                     // Only events from today through 30 days ahead are searched. An event outside
                     // that window falls back to the one rebuilt from the server record.
-                    var events = await CrossCalendars.Current.GetEventsAsync(calendars, DateTime.Now.Date, DateTime.Now.Date.AddDays(30).AddTicks(-1));
-                    var _event_ = new CalendarEvent();
+                    var events = calendars == null ? null : await CrossCalendars.Current.GetEventsAsync(calendars, DateTime.Now.Date, DateTime.Now.Date.AddDays(30).AddTicks(-1));
+                    CalendarEvent _event_ = null;
                     if(events != null && events.Count> 0)
                     {
                         _event_ = events.Where(x => x.Location == _event_tam.Location).FirstOrDefault();
@@ -414,10 +413,9 @@ namespace AppDashBoard.ViewModels.LichCongTac
 
                     if (_event_.Reminders?.Count > 0)
                     {
-                        // This chained assignment sets both the reminder's TimeBefore and
-                        // ThoiGianThongBao to the start time of day, not to the stored lead time.
+                        // ThoiGianThongBao takes the stored lead time of the first reminder.
                         // The picker match below compares against that value.
-                        ThoiGianThongBao = _event_.Reminders.FirstOrDefault().TimeBefore = GioBatDau;
+                        ThoiGianThongBao = _event_.Reminders.FirstOrDefault().TimeBefore;
                         foreach (var item in SourcePiker)
                         {
                             if (item.Time == _event_.Reminders.FirstOrDefault().TimeBefore)
@@ -432,7 +430,10 @@ namespace AppDashBoard.ViewModels.LichCongTac
                         foreach (var item in SourceRecurring)
                         {
                             if (ShowRecurring[0].ToLower() == item.Value.ToLower())
+                            {
                                 ItemRecurring = item;
+                                _loailaplai = item.Value;
+                            }
                         }
                     }
                     // From here on, ThemCommand edits this device event, or the rebuilt one,
