@@ -76,8 +76,8 @@ namespace AppDashBoard.ViewModels.Media
                     if (arrUrl != null)
                     {
                         List<MediaModel> lst = new List<MediaModel>();
-                        // count includes every entry, even ones skipped below, so the title total
-                        // can be larger than the number of pages shown.
+                        // count first bounds the loop over every entry, and is then set to the
+                        // number of pages kept so the title total matches the pages shown.
                         count = arrUrl.Count();
                         for (int i = 0; i < count; i++)
                         {
@@ -86,9 +86,9 @@ namespace AppDashBoard.ViewModels.Media
                             if (!string.IsNullOrEmpty(arrUrl[i]) && arrUrl[i].Length > 3)
                             {
                                 string url = arrUrl[i];
-                                // An entry that is not an absolute URI throws here, and the catch
-                                // below drops the whole list, not just that entry.
-                                Uri uri = new Uri(url);
+                                // An entry that is not an absolute URI once unquoted and prefixed
+                                // with SubURL throws here, and the catch below drops the whole list.
+                                Uri uri = new Uri(subUrl + url.Trim('\''));
                                 string path = uri.OriginalString;
                                 string duoiFile = Path.GetExtension(path);
                                 LoaiTapTin typeFile = GetLoaiFile(duoiFile);
@@ -114,7 +114,10 @@ namespace AppDashBoard.ViewModels.Media
                         {
                             // The position is cast without a check, so a missing or non-int "Pos"
                             // throws and leaves ArrImage unset.
-                            Pos = (int)parameters[PositionsParam];
+                            int pos = (int)parameters[PositionsParam];
+                            int index = lst.FindIndex(m => m.ID > pos);
+                            count = lst.Count;
+                            Pos = index >= 0 ? index : lst.Count - 1;
                             ArrImage = lst;
                         }
                         else
@@ -140,6 +143,8 @@ namespace AppDashBoard.ViewModels.Media
                         return;
                     }
                     IsBusy = true;
+                    try
+                    {
                     // Reads the page at Pos directly, so ArrImage must be set and Pos must be
                     // within its range when the command runs.
                     string link = ArrImage.ElementAt(Pos).ImageURL;
@@ -155,9 +160,9 @@ namespace AppDashBoard.ViewModels.Media
                         else
                         {
                             var title = link.Split('/').Last();
-                            // The MIME lookup takes the text after the first dot, so for "a.b.png"
-                            // it gets "b".
-                            string typeMime = common.GetTypeMime(title.Split('.')[1]);
+                            // The MIME lookup takes the text after the last dot, so for "a.b.png"
+                            // it gets "png".
+                            string typeMime = common.GetTypeMime(title.Split('.').Last());
                             common.ShowLoading("Đang tải ảnh");
                             string pathFile = common.GetPathFileBase64(title, title);
                             // A file with the same name that already exists is not downloaded
@@ -191,6 +196,12 @@ namespace AppDashBoard.ViewModels.Media
                         // HideLoading runs only when the link is non-empty, which matches the only
                         // path where loading was shown.
                         common.HideLoading();
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        common.HideLoading();
+                        WriteLogApp.ExceptionLog(ex, nameof(MediaViewModel), nameof(SavePhoto));
                     }
                     IsBusy = false;
                 });
@@ -326,7 +337,7 @@ namespace AppDashBoard.ViewModels.Media
                     string strBase64;
                     if (isLinkOnline)
                     {
-                        strBase64 = common.ConvertURLToBase64(url);
+                        strBase64 = await Task.Run(() => common.ConvertURLToBase64(url));
                     }
                     else
                     {
