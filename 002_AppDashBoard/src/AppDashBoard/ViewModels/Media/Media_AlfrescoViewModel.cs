@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using Xamarin.Forms;
 
 namespace AppDashBoard.ViewModels.Media
@@ -58,8 +60,8 @@ namespace AppDashBoard.ViewModels.Media
                     // The position is cast without a check, so if "Pos" is missing the catch skips
                     // InitData.
                     _pos = (int)parameters[PositionsParam];
-                    // The last URL segment is used as the local file name, so two URLs that end
-                    // the same way share one cached file.
+                    // The last URL segment is the file name; the local copy is also keyed by the
+                    // full URL.
                     string path = url.Split('/').Last();
                     InitData(url, "", path);
                 }
@@ -81,7 +83,7 @@ namespace AppDashBoard.ViewModels.Media
                 try
                 {
                     common.ShowLoading("Đang tải dữ liệu");
-                    string filedir = GetPathFile(fileName);
+                    string filedir = GetPathFile(GetLocalFileName(url, fileName));
                     if (!File.Exists(filedir))
                     {
                         var str64 = await fileServices.DownloadFileBase64_Alfresco(fileName, url);
@@ -109,6 +111,14 @@ namespace AppDashBoard.ViewModels.Media
                 {
                     common.HideLoading();
                 }
+            }
+        }
+        private static string GetLocalFileName(string url, string fileName)
+        {
+            using (var sha = SHA256.Create())
+            {
+                var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(url));
+                return BitConverter.ToString(hash).Replace("-", "") + "_" + fileName;
             }
         }
         public string GetPathFile(string filename)
