@@ -107,7 +107,15 @@ namespace AppDashBoard.ViewModels.Member
             _common.ShowLoading("Đang xử lý");
             // Item.UserName, Email and Phone come from the navigation parameter; the Phone field
             // edited on screen is not used here.
-            UserLogin_Result checkInsert = await MemberDb.Insert_UserLogin_First(Item.UserName, Item.Email, Item.Phone);
+            UserLogin_Result checkInsert = null;
+            try
+            {
+                checkInsert = await MemberDb.Insert_UserLogin_First(Item.UserName, Item.Email, Item.Phone);
+            }
+            catch (Exception)
+            {
+                System.Diagnostics.Debugger.Break();
+            }
             if (checkInsert != null)
             {
                 if (checkInsert.Success)
@@ -139,8 +147,7 @@ namespace AppDashBoard.ViewModels.Member
                     var param = new NavigationParameters();
                     DangKyUser userInfo = new DangKyUser();
                     // DonViID and User_PortalID are read with .Value, so a null value on the
-                    // server result throws and ends in the catch below with the overlay still
-                    // showing.
+                    // server result throws and ends in the catch below.
                     userInfo.DonViID = Item.DonViID.Value;
                     userInfo.FullName = Item.FullName;
                     userInfo.TenDonVi = Item.MaDonVi;
@@ -188,7 +195,9 @@ namespace AppDashBoard.ViewModels.Member
             }
             catch (Exception)
             {
-                // The catch does not hide the loading overlay.
+                // The catch hides the loading overlay and tells the user something went wrong.
+                _common.HideLoading();
+                await Application.Current.MainPage.DisplayAlert("Thông báo", "Có lỗi xảy ra. Vui lòng thử lại.", "Đóng");
                 System.Diagnostics.Debugger.Break();
             }
         }
