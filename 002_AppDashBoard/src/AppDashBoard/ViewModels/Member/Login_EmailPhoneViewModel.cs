@@ -100,7 +100,15 @@ namespace AppDashBoard.ViewModels.Member
                 return;
             }
             _common.ShowLoading("Đang xử lý");
-            UserLogin_Result checkInsert = await MemberDb.Insert_UserLogin_First(Item.UserName, Email, Phone);
+            UserLogin_Result checkInsert = null;
+            try
+            {
+                checkInsert = await MemberDb.Insert_UserLogin_First(Item.UserName, Email, Phone);
+            }
+            catch (Exception)
+            {
+                Debugger.Break();
+            }
             if (checkInsert != null)
             {
                 if (checkInsert.Success)
