@@ -279,7 +279,8 @@ namespace AppDashBoard.ViewModels.MenuLeft
                     // the remember-login page.
                     var objCurrent = _realm.Find<LoginObject>(App._appSetting.UserName);
                     // The removal must happen inside a Realm write transaction.
-                    _realm.Write(() => _realm.Remove(objCurrent));
+                    if (objCurrent != null)
+                        _realm.Write(() => _realm.Remove(objCurrent));
 
                     List<LoginObject> lstLogin = _realm.All<LoginObject>()?.ToList();
                     if (lstLogin != null && lstLogin.Count > 0)
