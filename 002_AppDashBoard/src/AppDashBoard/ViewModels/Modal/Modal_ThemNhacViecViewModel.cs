@@ -146,8 +146,8 @@ namespace AppDashBoard.ViewModels.Modal
 
                                     try
                                     {
-                                        // Only the dates are compared here, not the times.
-                                        if (NgayKetThuc < NgayBatDau)
+                                        // The start and end are compared as date plus time.
+                                        if (NgayKetThuc + GioKetThuc < NgayBatDau + GioBatDau)
                                         {
                                             await Application.Current.MainPage.DisplayAlert("", "Ngày/giờ kết thúc không được nhỏ hơn ngày/giờ bắt đầu", "Đóng");
                                             IsBusy = false;
@@ -366,6 +366,7 @@ namespace AppDashBoard.ViewModels.Modal
                                 if (rece[0].ToLower() == item.Value.ToLower())
                                 {
                                     ItemRecurring = item;
+                                    _loailaplai = item.Value;
                                 }
                             }
                         }
