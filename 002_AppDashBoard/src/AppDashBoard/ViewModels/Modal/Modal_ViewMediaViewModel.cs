@@ -81,8 +81,8 @@ namespace AppDashBoard.ViewModels.Modal
                                 {
                                     ID = index + 1,
                                     ImageURL = al.Trim('\''),
-                                    LoaiFile = GetLoaiFile(al),
-                                    VideoThumb = GetVideoThumb(al),
+                                    LoaiFile = GetLoaiFile(al.Trim('\'')),
+                                    VideoThumb = GetVideoThumb(al.Trim('\'')),
                                     XemFile = XemFileCommand
                                 };
                                 lst.Add(objimg);
@@ -104,13 +104,14 @@ namespace AppDashBoard.ViewModels.Modal
                     {
                         Pos = 0;
                     }
-                    // Any exception above skips this line, so the loading mask can stay visible.
+                    // Any exception above skips this line; the catch hides the loading mask then.
                     _common.HideLoading();
                 }
             }
             catch(Exception ex)
             {
-                // do nothing
+                _common.HideLoading();
+                Console.WriteLine("OnNavigationAsync Lỗi:" + ex);
             }
             return base.OnNavigationAsync(parameters, navigationType);
         }
@@ -192,9 +193,9 @@ namespace AppDashBoard.ViewModels.Modal
             {
                 if (IsBusy) return;
                 IsBusy = true;
-                // Throws if ArrImage is null or Pos is out of range, which happens when the list
-                // was left empty.
-                string url = ArrImage.ElementAt(Pos).ImageURL;
+                // url stays null if ArrImage is null or Pos is out of range, which happens when the
+                // list was left empty.
+                string url = (ArrImage != null && Pos >= 0 && Pos < ArrImage.Count) ? ArrImage[Pos].ImageURL : null;
                 if (!string.IsNullOrEmpty(url))
                 {
                     // iOS saves through the photo album service; other platforms write the bytes
@@ -207,9 +208,9 @@ namespace AppDashBoard.ViewModels.Modal
                     else
                     {
                         var filename = (url.Split('/')).Last();
-                        // Takes the part after the first dot, so a name like "a.b.jpg" yields "b";
-                        // a name without a dot throws here.
-                        var tst = App._common.GetTypeMime((filename.Split('.'))[1]);
+                        // Takes the part after the last dot, so a name like "a.b.jpg" yields "jpg";
+                        // a name without a dot yields an empty string.
+                        var tst = App._common.GetTypeMime(Path.GetExtension(filename).TrimStart('.'));
                         _common.ShowLoading("Đang tải ảnh", MaskType.Black);
                         var pathImage = App._common.GetPathFileBase64(filename, filename);
                         // An existing file is not overwritten; the user is told it already exists
