@@ -109,14 +109,13 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
             {
                 return new Command<Ds_TK_VBTheoUser>(async obj =>
                 {
-                    // The loading overlay is shown before the IsBusy check, so if the command is
-                    // already busy the early return leaves the overlay up.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        // The loading overlay is shown only after the IsBusy check.
+                        App._common.ShowLoading("Đang vào nhóm...");
                         long chidaiID = obj.VanBanDenId;
                         resultDanhSachNhom kq = await DataGetOnService.ChatsDb.CheckGroupCongViec(obj.TrichYeu, "18", chidaiID, App._appSetting.UserID, App._appSetting.DonViID);
                         if (kq != null)
@@ -306,7 +305,7 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                 IsHaveData = true;
                 // A new collection is built on each load so stale pages and the old OnLoadMore
                 // closure are dropped with it.
-                DanhSachChiDao = new InfiniteScrollCollection<Ds_TK_VBTheoUser>
+                var danhSach = DanhSachChiDao = new InfiniteScrollCollection<Ds_TK_VBTheoUser>
                 {
                     OnLoadMore = async () =>
                     {
@@ -315,8 +314,13 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                         // for page 2 after the initial page 1.
                         PageIndex++;
                         var mylist = await App.QLVanBanDb.DS_VanBan_TheoPhongBan_PhanLoai(_maPhanLoai, type, KeyWork, _phongBanID.ToString(), PageIndex.ToString());
-                        // Unlike the initial load there is no null check here, so a null page
-                        // result throws inside the load-more callback.
+                        // A null page result ends paging and adds no rows.
+                        if (mylist == null)
+                        {
+                            IsPhanTrang = false;
+                            IsLoading = false;
+                            return new List<Ds_TK_VBTheoUser>();
+                        }
                         foreach (var item in mylist)
                         {
                             // IsShow drives the attachment area and is true only for items with at
@@ -335,21 +339,21 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                     }
                 };
                 var data = await App.QLVanBanDb.DS_VanBan_TheoPhongBan_PhanLoai(_maPhanLoai, type, KeyWork, _phongBanID.ToString(), PageIndex.ToString());
-                // On a null result IsLoadingInit stays true and IsHaveData stays true, so the
-                // loading state is never cleared.
+                if (danhSach != DanhSachChiDao) return;
+                // On a null result IsHaveData stays true and no rows are added.
                 if (data != null)
                 {
                     foreach (var item in data)
                     {
                         item.IsShow = item.FileDinhKem?.Count > 0 ? true : false;
                     }
-                    DanhSachChiDao.AddRange(data);
+                    danhSach.AddRange(data);
                     IsPhanTrang = data?.Count >= 10 ? true : false;
                     // An empty first page marks the list as having no data, e.g. a search with no
                     // matches.
                     IsHaveData = data?.Count > 0 ? true : false;
-                    IsLoadingInit = false;
                 }
+                IsLoadingInit = false;
             }
             catch (Exception e)
             {
