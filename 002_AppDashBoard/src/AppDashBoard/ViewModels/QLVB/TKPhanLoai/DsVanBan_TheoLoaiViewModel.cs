@@ -100,14 +100,13 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
             {
                 return new Command<Ds_VanBan_TheoLoai>(async obj =>
                 {
-                    // The overlay is shown before the IsBusy check, so an early return while busy
-                    // leaves it visible.
-                    App._common.ShowLoading("Đang vào nhóm...");
+                    // The overlay is shown only after the IsBusy check passes.
                     try
                     {
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         long chidaiID = obj.VanBanDenId;
                         resultDanhSachNhom kq = await DataGetOnService.ChatsDb.CheckGroupCongViec(obj.TrichYeu, "18", chidaiID, App._appSetting.UserID, App._appSetting.DonViID);
                         if (kq != null)
@@ -304,16 +303,18 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                         return IsPhanTrang;
                     }
                 };
+                var collection = DanhSachChiDao;
                 var data = await App.QLVanBanDb.DSThongKe_VB_TheoLoai(_phongBanID, KeyWork, PageIndex);
-                // On a null result the loading indicator is never cleared.
+                if (!ReferenceEquals(collection, DanhSachChiDao))
+                    return;
                 if (data != null)
                 {
                     DanhSachChiDao.AddRange(data);
                     IsPhanTrang = data?.Count >= 10 ? true : false;
                     // An empty first page shows the no-data state.
                     IsHaveData = data?.Count > 0 ? true : false;
-                    IsLoadingInit = false;
                 }
+                IsLoadingInit = false;
             }
             catch (Exception e)
             {
