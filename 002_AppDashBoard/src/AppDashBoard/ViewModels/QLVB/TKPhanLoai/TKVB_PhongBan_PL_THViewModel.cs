@@ -156,10 +156,11 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                         var x = await ChiDaoOnService();
                         return x;
 
-                    }).Subscribe(cachedThenUpdatedThought =>
+                    }, cacheValidationPredicate: x => x != null).Subscribe(cachedThenUpdatedThought =>
                     {
-                        // A null or empty emission changes nothing, so a failed fetch does not
+                        // A null or empty emission keeps the list, so a failed fetch does not
                         // wipe a cached list that was already shown.
+                        IsLoadingInit = false;
                         if (cachedThenUpdatedThought?.Count > 0)
                         {
                             IsHaveData = true;
@@ -185,6 +186,7 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
             if (App.CheckIsNotConnect())
             {
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                App._common.HideLoading();
                 return null;
             }
             try
