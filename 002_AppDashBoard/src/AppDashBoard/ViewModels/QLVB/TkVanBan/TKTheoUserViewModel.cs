@@ -75,6 +75,7 @@ namespace AppDashBoard.ViewModels.QLVB.TkVanBan
         /// </summary>
         private int pageIndex = 1;
         private string keySearch = "";
+        private int _loadVersion;
 
         private string _loaiChiTiet = "CH";
         public String LoaiChiTiet
@@ -251,13 +252,12 @@ namespace AppDashBoard.ViewModels.QLVB.TkVanBan
             {
                 return new Xamarin.Forms.Command<Ds_TK_VBTheoUser>(async (obj) =>
                 {
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
-                        // The loading mask is shown before the busy check, so a tap while busy
-                        // returns with the mask still visible.
+                        // The loading mask is shown only after the busy check passes.
                         if (IsBusy) return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
 
                         long FileID = obj.VanBanDenId;
                         // "18" and the document id identify the work-chat group for this document;
@@ -286,8 +286,8 @@ namespace AppDashBoard.ViewModels.QLVB.TkVanBan
                     }
                     catch (Exception)
                     {
-                        // On an exception IsBusy is not cleared, so later commands guarded by it
-                        // stay blocked.
+                        // On an exception IsBusy is cleared so later commands guarded by it still run.
+                        IsBusy = false;
                         App._common.HideLoading();
                         Debugger.Break();
                     }
@@ -333,6 +333,7 @@ namespace AppDashBoard.ViewModels.QLVB.TkVanBan
                 IsLoadingInit = true;
                 IsHaveData = true;
                 pageIndex = 1;
+                var version = ++_loadVersion;
                 DanhSachVanBan = new InfiniteScrollCollection<Ds_TK_VBTheoUser>
                 {
                     OnLoadMore = async () =>
@@ -342,8 +343,8 @@ namespace AppDashBoard.ViewModels.QLVB.TkVanBan
                         IsLoading = true;
                         pageIndex++;
                         var items = await App.QLVanBanDb.DS_VBD_TheoUser(keySearch, loaiTK, pageIndex);
-                        // items is used with a null check only afterwards, so a null page throws
-                        // here.
+                        // A null page is skipped here and stops paging below.
+                        if (items != null)
                         foreach (var item in items)
                         {
                             // IsShow is true only for rows that have attachments, so the
@@ -365,6 +366,7 @@ namespace AppDashBoard.ViewModels.QLVB.TkVanBan
                     }
                 };
                 var Data = await App.QLVanBanDb.DS_VBD_TheoUser(keySearch, loaiTK, pageIndex);
+                if (version != _loadVersion) return;
                 if (Data != null)
                 {
                     foreach (var item in Data)
