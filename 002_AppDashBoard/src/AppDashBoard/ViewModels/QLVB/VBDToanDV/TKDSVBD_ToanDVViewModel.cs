@@ -88,15 +88,14 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
             {
                 return new Command<Ds_TK_VBTheoUser>(async obj =>
                 {
-                    App._common.ShowLoading("Đang vào nhóm...", MaskType.Black);
                     try
                     {
 
-                        // The loading mask is shown before the busy check, so a rejected second
-                        // tap leaves it visible.
+                        // The loading mask is shown only after the busy check passes.
                         if (IsBusy == true)
                             return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...", MaskType.Black);
 
                         long chidaiID = obj.VanBanDenId;
                         // The chat group is looked up or created from the document's abstract,
@@ -246,8 +245,8 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
                 return new Command<string>((string value) =>
                 {
                     KeyWork = value;
-                    // A new search rebuilds the list but keeps PageIndex, so paging continues from
-                    // the previous count instead of restarting at 1.
+                    // A new search rebuilds the list and restarts paging at 1.
+                    PageIndex = 1;
                     InitData();
                 });
             }
@@ -271,8 +270,8 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
                         // skips that page.
                         PageIndex = PageIndex + 1;
                         List<Ds_TK_VBTheoUser> lst = await App.QLVanBanDb.DS_VanBan_TheoPhongBan(type, KeyWork, _phongBanID.ToString(),  PageIndex.ToString(), "10");
-                        // lst is iterated without a null check, so a null page throws here, unlike
-                        // the initial load.
+                        // A null page is treated as empty, which also stops further loading.
+                        lst = lst ?? new List<Ds_TK_VBTheoUser>();
                         foreach (var item in lst)
                         {
                             item.IsShow = item.FileDinhKem?.Count > 0;
@@ -285,8 +284,10 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
                     },
                     OnCanLoadMore = () => { return IsPhanTrang; }
                 };
+                var list = DanhSachChiDao;
                 List<Ds_TK_VBTheoUser> doanhnghiep = await App.QLVanBanDb.DS_VanBan_TheoPhongBan(type, KeyWork, _phongBanID.ToString(),  PageIndex.ToString(), "10");
-                // A null result leaves IsLoadingInit true, so the loading state stays on.
+                if (list != DanhSachChiDao) return;
+                // The loading state is cleared whether or not a result arrives.
                 if (doanhnghiep != null)
                 {
                     foreach (var item in doanhnghiep)
@@ -296,8 +297,8 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
                     DanhSachChiDao.AddRange(doanhnghiep);
                     IsPhanTrang = (doanhnghiep?.Count >= 10) ? true : false;
                     IsHaveData = (doanhnghiep?.Count > 0) ? true : false;
-                    IsLoadingInit = false;
                 }
+                IsLoadingInit = false;
             }
             catch (System.Exception)
             {
