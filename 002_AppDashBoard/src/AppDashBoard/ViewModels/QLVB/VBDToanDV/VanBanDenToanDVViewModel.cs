@@ -149,10 +149,11 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
                     // the subscriber can fire twice: once with the cached list, then with the
                     // fresh one.
                     return true;
-                }).Subscribe(cachedThenUpdatedThought =>
+                }, cacheValidationPredicate: x => x != null).Subscribe(cachedThenUpdatedThought =>
                 {
                     // A null result from the fetch, such as when offline, leaves the cached list
                     // on screen rather than wiping it.
+                    IsLoadingInit = false;
                     if (cachedThenUpdatedThought?.Count > 0)
                     {
                         IsHaveData = true;
@@ -178,6 +179,7 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
             if (App.CheckIsNotConnect())
             {
                 App._common.Toast("Không có đường truyền mạng.", 4000, 3, "style", "background");
+                App._common.HideLoading();
                 return null;
             }
             try
