@@ -54,6 +54,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
         #region Function
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
+            PageIndex = 1;
             InitData("");
             return base.OnNavigationAsync(parameters, navigationType);
         }
@@ -99,7 +100,9 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                 };
                 // First page, fetched after the collection exists so that AddRange fills the bound
                 // list.
+                var list = DanhSachVanBan;
                 var dataChiTiet = await App.QLVanBanDb.VanBan_DXL_TheoUser(keySearch, 0, this.PageIndex, 10);
+                if (list != DanhSachVanBan) return;
                 if (dataChiTiet != null)
                     this.DanhSachVanBan.AddRange(dataChiTiet);
                 IsPhanTrang = (dataChiTiet?.Count > 0) ? true : false;
@@ -109,6 +112,9 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
             }
             catch (Exception)
             {
+                IsLoadingInit = false;
+                IsHaveData = false;
+                App._common.Toast("Không tải được dữ liệu", 3000, 3);
                 System.Diagnostics.Debugger.Break();
             }
         }
@@ -315,15 +321,13 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
             {
                 return new Command<VanBanDen_DXL>(async (obj) =>
                 {
-                    // Loading is shown before the busy check, so a second tap returns early and
-                    // leaves the loader visible.
-                    App._common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                        
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         long chidaiID = obj.VanBanId;
                         // Looks up the discussion group for this document, keyed by VanBanId under
                         // type "18", for the current user and unit.
