@@ -285,7 +285,9 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                                 }
                                 else
                                 {
-                                    DSUser.Where(x => x.UserId == i.nguoiNhanId).FirstOrDefault().IsSelect = true;
+                                    var user = DSUser.Where(x => x.UserId == i.nguoiNhanId).FirstOrDefault();
+                                    if (user != null)
+                                        user.IsSelect = true;
                                 }
                             }
 
@@ -320,7 +322,9 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                                 }
                                 else
                                 {
-                                    DSPhongBan.Where(x => x.PhongBanId == i.phongBanNhanId).FirstOrDefault().IsSelect = true;
+                                    var phongBan = DSPhongBan.Where(x => x.PhongBanId == i.phongBanNhanId).FirstOrDefault();
+                                    if (phongBan != null)
+                                        phongBan.IsSelect = true;
                                 }
                             }
                         }
@@ -355,9 +359,9 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                     lstParams = new List<Model_XLChinh_Phu>();
                     // New picks take the current _isChinh role; earlier entries below keep their
                     // own xuLyChinh value.
-                    foreach (var item in DSUser)
+                    foreach (var item in DataXLC ?? new List<DanhSachUserC>())
                     {
-                        if (item.IsSelect)
+                        if (item.IsSelect && !lstParamsTruoc.Any(j => j.nguoiNhanId == item.UserId))
                         {
                             lstParams.Add(new Model_XLChinh_Phu()
                             {
@@ -367,24 +371,24 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                             });
                         }
                     }
-                    // Earlier entries are appended as well, so one marked selected on this screen
-                    // can appear twice: once from the loop above and once here.
+                    // Earlier entries are appended here; the loop above skips them, so each
+                    // appears once.
                     lstParamsTruoc.ForEach(j =>
                     {
                         // Names are looked up in the full list, not the filtered one; an id
-                        // missing from DataXLC makes next null and throws.
+                        // missing from DataXLC leaves the name empty.
                         var next = DataXLC.Where(x => x.UserId == j.nguoiNhanId).FirstOrDefault();
                         lstParams.Add(new Model_XLChinh_Phu()
                         {
                             UserID = j.nguoiNhanId,
-                            FullName = next.FullName,
+                            FullName = next?.FullName,
                             IsXuLyChinh = j.xuLyChinh
                         });
                     });
                     lstPBParams = new List<Model_PB_XLChinh_Phu>();
-                    foreach (var item in DSPhongBan)
+                    foreach (var item in DataPB ?? new List<PhongBan_Model>())
                     {
-                        if (item.IsSelect)
+                        if (item.IsSelect && !lstPBParamsTruoc.Any(j => j.phongBanNhanId == item.PhongBanId))
                         {
                             lstPBParams.Add(new Model_PB_XLChinh_Phu()
                             {
@@ -400,7 +404,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                         lstPBParams.Add(new Model_PB_XLChinh_Phu()
                         {
                             PhongBanId = j.phongBanNhanId,
-                            TenPhongBan = next.TenPhongBan,
+                            TenPhongBan = next?.TenPhongBan,
                             IsXuLyChinh = j.xuLyChinh
                         });
                     });
