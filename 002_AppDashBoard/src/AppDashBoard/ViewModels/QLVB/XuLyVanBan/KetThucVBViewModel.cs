@@ -103,11 +103,12 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
 
         private async void TakePhoto()
         {
+            int picID = 0;
             try
             {
                 // Incremented before the camera opens, so a cancelled capture still consumes an
                 // ID; IDs stay unique but may have gaps.
-                stthinh++;
+                picID = ++stthinh;
                 MediaFile CamRes = await App._common.TakePhoto();
                 if (CamRes != null)
                 {
@@ -135,6 +136,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                XoaMedia(new CameraModel { PicID = picID });
             }
         }
         private async void MultipleAlbum()
@@ -149,17 +151,25 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                 {
                     // Each selected file gets its own PicID so the inner loop matches exactly the
                     // item just added.
-                    stthinh++;
+                    int picID = ++stthinh;
                     DanhSachMedia.Add(new CameraModel { PicID = stthinh, IMGShow = "camera.png" });
                     for (int j = 0; j < DanhSachMedia.Count; j++)
                     {
                         if (DanhSachMedia[j].PicID == stthinh)
                         {
-                            DanhSachMedia[j].IsUpload = true;
-                            DanhSachMedia[j].IMGShow = fileData[i].Path;
-                            DanhSachMedia[j].UrlIMG = Convert.ToBase64String(File.ReadAllBytes(fileData[i].Path));
-                            DanhSachMedia[j].Upload_data = await App.QLVanBanDb.UploadFileTemp((Path.GetFileName(DanhSachMedia[j].IMGShow)), File.ReadAllBytes(fileData[i].Path));
-                            DanhSachMedia[j].IsUpload = false;
+                            try
+                            {
+                                DanhSachMedia[j].IsUpload = true;
+                                DanhSachMedia[j].IMGShow = fileData[i].Path;
+                                DanhSachMedia[j].UrlIMG = Convert.ToBase64String(File.ReadAllBytes(fileData[i].Path));
+                                DanhSachMedia[j].Upload_data = await App.QLVanBanDb.UploadFileTemp((Path.GetFileName(DanhSachMedia[j].IMGShow)), File.ReadAllBytes(fileData[i].Path));
+                                DanhSachMedia[j].IsUpload = false;
+                            }
+                            catch (Exception ex)
+                            {
+                                Crashes.TrackError(ex);
+                                XoaMedia(new CameraModel { PicID = picID });
+                            }
                         }
                     }
                 }
@@ -167,13 +177,14 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
         }
         private async void SelectFile()
         {
+            int picID = 0;
             try
             {
                 var fileData = await CrossFilePicker.Current.PickFile(new string[] { "application/*" });
                 if (fileData != null)
                 {
                     MessagingCenter.Send("true", "VisibleDSMedia");
-                    stthinh++;
+                    picID = ++stthinh;
                     DanhSachMedia.Add(new CameraModel { PicID = stthinh, IMGShow = "camera.png" });
                     for (int i = 0; i < DanhSachMedia.Count; i++)
                     {
@@ -198,6 +209,8 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                XoaMedia(new CameraModel { PicID = picID });
+                await App.Current.MainPage.DisplayAlert("Thông Báo", "Không tải được tệp tin, vui lòng thử lại", "Đóng");
             }
         }
         #endregion
@@ -206,8 +219,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
         #region Hiển thị Hình Ảnh - Xử lý hình ảnh - Thao Tác
 
         /// <summary>
-        /// pos is an index into DanhSachMedia, but the list built below leaves out document items,
-        /// so the two only line up when no document comes before the tapped image.
+        /// pos is an index into the list built below, which leaves out document items.
         /// </summary>
         private async void XemMedia(int pos)
         {
@@ -268,7 +280,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
 
                     if (string.IsNullOrEmpty(ItemMedia.Image_DateCreate))
                     {
-                        int pos = DanhSachMedia.IndexOf(ItemMedia);
+                        int pos = DanhSachMedia.Where(m => !string.IsNullOrEmpty(m.IMGShow) && string.IsNullOrEmpty(m.Image_DateCreate)).ToList().IndexOf(ItemMedia);
                         string action = await App.Current.MainPage.DisplayActionSheet("Chọn chức năng", "Hủy", null, "Xem", "Xóa");
                         switch (action)
                         {
@@ -334,6 +346,13 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                     List<File_UploadTemp> dsUploadTemp = new List<File_UploadTemp>();
                     if (DanhSachMedia?.Count > 0)
                     {
+                        if (DanhSachMedia.Any(m => m.IsUpload || m.Upload_data == null))
+                        {
+                            App._common.HideLoading();
+                            await App.Current.MainPage.DisplayAlert("Thông Báo", "Vui lòng chờ tải tệp tin xong", "Đóng");
+                            IsBusy = false;
+                            return;
+                        }
                         // Each attachment's temporary upload Id is sent; the finished document
                         // references these uploads rather than the file bytes.
                         foreach (var listHSKhac in DanhSachMedia)
