@@ -335,11 +335,13 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
 
         private async void TakePhoto()
         {
+            int picId = 0;
             try
             {
                 // The counter is advanced before the camera opens, so a cancelled photo still
                 // consumes a number.
                 stthinh += 1;
+                picId = stthinh;
                 var CamRes = await App._common.TakePhoto();
                 if (CamRes != null)
                 {
@@ -374,40 +376,61 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex);
+                await UploadFailed(picId);
             }
         }
         private async void MultipleAlbum()
         {
-            // Picks several files; 5000 is passed straight through to the shared picker.
-            var fileData = await App._common.SelectMultiFile("", 5000);
-            if (fileData?.Count > 0)
+            int picId = 0;
+            try
             {
-                MessagingCenter.Send("true", "VisibleDSMedia");
-                // Files are uploaded one after another, each awaited before the next placeholder
-                // is added.
-                for (int j = 0; j < fileData.Count(); j++)
+                // Picks several files; 5000 is passed straight through to the shared picker.
+                var fileData = await App._common.SelectMultiFile("", 5000);
+                if (fileData?.Count > 0)
                 {
-                    stthinh += 1;
-                    DanhSachMedia.Add(new CameraModel()
+                    MessagingCenter.Send("true", "VisibleDSMedia");
+                    // Files are uploaded one after another, each awaited before the next placeholder
+                    // is added.
+                    for (int j = 0; j < fileData.Count(); j++)
                     {
-                        PicID = stthinh,
-                        IMGShow = "camera.png"
-                    });
-                    for (int i = 0; i < DanhSachMedia.Count; i++)
-                    {
-                        if (DanhSachMedia[i].PicID == stthinh)
+                        stthinh += 1;
+                        picId = stthinh;
+                        DanhSachMedia.Add(new CameraModel()
                         {
-                            DanhSachMedia[i].IsUpload = true;
-                            DanhSachMedia[i].IMGShow = fileData[j].Path;
-                            DanhSachMedia[i].UrlIMG = Convert.ToBase64String(File.ReadAllBytes(fileData[j].Path));
-                            DanhSachMedia[i].Upload_data = await App.QLVanBanDb.
-                                UploadFileTemp(Path.GetFileName(DanhSachMedia[i].IMGShow),
-                                File.ReadAllBytes(fileData[j].Path));
-                            DanhSachMedia[i].IsUpload = false;
+                            PicID = stthinh,
+                            IMGShow = "camera.png"
+                        });
+                        for (int i = 0; i < DanhSachMedia.Count; i++)
+                        {
+                            if (DanhSachMedia[i].PicID == stthinh)
+                            {
+                                DanhSachMedia[i].IsUpload = true;
+                                DanhSachMedia[i].IMGShow = fileData[j].Path;
+                                DanhSachMedia[i].UrlIMG = Convert.ToBase64String(File.ReadAllBytes(fileData[j].Path));
+                                DanhSachMedia[i].Upload_data = await App.QLVanBanDb.
+                                    UploadFileTemp(Path.GetFileName(DanhSachMedia[i].IMGShow),
+                                    File.ReadAllBytes(fileData[j].Path));
+                                DanhSachMedia[i].IsUpload = false;
+                            }
                         }
                     }
                 }
             }
+            catch (System.Exception ex)
+            {
+                Crashes.TrackError(ex);
+                await UploadFailed(picId);
+            }
+        }
+        /// <summary>Removes the placeholder of picId whose upload failed and tells the user.</summary>
+        private async Task UploadFailed(int picId)
+        {
+            var failed = DanhSachMedia?.FirstOrDefault(m => m.PicID == picId && m.Upload_data == null);
+            if (failed != null)
+            {
+                XoaMedia(failed);
+            }
+            await App.Current.MainPage.DisplayAlert("Thông Báo", "Không tải được tệp lên, vui lòng thử lại", "Đóng");
         }
         private async void XemMedia(int pos)
         {
@@ -418,8 +441,8 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                 foreach (var item in DanhSachMedia)
                 {
                     // Only camera and album images are passed to the viewer; picked documents are
-                    // skipped, so pos can point past the filtered list when documents precede the
-                    // tapped image.
+                    // skipped, so pos is shifted down by the documents that precede the tapped
+                    // image.
                     if (!string.IsNullOrEmpty(item.IMGShow) && string.IsNullOrEmpty(item.Image_DateCreate))
                     {
                         lstimgURL.Add(item.IMGShow);
@@ -429,7 +452,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
 
             navParams.Add("ImgURL", lstimgURL);
             navParams.Add("Loai", "Obj");
-            navParams.Add("Pos", pos);
+            navParams.Add("Pos", DanhSachMedia.Take(pos).Count(m => !string.IsNullOrEmpty(m.IMGShow) && string.IsNullOrEmpty(m.Image_DateCreate)));
 
             await NavigationService.NavigateToAsync(typeof(AppDashBoard.ViewModels.Media.MediaViewModel), navParams);
         }
@@ -451,6 +474,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
         }
         private async void SelectFile()
         {
+            int picId = 0;
             try
             {
                 // Only application MIME types are offered; cancelling returns null and adds
@@ -460,6 +484,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                 {
                     MessagingCenter.Send("true", "VisibleDSMedia");
                     stthinh += 1;
+                    picId = stthinh;
                     DanhSachMedia.Add(new CameraModel()
                     {
                         PicID = stthinh,
@@ -484,6 +509,7 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
             catch (System.Exception ex)
             {
                 Crashes.TrackError(ex);
+                await UploadFailed(picId);
             }
         }
 
@@ -505,9 +531,16 @@ namespace AppDashBoard.ViewModels.QLVB.XuLyVanBan
                     if (DanhSachMedia?.Count > 0)
                     {
                         // Each attachment contributes its temporary upload id; an item whose
-                        // upload has not finished or failed has no Upload_data and throws here.
+                        // upload has not finished or failed has no Upload_data and stops the forward.
                         foreach (var item in DanhSachMedia)
                         {
+                            if (item.Upload_data == null)
+                            {
+                                await App.Current.MainPage.DisplayAlert("Thông Báo", "Vui lòng chờ tệp đính kèm tải lên xong", "Đóng");
+                                App._common.HideLoading();
+                                IsBusy = false;
+                                return;
+                            }
                             lstupload.Add(new File_UploadTemp()
                             {
                                 fileTempId = item.Upload_data.Id
