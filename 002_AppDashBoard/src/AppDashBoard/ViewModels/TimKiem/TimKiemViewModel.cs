@@ -263,6 +263,12 @@ namespace AppDashBoard.ViewModels.TimKiem
                     // Pre-increment: the first load-more requests page 2 since page 1 came from
                     // the initial call.
                     var items = await App.QLVanBanDb.TimKiemVanBan(KeywordSearch_VB, LoaiType, ++PageIndex);
+                    if (items == null)
+                    {
+                        IsPhanTrangVB = false;
+                        IsLoading = false;
+                        return new List<VanBanDen_Result>();
+                    }
                     foreach (var item in items)
                     {
                         item.Lst_FileDinhKem = new List<FileDinhKem>();
@@ -316,7 +322,9 @@ namespace AppDashBoard.ViewModels.TimKiem
                     return IsPhanTrangVB;
                 },
             };
+            var list = ListTraCuuVanBan;
             var _listLinhVuc = await App.QLVanBanDb.TimKiemVanBan(KeywordSearch_VB, LoaiType, PageIndex);
+            if (list != ListTraCuuVanBan) return;
 
             if (_listLinhVuc != null)
             {
@@ -386,7 +394,7 @@ namespace AppDashBoard.ViewModels.TimKiem
                     var items = await DashBoardMainDb.TimKiemHoSo(KeywordSearch_HS, (++PageIndex).ToString(), "20");
                     // Threshold is 10 while the page size requested is 20, so a page of 10 to 19
                     // items still allows another load.
-                    IsPhanTrang = items.Count >= 10;
+                    IsPhanTrang = items?.Count >= 10;
                     IsLoading = false;
                     return items;
                 },
@@ -395,7 +403,9 @@ namespace AppDashBoard.ViewModels.TimKiem
                     return IsPhanTrang;
                 },
             };
+            var list = ListTraCuuHoSo;
             var _listLinhVuc = await DashBoardMainDb.TimKiemHoSo(KeywordSearch_HS, PageIndex.ToString(), "20");
+            if (list != ListTraCuuHoSo) return;
 
             if (_listLinhVuc != null)
             {
@@ -434,14 +444,13 @@ namespace AppDashBoard.ViewModels.TimKiem
         public Command GoChat => new Command<VanBanDen_Result>(async (obj) =>
         {
 
-            // Loading is shown before the IsBusy check, so a repeated tap that returns early
-            // leaves the loading shown.
-            App._common.ShowLoading("Đang vào nhóm...");
+            // Loading is shown only after the IsBusy check passes.
 
             try
             {
                 if (IsBusy) return;
                 IsBusy = true;
+                App._common.ShowLoading("Đang vào nhóm...");
                 long chidaiID = obj.VanBanId;
                 // Finds or creates the work chat group tied to this document; "18" is passed
                 // unchanged to CheckGroupCongViec.
