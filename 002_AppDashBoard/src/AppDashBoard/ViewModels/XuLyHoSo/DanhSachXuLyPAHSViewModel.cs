@@ -170,14 +170,12 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                     try
                     {
                         
-                        // The loading indicator is shown before the busy check, so an early return
-                        // leaves it visible.
-                        App._common.ShowLoading("Đang vào nhóm...");
                         if (IsBusy)
                         {
                             return;
                         }
                         IsBusy = true;
+                        App._common.ShowLoading("Đang vào nhóm...");
                         // "12" is passed as is; the dossier id is used as the work-group key for
                         // the chat.
                         resultDanhSachNhom rs = await ChatsDb.CheckGroupCongViec(
@@ -285,7 +283,7 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                 IsHaveData = true;
 
                 int pageIndex = 1;
-                DSXuLy = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
+                var ds = DSXuLy = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
                 {
                     OnLoadMore = async () =>
                     {
@@ -346,6 +344,10 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                                          _hxl,
                                          pageIndex.ToString()
                                     );
+                if (ds != DSXuLy)
+                {
+                    return;
+                }
                 if (rs != null)
                 {
                     foreach (var item in rs)
@@ -374,8 +376,9 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
             }
             catch (Exception e)
             {
-                // On an exception IsLoadingInit stays true.
+                // On an exception the initial loading indicator is cleared.
                 System.Console.WriteLine(e);
+                IsLoadingInit = false;
             }
         }
 
