@@ -129,10 +129,10 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                 {
                     try
                     {
-                        _common.ShowLoading("Đang vào nhóm...");
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         // When no group comes back, the overlay is hidden and nothing else
                         // happens.
                         var resul = await ChatsDb.CheckGroupCongViec(obj.ViTri, "12", obj.PhanAnhHoSoID, App._appSetting.UserID, App._appSetting.DonViID);
@@ -235,6 +235,7 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
 
         async void GetDsTraCuuViPham()
         {
+            InfiniteScrollCollection<ThongKePhanAnhHoSo_List> ds = null;
             try
             {
                 IsLoadingInit = true;
@@ -244,7 +245,7 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                 // Captured by the OnLoadMore closure below. Each call builds a new collection with
                 // its own counter, so any reload restarts paging at page 1.
                 int _pageIndex = 1;
-                DSDaGui = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
+                DSDaGui = ds = new InfiniteScrollCollection<ThongKePhanAnhHoSo_List>
                 {
                     OnLoadMore = async () =>
                     {
@@ -283,6 +284,8 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                 };
 
                 var rs1 = await DataGetOnService.PhanAnhVPTTDb.TraCuu_All_PAHS(ItemLoaiViPham?.LoaiViPhamID.ToString(), LoaiXuLy, TuNgay.Value.ToString("yyyy-MM-dd"), DenNgay.Value.ToString("yyyy-MM-dd"), _pageIndex.ToString());
+                if (ds != DSDaGui)
+                    return;
                 if (rs1 != null)
                 {
                     foreach (var i in rs1)
@@ -306,6 +309,11 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                if (ds == null || ds == DSDaGui)
+                {
+                    IsLoadingInit = false;
+                    IsHaveData = false;
+                }
             }
         }
         #endregion
