@@ -172,17 +172,29 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                         {
                             MessagingCenter.Send("true", "VisibleDSMedia");
                             i.IsUpload = true;
-                            var res = await fileServices.UploadFile(CamRes.Path,null,false);
+                            string res = null;
+                            try
+                            {
+                                res = await fileServices.UploadFile(CamRes.Path,null,false);
+                            }
+                            catch (Exception ex)
+                            {
+                                Console.WriteLine(ex);
+                            }
                             if (!String.IsNullOrEmpty(res))
                             {
                                 // The server path's first character is dropped, e.g. "/a/b.jpg"
                                 // becomes "a/b.jpg", both for the display URL and for UrlIMG.
                                 i.IMGShow = "http://files.example/website/" + res.Substring(1, res.Length - 1);
                                 i.UrlIMG = res.Substring(1, res.Length - 1);
-                                // On an empty upload result IsUpload stays true, so MediaSelect
-                                // ignores taps on that tile and it is still counted on submit with
-                                // an empty UrlIMG.
+                                // On an empty upload result IsUpload is cleared so the tile can be
+                                // removed; its empty UrlIMG blocks submit.
                                 i.IsUpload = false;
+                            }
+                            else
+                            {
+                                i.IsUpload = false;
+                                await Application.Current.MainPage.DisplayAlert("Thông báo", "Tải hình lên không thành công", "Đóng");
                             }
                         }
                     }
@@ -213,7 +225,15 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                         if (i.PicID == stthinh)
                         {
                             i.IsUpload = true;
-                            string res = await fileServices.UploadFile(CamRes.Path, null,false);
+                            string res = null;
+                            try
+                            {
+                                res = await fileServices.UploadFile(CamRes.Path, null,false);
+                            }
+                            catch (Exception ex)
+                            {
+                                Console.WriteLine(ex);
+                            }
                             if (!String.IsNullOrEmpty(res))
                             {
                                 // Unlike the camera path, the preview uses the local file path,
@@ -221,6 +241,11 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                                 i.IMGShow = CamRes.Path;
                                 i.UrlIMG = res.Substring(1, res.Length - 1);
                                 i.IsUpload = false;
+                            }
+                            else
+                            {
+                                i.IsUpload = false;
+                                await Application.Current.MainPage.DisplayAlert("Thông báo", "Tải hình lên không thành công", "Đóng");
                             }
                         }
                     }
@@ -363,6 +388,10 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                 else if (DanhSachMedia.Count == 0)
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình", "Đóng");
+                }
+                else if (DanhSachMedia.Any(x => x == null || x.IsUpload || String.IsNullOrEmpty(x.UrlIMG)))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Thông báo", "Có hình chưa tải lên xong hoặc bị lỗi, vui lòng chờ hoặc xóa hình đó", "Đóng");
                 }
                 else
                 {
