@@ -89,7 +89,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
         }
         /// <summary>
         /// Choosing a ward loads that ward's streets and reloads the list. The previously selected
-        /// street stays set and still filters.
+        /// street is cleared and no longer filters.
         /// </summary>
         public ListPhuong PhuongItem
         {
@@ -102,6 +102,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
                     return;
                 }
 
+                DuongItem = null;
                 ChonPhuong();
             }
         }
@@ -272,8 +273,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
                     }
                     catch (Exception)
                     {
-                        // Breaks into the debugger only. Execution then continues with IsBusy
-                        // still true, which blocks every IsBusy-guarded command afterward.
+                        IsBusy = false;
                         Debugger.Break();
                     }
                 });
@@ -473,11 +473,13 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
         }
         /// <summary>
         /// Restarts paging from page 1 with an empty list. async void, so callers return before the
-        /// load finishes, and several filter changes in a row can run overlapping loads into the
-        /// same list.
+        /// load finishes. Only the most recent load may fill the list; older ones are discarded.
         /// </summary>
+        private int _loadVersion;
+
         private async void InitData()
         {
+            int version = ++_loadVersion;
             IsLoadingInit = true;
             App._common.ShowLoading("Đang tải dữ liệu", Acr.UserDialogs.MaskType.Gradient);
 
@@ -485,7 +487,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
             {
                 DSDaGui = new ObservableCollection<ListTraCuuViPham>();
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                bool haveData = await GetData();
+                if (version == _loadVersion)
+                {
+                    IsHaveData = haveData;
+                }
             }
             catch (Exception e)
             {
@@ -494,8 +500,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
 
             finally
             {
-                IsLoadingInit = false;
-                App._common.HideLoading();
+                if (version == _loadVersion)
+                {
+                    IsLoadingInit = false;
+                    App._common.HideLoading();
+                }
             }
         }
         /// <summary>
@@ -504,7 +513,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
         /// </summary>
         private async Task ItemsTresholdReached()
         {
-            if (IsLoading)
+            if (IsLoading || IsLoadingInit)
             {
                 return;
             }
@@ -518,6 +527,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
             // The page number is read once before any await, so the request asks for the page that
             // was current when this load began.
             var itemThreshold = ItemThreshold;
+            int version = _loadVersion;
             try
             {
                 string imei = await App._common.GetImei();
@@ -527,6 +537,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
                 // Null or empty filters are passed through unchanged. The list is keyed to this
                 // device's IMEI, not to the user ID.
                 var rs = await PhanAnhVPTTDb.DanhSachDaGui(_loaiPAID, _hanhvi, imei, Ma_Dia_Chinh, Ma_Quan, LoaiXuLy, itemThreshold.ToString());
+
+                if (version != _loadVersion)
+                {
+                    return false;
+                }
 
                 if (rs?.Count > 0)
                 {
