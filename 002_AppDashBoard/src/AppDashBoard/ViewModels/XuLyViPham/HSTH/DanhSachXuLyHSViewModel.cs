@@ -212,12 +212,16 @@ namespace AppDashBoard.ViewModels.XuLyViPham.HSTH
 
        async Task<bool> GetData()
         {
+            var danhSach = DanhSach_PhanAnhHSTH;
             try
             {
                 // Example: after pages 1 and 2 came back with rows, ItemThreshold is 3 and page 3
                 // is asked for next.
                 int pageIndex = ItemThreshold;
                 var DsPhanAnh = await PhanAnhVPTTDb.DanhSachXuLyPAHS(ItemLoaiViPham?.LoaiViPhamID.ToString(), _tinhtrang, App._appSetting.UserName, _hxl, pageIndex.ToString());
+                // A page that arrives after the list was rebuilt belongs to the old filter.
+                if (danhSach != DanhSach_PhanAnhHSTH)
+                    return DanhSach_PhanAnhHSTH?.Count > 0;
                 if (DsPhanAnh?.Count > 0)
                 {
                     foreach (ThongKePhanAnhHoSo_List item in DsPhanAnh)
@@ -250,6 +254,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.HSTH
             {
                 WriteLogApp.ExceptionLog(ex, "DanhSachXuLyHSViewModel", "GetData");
             }
+            if (danhSach != DanhSach_PhanAnhHSTH)
+                return DanhSach_PhanAnhHSTH?.Count > 0;
             // A failed fetch also sets -1, so paging stays stopped until InitData resets it.
             ItemThreshold = -1;
 
