@@ -118,8 +118,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.HSTH
                     }
                 case "Album":
                     {
-                        // The album option calls the same capture helper as the camera option.
-                        MediaFile media = await App._common.TakePhoto();
+                        // The album option picks an existing photo from the gallery.
+                        MediaFile media = await App._common.PickPhoto();
                         string path = await fileServices.UploadFile(media?.Path, null, false);
                         if (!String.IsNullOrEmpty(path))
                         {
