@@ -228,8 +228,10 @@ namespace AppDashBoard.ViewModels.XuLyViPham.HSTH
                 // Page number is read once so the request uses the value from before the increment
                 // below.
                 var i = ItemThreshold;
+                var danhSach = DanhSach_PhanAnhHSTH;
                 List<ThongKePhanAnhHoSo_List> temp = await DataGetOnService.PhanAnhVPTTDb.TraCuu_All_PAHS(ItemLoaiViPham?.LoaiViPhamID.ToString(), LoaiXuLy,
                     TuNgay.ToString("yyyy-MM-dd"), DenNgay.ToString("yyyy-MM-dd"), i.ToString());
+                if (danhSach != DanhSach_PhanAnhHSTH) return DanhSach_PhanAnhHSTH.Count > 0;
                 // A null or empty page falls through to ItemThreshold = -1, ending further
                 // loading.
                 if (temp?.Count > 0)
