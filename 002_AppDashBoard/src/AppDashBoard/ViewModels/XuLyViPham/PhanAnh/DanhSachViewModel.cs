@@ -154,6 +154,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
                     catch (Exception)
                     {
                         App._common.HideLoading();
+                        IsBusy = false;
                     }
                 });
             }
@@ -389,6 +390,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
                     }
                     catch (Exception)
                     {
+                        IsBusy = false;
                         Debugger.Break();
                     }
 
@@ -526,9 +528,12 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
             App._common.ShowLoading("Đang tải dữ liệu", MaskType.None);
             try
             {
-                DSDaGui = new ObservableCollection<ListTraCuuViPham>();
+                var list = new ObservableCollection<ListTraCuuViPham>();
+                DSDaGui = list;
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (list == DSDaGui)
+                    IsHaveData = coDuLieu;
 
             }
             catch (Exception ex)
@@ -565,9 +570,12 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
         {
             try
             {
+                var list = DSDaGui;
                 // Dates go out as "yyyy-MM-dd", e.g. 2 March 2024 becomes "2024-03-02". A null
                 // date, ward or street is sent as null, which leaves that filter unset.
                 var freshItems = await PhanAnhVPTTDb.DanhSachPhanAnh(_loaiPAID, TuNgay?.ToString("yyyy-MM-dd"), DenNgay?.ToString("yyyy-MM-dd"), PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(), null, LoaiXuLy, loaivp, ItemThreshold.ToString());
+                if (list != DSDaGui)
+                    return false;
                 if (freshItems?.Count > 0)
                 {
                     foreach (var item in freshItems)
