@@ -46,12 +46,13 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
         {
             get => _phuongItem;
             // Choosing a ward loads that ward's streets and reloads the list. The previously
-            // chosen street is not cleared here, so its ID still filters the new query.
+            // chosen street is cleared here, so its ID does not filter the new query.
             set
             {
                 SetProperty(ref _phuongItem, value);
                 if (value == null)
                     return;
+                DuongItem = null;
                 PhuongDaChon(value.PhuongID);
                 InitData();
             }
@@ -131,6 +132,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                         }
 
                         _loaiPAID = id;
+                        loaivp = string.Empty;
 
                         if (_loaiPAID == null)
                         {
@@ -144,12 +146,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                         }
 
                         InitData();
-                        // IsBusy is reset only on the normal path. If an exception reaches the
-                        // catch, IsBusy stays true and later taps return early.
                         IsBusy = false;
                     }
                     catch (Exception ex)
                     {
+                        IsBusy = false;
                         System.Diagnostics.Debugger.Break();
                     }
                 });
@@ -465,9 +466,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
             {
                 // ItemThreshold must go back to 1 here; otherwise a list that earlier ran out (-1)
                 // or moved on to later pages would not start again from the first page.
-                DSDaGui = new ObservableCollection<ListTraCuuViPham>();
+                var list = DSDaGui = new ObservableCollection<ListTraCuuViPham>();
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (list == DSDaGui)
+                    IsHaveData = coDuLieu;
             }
             catch (Exception ex)
             {
@@ -508,7 +511,10 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
              // Every active filter goes to the server on each call: the selected report type, the
              // comma-joined violation categories, the status, the ward and street IDs (null when
              // none is chosen) and the page number.
+             var list = DSDaGui;
              var itemReal =   await PhanAnhVPTTDb.DanhSachQuyetDinh(_loaiPAID,loaivp, LoaiXuLy, App._appSetting.UserName,PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(),null, ItemThreshold.ToString());
+             if (list != DSDaGui)
+                 return false;
              if (itemReal?.Count>0)
              {
                  foreach (var item in itemReal)
