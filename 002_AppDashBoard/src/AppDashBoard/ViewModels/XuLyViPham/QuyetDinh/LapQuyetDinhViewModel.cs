@@ -104,7 +104,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
             {
                 return new Command(async () =>
                 {
-                    if (IsBusy)
+                    if (IsBusy || ChitietVP == null)
                         return;
                     IsBusy = true;
                     // The server returns the new interest state. The first row is taken and the
@@ -114,7 +114,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                     {
                         // The message carries the violation ID as the sender.
                         MessagingCenter.Send<String>(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                        IsQuanTam = result.FirstOrDefault().IsQuanTam;
+                        IsQuanTam = result.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
                     IsBusy = false;
                 });
@@ -333,17 +333,18 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                 }
                 else
                 {
-                    // Null entries are skipped. Every remaining item's UrlIMG is appended,
-                    // including items whose upload never returned a path.
+                    // Null entries and items whose upload never returned a path are skipped.
+                    // Every remaining item's UrlIMG is appended.
+                    var fileQD = ChitietVP.FileQD;
                     foreach (CameraModel item in DanhSachMedia)
                     {
-                        if (item != null)
+                        if (item != null && !string.IsNullOrEmpty(item.UrlIMG))
                         {
-                            ChitietVP.FileQD += item.UrlIMG + "@";
+                            fileQD += item.UrlIMG + "@";
                         }
                     }
                     var itemBB = await PhanAnhVPTTDb.GuiQuyetDinh(ChitietVP.ViPhamID.ToString(), App._appSetting.UserName,
-                    NoiDungQD, ChitietVP.SoQD, App._appSetting.DonViID.ToString(), QuyetDinhItem.ID.ToString(), ChitietVP.FileQD,
+                    NoiDungQD, ChitietVP.SoQD, App._appSetting.DonViID.ToString(), QuyetDinhItem.ID.ToString(), fileQD,
                     NgayQD.Value.ToString("yyyy-MM-dd"));
                     if (itemBB != null)
                     {
@@ -428,8 +429,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                     // least one item.
                     MessagingCenter.Send<String>("true", "VisibleDSMedia");
                     // Only the item with the current PicID is marked uploading and updated. If the
-                    // upload returns empty, the item stays flagged IsUpload and keeps the
-                    // placeholder image.
+                    // upload returns empty, the item is unflagged but keeps the placeholder image
+                    // and has no path.
                     foreach (var item in DanhSachMedia)
                     {
                         if (item.PicID == stthinh)
@@ -444,8 +445,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                                 // that the site prefix is later joined to. Substring(1, Length -
                                 // 1) is the same as Substring(1).
                                 item.UrlIMG = imgB.Substring(1, imgB.Length - 1);
-                                item.IsUpload = false;
                             }
+                            item.IsUpload = false;
                         }
                     }
 
@@ -482,8 +483,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                                 // Camera photos show the server copy (site prefix plus relative
                                 // path), while album photos keep showing the local file path.
                                 item.UrlIMG = imgB.Substring(1, imgB.Length - 1);
-                                item.IsUpload = false;
                             }
+                            item.IsUpload = false;
                         }
                     }
                 }
@@ -534,8 +535,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                             {
                                 DanhSachMedia[j].UrlIMG = imgB.Substring(1, imgB.Length - 1);
                                 DanhSachMedia[j].IMGShow = "http://portal.example/App.Web/website/" + DanhSachMedia[j].UrlIMG;
-                                DanhSachMedia[j].IsUpload = false;
                             }
+                            DanhSachMedia[j].IsUpload = false;
                         }
                     }
                 }
