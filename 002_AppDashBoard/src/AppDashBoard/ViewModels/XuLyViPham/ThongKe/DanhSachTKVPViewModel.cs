@@ -232,15 +232,15 @@ namespace AppDashBoard.ViewModels.XuLyViPham.ThongKe
         {
             try
             {
-                // The loading overlay is shown before the busy check, so an early return leaves it
-                // showing.
-                App._common.ShowLoading("Đang xử lý", MaskType.Black);
                 if (IsBusy)
                     return;
 
                 IsBusy = true;
-                // Throws when ViPhamID has no value; the catch only hides the overlay, and IsBusy
-                // stays true afterwards.
+                // The loading overlay is shown after the busy check, so an early return leaves
+                // nothing showing.
+                App._common.ShowLoading("Đang xử lý", MaskType.Black);
+                // Throws when ViPhamID has no value; the catch hides the overlay and clears
+                // IsBusy.
                 long _viPhamID = obj.ViPhamID.Value;
                 // "5" is passed as-is to look up or create the case's work chat group for the
                 // current user and unit.
@@ -268,6 +268,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.ThongKe
             catch (Exception ex)
             {
                 App._common.HideLoading();
+                IsBusy = false;
             }
         });
     }
