@@ -63,12 +63,14 @@ namespace AppDashBoard.ViewModels.XuLyViPham.ThongKe
                         IsHaveData = true;
                     }
                 }
-                // Skipped when an exception is thrown, so IsLoadingInit stays true in that case.
+                // Skipped when an exception is thrown; the catch block clears IsLoadingInit then.
                 IsLoadingInit = false;
             }
             catch (Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine(ex);
                 IsHaveData = true;
+                IsLoadingInit = false;
             }
 
 
