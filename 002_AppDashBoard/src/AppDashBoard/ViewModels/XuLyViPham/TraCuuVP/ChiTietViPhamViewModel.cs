@@ -35,19 +35,26 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
         {
             // The IsBusy check drops repeated taps while a request is running, so the follow
             // toggle is not sent twice.
-            if (IsBusy)
+            if (IsBusy || ChitietVP == null)
                 return;
             IsBusy = true;
-            // The server returns the new follow state, and the flag is set from its reply rather
-            // than simply inverted locally.
-            var _result = await PhanAnhVPTTDb.ViPhamQuanTam(ChitietVP.ViPhamID.ToString(), App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
-            if (_result != null)
+            try
             {
-                // Broadcasts the report id under "_itemViPham" so other screens can refresh that
-                // item's follow state.
-                MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                IsQuanTam = _result.FirstOrDefault().IsQuanTam;
+                // The server returns the new follow state, and the flag is set from its reply rather
+                // than simply inverted locally.
+                var _result = await PhanAnhVPTTDb.ViPhamQuanTam(ChitietVP.ViPhamID.ToString(), App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
+                if (_result != null)
+                {
+                    // Broadcasts the report id under "_itemViPham" so other screens can refresh that
+                    // item's follow state.
+                    MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
+                    IsQuanTam = _result.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
 
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
             }
             IsBusy = false;
         });
