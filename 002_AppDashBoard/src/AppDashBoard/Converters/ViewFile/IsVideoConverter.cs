@@ -19,7 +19,7 @@ namespace AppDashBoard.Converters.ViewFile
                 if (!string.IsNullOrEmpty(item))
                 {
                     Uri myUri = new Uri(item);
-                    string myExtension = System.IO.Path.GetExtension(myUri.AbsoluteUri);
+                    string myExtension = System.IO.Path.GetExtension(myUri.AbsolutePath);
                     return Extensions(myExtension);
                 }
                 else
