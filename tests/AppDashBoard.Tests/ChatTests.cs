@@ -490,6 +490,26 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void AFailedImageIsUploadedWhenResent()
+        {
+            app.LogIn("chutich", "0901000001");
+            OpenPrivateChat();
+            var before = app.Server.Store.Rows("messages").Count;
+            // Taken with the network off, the image fails to upload; back on, it is resent from its mark.
+            try
+            {
+                DeviceCommands.Run(app.Phone, "network off");
+                app.Phone.Tap("\uE61A");
+                app.Phone.Tap("Chụp hình");
+                app.See("Lỗi! Gửi lại.");
+            }
+            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            app.Phone.Tap("refresh");
+            app.Until(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "1"), "the resent image (type 1) should be stored");
+            Assert.StartsWith("/Upload/ChatImg_", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "1")["Message"]);
+        }
+
+        [Fact]
         public void VideoIsUploadedAsTakenSentAndOpened()
         {
             var video = System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "samples", "hien-truong.mp4"));
