@@ -510,6 +510,30 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void GroupMessageArrivingWhileAConfirmIsOpenShowsInTheChat()
+        {
+            var text = Unique("Anh em họp lúc 9h");
+            app.LogIn("chutich", "0901000001");
+            OpenGroupMenu("Lãnh đạo Quận", "Đã nhận, thưa anh.");
+            app.Phone.Tap("Rời khỏi nhóm");
+            app.See("Bạn muốn rời khỏi nhóm này?");
+            // Trần Thị Bình's phone sends to the group, as its group chat does, while the confirm is open.
+            var payload = new JObject
+            {
+                ["notification"] = new JObject { ["title"] = "Trần Thị Bình", ["body"] = text, ["sound"] = "default" },
+                ["data"] = new JObject { ["text"] = text, ["key"] = "", ["userID"] = "2", ["imgFlag"] = "0", ["avatar"] = "", ["fullName"] = "Trần Thị Bình", ["groupId"] = "1", ["groupCode"] = "2", ["groupName"] = "Lãnh đạo Quận", ["flagGroup"] = "0", ["messageId"] = "", ["isReplay"] = "0", ["logout"] = "No", ["receiver_sender"] = "" },
+            };
+            using (var http = new HttpClient())
+                http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_InsertMessageInGroup", new FormUrlEncodedContent(new Dictionary<string, string>
+                { ["userID"] = "2", ["senderID"] = "2", ["receiverID"] = "", ["message"] = text, ["imgFlag"] = "0", ["groupId"] = "1", ["groupCode"] = "2", ["classFirebase"] = payload.ToString() })).Result.EnsureSuccessStatusCode();
+            app.Until(() => app.Server.Log.Lines.Any(l => l.Contains("chat push to user 1") && l.Contains(text)), "the message should be pushed to chutich's phone");
+            app.Until(() => !app.Server.Store.Rows("fcm_held").Any(m => m.ToString().Contains(text)), "the phone should take the push");
+            app.Phone.Settle();
+            app.Phone.Tap("Hủy");
+            app.See(text + " | Trần Thị Bình");
+        }
+
+        [Fact]
         public void VideoIsUploadedAsTakenSentAndOpened()
         {
             var video = System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "samples", "hien-truong.mp4"));
