@@ -281,6 +281,28 @@ namespace AppDashBoard.Tests
             app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 6), "the message should be stored in the task's group (6)");
         }
 
+        [Fact]
+        public void AFailedImageInAWorkGroupIsUploadedWhenResent()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.Phone.Tap("Trao đổi");
+            app.See("Tổ công tác vỉa hè Lê Lợi");
+            app.Phone.Tap("Tổ công tác vỉa hè Lê Lợi");
+            app.See("Đã phân công tổ kiểm tra. | Trần Thị Bình");
+            var before = app.Server.Store.Rows("messages").Count;
+            try
+            {
+                DeviceCommands.Run(app.Phone, "network off");
+                app.Phone.Tap("\uE61A");
+                app.Phone.Tap("Chụp hình");
+                app.See("Lỗi! Gửi lại.");
+            }
+            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            app.Phone.Tap("refresh");
+            app.Until(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "1" && (long)m["groupId"] == 6), "the resent image (type 1) should be stored in the task's group (6)");
+            Assert.StartsWith("/Upload/ChatImg_", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "1")["Message"]);
+        }
+
         /// <summary>The search tab's document "Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026", then its chat button.</summary>
         void OpenDocumentChat()
         {
