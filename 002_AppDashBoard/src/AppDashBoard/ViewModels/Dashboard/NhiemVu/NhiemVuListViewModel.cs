@@ -125,15 +125,13 @@ namespace AppDashBoard.ViewModels.Dashboard.NhiemVu
                 return new Command<ListNhiemVu>(async (obj) =>
                 {
                   
-                    // The loading dialog is shown before the IsBusy check; when already busy, the
-                    // early return leaves the dialog showing.
-                    _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                        
 
                        if (IsBusy) return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
 
                         long NhiemVuID = obj.ID;
                         // The group name joins the task fields with a "☹" separator; the same
