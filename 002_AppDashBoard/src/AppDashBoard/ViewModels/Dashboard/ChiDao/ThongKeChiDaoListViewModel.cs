@@ -104,14 +104,12 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
             {
                 return new Command<ThongKeChiDaoModel>(async (obj) =>
                 {
-                    // The mask is shown before the IsBusy check, so a second tap while busy
-                    // returns early and leaves this mask to be hidden by the running call.
-                    _common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.Black);
                     try
                     {
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.Black);
                         var ID = obj.VanBanDenID;
                         // "1" is the group kind sent for this list; the detail page sends "4" for
                         // the same call.
