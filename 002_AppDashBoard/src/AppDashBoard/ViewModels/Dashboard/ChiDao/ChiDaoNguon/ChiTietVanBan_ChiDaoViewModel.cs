@@ -148,14 +148,12 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
             {
                 return new Command(async () =>
                 {
-                    // The mask is shown before the IsBusy check, so an early return while busy
-                    // leaves it for the running call to hide.
-                    _common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.Black);
                     try
                     {
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.Black);
                         long ID;
                         // A null vanBanDenID compares false and falls back to vanBanDiID; if both
                         // are null, long.Parse throws and the catch hides the mask.
