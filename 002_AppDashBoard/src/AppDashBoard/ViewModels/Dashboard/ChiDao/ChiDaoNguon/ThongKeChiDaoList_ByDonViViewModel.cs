@@ -84,14 +84,12 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
             {
                 return new Command<ThongKeChiDaoList_Model>(async (obj) =>
                 {
-                    // The loading overlay is shown before the IsBusy check, so an early return
-                    // while busy leaves it visible until the running call hides it.
-                    _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy)
                             return;
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
                         long ID = obj.VanBanDenID;
                         // Looks up or opens the work chat group keyed by this directive's ID. A
                         // null result ends quietly with no navigation.
