@@ -142,7 +142,7 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
                 // GetAndFetchLatest can emit twice, once from the cache and once from the service,
                 // so the subscriber below may run twice.
                 var d = BlobCache.LocalMachine.GetAndFetchLatest(backingStore,
-                 async () => await KNTCOnService());
+                 async () => await KNTCOnService(), cacheValidationPredicate: items => items != null);
 
 
                 var cachedThenUpdatedThought = d.Subscribe(items =>
