@@ -599,7 +599,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                     }
                     // The selection is copied into a new list, so the submit works on its own list
                     // rather than the one held by the list page.
-                    _ListSelect = new List<ListUser_DonVi_Result>(UserDonVi);
+                    _ListSelect = UserDonVi == null ? null : new List<ListUser_DonVi_Result>(UserDonVi);
                 }
             }
 
