@@ -198,6 +198,30 @@ namespace AppDashBoard.Tests
             Assert.True((bool)app.Server.Store.Rows("vb_quatrinh").First(q => (long)q["NguoiXuLyID"] == 3 && (long)q["VanBanID"] == (long)sent["VanBanID"])["DaXuLy"]);
         }
 
+        /// <summary>Job 2: the recipient picker reopened after picking a user ticks that user only, not the user's department.</summary>
+        [Fact]
+        public void ReopenedRecipientPickerTicksOnlyThePick()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            DocumentsTile();
+            app.See("88/SXD-QLN");
+            app.Phone.Tap("Chuyển");
+            app.See("Chuyển văn bản");
+            app.Phone.Tap("Tham mưu/Xử lý");
+            app.See("Người dùng");
+            app.Phone.Tap("Người dùng");
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Tap("Lưu");
+            app.See("Tham mưu: Lê Văn Cường");
+            app.Phone.Tap("navigate_next");
+            app.See("Phòng ban");
+            app.Phone.Tap("Phòng ban");
+            app.See("[Unchecked.png] | Phòng Quản lý đô thị");
+            app.Phone.Tap("Người dùng");
+            app.See("[Checkedc.png] | Lê Văn Cường");
+        }
+
         /// <summary>Job 2: annotate and forward with the server's deadline to people picked from the unit and a department; an unsigned forward is refused until confirmed; the document leaves my list.</summary>
         [Fact]
         public void AnnotateAndForwardAnIncomingDocument()
