@@ -435,6 +435,27 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("Kiểm tra hiện trạng vỉa hè", screen);
         }
 
+        /// <summary>Opened offline, a giver's overdue assignees show none of the in-time rows seen before.</summary>
+        [Fact]
+        public void TaskStatisticsOfflineShowNoRowsOfAnotherState()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Phân công giao việc");
+            app.See("Nguyễn Văn An | 5 | 1");
+            app.Phone.Tap("5");
+            app.See("Trần Thị Bình | 5 | 0");
+            app.Phone.Back();
+            app.See("Nguyễn Văn An | 5 | 1");
+            try
+            {
+                DeviceStandIn.DeviceCommands.Run(app.Phone, "network off");
+                app.Phone.Tap("1");
+                Assert.DoesNotContain("Trần Thị Bình | 5 | 0", app.See("Không tìm thấy kết quả!"));
+            }
+            finally { DeviceStandIn.DeviceCommands.Run(app.Phone, "network on"); }
+        }
+
         [Fact]
         public void HeadCreatesATaskWithAFileForAPickedUserAndEmptyInputIsRefused()
         {
