@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using DeviceStandIn;
 using ServerStandIn;
 using Xamarin.Forms;
 using Xunit;
@@ -47,6 +48,23 @@ namespace AppDashBoard.Tests
             app.See("Chi tiết hồ sơ");
             app.Phone.Tap("Quá trình");
             app.See("Trần Thị Bình"); // the step's handler
+        }
+
+        [Fact]
+        public void IsoFilesRefreshedOfflineLeaveNoLoadingDialog()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.See("Hồ sơ một cửa");
+            app.Phone.Tap("Hồ sơ một cửa");
+            app.See("THỐNG KÊ THEO LĨNH VỰC");
+            try
+            {
+                DeviceCommands.Run(app.Phone, "network off");
+                app.Phone.Tap("ic_refresh_white.png");
+                app.See("(toast: Không có đường truyền mạng.)");
+                app.WaitLoaded();
+            }
+            finally { DeviceCommands.Run(app.Phone, "network on"); }
         }
 
         [Fact]
