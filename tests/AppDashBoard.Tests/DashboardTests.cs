@@ -193,6 +193,28 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void ViolationCountsOpenedOfflineKeepTheLastOnesShown()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.See("Trật tự đô thị");
+            app.Phone.Tap("Trật tự đô thị");
+            app.See("Quảng cáo sai quy định");
+            app.Phone.Back();
+            try
+            {
+                DeviceCommands.Run(app.Phone, "network off");
+                for (var i = 0; i < 2; i++) // the offline fetch of the first visit must not empty the second's
+                {
+                    app.Phone.Tap("Trật tự đô thị");
+                    app.See("(toast: Không có đường truyền mạng.)");
+                    app.See("Quảng cáo sai quy định");
+                    app.Phone.Back();
+                }
+            }
+            finally { DeviceCommands.Run(app.Phone, "network on"); }
+        }
+
+        [Fact]
         public void LateFileComplaintsListDetailAndFollow()
         {
             app.LogIn("chutich", "0901000001");
