@@ -362,7 +362,9 @@ namespace AppDashBoard.ViewModels.DichVuCong
                         return IsPhanTrang;
                     }
                 };
+                var list = DVC_DonViThietKe_LstChuaDuyet;
                 var items1 = await GetData_ChuaDuyetOnService(pageIndex, KeywordSearch_ChuaDuyet);
+                if (list != DVC_DonViThietKe_LstChuaDuyet) return;
                 if (items1?.Count > 0)
                 {
                     foreach (var item in items1)
@@ -443,7 +445,9 @@ namespace AppDashBoard.ViewModels.DichVuCong
                         return IsPhanTrang;
                     }
                 };
+                var list = DVC_DonViThietKe_LstDaDuyet;
                 var items1 = await GetData_DaDuyetOnService(pageIndex, KeywordSearch_DaDuyet);
+                if (list != DVC_DonViThietKe_LstDaDuyet) return;
                 if (items1 != null)
                 {
                     DVC_DonViThietKe_LstDaDuyet.AddRange(items1);
