@@ -162,7 +162,7 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                 Akavache.BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_TKVanBanDen_PhanLoai_"+ _maPhanLoai, async () =>
                 {
                     return await ChiDaoOnService(0);
-                }).Subscribe(cachedThenUpdatedThought =>
+                }, cacheValidationPredicate: x => x != null).Subscribe(cachedThenUpdatedThought =>
                 {
                     // An empty or null emission is ignored, so the cached list is not replaced and
                     // the loading state is not cleared by it.
