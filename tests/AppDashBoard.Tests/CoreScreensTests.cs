@@ -304,6 +304,19 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void ReminderEndingBeforeItStartsOnTheSameDayIsRefused()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Danh sách nhắc việc");
+            app.Phone.Tap("ic_plus_white.png");
+            var end = System.Text.RegularExpressions.Regex.Matches(app.See("Nhập tiêu đề"), @"\{(\d\d:\d\d)\}")[1].Groups[1].Value;
+            app.Phone.Type("Nhập tiêu đề", "Họp giao ban");
+            app.Phone.Pick(end, "00:00");       // the end time, on the start's day, before the start (now)
+            app.Phone.Tap("Thêm");
+            app.See("Ngày/giờ kết thúc không được nhỏ hơn ngày/giờ bắt đầu");
+        }
+
+        [Fact]
         public void TodaysReminderOpensItsDetailFromTheHomeScreen()
         {
             app.LogIn("chutich", "0901000001");
