@@ -346,6 +346,33 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void AttendeeSearchClearedListsEveryAttendeeAgain()
+        {
+            app.LogIn("truongphong", "0901000002");
+            app.SeeMainScreen();
+            app.Phone.Tap("Lịch công tác");
+            app.See("Họp giao ban đầu tuần");
+            app.Phone.Tap("plus");
+            app.See("Chọn người chủ trì");
+            app.Until(() =>
+            {
+                if (!app.Phone.Show().Contains("Danh sách thành phần tham dự.")) app.Phone.Tap("playlist_add"); // Until asks once more when done
+                app.See("Danh sách thành phần tham dự.");
+                if (app.Phone.WaitFor("Lê Văn Cường", System.TimeSpan.FromSeconds(1))) return true;
+                app.Phone.Back();
+                app.See("Chọn người chủ trì");
+                return false;
+            }, "no attendees");
+            app.Phone.Type("Tìm kiếm thành viên", "cuong");
+            app.Phone.Tap("\uF375");
+            app.Until(() => !app.Phone.Show().Contains("Nguyễn Văn An"), "the search should leave only Lê Văn Cường");
+            app.Phone.Type("Tìm kiếm thành viên", "");
+            app.Phone.Tap("\uF375");
+            app.See("Nguyễn Văn An");
+            app.See("Lê Văn Cường");
+        }
+
+        [Fact]
         public void ApproverMovesAWaitingScheduleToAnotherDayAndRoomWithAReason()
         {
             app.LogIn("chutich", "0901000001");
