@@ -164,8 +164,8 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                     return await ChiDaoOnService(0);
                 }, cacheValidationPredicate: x => x != null).Subscribe(cachedThenUpdatedThought =>
                 {
-                    // An empty or null emission is ignored, so the cached list is not replaced and
-                    // the loading state is not cleared by it.
+                    // An empty or null emission does not replace the cached list.
+                    IsLoadingInit = false;
                     if (cachedThenUpdatedThought?.Count > 0)
                     {
                         IsHaveData = true;
