@@ -351,6 +351,34 @@ namespace AppDashBoard.Tests
             Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("Lê Văn Cường, Bộ phận Địa chính - Xây dựng"));
         }
 
+        /// <summary>Job 7: the forward's person picker keeps a pick that a later search hides, and brings an earlier pick back once.</summary>
+        [Fact]
+        public void ForwardPickerKeepsEachPickOnce()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("Số văn bản: 1/VBĐ");
+            app.Phone.Tap("\uE163");
+            app.See("Chuyển VB: 125/UBND-VP");
+            app.Phone.Tap("Xử lý chính");
+            app.Phone.Tap("Chọn người xử lý");
+            app.See("Lê Văn Cường");
+            app.Phone.Tap("Lê Văn Cường");
+            app.Phone.Type("Tìm kiếm cán bộ/phòng ban", "Bình");
+            app.Phone.Tap("\uF375");
+            Assert.DoesNotContain("Lê Văn Cường", app.See("Trần Thị Bình"));
+            app.Phone.Tap("Trần Thị Bình");
+            app.Phone.Tap("Chọn");
+            app.See("Trần Thị Bình,Lê Văn Cường,");
+            app.Phone.Tap("Trần Thị Bình,Lê Văn Cường,");
+            app.See("Chọn người xử lý");
+            app.Phone.Tap("Chọn người xử lý");
+            app.See("Lê Văn Cường");
+            app.Phone.Tap("Chọn");
+            Assert.DoesNotContain("Lê Văn Cường,Trần", app.See("Chuyển VB: 125/UBND-VP"));
+        }
+
         /// <summary>Job 7: finish a document from the documents tab: refused without a file, done with one.</summary>
         [Fact]
         public void FinishAPortalDocumentNeedsAFile()
