@@ -379,6 +379,32 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("Lê Văn Cường,Trần", app.See("Chuyển VB: 125/UBND-VP"));
         }
 
+        /// <summary>Job 7: a file whose upload failed (network off) stops the forward with a message.</summary>
+        [Fact]
+        public void ForwardWithAFailedUploadIsStopped()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("Số văn bản: 1/VBĐ");
+            app.Phone.Tap("\uE163");
+            app.See("Chuyển VB: 125/UBND-VP");
+            try
+            {
+                DeviceStandIn.DeviceCommands.Run(app.Phone, "network off");
+                app.Phone.Tap("\uE412");
+                app.Phone.Tap("Tệp tin");
+                app.See("[filepdf.png]");
+                app.Phone.Tap("Chuyển");
+                app.See("Vui lòng chờ tệp đính kèm tải lên xong");
+                app.Phone.Tap("Đóng");
+            }
+            finally
+            {
+                DeviceStandIn.DeviceCommands.Run(app.Phone, "network on");
+            }
+        }
+
         /// <summary>Job 7: finish a document from the documents tab: refused without a file, done with one.</summary>
         [Fact]
         public void FinishAPortalDocumentNeedsAFile()
