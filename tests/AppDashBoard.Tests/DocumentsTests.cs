@@ -426,5 +426,30 @@ namespace AppDashBoard.Tests
             app.Until(() => (bool)app.Server.Store.Find("qlvb_vanbanden", d => (long)d["VanBanId"] == 101)["DaXuLy"], "the finish was not stored");
             Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("bao-cao.pdf"));
         }
+
+        /// <summary>Job 7: on the finish page, a picture attached after a file opens as itself in the viewer.</summary>
+        [Fact]
+        public void FinishPageViewsTheTappedPicture()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("Số văn bản: 1/VBĐ");
+            app.Phone.Tap("\uE5CA");
+            app.See("Kết thúc VB: 125/UBND-VP");
+            AttachSampleFile();
+            int Uploads() => app.Server.Log.Lines.Count(l => l.Contains("delegate/upload ->"));
+            for (var i = 0; i < 2; i++)
+            {
+                var before = Uploads();
+                app.Phone.Tap("\uE412");
+                app.Phone.Tap("Album");
+                app.Until(() => Uploads() > before, "no upload");
+                app.Phone.Settle();
+            }
+            app.Phone.Tap("hien-truong.jpg");
+            app.Phone.Tap("Xem");
+            app.See("Đính kèm 1/2");
+        }
     }
 }
