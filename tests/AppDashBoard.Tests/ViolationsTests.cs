@@ -165,6 +165,22 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void MySentReportsDropTheStreetOfTheWardLeft()
+        {
+            app.LogIn("chuyenvien", "0901000003");
+            SendReport("85", "Phường 1", "Nguyễn Huệ", "Hư hỏng mặt đường", "Phản ánh khác");
+            SendReport("86", "Phường 2", "Hai Bà Trưng", "Quảng cáo sai quy định", "Phản ánh khác");
+            app.OpenMenu("Xử lý phản ánh", "Xem nội dung đã gửi");
+            app.See("86, Hai Bà Trưng, Phường 2");
+            app.Phone.Toggle("TÌM KIẾM NÂNG CAO");
+            app.PickWhenLoaded("Chọn Phường", "Phường 1");
+            app.PickWhenLoaded("Chọn Đường", "Nguyễn Huệ");
+            Lists("85, Nguyễn Huệ, Phường 1", "86, Hai Bà Trưng, Phường 2");
+            app.PickWhenLoaded("Chọn Phường", "Phường 2");                   // ward 1's street no longer filters
+            Lists("86, Hai Bà Trưng, Phường 2", "85, Nguyễn Huệ, Phường 1");
+        }
+
+        [Fact]
         public void HandlingListMarksAReportAsSpam()
         {
             app.LogIn("chutich", "0901000001");
