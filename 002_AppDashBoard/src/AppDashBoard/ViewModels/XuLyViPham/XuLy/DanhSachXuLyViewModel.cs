@@ -57,6 +57,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                 {
                     return;
                 }
+                DuongItem = null;
                 ChonPhuong();
             }
         }
@@ -576,11 +577,13 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
 
             try
             {
-                DSXuLy = new ObservableCollection<ListTraCuuViPham>();
+                var list = DSXuLy = new ObservableCollection<ListTraCuuViPham>();
 
                 ItemThreshold = 1;
 
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (list == DSXuLy)
+                    IsHaveData = coDuLieu;
             }
             catch (Exception ex)
             {
@@ -619,8 +622,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
         {
             try
             {
+                var list = DSXuLy;
                 var res = await PhanAnhVPTTDb.DanhSachXuLy(_loaiPAID, _loaivp, _hxl, App._appSetting.UserName,
                                     PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(), _tinhtrang, ItemThreshold.ToString());
+                if (list != DSXuLy)
+                    return false;
 
                 // The threshold advances only after a non-empty page, and any empty or failed
                 // fetch sets it to -1 below; InitData resets it to 1, so changing a filter always
