@@ -401,6 +401,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                     return;
                 }
 
+                DuongItem = null;
                 PhuongDaChon(value.PhuongID);
                 InitData();
             }
