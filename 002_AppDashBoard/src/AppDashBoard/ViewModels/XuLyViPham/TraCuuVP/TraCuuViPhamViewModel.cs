@@ -564,6 +564,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
 
                 // Choosing a ward loads its streets, and that method reloads the results. A null
                 // ward leaves the street list as it is.
+                DuongItem = null;
                 PhuongDaChon(value.PhuongID);
             }
         }
