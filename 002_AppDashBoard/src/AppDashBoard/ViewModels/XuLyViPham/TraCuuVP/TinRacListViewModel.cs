@@ -251,9 +251,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             {
                 // Each reload starts from an empty list at page 1. IsHaveData depends only on
                 // whether that first page returned rows.
-                DSDaGui = new ObservableCollection<ListTraCuuViPham>();
+                var list = DSDaGui = new ObservableCollection<ListTraCuuViPham>();
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (list == DSDaGui)
+                    IsHaveData = coDuLieu;
             }
             catch (Exception ex)
             {
@@ -285,9 +287,12 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 // Dates are sent as yyyy-MM-dd. A missing ward, street or violation type is sent
                 // as null, which leaves that filter off.
                 var page = ItemThreshold;
+                var list = DSDaGui;
                 var listthuadat = await PhanAnhVPTTDb.DanhSachTinRac(_loaiPADT, TuNgay?.ToString("yyyy-MM-dd"), DenNgay?.ToString("yyyy-MM-dd")
                     , PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(), loaivp
                     , App._appSetting.UserName, page.ToString());
+                if (list != DSDaGui)
+                    return false;
                 if (listthuadat?.Count > 0)
                 {
                     foreach (var item in listthuadat)
