@@ -162,8 +162,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
         });
 
         /// <summary>
-        /// This is async void, so callers continue before loading finishes. Several filter changes
-        /// in a row can start overlapping loads that all append to the same new list.
+        /// This is async void, so callers continue before loading finishes. Of several overlapping
+        /// loads, only the latest fills the list.
         /// </summary>
         private async void InitData()
         {
@@ -174,9 +174,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 // Replacing the collection and resetting the page to 1 comes before GetData, which
                 // appends to DSDaGui and reads ItemThreshold. Without the reset, a filter change
                 // would start from the last page reached.
-                DSDaGui = new ObservableCollection<ListTraCuuViPham>();
+                var list = DSDaGui = new ObservableCollection<ListTraCuuViPham>();
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (list == DSDaGui)
+                    IsHaveData = coDuLieu;
             }
             catch (Exception ex)
             {
@@ -208,10 +210,13 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             {
                 // Null filters are passed through as null, so the service applies no ward or
                 // street filter. _loaivp is a comma-joined list of violation category IDs.
+                var list = DSDaGui;
                 var ds = await PhanAnhVPTTDb.DanhSachQuanTam(_loaiPAID,
                     App._appSetting.UserID.ToString(),
                     PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(),
                     _loaivp, ItemThreshold.ToString());
+                if (list != DSDaGui)
+                    return false;
                 if (ds?.Count > 0)
                 {
                     foreach (var item in ds)
@@ -437,10 +442,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             set
             {
                 // The property is set before the street list loads. The previously chosen street
-                // remains in DuongItem and keeps filtering until a new street is picked.
+                // is cleared, so it no longer filters.
                 SetProperty(ref _phuongItem, value);
                 if (value == null)
                     return;
+                DuongItem = null;
                 PhuongDaChon(value.PhuongID);
             }
         }
@@ -488,8 +494,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 var ds = await PhanAnhVPTTDb.GetDuong(phuongId.ToString());
                 if (ds != null)
                 {
-                    // The reload starts before DmDuongs is replaced, so it uses the new ward but
-                    // the old DuongItem.
+                    // The reload starts before DmDuongs is replaced; the old street was cleared
+                    // when the ward changed.
                     InitData();
                     DmDuongs = ds;
                 }
