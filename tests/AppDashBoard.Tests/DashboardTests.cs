@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using DeviceStandIn;
 using Newtonsoft.Json.Linq;
 using DeviceStandIn;
 using ServerStandIn;
@@ -348,6 +349,33 @@ namespace AppDashBoard.Tests
             app.Until(() => !app.Phone.Show().StartsWith("# Chuyển Phòng Ban"), "it did not go back");
             Assert.Equal(3, Pahs(702).Long("DonViID"));
             Assert.Equal("Chuyển phường xử lý", Pahs(702).Str("NoiDungChuyen"));
+        }
+
+        [Fact]
+        public void LateFileHandlingRefusesToSendAPhotoWhoseUploadFailed()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
+            app.See("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
+            app.Phone.Tap(Detail);
+            app.See("Thông tin phản ánh hồ sơ");
+            app.See("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
+            app.Phone.Tap("Xử lý");
+            app.See("Lưu ý: Áp dụng những trường hợp xử lý tại chỗ");
+            try
+            {
+                DeviceCommands.Run(app.Phone, "network off");
+                app.Phone.Tap("\uE412");
+                app.Phone.Tap("Chụp hình");
+                app.See("Tải hình lên không thành công");
+                app.Phone.Tap("Đóng");
+            }
+            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            app.Phone.Type("Nội dung báo cáo", "Đã trả kết quả cho công dân");
+            app.Phone.Tap("Gửi");
+            app.See("Có hình chưa tải lên xong hoặc bị lỗi, vui lòng chờ hoặc xóa hình đó");     // refused: not sent without its photo
+            app.Phone.Tap("Đóng");
+            Assert.Null(app.Server.Store.Find("pahs", p => p.Long("PhanAnhHoSoID") == 701).Str("NoiDungBaoCaoSauXL"));
         }
 
         /// <summary>The follow star shows yellow: the follow command has its answer (it ignores taps until then).</summary>
