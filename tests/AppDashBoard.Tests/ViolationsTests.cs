@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using DeviceStandIn;
 using Newtonsoft.Json.Linq;
 using ServerStandIn;
 using ServerStandIn.Endpoints;
@@ -384,6 +385,36 @@ namespace AppDashBoard.Tests
             Assert.Equal("12/QĐ-XPHC", row.Str("SoQD"));
             Assert.Equal("1", row.Str("LoaiQuyetDinhID"));
             Assert.False(string.IsNullOrEmpty(row.Str("FileQD")));
+        }
+
+        [Fact]
+        public void PenaltyDecisionSentAgainAfterAFailureKeepsItsPhotoOnce()
+        {
+            app.LogIn("chutich", "0901000001");
+            var id = Report("46", "Quyết định gửi lại");
+            Record(id);
+            app.OpenMenu("Xử lý phản ánh", "Quyết định xử phạt");
+            app.See("46, Nguyễn Huệ, Phường 1");
+            app.Phone.Tap(XuLy);
+            app.See("Lập quyết định");
+            app.Phone.Tap("Lập quyết định");
+            app.See("Quyết định gửi lại");
+            app.Phone.Type("Số quyết định", "13/QĐ-XPHC");
+            app.Phone.Pick("Chọn loại quyết định", "Quyết định xử phạt vi phạm hành chính");
+            app.Phone.Type("Nội dung báo cáo", "Phạt tiền 1.000.000 đồng");
+            TakePhoto("\uE412");
+            try
+            {
+                DeviceCommands.Run(app.Phone, "network off");
+                app.Phone.Tap("Gửi Tin");
+                app.See("Gửi thông tin không thành công");
+                app.Phone.Tap("Đóng");
+            }
+            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            app.Phone.Tap("Gửi Tin");
+            app.See("Đã gửi thông tin thành công");
+            app.Phone.Tap("Đóng");
+            Assert.Single(Row(id).Str("FileQD").Split('@', StringSplitOptions.RemoveEmptyEntries));
         }
 
         [Fact]
