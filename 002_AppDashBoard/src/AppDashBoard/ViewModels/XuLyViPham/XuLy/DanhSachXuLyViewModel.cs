@@ -232,6 +232,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                     }
                     catch (Exception e)
                     {
+                        IsBusy = false;
                         Debugger.Break();
                     }
                 });
