@@ -364,6 +364,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
             }
             catch (Exception e)
             {
+                IsBusy = false;
                 Debugger.Break();
             }
         });
