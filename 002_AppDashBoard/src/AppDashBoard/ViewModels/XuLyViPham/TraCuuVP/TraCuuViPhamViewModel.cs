@@ -516,6 +516,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 }
                 catch (Exception e)
                 {
+                    IsBusy = false;
                     Debugger.Break();
                 }
             });
