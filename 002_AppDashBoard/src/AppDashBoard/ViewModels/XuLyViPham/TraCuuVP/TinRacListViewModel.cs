@@ -572,6 +572,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             }
             catch (Exception)
             {
+                IsBusy = false;
                 Debugger.Break();
             }
 
