@@ -408,6 +408,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             }
             catch (Exception)
             {
+                IsBusy = false;
                 Debugger.Break();
             }
         });
