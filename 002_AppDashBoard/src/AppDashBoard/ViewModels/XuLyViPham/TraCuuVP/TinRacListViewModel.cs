@@ -637,6 +637,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             catch (Exception)
             {
                 App._common.HideLoading();
+                IsBusy = false;
             }
 
         });
