@@ -87,8 +87,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                     return;
                 IsBusy = true;
                 App._common.ShowLoading("Đang xử lý", MaskType.Black);
-                // This throws if ViPhamID is null. The catch below only hides the loading dialog
-                // and leaves IsBusy true, which blocks every later chat and attachment command.
+                // This throws if ViPhamID is null. The catch below hides the loading dialog and
+                // clears IsBusy.
                 var vipham_id = obj.ViPhamID.Value;
 
                 // "5" is passed as-is to the service along with the violation's location, the user
@@ -118,6 +118,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             catch (Exception)
             {
                 App._common.HideLoading();
+                IsBusy = false;
             }
         });
 
