@@ -494,7 +494,7 @@ catch (Exception e)
 
         public ICommand QuanTamCommnand => new Command(async () =>
         {
-            if (IsBusy)
+            if (IsBusy || ChitietVP == null)
                 return;
 
             IsBusy = true;
@@ -504,9 +504,8 @@ catch (Exception e)
             {
                 MessagingCenter.Send<string>(ChitietVP.ViPhamID.ToString(), "_itemViPham");
 
-                // The first returned row decides the follow state. An empty list makes
-                // FirstOrDefault return null, and that throws here.
-                IsQuanTam = dt.FirstOrDefault().IsQuanTam;
+                // The first returned row decides the follow state; an empty list keeps it.
+                IsQuanTam = dt.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
             }
 
             IsBusy = false;
