@@ -109,17 +109,17 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
         
         public ICommand QuanTamCommnand => new Command(async () =>
         {
-            if (IsBusy) return;
+            if (IsBusy || ChitietVP == null) return;
             IsBusy = true;
 
             // On a non-null reply, the other screens listening on "_itemViPham" are told which
-            // violation changed, and IsQuanTam takes the first returned row; an empty result makes
-            // FirstOrDefault return null and the property read throws.
+            // violation changed, and IsQuanTam takes the first returned row; an empty result keeps
+            // it.
             var quantam = await PhanAnhVPTTDb.ViPhamQuanTam(ChitietVP.ViPhamID.ToString(), App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
             if (quantam != null)
             {
                 MessagingCenter.Send(ChitietVP.ViPhamID.ToString(), "_itemViPham");
-                IsQuanTam = quantam.FirstOrDefault() .IsQuanTam;
+                IsQuanTam = quantam.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
             }
 
             IsBusy = false;
