@@ -168,16 +168,15 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                         {
                             MessagingCenter.Send("true", "VisibleDSMedia");
                             item.IsUpload = true;
-                            // IsUpload is cleared only on a non-empty result. After a failed
-                            // upload the tile stays locked and is still counted by the photo check
-                            // in GoSaveCommnand.
+                            // IsUpload is cleared after the upload, so a failed tile can be
+                            // removed; its empty path is not sent.
                             var UrlImageResults = await fileServices.UploadFile(CamRes.Path, null, false);
                             if (!string.IsNullOrEmpty(UrlImageResults))
                             {
                                 item.IMGShow = "http://reports.example/website/" + UrlImageResults.Substring(1, UrlImageResults.Length - 1);
                                 item.UrlIMG = UrlImageResults.Substring(1, UrlImageResults.Length - 1);
-                                item.IsUpload = false;
                             }
+                            item.IsUpload = false;
 
                         }
                     }
@@ -225,8 +224,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                                 // characters, and the display URL prepends the site base.
                                 item.IMGShow = "http://reports.example/website/" + UrlImageResults.Substring(1, UrlImageResults.Length - 1);
                                 item.UrlIMG = UrlImageResults.Substring(1, UrlImageResults.Length - 1);
-                                item.IsUpload = false;
                             }
+                            item.IsUpload = false;
                         }
                     }
                 }
@@ -398,7 +397,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                                 {
                                     foreach (var item in DanhSachMedia)
                                     {
-                                        if (item != null)
+                                        if (item != null && !string.IsNullOrEmpty(item.UrlIMG))
                                         {
                                             ListMedia = ListMedia + item.UrlIMG + "@";
                                         }
