@@ -118,7 +118,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                 {
                     foreach(var item in DanhSachMedia)
                     {
-                        if(item != null)
+                        if(item != null && !string.IsNullOrEmpty(item.UrlIMG))
                         {
                             ListMedia = ListMedia + item.UrlIMG + "@";
                         }    
@@ -243,8 +243,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                         if (item.PicID == stthinh)
                         {
                             MessagingCenter.Send("true", "VisibleDSMedia");
-                            // IsUpload stays true if the upload returns null or empty. MediaSelect
-                            // then ignores taps on that tile.
+                            // IsUpload is cleared after the upload, so a failed tile can be
+                            // removed; its empty path is not sent.
                             item.IsUpload = true;
                             var UrlImageResults = await fileServices.UploadFile(CamRes.Path, null, false);
 
@@ -255,8 +255,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                                 // is appended to the site base for display.
                                 item.IMGShow = "http://reports.example/website/" + UrlImageResults.Substring(1, UrlImageResults.Length - 1);
                                 item.UrlIMG = UrlImageResults.Substring(1, UrlImageResults.Length - 1);
-                                item.IsUpload = false;
                             }
+                            item.IsUpload = false;
 
                         }
                     }
@@ -302,8 +302,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                             {
                                 item.IMGShow = CamRes.Path;
                                 item.UrlIMG = UrlImageResults.Substring(1, UrlImageResults.Length - 1);
-                                item.IsUpload = false;
                             }
+                            item.IsUpload = false;
                         }
                     }
                 }
