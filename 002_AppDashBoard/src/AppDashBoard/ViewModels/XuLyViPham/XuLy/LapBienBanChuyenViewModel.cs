@@ -442,16 +442,17 @@ catch (Exception e)
                 }
                 else
                 {
+                    var fileBB = ChitietVP.FileBB;
                     foreach (var item in DanhSachMedia)
                     {
-                        if (item != null)
+                        if (item != null && !string.IsNullOrEmpty(item.UrlIMG))
                         {
-                            ChitietVP.FileBB = ChitietVP.FileBB + item.UrlIMG + "@";
+                            fileBB = fileBB + item.UrlIMG + "@";
                         }
 
                     }
 
-                    var kq = await PhanAnhVPTTDb.GuiXuLy(ChitietVP.ViPhamID.ToString(), App._appSetting.UserName, ChitietVP.NoiDungXuLy, ChitietVP.SoBB, App._appSetting.DonViID.ToString(), ChitietVP.TenChuViPham,ChitietVP.FileBB);
+                    var kq = await PhanAnhVPTTDb.GuiXuLy(ChitietVP.ViPhamID.ToString(), App._appSetting.UserName, ChitietVP.NoiDungXuLy, ChitietVP.SoBB, App._appSetting.DonViID.ToString(), ChitietVP.TenChuViPham,fileBB);
 
                     if (kq != null)
                     {
@@ -684,11 +685,10 @@ catch (Exception e)
                                 // The first character of the returned path is dropped, so "/x.jpg"
                                 // becomes "x.jpg". The file URL is later built by prefixing this
                                 // stored form. An upload that returns empty leaves the item with
-                                // IsUpload true and no UrlIMG.
+                                // no UrlIMG.
                                 item.UrlIMG = urlImage.Substring(1, urlImage.Length - 1);
-                                item.IsUpload = false;
-
                             }
+                            item.IsUpload = false;
                         }
                     }
                 }
@@ -732,9 +732,8 @@ catch (Exception e)
                             {
                                 item.IMGShow = CamRes.Path;
                                 item.UrlIMG = urlImage.Substring(1, urlImage.Length - 1);
-                                item.IsUpload = false;
-
                             }
+                            item.IsUpload = false;
                         }
                     }
 
