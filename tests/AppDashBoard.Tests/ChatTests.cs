@@ -289,18 +289,7 @@ namespace AppDashBoard.Tests
             app.See("Tổ công tác vỉa hè Lê Lợi");
             app.Phone.Tap("Tổ công tác vỉa hè Lê Lợi");
             app.See("Đã phân công tổ kiểm tra. | Trần Thị Bình");
-            var before = app.Server.Store.Rows("messages").Count;
-            try
-            {
-                DeviceCommands.Run(app.Phone, "network off");
-                app.Phone.Tap("\uE61A");
-                app.Phone.Tap("Chụp hình");
-                app.See("Lỗi! Gửi lại.");
-            }
-            finally { DeviceCommands.Run(app.Phone, "network on"); }
-            app.Phone.Tap("refresh");
-            app.Until(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "1" && (long)m["groupId"] == 6), "the resent image (type 1) should be stored in the task's group (6)");
-            Assert.StartsWith("/Upload/ChatImg_", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "1")["Message"]);
+            Assert.Equal(6, (long)ResendAFailedImage()["groupId"]);   // the task's group
         }
 
         /// <summary>The search tab's document "Về việc triển khai kế hoạch chỉnh trang đô thị năm 2026", then its chat button.</summary>
@@ -516,19 +505,24 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("chutich", "0901000001");
             OpenPrivateChat();
+            ResendAFailedImage();
+        }
+
+        /// <summary>Taken with the network off, an image fails to upload; back on, it is resent from its mark, uploaded first. Returns the stored message.</summary>
+        JObject ResendAFailedImage()
+        {
             var before = app.Server.Store.Rows("messages").Count;
-            // Taken with the network off, the image fails to upload; back on, it is resent from its mark.
-            try
+            app.Offline(() =>
             {
-                DeviceCommands.Run(app.Phone, "network off");
                 app.Phone.Tap("\uE61A");
                 app.Phone.Tap("Chụp hình");
                 app.See("Lỗi! Gửi lại.");
-            }
-            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            });
             app.Phone.Tap("refresh");
-            app.Until(() => app.Server.Store.Rows("messages").Skip(before).Any(m => (string)m["MessageType"] == "1"), "the resent image (type 1) should be stored");
-            Assert.StartsWith("/Upload/ChatImg_", (string)app.Server.Store.Rows("messages").Skip(before).First(m => (string)m["MessageType"] == "1")["Message"]);
+            JObject sent = null;
+            app.Until(() => (sent = app.Server.Store.Rows("messages").Skip(before).FirstOrDefault(m => (string)m["MessageType"] == "1")) != null, "the resent image (type 1) should be stored");
+            Assert.StartsWith("/Upload/ChatImg_", (string)sent["Message"]);
+            return sent;
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using DeviceStandIn;
 using Newtonsoft.Json.Linq;
-using DeviceStandIn;
 using ServerStandIn;
 using Xamarin.Forms;
 using Xunit;
@@ -58,14 +56,12 @@ namespace AppDashBoard.Tests
             app.See("Hồ sơ một cửa");
             app.Phone.Tap("Hồ sơ một cửa");
             app.See("THỐNG KÊ THEO LĨNH VỰC");
-            try
+            app.Offline(() =>
             {
-                DeviceCommands.Run(app.Phone, "network off");
                 app.Phone.Tap("ic_refresh_white.png");
                 app.See("(toast: Không có đường truyền mạng.)");
                 app.WaitLoaded();
-            }
-            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            });
         }
 
         [Fact]
@@ -201,9 +197,8 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Trật tự đô thị");
             app.See("Quảng cáo sai quy định");
             app.Phone.Back();
-            try
+            app.Offline(() =>
             {
-                DeviceCommands.Run(app.Phone, "network off");
                 for (var i = 0; i < 2; i++) // the offline fetch of the first visit must not empty the second's
                 {
                     app.Phone.Tap("Trật tự đô thị");
@@ -211,8 +206,7 @@ namespace AppDashBoard.Tests
                     app.See("Quảng cáo sai quy định");
                     app.Phone.Back();
                 }
-            }
-            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            });
         }
 
         [Fact]
@@ -362,15 +356,13 @@ namespace AppDashBoard.Tests
             app.See("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
             app.Phone.Tap("Xử lý");
             app.See("Lưu ý: Áp dụng những trường hợp xử lý tại chỗ");
-            try
+            app.Offline(() =>
             {
-                DeviceCommands.Run(app.Phone, "network off");
                 app.Phone.Tap("\uE412");
                 app.Phone.Tap("Chụp hình");
                 app.See("Tải hình lên không thành công");
                 app.Phone.Tap("Đóng");
-            }
-            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            });
             app.Phone.Type("Nội dung báo cáo", "Đã trả kết quả cho công dân");
             app.Phone.Tap("Gửi");
             app.See("Có hình chưa tải lên xong hoặc bị lỗi, vui lòng chờ hoặc xóa hình đó");     // refused: not sent without its photo

@@ -19,13 +19,35 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Văn bản#2");
         }
 
-        /// <summary>Picks the shipped sample file (stubs/samples/bao-cao.pdf) for the page's attachments and waits until the portal has taken it.</summary>
-        void AttachSampleFile()
+        /// <summary>The documents tab's first document (1/VBĐ, 125/UBND-VP), then its action ICON, up to the page titled TITLE.</summary>
+        void PortalDocumentAction(string icon, string title)
+        {
+            app.LogIn("chutich", "0901000001");
+            app.SeeMainScreen();
+            app.Phone.Tap("Văn bản");
+            app.See("Số văn bản: 1/VBĐ");
+            app.Phone.Tap(icon);
+            app.See(title);
+        }
+
+        /// <summary>On the forward page, picks NAME among the users as the adviser (Tham mưu/Xử lý).</summary>
+        void PickAdviser(string name)
+        {
+            app.Phone.Tap("Tham mưu/Xử lý");
+            app.See("Người dùng");
+            app.Phone.Tap("Người dùng");
+            app.Phone.Tap(name);
+            app.Phone.Tap("Lưu");
+            app.See("Tham mưu: " + name);
+        }
+
+        /// <summary>Picks the shipped sample file (stubs/samples/bao-cao.pdf), or with "Album" the album's picture, for the page's attachments and waits until the portal has taken it.</summary>
+        void AttachSampleFile(string source = "Tệp tin")
         {
             int Uploads() => app.Server.Log.Lines.Count(l => l.Contains("delegate/upload ->"));
             var before = Uploads();
             app.Phone.Tap("\uE412");
-            app.Phone.Tap("Tệp tin");
+            app.Phone.Tap(source);
             app.Until(() => Uploads() > before, "no upload");
             app.Phone.Settle();
         }
@@ -184,12 +206,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("\uF378");
             app.See("Chuyển văn bản");
             app.Phone.Type("Nhập nội dung", "Đề nghị phòng phối hợp");
-            app.Phone.Tap("Tham mưu/Xử lý");
-            app.See("Người dùng");
-            app.Phone.Tap("Người dùng");
-            app.Phone.Tap("Trần Thị Bình");
-            app.Phone.Tap("Lưu");
-            app.See("Tham mưu: Trần Thị Bình");
+            PickAdviser("Trần Thị Bình");
             app.Phone.Tap("Chuyển");
             app.See("Văn bản chưa được ký, có muốn tiếp tục?");
             app.Phone.Tap("Có");
@@ -208,12 +225,7 @@ namespace AppDashBoard.Tests
             app.See("88/SXD-QLN");
             app.Phone.Tap("Chuyển");
             app.See("Chuyển văn bản");
-            app.Phone.Tap("Tham mưu/Xử lý");
-            app.See("Người dùng");
-            app.Phone.Tap("Người dùng");
-            app.Phone.Tap("Lê Văn Cường");
-            app.Phone.Tap("Lưu");
-            app.See("Tham mưu: Lê Văn Cường");
+            PickAdviser("Lê Văn Cường");
             app.Phone.Tap("navigate_next");
             app.See("Phòng ban");
             app.Phone.Tap("Phòng ban");
@@ -248,12 +260,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Có");
             app.See("Tải không thành công, kiểm tra lại đường truyền.");
             Assert.False((bool)Step(5)["DaXuLy"]);
-            app.Phone.Tap("Tham mưu/Xử lý");
-            app.See("Người dùng");
-            app.Phone.Tap("Người dùng");
-            app.Phone.Tap("Lê Văn Cường");
-            app.Phone.Tap("Lưu");
-            app.See("Tham mưu: Lê Văn Cường");
+            PickAdviser("Lê Văn Cường");
             app.Phone.Tap("Chọn phối hợp");
             app.See("Phòng ban");
             app.Phone.Tap("Phòng ban");
@@ -355,12 +362,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ForwardPickerKeepsEachPickOnce()
         {
-            app.LogIn("chutich", "0901000001");
-            app.SeeMainScreen();
-            app.Phone.Tap("Văn bản");
-            app.See("Số văn bản: 1/VBĐ");
-            app.Phone.Tap("\uE163");
-            app.See("Chuyển VB: 125/UBND-VP");
+            PortalDocumentAction("\uE163", "Chuyển VB: 125/UBND-VP");
             app.Phone.Tap("Xử lý chính");
             app.Phone.Tap("Chọn người xử lý");
             app.See("Lê Văn Cường");
@@ -383,38 +385,23 @@ namespace AppDashBoard.Tests
         [Fact]
         public void ForwardWithAFailedUploadIsStopped()
         {
-            app.LogIn("chutich", "0901000001");
-            app.SeeMainScreen();
-            app.Phone.Tap("Văn bản");
-            app.See("Số văn bản: 1/VBĐ");
-            app.Phone.Tap("\uE163");
-            app.See("Chuyển VB: 125/UBND-VP");
-            try
+            PortalDocumentAction("\uE163", "Chuyển VB: 125/UBND-VP");
+            app.Offline(() =>
             {
-                DeviceStandIn.DeviceCommands.Run(app.Phone, "network off");
                 app.Phone.Tap("\uE412");
                 app.Phone.Tap("Tệp tin");
                 app.See("[filepdf.png]");
                 app.Phone.Tap("Chuyển");
                 app.See("Vui lòng chờ tệp đính kèm tải lên xong");
                 app.Phone.Tap("Đóng");
-            }
-            finally
-            {
-                DeviceStandIn.DeviceCommands.Run(app.Phone, "network on");
-            }
+            });
         }
 
         /// <summary>Job 7: finish a document from the documents tab: refused without a file, done with one.</summary>
         [Fact]
         public void FinishAPortalDocumentNeedsAFile()
         {
-            app.LogIn("chutich", "0901000001");
-            app.SeeMainScreen();
-            app.Phone.Tap("Văn bản");
-            app.See("Số văn bản: 1/VBĐ");
-            app.Phone.Tap("\uE5CA");
-            app.See("Kết thúc VB: 125/UBND-VP");
+            PortalDocumentAction("\uE5CA", "Kết thúc VB: 125/UBND-VP");
             app.Phone.Tap("Kết thúc");
             app.See("Vui lòng thực hiện chụp hình văn bản");
             app.Phone.Tap("Đóng");
@@ -431,22 +418,10 @@ namespace AppDashBoard.Tests
         [Fact]
         public void FinishPageViewsTheTappedPicture()
         {
-            app.LogIn("chutich", "0901000001");
-            app.SeeMainScreen();
-            app.Phone.Tap("Văn bản");
-            app.See("Số văn bản: 1/VBĐ");
-            app.Phone.Tap("\uE5CA");
-            app.See("Kết thúc VB: 125/UBND-VP");
+            PortalDocumentAction("\uE5CA", "Kết thúc VB: 125/UBND-VP");
             AttachSampleFile();
-            int Uploads() => app.Server.Log.Lines.Count(l => l.Contains("delegate/upload ->"));
-            for (var i = 0; i < 2; i++)
-            {
-                var before = Uploads();
-                app.Phone.Tap("\uE412");
-                app.Phone.Tap("Album");
-                app.Until(() => Uploads() > before, "no upload");
-                app.Phone.Settle();
-            }
+            AttachSampleFile("Album");
+            AttachSampleFile("Album");
             app.Phone.Tap("hien-truong.jpg");
             app.Phone.Tap("Xem");
             app.See("Đính kèm 1/2");

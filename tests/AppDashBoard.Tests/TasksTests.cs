@@ -324,16 +324,7 @@ namespace AppDashBoard.Tests
             app.PickWhenLoaded("Chọn người chủ trì", "Nguyễn Văn An");
             app.PickWhenLoaded("Chọn địa điểm", "Hội trường");
             app.Phone.Type("Nhập nội dung", "Họp bàn kế hoạch chỉnh trang đô thị");
-            // The attendee list loads beside the others: open its picker again until it is there.
-            app.Until(() =>
-            {
-                if (!app.Phone.Show().Contains("Danh sách thành phần tham dự.")) app.Phone.Tap("playlist_add"); // Until asks once more when done
-                app.See("Danh sách thành phần tham dự.");
-                if (app.Phone.WaitFor("Lê Văn Cường", System.TimeSpan.FromSeconds(1))) return true;
-                app.Phone.Back();
-                app.See("Chọn người chủ trì");
-                return false;
-            }, "no attendees");
+            OpenAttendees();
             app.Phone.Tap("Lê Văn Cường");
             app.Phone.Tap("Lưu");
             app.See("Chọn người chủ trì");
@@ -345,15 +336,9 @@ namespace AppDashBoard.Tests
             Assert.Equal("Lê Văn Cường", (string)row["thanhPhan"]);
         }
 
-        [Fact]
-        public void AttendeeSearchClearedListsEveryAttendeeAgain()
+        /// <summary>On the schedule form, opens the attendee picker once its list has loaded (it loads beside the form's other lists).</summary>
+        void OpenAttendees()
         {
-            app.LogIn("truongphong", "0901000002");
-            app.SeeMainScreen();
-            app.Phone.Tap("Lịch công tác");
-            app.See("Họp giao ban đầu tuần");
-            app.Phone.Tap("plus");
-            app.See("Chọn người chủ trì");
             app.Until(() =>
             {
                 if (!app.Phone.Show().Contains("Danh sách thành phần tham dự.")) app.Phone.Tap("playlist_add"); // Until asks once more when done
@@ -363,6 +348,18 @@ namespace AppDashBoard.Tests
                 app.See("Chọn người chủ trì");
                 return false;
             }, "no attendees");
+        }
+
+        [Fact]
+        public void AttendeeSearchClearedListsEveryAttendeeAgain()
+        {
+            app.LogIn("truongphong", "0901000002");
+            app.SeeMainScreen();
+            app.Phone.Tap("Lịch công tác");
+            app.See("Họp giao ban đầu tuần");
+            app.Phone.Tap("plus");
+            app.See("Chọn người chủ trì");
+            OpenAttendees();
             app.Phone.Type("Tìm kiếm thành viên", "cuong");
             app.Phone.Tap("\uF375");
             app.Until(() => !app.Phone.Show().Contains("Nguyễn Văn An"), "the search should leave only Lê Văn Cường");
@@ -474,13 +471,11 @@ namespace AppDashBoard.Tests
             app.See("Trần Thị Bình | 5 | 0");
             app.Phone.Back();
             app.See("Nguyễn Văn An | 5 | 1");
-            try
+            app.Offline(() =>
             {
-                DeviceStandIn.DeviceCommands.Run(app.Phone, "network off");
                 app.Phone.Tap("1");
                 Assert.DoesNotContain("Trần Thị Bình | 5 | 0", app.See("Không tìm thấy kết quả!"));
-            }
-            finally { DeviceStandIn.DeviceCommands.Run(app.Phone, "network on"); }
+            });
         }
 
         [Fact]

@@ -90,6 +90,17 @@ namespace AppDashBoard.Tests
                 Assert.True(DateTime.UtcNow < end, what + ":\n" + Phone.Show());
         }
 
+        /// <summary>Runs the steps with the phone's network off, then turns it back on.</summary>
+        public void Offline(Action steps)
+        {
+            try
+            {
+                DeviceCommands.Run(Phone, "network off");
+                steps();
+            }
+            finally { DeviceCommands.Run(Phone, "network on"); }
+        }
+
         /// <summary>Opens a row of the flyout menu; each further row given opens inside the one before.</summary>
         public void OpenMenu(params string[] rows)
         {

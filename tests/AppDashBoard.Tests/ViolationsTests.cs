@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using DeviceStandIn;
 using Newtonsoft.Json.Linq;
 using ServerStandIn;
 using ServerStandIn.Endpoints;
@@ -361,22 +360,29 @@ namespace AppDashBoard.Tests
             Assert.Equal("Đã khắc phục xong", row.Str("NoiDungBaoCaoSauXL"));
         }
 
+        /// <summary>Records a report at PLACE Nguyễn Huệ, then fills its penalty decision (number SOQD, content FINE) with a photo, up to sending.</summary>
+        long FillPenaltyDecision(string place, string text, string soQD, string fine)
+        {
+            var id = Report(place, text);
+            Record(id);
+            app.OpenMenu("Xử lý phản ánh", "Quyết định xử phạt");
+            app.See(place + ", Nguyễn Huệ, Phường 1");
+            app.Phone.Tap(XuLy);
+            app.See("Lập quyết định");
+            app.Phone.Tap("Lập quyết định");
+            app.See(text);
+            app.Phone.Type("Số quyết định", soQD);
+            app.Phone.Pick("Chọn loại quyết định", "Quyết định xử phạt vi phạm hành chính");   // from the server's list
+            app.Phone.Type("Nội dung báo cáo", fine);
+            TakePhoto("\uE412");
+            return id;
+        }
+
         [Fact]
         public void PenaltyDecisionsListMakesADecisionOfTheServersTypeWithAPhoto()
         {
             app.LogIn("chutich", "0901000001");
-            var id = Report("44", "Đã lập biên bản, chờ quyết định");
-            Record(id);
-            app.OpenMenu("Xử lý phản ánh", "Quyết định xử phạt");
-            app.See("44, Nguyễn Huệ, Phường 1");
-            app.Phone.Tap(XuLy);
-            app.See("Lập quyết định");
-            app.Phone.Tap("Lập quyết định");
-            app.See("Đã lập biên bản, chờ quyết định");
-            app.Phone.Type("Số quyết định", "12/QĐ-XPHC");
-            app.Phone.Pick("Chọn loại quyết định", "Quyết định xử phạt vi phạm hành chính");   // from the server's list
-            app.Phone.Type("Nội dung báo cáo", "Phạt tiền 2.000.000 đồng");
-            TakePhoto("\uE412");
+            var id = FillPenaltyDecision("44", "Đã lập biên bản, chờ quyết định", "12/QĐ-XPHC", "Phạt tiền 2.000.000 đồng");
             app.Phone.Tap("Gửi Tin");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
@@ -391,26 +397,13 @@ namespace AppDashBoard.Tests
         public void PenaltyDecisionSentAgainAfterAFailureKeepsItsPhotoOnce()
         {
             app.LogIn("chutich", "0901000001");
-            var id = Report("46", "Quyết định gửi lại");
-            Record(id);
-            app.OpenMenu("Xử lý phản ánh", "Quyết định xử phạt");
-            app.See("46, Nguyễn Huệ, Phường 1");
-            app.Phone.Tap(XuLy);
-            app.See("Lập quyết định");
-            app.Phone.Tap("Lập quyết định");
-            app.See("Quyết định gửi lại");
-            app.Phone.Type("Số quyết định", "13/QĐ-XPHC");
-            app.Phone.Pick("Chọn loại quyết định", "Quyết định xử phạt vi phạm hành chính");
-            app.Phone.Type("Nội dung báo cáo", "Phạt tiền 1.000.000 đồng");
-            TakePhoto("\uE412");
-            try
+            var id = FillPenaltyDecision("46", "Quyết định gửi lại", "13/QĐ-XPHC", "Phạt tiền 1.000.000 đồng");
+            app.Offline(() =>
             {
-                DeviceCommands.Run(app.Phone, "network off");
                 app.Phone.Tap("Gửi Tin");
                 app.See("Gửi thông tin không thành công");
                 app.Phone.Tap("Đóng");
-            }
-            finally { DeviceCommands.Run(app.Phone, "network on"); }
+            });
             app.Phone.Tap("Gửi Tin");
             app.See("Đã gửi thông tin thành công");
             app.Phone.Tap("Đóng");
