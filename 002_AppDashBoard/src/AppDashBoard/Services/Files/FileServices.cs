@@ -205,6 +205,15 @@ namespace AppDashBoard.Services.Files
             }
         }
 
+        public async Task<string> UploadChatMedia(string path, string messageType)
+        {
+            if (messageType == "1")
+                return (await UploadFile(path, "ChatImg_", false))?.Replace("~", "");
+            var folderNew = CreateDirectoryHelper.CreateNewVideoPath();
+            var value = await DependencyService.Get<IMobileFeature>().CompressVideo(path, folderNew) ? await UploadFile(folderNew, "ChatVideo_", true) : null;
+            return string.IsNullOrEmpty(value) ? value : value.Substring(1, value.Length - 2);
+        }
+
         /// <summary>
         /// The name built in t is never passed on; the upload uses tenFile, which may still hold
         /// its extension, plus a new timestamp.

@@ -29,6 +29,12 @@ namespace AppDashBoard.Services.Files
         Task<string> UploadFile(string path, string tenFile, bool isFile);
 
         /// <summary>
+        /// A chat image (messageType "1") or video ("2", compressed first) from its local path;
+        /// returns its server-relative path, or null or empty when the upload fails.
+        /// </summary>
+        Task<string> UploadChatMedia(string path, string messageType);
+
+        /// <summary>
         /// Overload that takes raw bytes plus a type. UploadFileByte below takes no type.
         /// </summary>
         Task<string> UploadFile(string typeFile, string tenFile, byte[] b);

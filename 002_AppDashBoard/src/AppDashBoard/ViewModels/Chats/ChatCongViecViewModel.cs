@@ -771,15 +771,12 @@ namespace AppDashBoard.ViewModels.Chats
                     if ((item.MessageType == "1" || item.MessageType == "2") && !item.Message.StartsWith("http"))
                     {
                         // A video is compressed first, as Video_Up does.
-                        var _folderNew = CreateDirectoryHelper.CreateNewVideoPath();
-                        var value = item.MessageType == "1" ? await fileServices.UploadFile(item.Message, "ChatImg_", false)
-                            : await DependencyService.Get<IMobileFeature>().CompressVideo(item.Message, _folderNew) ? await fileServices.UploadFile(_folderNew, "ChatVideo_", true) : null;
-                        if (string.IsNullOrEmpty(value))
+                        content = await fileServices.UploadChatMedia(item.Message, item.MessageType);
+                        if (string.IsNullOrEmpty(content))
                         {
                             item.sended = true;
                             return;
                         }
-                        content = item.MessageType == "1" ? value.Replace("~", "") : value.Substring(1, value.Length - 2);
                         classFirebase.data.text = "http://portal.example/App/website/" + content;
                     }
                     var IndertMessage = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, content, item.MessageType, Item.groupId, Item.groupCode, classFirebase);

@@ -561,15 +561,12 @@ namespace AppDashBoard.ViewModels.Chats
                     var content = item.Message;
                     if (item.MessageType == "1" || item.MessageType == "2")
                     {
-                        var _folderNew = CreateDirectoryHelper.CreateNewVideoPath();
-                        var request = item.MessageType == "1" ? await fileServices.UploadFile(item.Message, "ChatImg_", false)
-                            : await DependencyService.Get<IMobileFeature>().CompressVideo(item.Message, _folderNew) ? await fileServices.UploadFile(_folderNew, "ChatVideo_", true) : null;
-                        if (string.IsNullOrEmpty(request))
+                        content = await fileServices.UploadChatMedia(item.Message, item.MessageType);
+                        if (string.IsNullOrEmpty(content))
                         {
                             item.sended = true;
                             return;
                         }
-                        content = item.MessageType == "1" ? request.Replace("~", "") : request.Substring(1, request.Length - 2);
                         classFirebase.data.text = "http://office.example/App/website/" + content;
                     }
                     ResultInsertMessage response = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, content, item.MessageType,

@@ -709,20 +709,8 @@ namespace AppDashBoard.ViewModels.Chats
                 var isMedia = item.MessageType == "1" || item.MessageType == "2";
                 if (isMedia)
                 {
-                    string url;
-                    if (item.MessageType == "1")
-                    {
-                        url = await fileServices.UploadFile(item.Message, "ChatImg_", false);
-                        tbody = url?.Replace("~", "");
-                    }
-                    else
-                    {
-                        var _folderNew = AppDashBoard.Commons.CreateDirectoryHelper.CreateNewVideoPath();
-                        url = await DependencyService.Get<IMobileFeature>().CompressVideo(item.Message, _folderNew)
-                            ? await fileServices.UploadFile(_folderNew, "ChatVideo_", true) : null;
-                        tbody = string.IsNullOrEmpty(url) ? url : url.Substring(1, url.Length - 2);
-                    }
-                    if (string.IsNullOrEmpty(url))
+                    tbody = await fileServices.UploadChatMedia(item.Message, item.MessageType);
+                    if (string.IsNullOrEmpty(tbody))
                     {
                         item.sended = true;
                         return;
