@@ -49,7 +49,7 @@ namespace AppDashBoard.ViewModels.DanhBa
             set => SetProperty(ref _danhbaGrouped, value);
         }
         private List<Grouping<string, DanhBaObject>> dataAll;
-        private List<DanhBaObject> _datanotgroup;
+        private List<DanhBaObject> _datanotgroup = new List<DanhBaObject>();
         private DanhBaObject _danhbaItem;
         private string _keySearch = "";
         public ICommand GoBottom;
@@ -69,11 +69,11 @@ namespace AppDashBoard.ViewModels.DanhBa
                 // A null list gives a null count, which is not equal to 0, so this branch runs and
                 // the foreach would then throw. The constructor sets both lists to empty lists on
                 // a background task.
-                if (App.listSearches?.Count != 0 && _datanotgroup != null)
+                if (App.listSearches?.Count != 0)
                 {
                     foreach (var item in App.listSearches)
                     {
-                        // Unit matching runs only once the contacts have loaded.
+                        // _datanotgroup is empty until the contacts have loaded.
                         foreach (var obj in _datanotgroup)
                         {
                             if (obj.DonViId?.ToString() == item)
@@ -102,7 +102,7 @@ namespace AppDashBoard.ViewModels.DanhBa
                     {
                         foreach (var item in App.listSearches_CV)
                         {
-                            foreach (var obj in _datanotgroup ?? new List<DanhBaObject>())
+                            foreach (var obj in _datanotgroup)
                             {
                                 if (obj.ChucVuID?.ToString() == item)
                                 {

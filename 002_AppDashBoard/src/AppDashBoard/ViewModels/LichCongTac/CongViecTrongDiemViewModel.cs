@@ -45,7 +45,6 @@ namespace AppDashBoard.ViewModels.LichCongTac
                     IsBusy = true;
                     try
                     {
-                        bool del = false;
                         if (await Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(new Acr.UserDialogs.ConfirmConfig
                         {
                             Message = "Xác nhận xóa ?",
@@ -67,7 +66,7 @@ namespace AppDashBoard.ViewModels.LichCongTac
                                     // delete tasks from device calendar
                                     CalendarEvent CalendarEvents = events.Where(x => x.Location == obj.ID.ToString()).FirstOrDefault();
                                     if (CalendarEvents != null)
-                                        del = await App._dependency.RecurringEvents()?.DeleteEvent(CalendarEvents);
+                                        await App._dependency.RecurringEvents()?.DeleteEvent(CalendarEvents);
                                     // This blocks the calling thread for 1.5 seconds after the
                                     // calendar delete.
                                     System.Threading.Thread.Sleep(1500);

@@ -238,8 +238,9 @@ namespace AppDashBoard.ViewModels.Dashboard.ButPhe
                                 // Each earlier pick is matched in every group by user ID and
                                 // department ID together, and only the first match in each group
                                 // gets ticked.
-                                if (item.ObjectModel.Where(x => x.NguoiDungID == item2.NguoiDungID && x.PhongBanID == item2.PhongBanID).Count() > 0)
-                                    item.ObjectModel.Where(x => x.NguoiDungID == item2.NguoiDungID && x.PhongBanID == item2.PhongBanID).FirstOrDefault().isCheck = true;
+                                var pick = item.ObjectModel.FirstOrDefault(x => x.NguoiDungID == item2.NguoiDungID && x.PhongBanID == item2.PhongBanID);
+                                if (pick != null)
+                                    pick.isCheck = true;
                             }
                         }
                     }

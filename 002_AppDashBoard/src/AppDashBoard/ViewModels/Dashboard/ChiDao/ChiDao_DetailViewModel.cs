@@ -208,14 +208,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
             {
                 return new Command(async () =>
                 {
-                    // The busy check runs before the loading dialog is shown, so a tap while
-                    // busy returns without showing it.
-                    if (IsBusy) { return; }
-                    _common.ShowLoading("Đang vào nhóm...");
                     try
                     {
                         if (IsBusy) { return; }
                         IsBusy = true;
+                        _common.ShowLoading("Đang vào nhóm...");
 
                         // ChiTiet_ChiDao is null until InItData finishes, so tapping before then
                         // throws and lands in the catch.

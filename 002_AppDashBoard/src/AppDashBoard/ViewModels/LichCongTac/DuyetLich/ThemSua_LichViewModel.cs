@@ -547,7 +547,6 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                                 // Every upload sends the category header PhanLoai=LCT.
                                 header.Add("PhanLoai","LCT");
                                 // The callback updates the entry by reference, not by position.
-                                int index = ListFileUpLoad.IndexOf(itemFileUpload);
                                 var upload = CrossFileManager.Current.CreateFileUpload("http://api.example/App.Portal/ServiceAPI/api/UploadFileAlfresco/",filename, file.Path, header: header);
                                 upload.FileUploadCallback += (obj, result) => {
                                     var item = obj as IUploadFile;

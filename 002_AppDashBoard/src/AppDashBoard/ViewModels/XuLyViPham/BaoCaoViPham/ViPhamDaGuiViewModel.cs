@@ -471,12 +471,12 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
                 });
             }
         }
+        private int _loadVersion;
+
         /// <summary>
         /// Restarts paging from page 1 with an empty list. async void, so callers return before the
         /// load finishes. Only the most recent load may fill the list; older ones are discarded.
         /// </summary>
-        private int _loadVersion;
-
         private async void InitData()
         {
             int version = ++_loadVersion;
