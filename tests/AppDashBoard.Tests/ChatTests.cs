@@ -23,14 +23,17 @@ namespace AppDashBoard.Tests
             var g = JObject.Parse(http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_Insert_GroupPrivate",
                 new FormUrlEncodedContent(new Dictionary<string, string> { ["userID"] = from.ToString(), ["toUserID"] = to.ToString(), ["donviID"] = "1" })).Result.Content.ReadAsStringAsync().Result);
             var name = (string)app.Server.Store.Find("users", u => (long)u["UserID"] == from)["FullName"];
-            var payload = new JObject
-            {
-                ["notification"] = new JObject { ["title"] = name, ["body"] = text, ["sound"] = "default" },
-                ["data"] = new JObject { ["text"] = text, ["key"] = "", ["userID"] = from.ToString(), ["imgFlag"] = "0", ["avatar"] = "", ["fullName"] = name, ["groupId"] = (string)g["groupId"], ["groupCode"] = "6", ["groupName"] = "", ["flagGroup"] = "0", ["messageId"] = "", ["isReplay"] = "0", ["logout"] = "No", ["receiver_sender"] = "" },
-            };
+            var payload = Payload(from, name, text, (string)g["groupId"], "6", "");
             http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_InsertMessages", new FormUrlEncodedContent(new Dictionary<string, string>
             { ["userID"] = from.ToString(), ["toUserID"] = to.ToString(), ["message"] = text, ["imgFlag"] = "0", ["groupId"] = (string)g["groupId"], ["classFirebase"] = push ? payload.ToString() : "" })).Result.EnsureSuccessStatusCode();
         }
+
+        /// <summary>The push payload that a peer's chat page sends with its text message.</summary>
+        static JObject Payload(long from, string name, string text, string groupId, string groupCode, string groupName) => new JObject
+        {
+            ["notification"] = new JObject { ["title"] = name, ["body"] = text, ["sound"] = "default" },
+            ["data"] = new JObject { ["text"] = text, ["key"] = "", ["userID"] = from.ToString(), ["imgFlag"] = "0", ["avatar"] = "", ["fullName"] = name, ["groupId"] = groupId, ["groupCode"] = groupCode, ["groupName"] = groupName, ["flagGroup"] = "0", ["messageId"] = "", ["isReplay"] = "0", ["logout"] = "No", ["receiver_sender"] = "" },
+        };
 
         static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N").Substring(0, 6);
 
@@ -534,11 +537,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Rời khỏi nhóm");
             app.See("Bạn muốn rời khỏi nhóm này?");
             // Trần Thị Bình's phone sends to the group, as its group chat does, while the confirm is open.
-            var payload = new JObject
-            {
-                ["notification"] = new JObject { ["title"] = "Trần Thị Bình", ["body"] = text, ["sound"] = "default" },
-                ["data"] = new JObject { ["text"] = text, ["key"] = "", ["userID"] = "2", ["imgFlag"] = "0", ["avatar"] = "", ["fullName"] = "Trần Thị Bình", ["groupId"] = "1", ["groupCode"] = "2", ["groupName"] = "Lãnh đạo Quận", ["flagGroup"] = "0", ["messageId"] = "", ["isReplay"] = "0", ["logout"] = "No", ["receiver_sender"] = "" },
-            };
+            var payload = Payload(2, "Trần Thị Bình", text, "1", "2", "Lãnh đạo Quận");
             using (var http = new HttpClient())
                 http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_InsertMessageInGroup", new FormUrlEncodedContent(new Dictionary<string, string>
                 { ["userID"] = "2", ["senderID"] = "2", ["receiverID"] = "", ["message"] = text, ["imgFlag"] = "0", ["groupId"] = "1", ["groupCode"] = "2", ["classFirebase"] = payload.ToString() })).Result.EnsureSuccessStatusCode();
