@@ -19,7 +19,6 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
 {
     public class TinRacListViewModel : ViewModelBase
     {
-        string _loaiPADT;
         DateTime? _tuNgay;
         DateTime? _denNgay;
         string loaivp;
@@ -288,7 +287,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 // as null, which leaves that filter off.
                 var page = ItemThreshold;
                 var list = DSDaGui;
-                var listthuadat = await PhanAnhVPTTDb.DanhSachTinRac(_loaiPADT, TuNgay?.ToString("yyyy-MM-dd"), DenNgay?.ToString("yyyy-MM-dd")
+                var listthuadat = await PhanAnhVPTTDb.DanhSachTinRac(_loaiPAID, TuNgay?.ToString("yyyy-MM-dd"), DenNgay?.ToString("yyyy-MM-dd")
                     , PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(), loaivp
                     , App._appSetting.UserName, page.ToString());
                 if (list != DSDaGui)
@@ -634,8 +633,9 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 IsBusy = false;
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                WriteLogApp.ExceptionLog(ex, "TinRacListViewModel", "GoChat");
                 App._common.HideLoading();
                 IsBusy = false;
             }
