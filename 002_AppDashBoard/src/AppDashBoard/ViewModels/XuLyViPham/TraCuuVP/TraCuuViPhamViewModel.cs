@@ -225,8 +225,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
         }
 
         /// <summary>
-        /// Async void, so callers cannot await it. Several setters can call it back to back, and
-        /// each call replaces DSDaGui while earlier requests may still be adding rows.
+        /// Async void, so callers cannot await it. Several setters can call it back to back; each
+        /// call replaces DSDaGui, and an earlier request that answers after that drops its rows.
         /// </summary>
         private async void InitData()
         {
@@ -237,9 +237,14 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 // A new collection and threshold 1 restart paging from the first page. Any filter
                 // change funnels through here, so results never mix pages from two different
                 // filter sets.
-                DSDaGui = new ObservableCollection<ListTraCuuViPham>();
+                var ds = new ObservableCollection<ListTraCuuViPham>();
+                DSDaGui = ds;
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                var haveData = await GetData();
+                if (ds == DSDaGui)
+                {
+                    IsHaveData = haveData;
+                }
             }
             catch (Exception ex)
             {
@@ -264,12 +269,17 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
 
         private async Task<bool> GetData()
         {
+            var ds = DSDaGui;
             try
             {
                 // The last argument is the page number, taken from ItemThreshold: 1 on a fresh
                 // load, 2 after one page arrived, and so on. Dates go as yyyy-MM-dd, so TuNgay and
                 // DenNgay must both be set before this runs.
                 var rs = await PhanAnhVPTTDb.DanhSachTraCuu(TuNgay.Value.ToString("yyyy-MM-dd"), DenNgay.Value.ToString("yyyy-MM-dd"),_loaiPAID, _loaivp ,LoaiXuLy, PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(), $"{ItemThreshold}");
+                if (ds != DSDaGui)
+                {
+                    return false;
+                }
                 if (rs?.Count > 0)
                 {
                     foreach (var item in rs)
@@ -310,7 +320,10 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
             catch (Exception ex)
             {
                 WriteLogApp.ExceptionLog(ex, "DanhSachQuanTamViewModel", "GetData");
-                ItemThreshold = -1;
+                if (ds == DSDaGui)
+                {
+                    ItemThreshold = -1;
+                }
                 return false;
             }
         }
