@@ -158,7 +158,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
 
         public override Task OnNavigationAsync(INavigationParameters parameters, NavigationType navigationType)
         {
-            Task.Run(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 InitData();
                 Get_DM_LoaiPA();
@@ -484,11 +484,16 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
             App._common.ShowLoading("Đang tải dữ liệu", MaskType.None);
             try
             {
-                DSDaGui = new ObservableCollection<ListTraCuuViPham>();
+                var ds = new ObservableCollection<ListTraCuuViPham>();
+                DSDaGui = ds;
 
                 ItemThreshold = 1;
-                IsHaveData =
+                var coDuLieu =
                     await GetData();
+                if (ds == DSDaGui)
+                {
+                    IsHaveData = coDuLieu;
+                }
             }
             catch (Exception ex)
             {
@@ -517,8 +522,13 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
         {
             try
             {
+                var ds = DSDaGui;
                 var dsDaGui = await PhanAnhVPTTDb.DanhSachSauXuLy(_loaiPAID, TuNgay.Value.ToString("yyyy-MM-dd"), DenNgay.Value.ToString("yyyy-MM-dd"),
                     _loaivp, PhuongItem?.PhuongID.ToString(), DuongItem?.DuongID.ToString(), ItemThreshold.ToString());
+                if (ds != DSDaGui)
+                {
+                    return false;
+                }
 
                 if (dsDaGui?.Count > 0)
                 {
