@@ -327,13 +327,13 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                             var res = await PhanAnhVPTTDb.SendTinRac(_viPhamID.ToString(),
                             App._appSetting.DonViID.ToString(), App._appSetting.UserName, App._appSetting.FullName, false);
 
-                            App._common.Alert("Thông báo", "Gửi thành công", "cancel");
-
                             // On success the same "_itemBienBan" message is sent that this view
                             // model handles, which removes the row from the list before navigating
                             // back.
                             if (res)
                             {
+                                App._common.Alert("Thông báo", "Gửi thành công", "cancel");
+
                                 MessagingCenter.Send(_viPhamID.ToString(), "_itemBienBan");
 
                                 App._common.HideLoading();
