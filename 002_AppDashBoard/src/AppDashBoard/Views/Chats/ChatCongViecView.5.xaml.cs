@@ -82,7 +82,7 @@ namespace AppDashBoard.Views.Chats
             messageGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
             // On iOS the tap goes through a TapGestureRecognizer, and the effect carries only the
-            // long-press command; the effect itself is not added to this image.
+            // long-press command.
             var iosImage = new CachedImage
             {
                 Aspect = Aspect.AspectFit,
@@ -105,6 +105,7 @@ namespace AppDashBoard.Views.Chats
                 new Binding("BindingContext.TappedViewCell", source: LvViewChat));
             iosTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
             iosImage.GestureRecognizers.Add(iosTap);
+            iosImage.Effects.Add(new TappedAndLongTappedEffect());
 
             // Android relies on the effect for both tap and long press, so it binds both command
             // pairs and adds no TapGestureRecognizer.
