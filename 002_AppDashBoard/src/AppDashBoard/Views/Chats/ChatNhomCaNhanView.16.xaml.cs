@@ -12,9 +12,9 @@ namespace AppDashBoard.Views.Chats
     {
         private ViewCell LoadFileMessageTemplate()
         {
-            // This looks up a named element by name. The bindings that use it as a source need it
-            // to resolve to the list.
-            var chatList = this.FindByName<BindableObject>("LvViewChat");
+            // The bindings that use the list as a source reach the page's view model through its
+            // BindingContext.
+            var chatList = LvViewChat;
             // daoNguocBool is used as an inverting converter for the visibility pairs below.
             var inverseBool = (IValueConverter)FindStaticResource("daoNguocBool");
             var detailColor = Color.FromHex("#AAB8C2");
