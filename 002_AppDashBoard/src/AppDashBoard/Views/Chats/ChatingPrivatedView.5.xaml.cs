@@ -105,12 +105,13 @@ namespace AppDashBoard.Views.Chats
                 iosMessageImage.SetBinding(TappedAndLongTappedEffect.CommandProperty,
                     new Binding("BindingContext.TappedLongViewCell", source: LvViewChat));
                 // On iOS a plain tap goes through a gesture recognizer while the effect carries
-                // the long-press command; the effect itself is never added to this image.
+                // the long-press command.
                 var iosTap = new TapGestureRecognizer();
                 iosTap.SetBinding(TapGestureRecognizer.CommandProperty,
                     new Binding("BindingContext.TappedViewCell", source: LvViewChat));
                 iosTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 iosMessageImage.GestureRecognizers.Add(iosTap);
+                iosMessageImage.Effects.Add(new TappedAndLongTappedEffect());
 
                 var androidMessageImage = new CachedImage
                 {
