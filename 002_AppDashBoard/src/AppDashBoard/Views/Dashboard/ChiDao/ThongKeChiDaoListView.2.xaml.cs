@@ -254,9 +254,9 @@ namespace AppDashBoard.Views.Dashboard.ChiDao
             // số văn bản và ngày đến
             var lblSoDen = new Label { Margin = new Thickness(10, 5, 10, 0) };
             // Tapping the number line opens the detail modal through the effect's command, passing
-            // SoDen as the parameter.
+            // the cell's own item as the parameter.
             lblSoDen.SetBinding(TappedAndLongTappedEffect.CommandProperty, new Binding("BindingContext.ClickOpenModalCopy", source: listRef));
-            lblSoDen.SetBinding(TappedAndLongTappedEffect.CommandParameterProperty, "SoDen");
+            lblSoDen.SetBinding(TappedAndLongTappedEffect.CommandParameterProperty, ".");
             var spanSoDenTitle = CreateBoldSpan("Số văn bản: ");
             spanSoDenTitle.TextColor = GetResource<Color>("ColorRed");
             var spanSoDen = new Span { TextColor = GetResource<Color>("ColorRed") };
