@@ -41,7 +41,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 
                 var tapGesture = new TapGestureRecognizer();
                 tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
-                    new Binding("BindingContext.TapTinDinhKiem", source: this.FindByName<object>("listGiaoViec")));
+                    new Binding("BindingContext.TapTinDinhKiem", source: this));
                 // "." passes the whole attachment item as the command parameter, so the command
                 // receives the tapped file's item.
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
