@@ -39,9 +39,9 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 					nameLabel.SetBinding(Label.TextProperty, "name");
 
 					TapGestureRecognizer tapGesture = new TapGestureRecognizer();
-					// The row's context is the attachment, so the command is read from the list's
+					// The row's context is the attachment, so the command is read from the page's
 					// BindingContext instead; "." passes the attachment itself.
-					tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: root.FindByName("listGiaoViec")));
+					tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: root));
 					tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 					nameLabel.GestureRecognizers.Add(tapGesture);
 					grid.Children.Add(nameLabel);
