@@ -110,7 +110,6 @@ namespace AppDashBoard.Views.Dashboard.Iso
             var linhVucLabel = new Label { Margin = new Thickness(10, 0) };
             linhVucLabel.SetBinding(BindableObject.BindingContextProperty, "ChiTiet_Iso");
             linhVucLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("tenLinhVuc", converter: new CheckNullConverter()));
-            linhVucLabel.SetBinding(Label.TextProperty, "tenLinhVuc");
             linhVucLabel.SetBinding(TappedAndLongTappedEffect.CommandProperty, new Binding("BindingContext.ClickOpenModalCopy", source: chiTiet));
             linhVucLabel.SetBinding(TappedAndLongTappedEffect.CommandParameterProperty, "tenLinhVuc");
             var linhVucText = new FormattedString();
@@ -205,7 +204,6 @@ namespace AppDashBoard.Views.Dashboard.Iso
             tinhTrangLabel.SetBinding(BindableObject.BindingContextProperty, "ChiTiet_Iso");
             tinhTrangLabel.Style = (Style)Application.Current.Resources["LabelBold"];
             tinhTrangLabel.TextColor = Color.White;
-            tinhTrangLabel.SetBinding(Label.TextProperty, "tinhTrang");
             tinhTrangLabel.HorizontalOptions = LayoutOptions.Start;
             tinhTrangLabel.VerticalOptions = LayoutOptions.Center;
             var tinhTrangText = new FormattedString();
