@@ -117,7 +117,7 @@ namespace AppDashBoard.Views.Dashboard.VanBan
             // Số văn bản
             var soVanBanLabel = new Label { Margin = new Thickness(10, 5, 10, 0) };
             soVanBanLabel.SetBinding(TappedAndLongTappedEffect.CommandProperty, "ClickOpenModalCopy");
-            soVanBanLabel.SetBinding(TappedAndLongTappedEffect.CommandParameterProperty, "ChiTiet.soVanBan");
+            soVanBanLabel.SetBinding(TappedAndLongTappedEffect.CommandParameterProperty, "ChiTiet.SoVanBan");
             var soVanBanText = new FormattedString();
             soVanBanText.Spans.Add(new Span
             {
@@ -336,10 +336,11 @@ namespace AppDashBoard.Views.Dashboard.VanBan
 
         void ClickOpenModalCopyHandler(string id)
         {
-            // A long tap on the document number passes ChiTiet.soVanBan here. It both shows the
-            // copy overlay and opens the matching attachment with extra actions enabled.
+            // A long tap on the document number passes ChiTiet.SoVanBan here. It shows the copy
+            // overlay, and opens an attachment with extra actions enabled only when one has that ID.
             this.IsModalCopy = true;
-            ClickOpenFileCV(id,true);
+            if (FileDetail?.Any(f => f.ID.ToString() == id) == true)
+                ClickOpenFileCV(id,true);
         }
 
         void ClickCloseModalCopyHandler()
