@@ -81,9 +81,9 @@ namespace AppDashBoard.Views.Dashboard.VanBan
 
 			// Nội dung xử lý
 			var noiDungLabel = new Label();
-			// Visibility follows tenLoaiXuLy, not noiDungXuLy, so this line shows whenever the
-			// handling type is present even if the content itself is empty.
-			noiDungLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("tenLoaiXuLy", converter: new CheckNullConverter()));
+			// Visibility follows noiDungXuLy, so this line shows only when the content itself is
+			// present.
+			noiDungLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("noiDungXuLy", converter: new CheckNullConverter()));
 			var noiDungText = new FormattedString();
 			noiDungText.Spans.Add(new Span { Text = "Nội dung xử lý: ", Style = FindStaticStyle("SpanBold") });
 			var noiDungSpan = new Span();
