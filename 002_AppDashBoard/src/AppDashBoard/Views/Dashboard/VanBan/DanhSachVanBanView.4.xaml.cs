@@ -74,10 +74,10 @@ namespace AppDashBoard.Views.Dashboard.VanBan
                 tenFile.SetBinding(Label.TextProperty, "TenFile");
 
                 var tap = new TapGestureRecognizer();
-                // The binding source is looked up by name when a row is built, so the tap runs the
-                // list's view model command rather than the row's own BindingContext, which is the
+                // The binding source is the page, so the tap runs the page's view model command
+                // rather than the row's own BindingContext, which is the
                 // attachment item.
-                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: this.FindByName<Element>("list")));
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TapTinDinhKiem", source: this));
                 // Passes the whole attachment item bound to the row as the command parameter.
                 tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 tenFile.GestureRecognizers.Add(tap);
