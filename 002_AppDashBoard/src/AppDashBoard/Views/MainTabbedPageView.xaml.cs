@@ -64,11 +64,18 @@ namespace AppDashBoard.Views
             this.CurrentPage = page.Current;
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            MessagingCenter.Unsubscribe<string>(this, "SetHome");
+            MessagingCenter.Subscribe<string>(this, "SetHome", listItem => OnSetHome(listItem));
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // The subscription is dropped whenever the page disappears, and the constructor is the
-            // only place that subscribes.
+            // The subscription is dropped whenever the page disappears and renewed when it appears
+            // again.
             MessagingCenter.Unsubscribe<string>(this, "SetHome");
         }
     }
