@@ -16,14 +16,18 @@ namespace AppDashBoard.Views.Modal
         {
             var selectedIndex = (sender as Picker).SelectedItem;
             // Sends the selected item object, not an index, as the message sender. Subscribers to
-            // "ThoiGianNhacNho" must cast it to the picker's item type, and may receive null when
+            // "ThoiGianNhacNho" must cast it to the picker's item type; nothing is sent when
             // the selection is cleared.
+            if (selectedIndex == null)
+                return;
             MessagingCenter.Send<object>(selectedIndex, "ThoiGianNhacNho");
         }
 
         private void Picker_ItemRecurringSelected(object sender, EventArgs e)
         {
             var selectedIndex = (sender as Picker).SelectedItem;
+            if (selectedIndex == null)
+                return;
             MessagingCenter.Send<object>(selectedIndex, "Recurring");
         }
 
