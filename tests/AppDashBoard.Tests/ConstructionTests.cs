@@ -409,7 +409,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Cập nhật");
             app.Until(() => State(101) == "6", "the on-site handling was not stored");
             var row = app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 101);
-            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXuLyBB"].ToString());
+            Assert.Equal("Yêu cầu tháo dỡ phần xây thêm", row["NoiDungXLTaiCho"].ToString());
             Assert.StartsWith("Upload/", row["FileXLTaiCho"].ToString());
             // The look-up's detail of the report shows the text typed.
             app.See("Không tìm thấy dữ liệu");

@@ -30,7 +30,7 @@ namespace ServerStandIn.Endpoints
             ["XuLy_PhanAnhVPXD_LapQuyetDinh"] = new (string, string)[0],
             ["XuLy_PhanAnhVPXD_ThiHanhQuyetDinh"] = new[] { ("NoiDungXuLy", "NoiDungThiHanhQD"), ("TepDinhKemXuLy", "FileThiHanhQD"), ("NgayXuLy", "NgayThiHanhQD") },
             ["XuLy_PhanAnhVPXD_PhanHoi"] = new[] { ("NoiDungXuLy", "NoiDungPhanHoi"), ("NgayXuLy", "NgayPhanHoi"), ("TenCanBoXuLy", "NguoiPhanHoi") },
-            ["XuLy_PhanAnhVPXD_XuLyTaiCho"] = new[] { ("NoiDungXuLy", "NoiDungXuLyBB"), ("TepDinhKemXuLy", "FileXLTaiCho"), ("NgayXuLy", "NgayXLTaiCho"), ("TenCanBoXuLy", "NguoiXLTaiCho") },
+            ["XuLy_PhanAnhVPXD_XuLyTaiCho"] = new[] { ("NoiDungXuLy", "NoiDungXLTaiCho"), ("TepDinhKemXuLy", "FileXLTaiCho"), ("NgayXuLy", "NgayXLTaiCho"), ("TenCanBoXuLy", "NguoiXLTaiCho") },
             ["XuLy_PhanAnhVPXD_ChuyenBienBan"] = new[] { ("NoiDungXuLy", "NoiDungChuyenBB"), ("NgayXuLy", "NgayChuyenBB"), ("TenCanBoXuLy", "NguoiChuyenBB"), ("DonViXuLyID", "DonViXuLyID") },
             ["XuLy_PhanAnhVPXD_TinRac"] = new[] { ("NoiDungXuLy", "NoiDungXLTinRac"), ("NgayXuLy", "NgayXLTinRac"), ("TenCanBoXuLy", "NguoiXLTinRac") },
         };

@@ -168,7 +168,7 @@ namespace QLXayDungModule.CommonsView
 
                         viewXuLyTaiCho.ItemView = new ThongTinXuLyPhanAnh()
                         {
-                            NoiDungXLTaiCho = itemNewValue.NoiDungXuLyBB,
+                            NoiDungXLTaiCho = itemNewValue.NoiDungXLTaiCho,
                             NguoiXLTaiCho = itemNewValue.NguoiXLTaiCho,
                             NgayXLTaiCho = itemNewValue.NgayXLTaiCho,
                             FileXLTaiCho = itemNewValue.FileXLTaiCho,
