@@ -99,7 +99,7 @@ namespace QLXayDungModule.CommonsView {
 
         public static readonly Xamarin.Forms.BindableProperty GoMapCommandProperty = Xamarin.Forms.BindableProperty.Create("GoMapCommand", typeof(System.Windows.Input.ICommand), typeof(QLXayDungModule.CommonsView.CustomBarChucNang), null, Xamarin.Forms.BindingMode.OneWay, propertyChanged: null);
 
-        public static Xamarin.Forms.BindableProperty XuLyCommandProperty = Xamarin.Forms.BindableProperty.Create("XuLyCommand", typeof(Xamarin.Forms.Command), typeof(QLXayDungModule.CommonsView.CustomBarChucNang), null, Xamarin.Forms.BindingMode.TwoWay);
+        public static Xamarin.Forms.BindableProperty XuLyCommandProperty = Xamarin.Forms.BindableProperty.Create("XuLyCommand", typeof(System.Windows.Input.ICommand), typeof(QLXayDungModule.CommonsView.CustomBarChucNang), null, Xamarin.Forms.BindingMode.TwoWay);
 
         public object TappedCommandParam
         {
@@ -187,8 +187,8 @@ namespace QLXayDungModule.CommonsView {
         /// </summary>
         public System.Windows.Input.ICommand XuLyCommand
         {
-            // The getter casts to Command, matching the type the property was registered with.
-            get => (Xamarin.Forms.Command)GetValue(XuLyCommandProperty);
+            // The getter casts to ICommand, matching the type the property was registered with.
+            get => (System.Windows.Input.ICommand)GetValue(XuLyCommandProperty);
             set => SetValue(XuLyCommandProperty, value);
         }
 
