@@ -332,10 +332,12 @@ namespace QLXayDungModule.CommonsView
         {
             if (NgayLapQD.HasValue && string.IsNullOrEmpty(SoQD))
             {
+                viewThongTinQDInsideThiHanhQD.IsVisible = false;
                 lblQuyetDinh.IsVisible = true;
             }
             else if (!string.IsNullOrEmpty(SoQD))
             {
+                lblQuyetDinh.IsVisible = false;
                 viewThongTinQDInsideThiHanhQD.IsVisible = true;
             }
             else
