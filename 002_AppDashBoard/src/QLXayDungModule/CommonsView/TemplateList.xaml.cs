@@ -80,12 +80,16 @@ namespace QLXayDungModule.CommonsView
                 mev.lblThoiGian.Text = item.NgayKiemTra.Value.ToString("HH:mm dd/MM/yyyy");
                 mev.frameTinhTrang.BackgroundColor = Utils.ColorCommand.TinhTrangByID(item.TinhTrang);
                 // lblNoiDung starts hidden in the XAML and is only ever shown here. Empty content
-                // does not hide it again, so a reused card keeps the previous item's text and
-                // visibility.
+                // clears and hides it again.
                 if (!string.IsNullOrEmpty(item.NoiDung))
                 {
                     mev.lblNoiDung.Text = item.NoiDung;
                     mev.lblNoiDung.IsVisible = true;
+                }
+                else
+                {
+                    mev.lblNoiDung.Text = null;
+                    mev.lblNoiDung.IsVisible = false;
                 }
             }
         }
