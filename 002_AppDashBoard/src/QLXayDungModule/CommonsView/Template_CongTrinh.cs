@@ -107,10 +107,10 @@ namespace QLXayDungModule.CommonsView
         private static void SoLuotKiemTraPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var buyer = (Template_CongTrinh)bindable;
-            // SoLuotKiemTra is a string, so the value must be numeric text. Convert.ToInt32 throws
-            // on anything else. A count of "0" or less hides the whole inspection block, the same
+            // SoLuotKiemTra is a string, so the value must be numeric text. Anything else hides
+            // the block. A count of "0" or less hides the whole inspection block, the same
             // as null does.
-            if(newValue is null || Convert.ToInt32(newValue) <= 0)
+            if(newValue is null || !int.TryParse(newValue.ToString(), out var soLuot) || soLuot <= 0)
             {
                 buyer.viewThongTinKiemTra.IsVisible = false;
                 // The count is cleared as well as hidden, so a stale count from an earlier binding
