@@ -61,7 +61,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_GiamSat
             }
             catch (System.Exception ex)
             {
-                throw ex;
+                System.Diagnostics.Debug.WriteLine(ex);
             }
         }
 
