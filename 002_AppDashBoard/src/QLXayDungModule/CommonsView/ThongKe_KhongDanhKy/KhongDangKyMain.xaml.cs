@@ -17,8 +17,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
         public KhongDangKyMain()
         {
             InitializeComponent();
-            // GoDanhSach is still null here, so the first child view gets no command until the tab
-            // is tapped again after SetGoDanhSachCommand.
+            // GoDanhSach is still null here; SetGoDanhSachCommand passes it on to the shown child view.
             tabbedview.TapActive = "1";
             TabbedView_TappedEventHandler("1",null);
         }
@@ -27,6 +26,10 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
         public void SetGoDanhSachCommand(ICommand command)
         {
             GoDanhSach = command;
+            if (contentView.Content is DanhSachSuaChuaKhongDangKyTheoDonVi view1)
+                view1.SetGoDanhSachCommand(command);
+            else if (contentView.Content is DanhSachXayDungKhongPhepTheoDonVi view2)
+                view2.SetGoDanhSachCommand(command);
         }
         /// <summary>
         /// The sender is the tab key, "1" or "2"; each tap builds a new child view, so its state is
