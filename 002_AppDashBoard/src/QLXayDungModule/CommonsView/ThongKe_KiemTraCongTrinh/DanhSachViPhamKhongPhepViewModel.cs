@@ -221,6 +221,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
         }
         async Task<bool> GetData()
         {
+            var danhSach = DanhSachCongTrinh;
             try
             {
                 // The page number is copied into the shared request just before each call. Search
@@ -228,6 +229,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 // into every later page.
                 ParamService.PageNum = ItemThreshold;
                 var result = await thongKeXayDungDb.KiemTraViPham_LstKhongPhep(ParamService);
+                if (danhSach != DanhSachCongTrinh)
+                    return DanhSachCongTrinh.Count > 0;
                 if (result?.Count > 0)
                 {
                     foreach (var item in result)
@@ -246,6 +249,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
             // Reached after a page with no rows, after a null result or after a failed call. -1
             // stops further paging, which suggests the view reads ItemThreshold as its
             // remaining-items threshold. Only InitData sets it back to 1.
+            if (danhSach != DanhSachCongTrinh)
+                return DanhSachCongTrinh.Count > 0;
             ItemThreshold = -1;
             return false;
         }
