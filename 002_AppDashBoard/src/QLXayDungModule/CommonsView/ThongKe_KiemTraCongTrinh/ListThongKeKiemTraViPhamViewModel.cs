@@ -219,7 +219,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 // The page counter doubles as the page number: it starts at 1, each non-empty page
                 // moves it up by one, and -1 means no further page should be asked for.
                 this.contrinh.PageNum = this.ItemThreshold;
+                var list = DSThongKe;
                 var data_result = await this._thongKe.Get_LstKTSaiPham(this.contrinh);
+                // A refresh or search started meanwhile; this page belongs to the old list.
+                if (!ReferenceEquals(list, DSThongKe))
+                    return DSThongKe.Count > 0;
                 if (data_result?.Count > 0)
                 {
                     foreach (var item in data_result)
