@@ -68,6 +68,10 @@ namespace QLXayDungModule.CommonsView
                             // from it.
                             BindableLayout.SetItemsSource(control.listFileBB, files);
                         }
+                        else
+                        {
+                            BindableLayout.SetItemsSource(control.listFileBB, null);
+                        }
                     }
                 });
     }
