@@ -41,8 +41,8 @@ namespace QLXayDungModule.CommonsView
                         // 24-hour time, then day/month/year.
                         control.spanNguoiXLTaiCho.Text = item.NguoiXLTaiCho + @" ( " + item.NgayXLTaiCho?.ToString("HH:mm dd/MM/yyyy") + @" )";
                         control.lblNoiDungXLTaiCho.Text = item.NoiDungXLTaiCho;
-                        // When the new item has no files, the previous items source is left in
-                        // place, so files from an earlier item can stay visible.
+                        // When the new item has no files, the items source is cleared, so files
+                        // from an earlier item do not stay visible.
                         if (!string.IsNullOrEmpty(item.FileXLTaiCho))
                         {
                             var listFile = new List<TapTinModel>();
@@ -58,6 +58,10 @@ namespace QLXayDungModule.CommonsView
                                 listFile.Add(file);
                             }
                             BindableLayout.SetItemsSource(control.listFileXLTaiCho, listFile);
+                        }
+                        else
+                        {
+                            BindableLayout.SetItemsSource(control.listFileXLTaiCho, null);
                         }
                     }
                 });
