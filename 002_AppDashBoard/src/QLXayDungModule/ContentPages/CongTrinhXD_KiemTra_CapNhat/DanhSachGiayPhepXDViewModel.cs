@@ -42,6 +42,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         int quanHuyenID, phuongXaID;
         string roleName;
         Location _locationCurrent;
+        string _pendingDiaChi;
+        double? _pendingLat, _pendingLng;
         public LoaiScreenGiayPhepXD ScreenGiayPhepXD;
 
         GiayPhepXayDungGetLst_Param ParamService;
@@ -368,18 +370,26 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         {
             await ConfigUtils.CheckAndRequestPermissionLocationAsync();
 
-            settingPrompt.GpsSettingCallback += (sender, isEnable) =>
-            {
-                if (isEnable)
-                {
-                    OnGetLocationCurrent(diaChi, gps_lat, gps_lng);
-                }
-            };
+            _pendingDiaChi = diaChi;
+            _pendingLat = gps_lat;
+            _pendingLng = gps_lng;
+            settingPrompt.GpsSettingCallback -= OnGpsSettingCallback;
+            settingPrompt.GpsSettingCallback += OnGpsSettingCallback;
             //Kiểm tra GPS
             var isEnableGPS = await settingPrompt.CheckLocationServices();
             if (isEnableGPS == true)
             {
+                settingPrompt.GpsSettingCallback -= OnGpsSettingCallback;
                 OnGetLocationCurrent(diaChi, gps_lat, gps_lng);
+            }
+        }
+
+        private void OnGpsSettingCallback(object sender, bool isEnable)
+        {
+            if (isEnable)
+            {
+                settingPrompt.GpsSettingCallback -= OnGpsSettingCallback;
+                OnGetLocationCurrent(_pendingDiaChi, _pendingLat, _pendingLng);
             }
         }
 
@@ -955,6 +965,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         public override void Destroy()
         {
             ConfigUtils.HideLoading();
+            settingPrompt.GpsSettingCallback -= OnGpsSettingCallback;
             base.Destroy();
         }
     }
