@@ -125,7 +125,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                     {
                         new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("45")},
                         new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("45")},
-                        new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("35")},
+                        new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*")},
+                        new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*")},
                         new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*")},
                         new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("35")}
                     }
@@ -165,13 +166,16 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                 // These entries set Keyboard directly rather than through the type converter used
                 // above. Both forms give the same numeric keyboard.
                 var entryS2 = new AppDashBoard.Extensions.EntryInsideFrame { Keyboard = Keyboard.Numeric };
+                Grid.SetColumn(entryS2, 2);
                 entryS2.SetBinding(AppDashBoard.Extensions.EntryInsideFrame.TextProperty, "SoThua");
  
                 var entryS3 = new AppDashBoard.Extensions.EntryInsideFrame { Keyboard = Keyboard.Numeric };
+                Grid.SetColumn(entryS3, 3);
                 entryS3.SetBinding(AppDashBoard.Extensions.EntryInsideFrame.TextProperty, "SoTo");
                 entryS3.SetBinding(AppDashBoard.Extensions.EntryInsideFrame.PlaceholderProperty, "SoTo");
 
                 var entryS4 = new AppDashBoard.Extensions.EntryInsideFrame { Keyboard = Keyboard.Numeric };
+                Grid.SetColumn(entryS4, 4);
                 entryS4.SetBinding(AppDashBoard.Extensions.EntryInsideFrame.TextProperty, "DienTich");
 
                 var btnD = new ImageButton
@@ -186,7 +190,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                         Size = (double)new FontSizeConverter().ConvertFromInvariantString("25")
                     }
                 };
-                Grid.SetColumn(btnD, 4);
+                Grid.SetColumn(btnD, 5);
                 // This row reuses the same command name as the parcel rows, but it is looked up on
                 // xulyview's context, not thuadatview's.
                 btnD.SetBinding(ImageButton.CommandProperty, new Binding("BindingContext.XoaThuaDatCommand", source: xulyview));
