@@ -906,9 +906,10 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 
         private async void UploadFile(string pathFile, byte[] byteFile = null)
         {
+            CameraQLXDModel cameraModel = null;
             try
             {
-                var cameraModel = new CameraQLXDModel();
+                cameraModel = new CameraQLXDModel();
                 var prefix = "PhanAnhVPXD";
                 // The extension is the text after the last '.'. A path with no dot yields the
                 // whole path as the "extension".
@@ -964,10 +965,15 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
             }
             catch (Exception ex)
             {
-                // An exception leaves the placeholder in the list with IsUpload still true, which
-                // keeps submit blocked until the item is deleted.
+                // An exception removes the placeholder from the list and the user is told.
                 WriteLogApp.ExceptionLog(ex,nameof(KiemTraCongTrinhViewModel), nameof(UploadFile));
                 Console.WriteLine(ex);
+                if (cameraModel != null)
+                {
+                    cameraModel.IsUpload = false;
+                    XoaMedia(cameraModel);
+                }
+                ConfigUtils.Toast($"Tải tập tin không thành công!");
             }
         }
 
