@@ -375,8 +375,10 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 // example, pages 1 and 2 return 10 rows each and page 3 returns none: 20 rows are
                 // shown and ItemThreshold goes 1, 2, 3, then -1.
                 ParamService.PageNum = ItemThreshold;
+                var target = GiayPhepXayDungGetLst_Results;
 
                 var rs = await lichSuCongTrinhDb.LichSuCongTrinh_GetLstCongTrinh_GiayPhepXayDung(ParamService);
+                if (target != GiayPhepXayDungGetLst_Results) return false;
 
                 if (rs?.Count > 0)
                 {
@@ -413,8 +415,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
         }
 
         /// <summary>
-        /// async void: the caller does not wait for this, and exceptions from thongKeDb are not
-        /// caught here.
+        /// async void: the caller does not wait for this; exceptions from thongKeDb are logged
+        /// here.
         /// </summary>
         private async void Get_LichSuKiemTra(string soGiayPhep)
         {
@@ -428,12 +430,19 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 LoaiKiemTra = soGiayPhep
             };
 
-            var obj = await thongKeDb.Get_LichSuKiemTra(_param);
-            // An empty or null result leaves the previous DSThongKe in place rather than clearing
-            // it.
-            if (obj?.Count > 0)
+            try
             {
-                DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(obj);
+                var obj = await thongKeDb.Get_LichSuKiemTra(_param);
+                // An empty or null result leaves the previous DSThongKe in place rather than clearing
+                // it.
+                if (obj?.Count > 0)
+                {
+                    DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>(obj);
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteLogApp.ExceptionLog(ex, "LichSuCongTrinhViewModel", "Get_LichSuKiemTra");
             }
         }
         #endregion
@@ -483,8 +492,10 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 // Same paging rule as GetData, but with its own counter and parameter object, so
                 // each tab keeps its own page position and search key.
                 ParamService_PhanAnh.PageNum = ItemThreshold_PhanAnh;
+                var target = PhanAnhVPXD_TraCuu_Results;
 
                 var rs = await lichSuCongTrinhDb.LichSuCongTrinh_GetLstCongTrinh_KhongPhep(ParamService_PhanAnh);
+                if (target != PhanAnhVPXD_TraCuu_Results) return false;
 
                 if (rs?.Count > 0)
                 {
