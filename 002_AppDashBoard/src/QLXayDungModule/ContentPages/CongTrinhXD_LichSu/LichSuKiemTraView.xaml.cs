@@ -103,9 +103,9 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
             else
             {
                 await thongTinKiemTraView.ScaleTo(0, 250);
-                // The backdrop is shared with the file viewer, so closing either pop-up hides it
-                // for both.
-                stackContainFilter.IsVisible = false;
+                // The backdrop is shared with the file viewer, so it stays visible while the files
+                // are shown.
+                if (!isShowFiles) { stackContainFilter.IsVisible = false; }
                 thongTinKiemTraView.IsVisible = false;
             }
             isShowThongTinKiemTra = isShow;
