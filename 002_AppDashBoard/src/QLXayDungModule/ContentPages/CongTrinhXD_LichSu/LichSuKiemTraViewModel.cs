@@ -237,6 +237,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
         public async Task InitChiTietKiemTra(long viPhamID, long thongTinKiemTraID)
         {
             IsLoading = true;
+            try
+            {
             ParamServiceThongTinKiemTra.QL_ViPhamXayDungID = viPhamID;
             ParamServiceThongTinKiemTra.ThongTinKiemTraID = thongTinKiemTraID;
             if (giayphepid > 0)
@@ -280,9 +282,18 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                     IsHaveThongTinKiemTra = false;
                 }
             }
-            // There is no try/finally here, so if either service call throws, IsLoading stays
-            // true.
-            IsLoading = false;
+            }
+            catch (Exception ex)
+            {
+                // If either service call throws, the error is logged, the empty view offers a
+                // reload and IsLoading is still cleared.
+                WriteLogApp.ExceptionLog(ex, this.GetType().Name, nameof(InitChiTietKiemTra));
+                IsHaveThongTinKiemTra = false;
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         public override void Destroy()
