@@ -67,7 +67,7 @@ namespace QLXayDungModule.ContentPages
                     break;
                 case LoaiThongKeQLXD.SuaChuaKhongDangKy:
                     var dsSuaChuaKhongDkyByDonVi = new KhongDangKyMain();
-                    dsSuaChuaKhongDkyByDonVi.SetGoDanhSachCommand(viewModel.CapPhepByDonViCommand);
+                    dsSuaChuaKhongDkyByDonVi.SetGoDanhSachCommand(viewModel.KhongDangKyByDonViCommand);
                     listThongKe.Content = dsSuaChuaKhongDkyByDonVi;
                     titleDSDonVi.Text = "Không đăng ký";
                     break;
@@ -98,8 +98,9 @@ namespace QLXayDungModule.ContentPages
 
         private void Button_Clicked(object sender, EventArgs e)
         {
-            // Only the flag is cleared; the panel stays visible until the next toggle.
+            // Clear the flag and hide the panel.
             isShowFilter = false;
+            OnAnimationViewFilterState(isShowFilter);
         }
 
         /// <summary>
