@@ -29,6 +29,16 @@ namespace QLXayDungModule.ContentPages.MapXayDung
 			viewModel.AddPolylineHandler += OnAddPolylineHandler;
 		}
 
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			if (viewModel != null)
+			{
+				viewModel.AddPinHandler -= OnAddPinHandler;
+				viewModel.AddPolylineHandler -= OnAddPolylineHandler;
+			}
+		}
+
 		private void OnAddPolylineHandler(object sender, List<Coordinates> coordinates)
 		{
 			Polyline polyline = new Polyline { StrokeColor = Color.IndianRed, StrokeWidth = 8 };
