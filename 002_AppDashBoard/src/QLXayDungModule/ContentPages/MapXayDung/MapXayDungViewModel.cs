@@ -8,6 +8,7 @@ using QLXayDungModule.Interfaces;
 using QLXayDungModule.Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
@@ -113,7 +114,18 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             // requested.
             if (location == null)
             {
-                location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.High));
+                try
+                {
+                    location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.High));
+                }
+                catch (Exception)
+                {
+                    location = null;
+                }
+                if (location == null)
+                {
+                    return;
+                }
                 LocationCurrent = location;
             }
             else
@@ -134,7 +146,7 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             if (lat_to == null || lat_to == 0 || long_to == null || long_to == 0)
             {
                 var vietbando = await mapXayDungAPI.SearchMapAPI(new MapAPI { Keyword = address });
-                if (vietbando != null)
+                if (vietbando != null && vietbando.Count() > 0)
                 {
                     // The first of the top three results with a non-empty street or name is taken;
                     // the third is used without that check.
@@ -143,12 +155,12 @@ namespace QLXayDungModule.ContentPages.MapXayDung
                         lat_to = vietbando[0].latitude;
                         long_to = vietbando[0].longitude;
                     }
-                    else if (vietbando[1].street != "" || vietbando[1].name != "")
+                    else if (vietbando.Count() > 1 && (vietbando[1].street != "" || vietbando[1].name != ""))
                     {
                         lat_to = vietbando[1].latitude;
                         long_to = vietbando[1].longitude;
                     }
-                    else
+                    else if (vietbando.Count() > 2)
                     {
                         lat_to = vietbando[2].latitude;
                         long_to = vietbando[2].longitude;
@@ -157,8 +169,13 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             }
 
 
-            // This casts lat_to and long_to to double, so it fails if neither the parameters nor
-            // the search produced coordinates.
+            if (lat_to == null || long_to == null)
+            {
+                ConfigUtils.HideLoading();
+                return;
+            }
+            // This casts lat_to and long_to to double once the parameters or the search have
+            // produced coordinates.
             TimDuongDiMapAPI APi = new TimDuongDiMapAPI {TuX=LocationCurrent.Latitude, TuY=LocationCurrent.Longitude, DenX=(double)lat_to, Deny=(double)long_to };
             var map = await mapXayDungAPI.TimDuongDiMapApi(APi);
             if (map != null)
