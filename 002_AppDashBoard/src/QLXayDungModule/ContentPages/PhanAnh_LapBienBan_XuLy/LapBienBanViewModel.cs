@@ -417,8 +417,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
                     // throw here.
                     long viPhamID = (long)parameters[VIPHAMID_PARAM];
                     // Not awaited, because InitChiTietViPham is async void. Navigation finishes
-                    // while loading goes on, and any exception it throws is not seen by this
-                    // caller.
+                    // while loading goes on; the method logs its own exceptions.
                     InitChiTietViPham(viPhamID);
                 }
             }
@@ -429,6 +428,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
         async void InitChiTietViPham(long viPhamID)
         {
             IsLoadingInit = true;
+            try
+            {
             var res = await TraCuuPhanAnhVPXDDb.ChiTietPhanAnh(viPhamID);
             if (res != null)
             {
@@ -474,7 +475,15 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
                 await InitDmPhuong(_chiTietViPham.MaPhuong, _chiTietViPham.MaQuan);
                 await InitDmDuong(_chiTietViPham.DuongID, _chiTietViPham.MaPhuong, _chiTietViPham.MaQuan);
             }
-            IsLoadingInit = false;
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog(ex, nameof(LapBienBanViewModel), nameof(InitChiTietViPham));
+            }
+            finally
+            {
+                IsLoadingInit = false;
+            }
         }
 
         private void InitInsertParamXDSP()
