@@ -293,9 +293,9 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
         }
         private async void UploadFile(string pathFile, byte[] byteFile = null)
         {
+            var camera = new CameraQLXDModel();
             try
             {
-                var camera = new CameraQLXDModel();
 
                 var typeFile = "PhanAnhVPXD";
                 // Takes the text after the last dot as the extension; a path with no dot yields
@@ -356,6 +356,9 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapBienBan_XuLy
             {
                 WriteLogApp.ExceptionLog(ex, "LapBienBanViewModel", "UploadFile");
                 Console.WriteLine(ex);
+                camera.IsUpload = false;
+                XoaMedia(camera);
+                ConfigUtils.Toast("Tải tập tin không thành công!");
             }
         }
         private async Task NavigationMediaView(List<String> urlimage, int index)
