@@ -214,8 +214,10 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             catch (Exception ex)
             {
                 WriteLogApp.ExceptionLog(ex, "DanhSachThiHanhQuyetDinhViewModel", "GetData");
+                // Keep the current page number so the next load can request it again.
+                return false;
             }
-            // Reached on an empty page or after an exception, so -1 marks the list as exhausted;
+            // Reached on an empty page, so -1 marks the list as exhausted;
             // the next load requests page -1 unless InitData resets it to 1.
             ItemThreshold = -1;
             return false;
