@@ -142,6 +142,17 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                         x.ID -= 1;
                     }
                 }
+                if (IsSuaXuLyQD && XuLyLapQuyetDinhTemp != null)
+                {
+                    if (XuLyLapQuyetDinhTemp.ID == item.ID)
+                    {
+                        HuyXuLyQDCommand.Execute(null);
+                    }
+                    else if (XuLyLapQuyetDinhTemp.ID > item.ID)
+                    {
+                        XuLyLapQuyetDinhTemp.ID -= 1;
+                    }
+                }
 
             });
             SubmitCommand = new Command(async () =>
