@@ -226,10 +226,18 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                     viewQD.XemTapTinCommand = viewModel.XemTapTinAlfrescoCommand;
                     // The decision view is placed and marked loading before the lookup, so the
                     // panel shows a loading state while the query runs; if the query throws,
-                    // IsLoading stays true and the panel never opens.
+                    // IsLoading is cleared and the panel does not open.
                     contentViewDetail.Content = viewQD;
                     viewQD.IsLoading = true;
-                    viewQD.ItemView = await viewModel.TraCuuPhanAnhVPXDDb.PhanAnhVPXD_ThongTinQuyetDinh_ByPhanAnhID(param);
+                    try
+                    {
+                        viewQD.ItemView = await viewModel.TraCuuPhanAnhVPXDDb.PhanAnhVPXD_ThongTinQuyetDinh_ByPhanAnhID(param);
+                    }
+                    catch (Exception)
+                    {
+                        viewQD.IsLoading = false;
+                        return;
+                    }
                     viewQD.IsLoading = false;
                     break;
             }
