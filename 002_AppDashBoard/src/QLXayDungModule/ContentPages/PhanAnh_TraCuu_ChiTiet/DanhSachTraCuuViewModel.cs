@@ -323,10 +323,12 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 if (IsBusy)
                     return;
                 IsBusy = true;
-                foreach (var tinhTrang in TinhTrangs)
+                foreach (var tinhTrang in TinhTrangs ?? new List<TinhTrangModel>())
                 {
                     tinhTrang.IsSelected = false;
                 }
+                if (TinhTrangs != null)
+                    ParamService.TinhTrangID = null;
                 var now = DateTime.Now;
                 TuNgay = now.AddDays(-90);
                 DenNgay = now;
@@ -456,8 +458,11 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             try
             {
                 PhanAnhVPXD_TraCuu_Results = new ObservableCollection<PhanAnhVPXD_TraCuu_Result>();
+                var target = PhanAnhVPXD_TraCuu_Results;
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                var hasData = await GetData();
+                if (target == PhanAnhVPXD_TraCuu_Results)
+                    IsHaveData = hasData;
             }
             catch (Exception ex)
             {
@@ -484,6 +489,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
             try
             {
                 ParamService.PageNum = ItemThreshold;
+                var target = PhanAnhVPXD_TraCuu_Results;
                 List<PhanAnhVPXD_TraCuu_Result> results = null;
                 if (ScreenXuLy == LoaiScreenXuLy.ThiHanhQuyetDinh)
                 {
@@ -493,6 +499,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 {
                     results = await TraCuuPhanAnhVPXDDb.TraCuuPhanAnh(ParamService);
                 }
+                if (target != PhanAnhVPXD_TraCuu_Results)
+                    return false;
                 if (results?.Count > 0)
                 {
                     foreach (var item in results)
