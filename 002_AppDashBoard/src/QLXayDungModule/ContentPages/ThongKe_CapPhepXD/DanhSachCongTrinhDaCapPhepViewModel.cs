@@ -193,8 +193,11 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                 // refresh or a new search therefore always starts again from page 1 with an empty
                 // list.
                 DanhSachCongTrinh = new ObservableCollection<CongTrinhDaCapPhep_Result>();
+                var danhSachDich = DanhSachCongTrinh;
                 ItemThreshold = 1;
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (ReferenceEquals(danhSachDich, DanhSachCongTrinh))
+                    IsHaveData = coDuLieu;
             }
             catch (Exception ex)
             {
@@ -222,6 +225,7 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
 
         private async Task<bool> GetData()
         {
+            var danhSachDich = DanhSachCongTrinh;
             try
             {
                 // The page number sent to the service is ItemThreshold itself. It starts at 1
@@ -237,6 +241,8 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                 {
                     dsCongTrinh = await thongKeXayDungDb.CongTrinhDaCapPhep_LstCongTrinh_ByCapPhepAndKhoiCong(ParamService);
                 }
+                if (!ReferenceEquals(danhSachDich, DanhSachCongTrinh))
+                    return false;
                 if (dsCongTrinh?.Count > 0)
                 {
                     foreach (var item in dsCongTrinh)
@@ -249,6 +255,8 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             {
                 WriteLogApp.ExceptionLog(ex, nameof(DanhSachCongTrinhDaCapPhepViewModel), nameof(GetData));
             }
+            if (!ReferenceEquals(danhSachDich, DanhSachCongTrinh))
+                return false;
             // Any empty page, null result or exception ends up here and sets ItemThreshold to -1.
             // That marks the list as finished, so later threshold calls ask for page -1 until
             // InitData resets it to 1.
