@@ -118,8 +118,8 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             {
                 IsLoadingInit = true;
 
-                // This path reads the page number but never advances or clears it, so repeated
-                // calls ask for the same page.
+                // This path reads the page number and advances it when rows arrive, so a later
+                // load-more asks for the next page.
                 contrinh.PageNum = ItemThreshold;
                 var _DSThongKe = await _thongKe.Get_LstTTCongTrinh(contrinh);
                 if (_DSThongKe != null && _DSThongKe?.Count > 0)
@@ -128,13 +128,15 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                     {
                         DSThongKe.Add(_item);
                     }
+                    this.ItemThreshold++;
+                    IsPhanTrang = true;
                 }
                 else
                 {
                     IsPhanTrang = false;
                 }
                 if(DSThongKe?.Count>0){
-                    IsHaveData = false;
+                    IsHaveData = true;
                 }
              
             }
@@ -146,7 +148,7 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             {
                 if (DSThongKe?.Count > 0)
                 {
-                    IsHaveData = false;
+                    IsHaveData = true;
                 }
                 IsLoadingInit = false;
                 ConfigUtils.HideLoading();
@@ -198,6 +200,7 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
             catch (Exception ex)
             {
                 ConfigUtils.HideLoading();
+                IsBusy = false;
             }
         });
 
