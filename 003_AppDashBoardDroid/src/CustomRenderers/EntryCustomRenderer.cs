@@ -56,9 +56,9 @@ namespace AppDashBoard.Droid.CustomRenderers
         {
             base.OnElementChanged(e);
 
-            // Configure only on first attach; the EditorAction handler is added here, so running
-            // again would add it twice.
-            if (e.OldElement != null || e.NewElement == null)
+            // Configure on every attach; the EditorAction handler is removed before it is added,
+            // so running again does not add it twice.
+            if (e.NewElement == null)
             {
                 return;
             }
@@ -94,6 +94,7 @@ namespace AppDashBoard.Droid.CustomRenderers
 
             SetReturnType(element);
 
+            Control.EditorAction -= OnEditorAction;
             Control.EditorAction += OnEditorAction;
 
         }
