@@ -28,7 +28,7 @@ namespace AppDashBoard.Droid.CustomRenderers
                 return;
             }
 
-            var formsListView = (ListViewInScrollViewRender)Element;
+            var formsListView = (AppDashBoard.CustomRenderers.ListViewInScrollViewRenderer)Element;
 
             // Hides the list's own scrollbar so that only the outer container shows one.
             Control.VerticalScrollBarEnabled = false;
