@@ -4,7 +4,7 @@ using AppDashBoard.Droid.CustomRenderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(AppDashBoard.CustomRenderers.ListViewInScrollViewRender), typeof(ListViewInScrollViewRenderer))]
+[assembly: ExportRenderer(typeof(AppDashBoard.CustomRenderers.ListViewInScrollViewRender), typeof(AppDashBoard.Droid.CustomRenderers.ListViewInScrollViewRenderer))]
 namespace AppDashBoard.Droid.CustomRenderers
 {
     /// <summary>
