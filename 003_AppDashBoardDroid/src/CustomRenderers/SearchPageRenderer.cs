@@ -37,6 +37,14 @@ namespace AppDashBoard.Droid.CustomRenderers
             return CrossCurrentActivity.Current.Activity.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(Resource.Id.toolbar);
         }
 
+        private void RemoveSearchMenuItems(AndroidX.AppCompat.Widget.Toolbar tb)
+        {
+            tb.Menu?.RemoveItem(Resource.Id.search);
+            tb.Menu?.RemoveItem(Resource.Id.toolbar1);
+            tb.Menu?.RemoveItem(Resource.Id.toolbar2);
+            tb.Menu?.RemoveItem(Resource.Id.toolbar3);
+        }
+
         public SearchPageRenderer(Context context) : base(context)
         {
         }
@@ -69,15 +77,15 @@ namespace AppDashBoard.Droid.CustomRenderers
             switch (e.PropertyName)
             {
                 case nameof(SearchPage.IconToolbar1):
-                    _imageButton1.SetImageDrawable(GetDrawable(_searchPage.IconToolbar1));
+                    _imageButton1?.SetImageDrawable(GetDrawable(_searchPage.IconToolbar1));
                     break;
 
                 case nameof(SearchPage.IconToolbar2):
-                    _imageButton2.SetImageDrawable(GetDrawable(_searchPage.IconToolbar2));
+                    _imageButton2?.SetImageDrawable(GetDrawable(_searchPage.IconToolbar2));
                     break;
 
                 case nameof(SearchPage.IconToolbar3):
-                    _imageButton3.SetImageDrawable(GetDrawable(_searchPage.IconToolbar3));
+                    _imageButton3?.SetImageDrawable(GetDrawable(_searchPage.IconToolbar3));
                     break;
             }
         }
@@ -100,8 +108,8 @@ namespace AppDashBoard.Droid.CustomRenderers
                         // Remove before add so repeated attaches leave exactly one Popped handler.
                         navi.Popped -= NavigationPage_Popped;
                         navi.Popped += NavigationPage_Popped;
-                        // Unlike Popped, this handler is not removed first, so each attach of such
-                        // a page adds one more subscription.
+                        // Like Popped, this handler is removed first, so repeated attaches leave one.
+                        tabbedPage.CurrentPageChanged -= TabbedPage_CurrentPageChanged;
                         tabbedPage.CurrentPageChanged += TabbedPage_CurrentPageChanged;
                     }
                 }
@@ -115,8 +123,6 @@ namespace AppDashBoard.Droid.CustomRenderers
                 {
                     AddSearchToToolBar();
                 }
-
-            base.OnAttachedToWindow();
         }
 
         private void TabbedPage_CurrentPageChanged(object sender, EventArgs e)
@@ -182,15 +188,11 @@ namespace AppDashBoard.Droid.CustomRenderers
             try
             {
                 var tb = GetToolbar();
-                if (tb != null)
+                if (tb != null && _searchView != null)
                 {
-                    // Detaching returns early when no search view was ever created, so the buttons
-                    // and menu are only cleared after a successful setup.
-                    if (_searchView == null)
-                        return;
-                    _searchView.QueryTextChange += searchView_QueryTextChange;
-                    _searchView.QueryTextSubmit += searchView_QueryTextSubmit;
-                    tb.Menu?.RemoveItem(Resource.Menu.menu_main);
+                    // The buttons and menu are only cleared when a search view was created
+                    // by a successful setup.
+                    RemoveSearchMenuItems(tb);
                     _searchView.QueryTextChange -= searchView_QueryTextChange;
                     _searchView.QueryTextSubmit -= searchView_QueryTextSubmit;
                     // Button click handlers are removed according to the page's Toolbar commands,
@@ -220,8 +222,9 @@ namespace AppDashBoard.Droid.CustomRenderers
                     return;
 			
                 tb.Title = Element.Title;
-                // Inflating appends menu items each time, so calling this more than once can leave
-                // duplicate items in the toolbar.
+                // Items from an earlier setup are removed first, so inflating again does not
+                // leave duplicate items in the toolbar.
+                RemoveSearchMenuItems(tb);
                 tb.InflateMenu(Resource.Menu.menu_main);
                 tb.Menu?.FindItem(Resource.Id.search)?.SetIcon(GetDrawable(_searchPage.IconSearch));
 
@@ -344,8 +347,8 @@ namespace AppDashBoard.Droid.CustomRenderers
                 if (_searchPage == null)
                     return;
 
-                _searchPage.SearchText = e.NewText;
-                _searchPage.SearchCommand?.Execute(e.NewText);
+                _searchPage.SearchText = e.Query;
+                _searchPage.SearchCommand?.Execute(e.Query);
                 e.Handled = true;
                 _searchView.ClearFocus();
             }
