@@ -33,7 +33,7 @@ namespace AppDashBoard.Droid.Effects
                 gd.SetColor(Android.Graphics.Color.Transparent);
                 editText.SetBackgroundDrawable(gd);
                 // Also turns off text suggestions for the field.
-                editText.SetRawInputType(Android.Text.InputTypes.TextFlagNoSuggestions);
+                editText.SetRawInputType(editText.InputType | Android.Text.InputTypes.TextFlagNoSuggestions);
 
             }
 
