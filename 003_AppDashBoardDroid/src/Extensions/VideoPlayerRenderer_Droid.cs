@@ -146,6 +146,7 @@ namespace AppDashBoard.Droid.Extensions
         void OnStopRequested(object sender, EventArgs args)
         {
             videoView.StopPlayback();
+            videoView.Resume();
         }
     }
 }
