@@ -36,9 +36,9 @@ namespace AppDashBoard.Droid.Extentions
                 Uri contentUri;
                 Intent intent = new Intent(Intent.ActionView);
                 var newFile = new File(Path.Combine(Forms.Context.FilesDir.Path, filepath));
-                // From API 26 a content URI from the FileProvider is used; older versions pass a
+                // From API 24 a content URI from the FileProvider is used; older versions pass a
                 // raw file URI.
-                if ((int)Build.VERSION.SdkInt >= 26)
+                if ((int)Build.VERSION.SdkInt >= 24)
                 {
                     contentUri = FileProvider.GetUriForFile(Forms.Context.ApplicationContext, authority, newFile);
                 }
@@ -81,7 +81,7 @@ namespace AppDashBoard.Droid.Extentions
                 string authority = Forms.Context.ApplicationContext.PackageName + ".fileprovider";
                 Uri contentUri;
                 var newFile = new File(Path.Combine(Forms.Context.FilesDir.Path, filepath));
-                if ((int)Build.VERSION.SdkInt >= 26)
+                if ((int)Build.VERSION.SdkInt >= 24)
                 {
                     contentUri = FileProvider.GetUriForFile(Forms.Context.ApplicationContext, authority, newFile);
                 }
