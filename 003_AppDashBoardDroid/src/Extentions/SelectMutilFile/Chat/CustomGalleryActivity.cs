@@ -311,6 +311,7 @@ namespace AppDashBoard.Droid.Extentions.SelectMutilFile.Chat
                     var IsFile = format.Any(str => type.Contains(str)) ? false : true;
                     var newpathFile = CompressFile(path, IsFile, type);
                     newpathFile = !string.IsNullOrEmpty(newpathFile) ? newpathFile : path;
+                    sourceFile.Path = newpathFile;
                     return sourceFile;
                 }
                 else
