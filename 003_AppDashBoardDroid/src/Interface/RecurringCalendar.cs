@@ -26,7 +26,8 @@ namespace AppDashBoard.Droid.Interface
                 Android.Provider.CalendarContract.Events.InterfaceConsts.Dtend,                   // 4
                 Android.Provider.CalendarContract.Events.InterfaceConsts.EventLocation,    // 5
                 Android.Provider.CalendarContract.Events.InterfaceConsts.AllDay ,                  // 6
-                Android.Provider.CalendarContract.Events.InterfaceConsts.Rrule                  // 7
+                Android.Provider.CalendarContract.Events.InterfaceConsts.Rrule,                  // 7
+                Android.Provider.CalendarContract.Events.InterfaceConsts.Duration               // 8
             };
 
                 string selection = "_id = ?";
@@ -38,12 +39,16 @@ namespace AppDashBoard.Droid.Interface
 
                 string rrule = null;
                 string DtEnd = null;
+                string DtStart = null;
+                string Duration = null;
 
                 // If several rows came back, the values from the last one win.
                 while (cursor.MoveToNext())
                 {
                     rrule = cursor.GetString(cursor.GetColumnIndex(CalendarContract.Events.InterfaceConsts.Rrule));
                     DtEnd = cursor.GetString(cursor.GetColumnIndex(CalendarContract.Events.InterfaceConsts.Dtend));
+                    DtStart = cursor.GetString(cursor.GetColumnIndex(CalendarContract.Events.InterfaceConsts.Dtstart));
+                    Duration = cursor.GetString(cursor.GetColumnIndex(CalendarContract.Events.InterfaceConsts.Duration));
 
                 }
 
@@ -52,7 +57,8 @@ namespace AppDashBoard.Droid.Interface
                     DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                     // DTEND is stored as milliseconds since the Unix epoch in UTC, e.g. 86400000
                     // becomes 2 January 1970 00:00 UTC before conversion to local time.
-                    DateTime dt2 = epoch.AddMilliseconds(Convert.ToDouble(DtEnd)).ToLocalTime();
+                    double endMillis = DtEnd != null ? Convert.ToDouble(DtEnd) : Convert.ToDouble(DtStart) + ParseDurationMillis(Duration);
+                    DateTime dt2 = epoch.AddMilliseconds(endMillis).ToLocalTime();
                     // For a rule "FREQ=WEEKLY;COUNT=3" this yields "WEEKLY;COUNT=3;" followed by
                     // the date text.
                     return rrule.Substring(rrule.IndexOf("=") + 1) + ";" + dt2.ToString();
@@ -113,6 +119,32 @@ namespace AppDashBoard.Droid.Interface
             {
                 return Task.FromResult(false);
             }
+        }
+
+        private static double ParseDurationMillis(string duration)
+        {
+            if (string.IsNullOrEmpty(duration)) return 0;
+            double total = 0;
+            long num = 0;
+            int sign = 1;
+            foreach (char c in duration)
+            {
+                if (c == '-') sign = -1;
+                else if (char.IsDigit(c)) num = num * 10 + (c - '0');
+                else
+                {
+                    switch (char.ToUpperInvariant(c))
+                    {
+                        case 'W': total += num * 604800000.0; break;
+                        case 'D': total += num * 86400000.0; break;
+                        case 'H': total += num * 3600000.0; break;
+                        case 'M': total += num * 60000.0; break;
+                        case 'S': total += num * 1000.0; break;
+                    }
+                    num = 0;
+                }
+            }
+            return sign * total;
         }
     }
 }
