@@ -21,6 +21,12 @@ namespace AppDashBoard.Droid.Interface
         {
             try
             {
+                // From API 29, hardware identifiers are not readable by ordinary apps.
+                if ((int)Android.OS.Build.VERSION.SdkInt >= 29)
+                {
+                    return Settings.Secure.GetString(CurrentContext.ContentResolver, Settings.Secure.AndroidId);
+                }
+
                 if (!await RequestPhonePermission())
                 {
                     return null;
