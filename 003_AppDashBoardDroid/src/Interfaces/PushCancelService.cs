@@ -12,8 +12,8 @@ namespace AppDashBoard.Droid.Interfaces
         public void CancelPush(int id)
         {
             var notificationManager = NotificationManagerCompat.From(Application.Context);
-            // The id is ignored; every notification from this app is cleared.
-            notificationManager.CancelAll();
+            // Only the notification with the given id is cleared.
+            notificationManager.Cancel(id);
         }
     }
 }
