@@ -49,7 +49,14 @@ namespace AppDashBoard.Droid.Interfaces
                     else
                     {
                         FileInputStream inputStream = new FileInputStream(url);
-                        retriever.SetDataSource(inputStream.FD);
+                        try
+                        {
+                            retriever.SetDataSource(inputStream.FD);
+                        }
+                        finally
+                        {
+                            inputStream.Close();
+                        }
                     }
                     Byte[] bitmapData;
                     // The time is in microseconds, so the default of 1 picks a frame at the very
@@ -72,6 +79,11 @@ namespace AppDashBoard.Droid.Interfaces
             {
 
                 return null;
+            }
+            finally
+            {
+                retriever.Release();
+                ffmpeg.Release();
             }
         }
     }
