@@ -257,7 +257,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 // ItemThreshold doubles as the 1-based page number. Each non-empty page moves it
                 // up by one, so the first call asks for page 1 and the next for page 2.
                 ParamService.PageNum = ItemThreshold;
+                var list = DanhSachCongTrinh;
                 var danhSachCongTrinhTemp = await thongKeXayDungDb.KiemTraViPham_LstSaiPhep(ParamService);
+                // A refresh or search started meanwhile; this page belongs to the old list.
+                if (!ReferenceEquals(list, DanhSachCongTrinh))
+                    return DanhSachCongTrinh.Count > 0;
                 if (danhSachCongTrinhTemp?.Count > 0)
                 {
                     foreach (var item in danhSachCongTrinhTemp)
