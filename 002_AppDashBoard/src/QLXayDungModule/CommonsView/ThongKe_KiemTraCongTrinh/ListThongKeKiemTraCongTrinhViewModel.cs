@@ -257,7 +257,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                 // ItemThreshold doubles as the next page number to request and as the stop flag. A
                 // page with rows appends them and advances it (page 1 with 10 rows makes it 2); an
                 // empty page or a failure sets it to -1 so the list stops asking for more.
+                var list = DSThongKe;
                 List<ThongKeKiemTraCongTrinh_Result> lstResult = await this._thongKe.Get_LstKTCongTrinh(contrinh);
+                // A refresh or search started meanwhile; this page belongs to the old list.
+                if (!ReferenceEquals(list, DSThongKe))
+                    return DSThongKe.Count > 0;
                 if (lstResult?.Count > 0)
                 {
                     foreach (var DV in lstResult)
