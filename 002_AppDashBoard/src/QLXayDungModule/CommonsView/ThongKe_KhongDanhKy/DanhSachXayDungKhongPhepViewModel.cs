@@ -232,7 +232,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_KhongDanhKy
             try
             {
                 ParamService.PageNum = ItemThreshold;
+                var list = DanhSachCongTrinh;
                 var result = await thongKeXayDungDb.XayDungKhongPhep_LstCongTrinh(ParamService);
+                // A refresh or search started meanwhile; this page belongs to the old list.
+                if (!ReferenceEquals(list, DanhSachCongTrinh))
+                    return DanhSachCongTrinh.Count > 0;
                 if (result?.Count > 0)
                 {
                     foreach (var item in result)
