@@ -260,7 +260,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
                 // non-empty page advances it, so with PageSize 10 the second call asks for items
                 // 11 to 20.
                 ParamService.PageNum = ItemThreshold;
+                var list = DSThongKe;
                 var datas = await thongKeXayDungDb.QuyetDinh_Lst(ParamService);
+                // A refresh or search started meanwhile; this page belongs to the old list.
+                if (!ReferenceEquals(list, DSThongKe))
+                    return DSThongKe.Count > 0;
                 if (datas?.Count > 0)
                 {
                     foreach (var item in datas)
