@@ -267,7 +267,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
                 // each non-empty page and becomes -1 when a page comes back empty or fails, so the
                 // list's threshold value stops further load-more requests.
                 contrinh.PageNum = ItemThreshold;
+                var list = DSThongKe;
                 var resData = await _thongKe.Get_LstTTQuyetDinh(contrinh);
+                // A refresh or search started meanwhile; this page belongs to the old list.
+                if (!ReferenceEquals(list, DSThongKe))
+                    return DSThongKe.Count > 0;
                 if (resData?.Count > 0)
                 {
                     foreach (var item in resData)
