@@ -213,7 +213,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_PhanAnhXD
             try
             {
                 param.PageNum = ItemThreshold;
+                var list = PhanAnhVPXD_TraCuu_Results;
                 var lstDataResult = await _thongkedb.TraCuuPhanAnh_ThongKe(param);
+                // A refresh or search started meanwhile; this page belongs to the old list.
+                if (!ReferenceEquals(list, PhanAnhVPXD_TraCuu_Results))
+                    return PhanAnhVPXD_TraCuu_Results.Count > 0;
                 if (lstDataResult?.Count > 0)
                 {
                     foreach (var item in lstDataResult)
