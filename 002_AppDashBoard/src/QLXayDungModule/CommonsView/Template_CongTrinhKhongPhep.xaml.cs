@@ -97,10 +97,9 @@ namespace QLXayDungModule.CommonsView
         private static void SoLuotKiemTraPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var view = bindable as Template_CongTrinhKhongPhep;
-            // SoLuotKiemTra is typed as a string, so a non-numeric value makes Convert.ToInt32
-            // throw a FormatException. Null, "0" or a negative count hides the whole inspection
-            // line, so its tap handler cannot fire.
-            if(newValue == null || Convert.ToInt32(newValue) <= 0)
+            // SoLuotKiemTra is typed as a string. Null, a non-numeric value, "0" or a negative
+            // count hides the whole inspection line, so its tap handler cannot fire.
+            if(newValue == null || !int.TryParse(newValue.ToString(), out var soLuot) || soLuot <= 0)
             {
                 view.viewThongTinKiemTra.IsVisible = false;
                 // This clears the stale count so an earlier value cannot show again if the row is
