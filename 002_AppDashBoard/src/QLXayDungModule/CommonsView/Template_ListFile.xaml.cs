@@ -50,13 +50,13 @@ namespace QLXayDungModule.CommonsView
             }
         }
         public static BindableProperty XemFileCommandProperty =
-            BindableProperty.Create("XemFileCommand", typeof(Command), typeof(Template_ListFile), null,
+            BindableProperty.Create("XemFileCommand", typeof(System.Windows.Input.ICommand), typeof(Template_ListFile), null,
                 BindingMode.TwoWay);
-        public Command XemFileCommand
+        public System.Windows.Input.ICommand XemFileCommand
         {
             get
             {
-                return (Command)GetValue(XemFileCommandProperty);
+                return (System.Windows.Input.ICommand)GetValue(XemFileCommandProperty);
             }
             set
             {
