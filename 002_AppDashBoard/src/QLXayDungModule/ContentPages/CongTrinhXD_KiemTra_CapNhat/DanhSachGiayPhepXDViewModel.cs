@@ -889,10 +889,12 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
         /// </summary>
         async Task<bool> GetData_KiemTraKhongPhep()
         {
+            var results = KiemTraKhongPhepLst;
             try
             {
                 ParamService_KiemTraKhongPhep.PageNum = ItemThresholdKhongPhep;
                 List<LichSuCongTrinh_GetLstCongTrinh_KhongPhep_Result> lst = await lichSuCongTrinhDb.LichSuCongTrinh_GetLstCongTrinh_KhongPhep(ParamService_KiemTraKhongPhep);
+                if (results != KiemTraKhongPhepLst) return true;
                 if (lst?.Count > 0)
                 {
                     foreach (var item in lst)
