@@ -513,6 +513,25 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Lịch sử kiểm tra");
             app.See("Thi công đúng giấy phép");
         }
+
+        [Fact]
+        public void UnlicensedTabChosenAgainWhileItsListLoadsListsEachWorkOnce()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
+            app.See("Kiểm tra");
+            app.Phone.Tap("Kiểm tra");
+            app.See("125/GPXD");
+            // The tab is chosen again at once: its first list is still on its way and must not land in the second.
+            int asked = app.Server.Log.Lines.Count(l => l.Contains("LichSuCongTrinh_GetLstCongTrinh_KhongPhep"));
+            app.Phone.Tap("Kiểm tra không phép");
+            app.Phone.Tap("Kiểm tra không phép");
+            app.Until(() =>
+                app.Server.Log.Lines.Count(l => l.Contains("LichSuCongTrinh_GetLstCongTrinh_KhongPhep")) >= asked + 2, "the lists were not answered");
+            app.See("8 Hai Bà Trưng, Phường Tân Định");
+            app.Phone.Settle();
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(app.Phone.Show(), "8 Hai Bà Trưng"));
+        }
     
 }
 }
