@@ -185,5 +185,11 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             }
             ConfigUtils.HideLoading();
         }
+
+        public override void Destroy()
+        {
+            settingPrompt.GpsSettingCallback -= OnGpsSettingCallback;
+            base.Destroy();
+        }
     }
 }
