@@ -156,8 +156,11 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
             // A fresh collection and page 1 make a refresh drop every previously loaded page
             // instead of appending to them.
             PhanAnhVPXD_TraCuu_Results = new ObservableCollection<PhanAnhVPXD_TraCuu_Result>();
+            var target = PhanAnhVPXD_TraCuu_Results;
             ItemThreshold = 1;
-            IsHaveData = await GetData();
+            var hasData = await GetData();
+            if (target == PhanAnhVPXD_TraCuu_Results)
+                IsHaveData = hasData;
 
             IsLoadingInit = false;
 
@@ -182,6 +185,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
 
         private async Task<bool> GetData()
         {
+            var target = PhanAnhVPXD_TraCuu_Results;
             try
             {
                 PhanAnhVPXD_TraCuu_Param param = new PhanAnhVPXD_TraCuu_Param()
@@ -191,6 +195,8 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                 };
 
                 var _results = await this.TraCuuPhanAnhVPXDDb.PhanAnhVPXD_TraCuuTinhTrangQuyetDinh(param);
+                if (target != PhanAnhVPXD_TraCuu_Results)
+                    return false;
 
                 if (_results?.Count > 0)
                 {
