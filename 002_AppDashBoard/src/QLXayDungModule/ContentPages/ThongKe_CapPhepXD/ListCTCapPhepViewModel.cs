@@ -254,9 +254,12 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                 // The list is replaced, not cleared, so the setter raises a change notification
                 // for DSThongKe.
                 DSThongKe = new ObservableCollection<DanhSachCacThongKe_Model>();
+                var dsDich = DSThongKe;
                 ItemThreshold = 1;
                 // IsHaveData is true only when the first page returned at least one item.
-                IsHaveData = await GetData();
+                var coDuLieu = await GetData();
+                if (dsDich == DSThongKe)
+                    IsHaveData = coDuLieu;
             }
             catch (Exception json)
             {
@@ -282,6 +285,7 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
 
         async Task<bool> GetData()
         {
+            var dsDich = DSThongKe;
             try
             {
                 // The page number comes from ItemThreshold. It starts at 1, and each non-empty
@@ -289,6 +293,8 @@ namespace QLXayDungModule.ContentPages.ThongKe_CapPhepXD
                 contrinh.PageNum = ItemThreshold;
 
                 var _DSThongKe = await _thongKe.Get_LstTTCongTrinh(contrinh);
+                if (dsDich != DSThongKe)
+                    return false;
                 if (_DSThongKe != null && _DSThongKe?.Count > 0)
                 {
                     foreach (var _item in _DSThongKe)
