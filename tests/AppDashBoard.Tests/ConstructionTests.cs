@@ -72,6 +72,24 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void ClearingTheLookUpsFilterListsEveryStatusAgain()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
+            app.See("Tra cứu");
+            app.Phone.Tap("Tra cứu");
+            app.See("12 Lê Lợi");
+            app.Phone.Tap("filled.png");
+            app.See("Chọn tình trạng:");
+            app.Phone.Tap("Đã lập quyết định");
+            app.Phone.Tap("Lọc");
+            app.Until(() => !app.Phone.Show().Contains("12 Lê Lợi"), "not filtered");
+            app.Phone.Tap("filled.png");
+            app.Phone.Tap("Xóa lọc");
+            Assert.Contains("30 Lê Lợi", app.See("12 Lê Lợi"));
+        }
+
+        [Fact]
         public void ReplyIsRefusedWithoutContentThenStoredAndMovesTheReportOn()
         {
             app.LogIn("qldt", "0901000006");
@@ -256,6 +274,13 @@ namespace AppDashBoard.Tests
             app.Until(() =>
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "4", "the enforcement was not stored");
             Assert.Equal(new bool?[] { false, true }, app.Server.Store.Rows("qlxd_quyetdinh", q => q["PhanAnhID"].ToString() == "102").Select(q => (bool?)q["DaThiHanh"]));
+        }
+            // The second row is opened for editing (its pencil), the first row removed (its cross, after the date's and the file's), then the edit saved.
+            app.Phone.Tap("\uE150#2");
+            app.Phone.Type("Số", "17");
+            app.Phone.Tap("\uE14C#3");
+            app.Phone.Tap("Lưu");
+            Assert.DoesNotContain("Số QĐ: 16/QD-UBND", app.See("Số QĐ: 17/QD-UBND"));
         }
 
         [Fact]
