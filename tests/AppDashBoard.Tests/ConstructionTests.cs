@@ -90,6 +90,21 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void ClearingTheFilterOfTheReportsToHandleListsThemAllAgain()
+        {
+            app.LogIn("qldt", "0901000006");
+            app.OpenMenu("Xử lý xây dựng");
+            app.See("Tin rác");
+            app.Phone.Tap("Xử lý");
+            app.See("12 Lê Lợi");
+            Filter("Xây dựng sai phép");
+            Assert.DoesNotContain("8 Hai Bà Trưng", app.See("12 Lê Lợi"));
+            app.Phone.Tap("filled.png");
+            app.Phone.Tap("Xóa lọc");
+            app.See("8 Hai Bà Trưng");
+        }
+
+        [Fact]
         public void ReplyIsRefusedWithoutContentThenStoredAndMovesTheReportOn()
         {
             app.LogIn("qldt", "0901000006");
