@@ -290,6 +290,27 @@ namespace AppDashBoard.Tests
                 app.Server.Store.Find("qlxd_phananh", p => (long)p["ID"] == 102)["TinhTrangID"].ToString() == "4", "the enforcement was not stored");
             Assert.Equal(new bool?[] { false, true }, app.Server.Store.Rows("qlxd_quyetdinh", q => q["PhanAnhID"].ToString() == "102").Select(q => (bool?)q["DaThiHanh"]));
         }
+
+        [Fact]
+        public void DecisionRowInEditIsSavedAfterAnEarlierRowIsRemoved()
+        {
+            app.LogIn("chutich", "0901000001");
+            app.OpenMenu("Xử lý xây dựng");
+            app.See("Thi hành quyết định");
+            app.Phone.Tap("Quyết định");
+            app.See("5 Đinh Tiên Hoàng");
+            app.Phone.Tap("xuly.png");
+            app.See("Chọn loại quyết định:");
+            foreach (var (type, number) in new[] { ("Xử phạt vi phạm hành chính", "15"), ("Cưỡng chế tháo dỡ", "16") })
+            {
+                app.PickWhenLoaded("Chọn loại quyết định", type);
+                app.Phone.Type("Số", number);
+                app.Phone.Type("Kí hiệu", "QD-UBND");
+                app.Phone.Type("Nội dung", "Tháo dỡ tầng 4");
+                AttachFromAlbum("Đính kèm ảnh chụp");
+                app.Phone.Tap("Thêm quyết định");
+                app.See("Số QĐ: " + number + "/QD-UBND");
+            }
             // The second row is opened for editing (its pencil), the first row removed (its cross, after the date's and the file's), then the edit saved.
             app.Phone.Tap("\uE150#2");
             app.Phone.Type("Số", "17");
