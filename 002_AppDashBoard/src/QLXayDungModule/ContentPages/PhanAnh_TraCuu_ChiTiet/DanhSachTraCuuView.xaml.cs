@@ -191,7 +191,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
 
                     viewXLTC.ItemView = new QLXayDungModule.Models.ThongTinXuLyPhanAnh
                     {
-                        NoiDungXLTaiCho = itemThongTin.NoiDungXuLyBB,
+                        NoiDungXLTaiCho = itemThongTin.NoiDungXLTaiCho,
                         NguoiXLTaiCho = itemThongTin.NguoiXLTaiCho,
                         NgayXLTaiCho = itemThongTin.NgayXLTaiCho,
                         FileXLTaiCho = itemThongTin.FileXLTaiCho
