@@ -549,6 +549,21 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void AMembersFileInAGroupChatOffersItsActionsOnALongPress()
+        {
+            app.LogIn("chutich", "0901000001");
+            // Trần Thị Bình's phone sends a file kept on the server to the group, as its group chat does.
+            using (var http = new HttpClient())
+                http.PostAsync("http://office-portal.example/App.Portal/ServiceAPI/api/Chat_InsertMessageInGroup", new FormUrlEncodedContent(new Dictionary<string, string>
+                { ["userID"] = "2", ["senderID"] = "2", ["receiverID"] = "", ["message"] = "Upload/bao-cao-tien-do.pdf", ["imgFlag"] = "4", ["groupId"] = "1", ["groupCode"] = "2", ["classFirebase"] = "" })).Result.EnsureSuccessStatusCode();
+            OpenChats();
+            app.Phone.Tap("Lãnh đạo Quận");
+            app.See("bao-cao-tien-do.pdf");
+            app.Phone.Hold("bao-cao-tien-do.pdf");
+            app.See("Chuyển tiếp");
+        }
+
+        [Fact]
         public void VideoIsUploadedAsTakenSentAndOpened()
         {
             var video = System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "samples", "hien-truong.mp4"));
