@@ -24,7 +24,7 @@ namespace AppDashBoard.Views.Chats
                 // The list is used as the binding source for commands. Each row's BindingContext
                 // is its message item, so commands on the page's view model are reached through
                 // the list's own BindingContext.
-                object listView = root.FindByName<object>("LvViewChat");
+                object listView = root.LvViewChat;
 
                 ViewCell viewCell = new ViewCell();
 
