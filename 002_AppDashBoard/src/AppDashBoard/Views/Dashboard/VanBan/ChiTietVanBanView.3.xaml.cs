@@ -88,7 +88,7 @@ namespace AppDashBoard.Views.Dashboard.VanBan
 
             // Nội dung xử lý
             var lblNoiDung = new Label();
-            lblNoiDung.SetBinding(VisualElement.IsVisibleProperty, new Binding("tenLoaiXuLy", converter: new CheckNullConverter()));
+            lblNoiDung.SetBinding(VisualElement.IsVisibleProperty, new Binding("noiDungXuLy", converter: new CheckNullConverter()));
             var fsNoiDung = new FormattedString();
             fsNoiDung.Spans.Add(new Span { Text = "Nội dung xử lý: ", Style = FindStyle("SpanBold") });
             var spanNoiDung = new Span();
