@@ -81,9 +81,9 @@ namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
 
                 // Processing content
                 var noiDungLabel = new Label();
-                // Visibility here follows tenLoaiXuLy, not noiDungXuLy, so this line shows or
-                // hides together with the type suffix.
-                noiDungLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("tenLoaiXuLy", converter: new CheckNullConverter()));
+                // Visibility follows noiDungXuLy, so this line shows only when the content itself
+                // is present.
+                noiDungLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("noiDungXuLy", converter: new CheckNullConverter()));
                 var noiDungText = new FormattedString();
                 var noiDungTitle = new Span { Text = "Nội dung xử lý: " };
                 noiDungTitle.Style = FindResource("SpanBold") as Style;
