@@ -151,7 +151,9 @@ namespace AppDashBoard.ViewModels.XuLyViPham.TraCuuVP
                 SetProperty(ref _phuongItem, value);
                 if (value == null)
                     return;
-                // Picking a ward loads that ward's streets, and that call also reloads the list.
+                // Picking a ward clears the old ward's street and loads the new ward's streets, and
+                // that call also reloads the list.
+                DuongItem = null;
                 PhuongDaChon(value.PhuongID);
             }
         }
