@@ -435,6 +435,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
                 SetProperty(ref _phuongItem, value);
                 if (value == null)
                     return;
+                DuongItem = null;
                 PhuongDaChon(value.PhuongID);
             }
         }
