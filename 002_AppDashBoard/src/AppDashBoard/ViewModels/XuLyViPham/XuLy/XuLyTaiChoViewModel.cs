@@ -383,13 +383,18 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                             {
                                 App._common.ShowLoading("Đang xử lý");
                                 string ListMedia = null;
-                                // Null content is rejected but empty text is not. The photo check
-                                // counts tiles, including ones whose upload failed.
+                                // Null content is rejected but empty text is not. A photo still
+                                // uploading holds the send, and the photo check counts only tiles
+                                // whose upload returned a path.
                                 if (NoiDungBC == null)
                                 {
                                     await Application.Current.MainPage.DisplayAlert("Thông Báo", "Chưa nhập nội dung", "Đóng");
                                 }
-                                else if (DanhSachMedia.Count == 0)
+                                else if (DanhSachMedia.Any(m => m != null && m.IsUpload))
+                                {
+                                    await Application.Current.MainPage.DisplayAlert("Thông báo", "Hình đang được tải lên", "Đóng");
+                                }
+                                else if (!DanhSachMedia.Any(m => m != null && !string.IsNullOrEmpty(m.UrlIMG)))
                                 {
                                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình", "Đóng");
                                 }
