@@ -113,6 +113,10 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                 else if(DanhSachMedia == null || DanhSachMedia.Count == 0)
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình biên bản", "Đóng");
+                }
+                else if(DanhSachMedia.Any(x => x != null && string.IsNullOrEmpty(x.UrlIMG)))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Thông báo", "Hình biên bản chưa tải lên xong", "Đóng");
                 }    
                 else
                 {
