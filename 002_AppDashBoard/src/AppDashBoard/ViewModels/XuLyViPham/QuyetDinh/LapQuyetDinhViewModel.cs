@@ -319,7 +319,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                 {
                     await (Application.Current).MainPage.DisplayAlert("Thông báo", "Chưa nhập số quyết định", "Đóng");
                 }
-                else if (DanhSachMedia == null || DanhSachMedia.Count == 0)
+                else if (DanhSachMedia?.Any(x => x != null && x.IsUpload) == true)
+                {
+                    await (Application.Current).MainPage.DisplayAlert("Thông báo", "Hình đang được tải lên", "Đóng");
+                }
+                else if (DanhSachMedia == null || !DanhSachMedia.Any(x => x != null && !string.IsNullOrEmpty(x.UrlIMG)))
                 {
                     await (Application.Current).MainPage.DisplayAlert("Thông báo", "Chưa chụp hình biên bản", "Đóng");
                 }
