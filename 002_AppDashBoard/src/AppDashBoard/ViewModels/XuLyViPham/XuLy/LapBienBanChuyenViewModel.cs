@@ -435,7 +435,12 @@ catch (Exception e)
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa nhập nội dung", "Đóng");
 
                 }
-                else if (DanhSachMedia.Count == 0)
+                else if (DanhSachMedia.Any(x => x != null && x.IsUpload))
+                {
+                    await Application.Current.MainPage.DisplayAlert("Thông báo", "Hình đang được tải lên", "Đóng");
+
+                }
+                else if (!DanhSachMedia.Any(x => x != null && !string.IsNullOrEmpty(x.UrlIMG)))
                 {
                     await Application.Current.MainPage.DisplayAlert("Thông báo", "Chưa chụp hình biên bản", "Đóng");
 
