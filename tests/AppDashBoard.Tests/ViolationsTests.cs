@@ -455,8 +455,12 @@ namespace AppDashBoard.Tests
             Report("49", "Phản ánh không quan tâm");
             var id = Report("66", "Lề đường bị đào bới không hoàn trả");
             app.OpenMenu("Xử lý phản ánh", "Tra cứu");
-            // Entry loads page 1 twice (README): once both have come, a category chosen and cleared loads it once, and a scroll the next page.
-            app.Until(() => app.Phone.Show().Split("66, Nguyễn Huệ, Phường 1").Length == 3, "page 1 was not loaded twice");
+            // Entry shows page 1 once (README), and a scroll the next page; so does a category chosen and cleared.
+            app.See("66, Nguyễn Huệ, Phường 1");
+            app.WaitLoaded();
+            app.Phone.Scroll();
+            app.See("66, Hai Bà Trưng, Phường 2");
+            Assert.Equal(2, app.Phone.Show().Split("66, Nguyễn Huệ, Phường 1").Length);
             app.Phone.Tap("Trật tự đô thị");
             Lists("66, Nguyễn Huệ, Phường 1", "30, Hai Bà Trưng");
             app.Phone.Tap("Trật tự đô thị");
