@@ -339,15 +339,7 @@ namespace AppDashBoard.Tests
             Record(id);
             Step("UpdateLapQuyetDinh", id, "phuong1", ("SoQD", "3/QĐ-XPHC"), ("LoaiQuyetDinhID", "1"), ("NoiDungQuyetDinh", "Phạt tiền"), ("DonViXuLyID", "2"));
             app.OpenMenu("Xử lý phản ánh", "Kiểm tra khắc phục sau xử lý");
-            // Now and then the list opens empty (README): a user opens it again.
-            app.Until(() =>
-            {
-                if (!app.Phone.Show().Contains("Không tìm thấy kết quả!")) return app.Phone.Show().Contains("46, Nguyễn Huệ, Phường 1");
-                app.Phone.Back();
-                app.See("Kiểm tra khắc phục sau xử lý");
-                app.Phone.Tap("Kiểm tra khắc phục sau xử lý");
-                return false;
-            }, "the report is not in the follow-up list");
+            app.See("46, Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Nhập nội dung báo cáo");
             app.Phone.Type("Nhập nội dung báo cáo", "Đã khắc phục xong");
