@@ -441,6 +441,17 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void SpamListFiltersByCategory()
+        {
+            app.LogIn("chutich", "0901000001");
+            Step("TinRac", 3, "phuong1");          // the shipped litter report (Vệ sinh môi trường); the shipped spam is an advertisement (Trật tự đô thị)
+            app.OpenMenu("Xử lý phản ánh", "Tin rác, tin lặp");
+            app.See("60, Hai Bà Trưng, Phường 2");
+            app.Phone.Tap("Vệ sinh môi trường");
+            Lists("30, Hai Bà Trưng, Phường 2", "60, Hai Bà Trưng, Phường 2");
+        }
+
+        [Fact]
         public void LookUpPagesAndOpensTheDetailWhoseFollowListsTheReportAmongTheUsersFollowsOnly()
         {
             app.LogIn("chutich", "0901000001");
