@@ -269,6 +269,30 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
+        public void HandlingOnSiteIsRefusedWhenItsOnlyPhotoFailedToUpload()
+        {
+            app.LogIn("chutich", "0901000001");
+            var id = Report("14", "Bày hàng lấn lối đi");
+            app.OpenMenu("Xử lý phản ánh", "Xử lý");
+            app.See("14, Nguyễn Huệ, Phường 1");
+            app.Phone.Tap(XuLy);
+            app.See("Xử lý tại chỗ");
+            app.Phone.Tap("Xử lý tại chỗ");
+            app.See("Lưu ý: Áp dụng những trường hợp xử lý tại chỗ");
+            app.Phone.Type("Nội dung báo cáo", "Nhắc nhở");
+            app.Offline(() =>
+            {
+                app.Phone.Tap("\uE412");
+                app.See("Chụp hình");
+                app.Phone.Tap("Chụp hình");
+                app.Phone.Settle();
+            });
+            app.Phone.Tap("Gửi");
+            app.See("Chưa chụp hình");                 // the tile whose upload failed is no photo
+            Assert.Equal(1, Row(id).Long("TinhTrangID"));
+        }
+
+        [Fact]
         public void HandlingListDueDateTabsSplitReportsInTimeFromOverdueOnes()
         {
             app.LogIn("chutich", "0901000001");
