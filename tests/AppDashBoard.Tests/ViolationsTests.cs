@@ -243,18 +243,25 @@ namespace AppDashBoard.Tests
             Assert.False(string.IsNullOrEmpty(row.Str("SoBB")));
         }
 
-        [Fact]
-        public void HandlingListHandlesAReportOnSiteWithAPhoto()
+        /// <summary>Files a report at PLACE on Nguyễn Huệ and opens its on-site handling with CONTENT typed.</summary>
+        long OpenOnSiteHandling(string place, string text, string content)
         {
             app.LogIn("chutich", "0901000001");
-            var id = Report("11", "Hàng rong trước cổng trường");
+            var id = Report(place, text);
             app.OpenMenu("Xử lý phản ánh", "Xử lý");
-            app.See("11, Nguyễn Huệ, Phường 1");
+            app.See(place + ", Nguyễn Huệ, Phường 1");
             app.Phone.Tap(XuLy);
             app.See("Xử lý tại chỗ");
             app.Phone.Tap("Xử lý tại chỗ");
             app.See("Lưu ý: Áp dụng những trường hợp xử lý tại chỗ");
-            app.Phone.Type("Nội dung báo cáo", "Nhắc nhở, đã dọn");
+            app.Phone.Type("Nội dung báo cáo", content);
+            return id;
+        }
+
+        [Fact]
+        public void HandlingListHandlesAReportOnSiteWithAPhoto()
+        {
+            var id = OpenOnSiteHandling("11", "Hàng rong trước cổng trường", "Nhắc nhở, đã dọn");
             app.Phone.Tap("Gửi");
             app.See("Chưa chụp hình");                 // refused: no photo yet
             app.Phone.Tap("Đóng");
@@ -271,15 +278,7 @@ namespace AppDashBoard.Tests
         [Fact]
         public void HandlingOnSiteIsRefusedWhenItsOnlyPhotoFailedToUpload()
         {
-            app.LogIn("chutich", "0901000001");
-            var id = Report("14", "Bày hàng lấn lối đi");
-            app.OpenMenu("Xử lý phản ánh", "Xử lý");
-            app.See("14, Nguyễn Huệ, Phường 1");
-            app.Phone.Tap(XuLy);
-            app.See("Xử lý tại chỗ");
-            app.Phone.Tap("Xử lý tại chỗ");
-            app.See("Lưu ý: Áp dụng những trường hợp xử lý tại chỗ");
-            app.Phone.Type("Nội dung báo cáo", "Nhắc nhở");
+            var id = OpenOnSiteHandling("14", "Bày hàng lấn lối đi", "Nhắc nhở");
             app.Offline(() =>
             {
                 app.Phone.Tap("\uE412");
