@@ -378,7 +378,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 var target = GiayPhepXayDungGetLst_Results;
 
                 var rs = await lichSuCongTrinhDb.LichSuCongTrinh_GetLstCongTrinh_GiayPhepXayDung(ParamService);
-                if (target != GiayPhepXayDungGetLst_Results) return false;
+                if (target != GiayPhepXayDungGetLst_Results) return GiayPhepXayDungGetLst_Results.Count > 0;
 
                 if (rs?.Count > 0)
                 {
@@ -495,7 +495,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 var target = PhanAnhVPXD_TraCuu_Results;
 
                 var rs = await lichSuCongTrinhDb.LichSuCongTrinh_GetLstCongTrinh_KhongPhep(ParamService_PhanAnh);
-                if (target != PhanAnhVPXD_TraCuu_Results) return false;
+                if (target != PhanAnhVPXD_TraCuu_Results) return PhanAnhVPXD_TraCuu_Results.Count > 0;
 
                 if (rs?.Count > 0)
                 {
