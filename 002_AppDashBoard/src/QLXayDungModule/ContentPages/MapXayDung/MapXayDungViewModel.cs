@@ -8,7 +8,6 @@ using QLXayDungModule.Interfaces;
 using QLXayDungModule.Models;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
@@ -146,7 +145,7 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             if (lat_to == null || lat_to == 0 || long_to == null || long_to == 0)
             {
                 var vietbando = await mapXayDungAPI.SearchMapAPI(new MapAPI { Keyword = address });
-                if (vietbando != null && vietbando.Count() > 0)
+                if (vietbando != null && vietbando.Count > 0)
                 {
                     // The first of the top three results with a non-empty street or name is taken;
                     // the third is used without that check.
@@ -155,12 +154,12 @@ namespace QLXayDungModule.ContentPages.MapXayDung
                         lat_to = vietbando[0].latitude;
                         long_to = vietbando[0].longitude;
                     }
-                    else if (vietbando.Count() > 1 && (vietbando[1].street != "" || vietbando[1].name != ""))
+                    else if (vietbando.Count > 1 && (vietbando[1].street != "" || vietbando[1].name != ""))
                     {
                         lat_to = vietbando[1].latitude;
                         long_to = vietbando[1].longitude;
                     }
-                    else if (vietbando.Count() > 2)
+                    else if (vietbando.Count > 2)
                     {
                         lat_to = vietbando[2].latitude;
                         long_to = vietbando[2].longitude;
