@@ -1,4 +1,4 @@
-// Stand-in for the Android head's platform services (003_AppDashBoardDroid/src: Interface/,
+// Stand-in for the Android head's platform services (AppDashBoard.Droid/src: Interface/,
 // Interfaces/, CustomRenderers/MessageToast, OpenFileDir, ISaveToPhotoGalerry,
 // Extentions/DocumentViewer_Droid, the gallery picker) and for the ones the head lacks but 002
 // asks for (ITextToPlatform, IMultiMediaPickerService, IMobileFeature). Each does its work on the device stand-in:
