@@ -319,8 +319,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.XuLy
                     }
                     else if (xlparam == "5")
                     {
-                        var reslut = await Application.Current.MainPage.DisplayAlert("Thông Báo", "Bạn có muốn đưa tin này vào mục Tin Rác ?", "Có", "Không");
-                        if (reslut)
+                        var result = await Application.Current.MainPage.DisplayAlert("Thông Báo", "Bạn có muốn đưa tin này vào mục Tin Rác ?", "Có", "Không");
+                        if (result)
                         {
                             App._common.ShowLoading("Đang xử lý", Acr.UserDialogs.MaskType.Black);
 
