@@ -184,11 +184,11 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
                 // tep holds several file names joined by '@'; empty segments from leading,
                 // trailing or doubled separators are dropped. Example: "a.pdf@@b.jpg" gives two
                 // links.
-                foreach (var items1 in tep.Split('@'))
+                foreach (var fileName in tep.Split('@'))
                 {
-                    if (!string.IsNullOrEmpty(items1))
+                    if (!string.IsNullOrEmpty(fileName))
                     {
-                        imgUrl.Add("http://media.example/App.Portal/website/"+ items1);
+                        imgUrl.Add("http://media.example/App.Portal/website/"+ fileName);
                     }
                 }
             }
@@ -219,15 +219,15 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
             {             
                 // The last argument "2" is passed as-is to the insert call; the service's reply
                 // carries the full updated exchange, which replaces the list.
-                var ravaQR = await PhanAnhVPTTDb.PhanAnhIns(viphamid, TenNguoiPhanAnh, ThongTinLienLac, App._appSetting.UserName, NoiDungPhanAnh, "2");
-                if (ravaQR != null)
+                var reply = await PhanAnhVPTTDb.PhanAnhIns(viphamid, TenNguoiPhanAnh, ThongTinLienLac, App._appSetting.UserName, NoiDungPhanAnh, "2");
+                if (reply != null)
                 {
                     // The input is cleared only after a non-null reply, so on failure the typed
                     // text remains for a retry.
                     NoiDungPhanAnh = null;
                     // A fresh collection is created, so every entry must be styled again below;
                     // styling set by GetChiTietVP does not carry over.
-                    PhanAnhVP = new ObservableCollection<PhananhViPham>(ravaQR?.PhanAnhList);
+                    PhanAnhVP = new ObservableCollection<PhananhViPham>(reply?.PhanAnhList);
                     
                     foreach (var items in PhanAnhVP)
                     {
@@ -294,30 +294,30 @@ namespace AppDashBoard.ViewModels.XuLyViPham.PhanAnh
                 {
                     XuLyTaiCho =true;
                 }
-                ViPhamDetail vipham1 = new ViPhamDetail();
+                ViPhamDetail vipham = new ViPhamDetail();
                 
                 var data = await PhanAnhVPTTDb.ChiTietPhanAnh(viphamID);
                 if (data != null)
                 {
-                    vipham1 = data.Vipham;
+                    vipham = data.Vipham;
                     // The list is assigned before the URLs are prefixed and the styling loop runs,
                     // so the view can briefly show unstyled chat entries.
                     PhanAnhVP = data.Phananh;
                     // Relative paths are prefixed here once; XemMediaCommand reuses these
                     // already-absolute URL1..URL3, so prefixing again there would double the host.
-                    if (!string.IsNullOrEmpty(vipham1.URL1))
+                    if (!string.IsNullOrEmpty(vipham.URL1))
                     {
-                        vipham1.URL1 = "http://media.example/App.Portal/website/"+ vipham1.URL1;
+                        vipham.URL1 = "http://media.example/App.Portal/website/"+ vipham.URL1;
                     }
-                    if (!string.IsNullOrEmpty(vipham1.URL2))
+                    if (!string.IsNullOrEmpty(vipham.URL2))
                     {
-                        vipham1.URL2 = "http://media.example/App.Portal/website/"+ vipham1.URL2;
+                        vipham.URL2 = "http://media.example/App.Portal/website/"+ vipham.URL2;
                     }
-                    if (!string.IsNullOrEmpty(vipham1.URL3))
+                    if (!string.IsNullOrEmpty(vipham.URL3))
                     {
-                        vipham1.URL3 = "http://media.example/App.Portal/website/"+ vipham1.URL3;
+                        vipham.URL3 = "http://media.example/App.Portal/website/"+ vipham.URL3;
                     }
-                    ChitietVP = vipham1;
+                    ChitietVP = vipham;
                     // Takes the reporter's name and contact from the last entry of the list; if
                     // the service returns no entries, Count-1 is -1, the indexer throws and the
                     // catch below swallows it, leaving ChitietVP set but the name and contact
