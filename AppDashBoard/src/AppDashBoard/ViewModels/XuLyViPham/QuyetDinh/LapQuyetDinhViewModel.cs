@@ -38,7 +38,7 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                         if (IsBusy)
                             return;
                         IsBusy = true;
-                        NavigationParameters parameters1 = new NavigationParameters();
+                        NavigationParameters parameters = new NavigationParameters();
                         var pos = (int?)App._common.GetValObjDy(url, "Vitri");
                         // The "Url" value is read but not used; only the position matters.
                         _ = (string)App._common.GetValObjDy(url, "Url");
@@ -58,10 +58,10 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                         {
                             listUrl.Add(ChitietVP?.URL3);
                         }
-                        parameters1.Add("ImgURL", listUrl);
-                        parameters1.Add("Loai", "Link");
-                        parameters1.Add("Pos", pos);
-                        await NavigationService.NavigateToAsync<MediaViewModel>(parameters1);
+                        parameters.Add("ImgURL", listUrl);
+                        parameters.Add("Loai", "Link");
+                        parameters.Add("Pos", pos);
+                        await NavigationService.NavigateToAsync<MediaViewModel>(parameters);
                         IsBusy = false;
                     }
                     catch (Exception)
@@ -157,8 +157,8 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                     if (IsBusy)
                         return;
                     IsBusy = true;
-                    NavigationParameters parameters1 = new NavigationParameters();
-                    var listUrg = new List<string>();
+                    NavigationParameters parameters = new NavigationParameters();
+                    var listUrl = new List<string>();
                     if (!string.IsNullOrEmpty(tep))
                     {
                         // Stored file lists use '@' as separator, matching what PostDataToServer
@@ -166,13 +166,13 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
                         foreach (var item in tep.Split('@'))
                         {
                             if (!string.IsNullOrEmpty(item))
-                                listUrg.Add("http://portal.example/App.Web/website/" + item);
+                                listUrl.Add("http://portal.example/App.Web/website/" + item);
                         }
                     }
-                    parameters1.Add("ImgURL", listUrg);
-                    parameters1.Add("Loai", "Link");
-                    parameters1.Add("Pos", 0);
-                    await NavigationService.NavigateToAsync<MediaViewModel>(parameters1);
+                    parameters.Add("ImgURL", listUrl);
+                    parameters.Add("Loai", "Link");
+                    parameters.Add("Pos", 0);
+                    await NavigationService.NavigateToAsync<MediaViewModel>(parameters);
                     IsBusy = false;
                 });
             }
@@ -549,23 +549,23 @@ namespace AppDashBoard.ViewModels.XuLyViPham.QuyetDinh
         }
         private async void XemMedia(int pos)
         {
-            NavigationParameters parameters1 = new NavigationParameters();
-            var listUrg = new List<string>();
+            NavigationParameters parameters = new NavigationParameters();
+            var listUrl = new List<string>();
             if (DanhSachMedia?.Count > 0)
             {
                 foreach (CameraModel item in DanhSachMedia)
                 {
                     if (!string.IsNullOrEmpty(item.IMGShow))
                     {
-                        listUrg.Add(item.IMGShow);
+                        listUrl.Add(item.IMGShow);
                     }
                 }
             }
             // The viewer is opened in object mode with the tapped position. The list of shown
             // images built above is not added to the parameters.
-            parameters1.Add("Loai", "Obj");
-            parameters1.Add("Pos", pos);
-            await NavigationService.NavigateToAsync<MediaViewModel>(parameters1);
+            parameters.Add("Loai", "Obj");
+            parameters.Add("Pos", pos);
+            await NavigationService.NavigateToAsync<MediaViewModel>(parameters);
         }
         private void XoaMedia(CameraModel pic)
         {
