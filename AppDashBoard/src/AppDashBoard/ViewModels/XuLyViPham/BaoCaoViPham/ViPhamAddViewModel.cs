@@ -446,14 +446,14 @@ namespace AppDashBoard.ViewModels.XuLyViPham.BaoCaoViPham
                 {
                     DmPhuongs = Datas;
                     
-                    var d2 = await GetLocationAsync();
+                    var locations = await GetLocationAsync();
                     foreach (var item in DmPhuongs)
                     {
-                        if (item.PhuongID == d2?[0].MaPhuong)
+                        if (item.PhuongID == locations?[0].MaPhuong)
                         {
                             PhuongItem = item;
                             await Task.Delay(500);
-                            ChonPhuong(d2[0].ChonDuongID);
+                            ChonPhuong(locations[0].ChonDuongID);
                         }
                     }
                 }
