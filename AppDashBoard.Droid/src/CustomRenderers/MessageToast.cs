@@ -65,8 +65,8 @@ namespace AppDashBoard.Droid.CustomRenderers
                 }
                 // This overload takes its activity from Forms.Context, while the other uses the
                 // current activity.
-                var toast3 = new GlideToast.MakeToast((Xamarin.Forms.Forms.Context as MainActivity), message, duration, styleToast, gravity, 0, backgroundcolor);
-                toast3?.Show();
+                var toast = new GlideToast.MakeToast((Xamarin.Forms.Forms.Context as MainActivity), message, duration, styleToast, gravity, 0, backgroundcolor);
+                toast?.Show();
             }
             catch(Exception)
             {
@@ -91,8 +91,8 @@ namespace AppDashBoard.Droid.CustomRenderers
                     default: styleToast = "CUSTOM"; break;
                 }
 
-                var toast3 = new GlideToast.MakeToast((CurrentContext as MainActivity), message, duration, styleToast, gravity, 0, backgroundcolor);
-                toast3?.Show();
+                var toast = new GlideToast.MakeToast((CurrentContext as MainActivity), message, duration, styleToast, gravity, 0, backgroundcolor);
+                toast?.Show();
             }
             catch (Exception ex)
             {

@@ -58,10 +58,10 @@ namespace AppDashBoard.Droid.Interface
                     // DTEND is stored as milliseconds since the Unix epoch in UTC, e.g. 86400000
                     // becomes 2 January 1970 00:00 UTC before conversion to local time.
                     double endMillis = DtEnd != null ? Convert.ToDouble(DtEnd) : Convert.ToDouble(DtStart) + ParseDurationMillis(Duration);
-                    DateTime dt2 = epoch.AddMilliseconds(endMillis).ToLocalTime();
+                    DateTime endTime = epoch.AddMilliseconds(endMillis).ToLocalTime();
                     // For a rule "FREQ=WEEKLY;COUNT=3" this yields "WEEKLY;COUNT=3;" followed by
                     // the date text.
-                    return rrule.Substring(rrule.IndexOf("=") + 1) + ";" + dt2.ToString();
+                    return rrule.Substring(rrule.IndexOf("=") + 1) + ";" + endTime.ToString();
                 }
                 else
                 {
