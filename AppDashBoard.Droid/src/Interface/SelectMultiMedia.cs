@@ -63,8 +63,7 @@ namespace AppDashBoard.Droid.Interface
             byte[] imgBytes = RotateImage(path);
             // Millisecond timestamp names keep repeated calls from overwriting each other unless
             // two happen within the same millisecond.
-            string nFilePath = SaveFile("TmpPictures", imgBytes, DateTime.Now.ToString("yyyyMMddHHmmssfff") + "." + ext);
-            return nFilePath;
+            return SaveFile("TmpPictures", imgBytes, DateTime.Now.ToString("yyyyMMddHHmmssfff") + "." + ext);
         }
         private string SaveFile(string collectionName, byte[] imageByte, string fileName)
         {

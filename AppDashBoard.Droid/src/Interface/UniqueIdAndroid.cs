@@ -55,8 +55,7 @@ namespace AppDashBoard.Droid.Interface
         }
         public string GetInstanceID()
         {
-            var id = UUID.RandomUUID().ToString();
-            return id;
+            return UUID.RandomUUID().ToString();
         }
 
         /// <summary>

@@ -380,8 +380,7 @@ namespace AppDashBoard.Droid.Extentions.SelectMutilFile.Chat
                         var contentUri = ContentUris.WithAppendedId(Uri.Parse(contentUriPrefix), Convert.ToInt64(id));
                         try
                         {
-                            string path = getDataColumn(context, contentUri, null, null);
-                            return path;
+                            return getDataColumn(context, contentUri, null, null);
                         }
                         catch (System.Exception ex)
                         {
@@ -396,24 +395,24 @@ namespace AppDashBoard.Droid.Extentions.SelectMutilFile.Chat
                     var docId = DocumentsContract.GetDocumentId(uri);
                     String[] split = docId.Split(':');
                     String type = split[0];
-                    Uri contentUri1 = null;
+                    Uri contentUri = null;
                     if ("image".Equals(type))
                     {
-                        contentUri1 = Android.Provider.MediaStore.Images.Media.ExternalContentUri;
+                        contentUri = Android.Provider.MediaStore.Images.Media.ExternalContentUri;
                     }
                     else if ("video".Equals(type))
                     {
-                        contentUri1 = Android.Provider.MediaStore.Video.Media.ExternalContentUri;
+                        contentUri = Android.Provider.MediaStore.Video.Media.ExternalContentUri;
                     }
                     else if ("audio".Equals(type))
                     {
-                        contentUri1 = Android.Provider.MediaStore.Audio.Media.ExternalContentUri;
+                        contentUri = Android.Provider.MediaStore.Audio.Media.ExternalContentUri;
                     }
 
                     var whereSelect = "_id=?";
                     var selectionArgs = new string[] { split[1] };
 
-                    return getDataColumn(context, contentUri1, whereSelect, selectionArgs);
+                    return getDataColumn(context, contentUri, whereSelect, selectionArgs);
                 }
 
             }
@@ -445,9 +444,7 @@ namespace AppDashBoard.Droid.Extentions.SelectMutilFile.Chat
                 if (cursor != null && cursor.MoveToFirst())
                 {
                     var index = cursor.GetColumnIndexOrThrow(columnName);
-                    var path1 = cursor.GetString(index);
-
-                    return path1;
+                    return cursor.GetString(index);
                 }
             }
             finally
@@ -525,8 +522,7 @@ namespace AppDashBoard.Droid.Extentions.SelectMutilFile.Chat
 
             byte[] dataArray = RotateImage(path);
             var nameNew = DateTime.Now.ToString("yyyyMMddHHmmssfff") + "." + typeFile;
-            var pathImage = SaveFile("Temp", dataArray, nameNew);
-            return pathImage;
+            return SaveFile("Temp", dataArray, nameNew);
         }
         private string SaveFile(string collectionName, byte[] imageByte, string fileName)
         {
