@@ -22,9 +22,9 @@ namespace AppDashBoard.Views.XuLyViPham.HSTH
         {
             // Throws InvalidCastException if this handler is attached to anything other than a
             // Switch.
-            Switch swic = (Switch)sender;
+            Switch sw = (Switch)sender;
             Task.Delay(300);
-            tknc.IsVisible = swic.IsToggled;
+            tknc.IsVisible = sw.IsToggled;
         }
     }
 }

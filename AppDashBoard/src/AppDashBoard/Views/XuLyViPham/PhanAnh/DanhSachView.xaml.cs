@@ -14,9 +14,9 @@ namespace AppDashBoard.Views.XuLyViPham.PhanAnh
 		}
 		private void TKNC_Toggled(object sender, ToggledEventArgs e)
 		{
-			var rs = (Switch)sender;
+			var sw = (Switch)sender;
 			// The advanced-search panel shows only while the switch is on.
-			tknc.IsVisible = rs.IsToggled;
+			tknc.IsVisible = sw.IsToggled;
 		}
 
 		private void Tungay_DateSelected(object sender, DateChangedEventArgs e)
