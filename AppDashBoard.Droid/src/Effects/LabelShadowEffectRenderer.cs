@@ -23,13 +23,13 @@ namespace AppDashBoard.Droid.Effects
                 var label = Control as TextView;
                
                 // Uses the first matching effect. Without one, the label is left unchanged.
-                var bs = (AppDashBoard.Effects.LabelShadowEffect)Element.Effects.FirstOrDefault(e => e is AppDashBoard.Effects.LabelShadowEffect);
-                if (bs != null)
+                var shadowEffect = (AppDashBoard.Effects.LabelShadowEffect)Element.Effects.FirstOrDefault(e => e is AppDashBoard.Effects.LabelShadowEffect);
+                if (shadowEffect != null)
                 {
-                    float radius = bs.Radius;
-                    float distanceX = bs.DistanceX;
-                    float distanceY = bs.DistanceY;
-                    Android.Graphics.Color color = bs.Color.ToAndroid();
+                    float radius = shadowEffect.Radius;
+                    float distanceX = shadowEffect.DistanceX;
+                    float distanceY = shadowEffect.DistanceY;
+                    Android.Graphics.Color color = shadowEffect.Color.ToAndroid();
                     // The values are passed through without unit conversion. A radius of 0 removes
                     // the shadow layer.
                     label.SetShadowLayer(radius, distanceX, distanceY, color);
