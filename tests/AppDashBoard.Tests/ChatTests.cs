@@ -9,7 +9,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>Chat (issue 6): conversations, private, group and work-group chats, pushes.</summary>
+    /// <summary>Chat: conversations, private, group and work-group chats, pushes.</summary>
     [Collection("app")]
     public class ChatTests
     {

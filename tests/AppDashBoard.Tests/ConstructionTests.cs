@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>Construction management (issue 11): menus "Xử lý xây dựng" and "Thống kê xây dựng".</summary>
+    /// <summary>Construction management: menus "Xử lý xây dựng" and "Thống kê xây dựng".</summary>
     [Collection("app")]
     public class ConstructionTests
     {

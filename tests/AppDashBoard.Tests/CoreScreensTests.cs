@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>The core screens (issue 5): menu, contacts, search, feedback, profile, media, reminders, web reports, connection toasts.</summary>
+    /// <summary>The core screens: menu, contacts, search, feedback, profile, media, reminders, web reports, connection toasts.</summary>
     [Collection("app")]
     public class CoreScreensTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>The home tab, its statistics drill-downs, public services and late-file complaints (issue 9).</summary>
+    /// <summary>The home tab, its statistics drill-downs, public services and late-file complaints.</summary>
     [Collection("app")]
     public class DashboardTests
     {

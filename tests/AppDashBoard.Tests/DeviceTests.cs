@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>What reaches the app through the phone (issue 4): pushes shown as snackbars (ChatTests), the network.</summary>
+    /// <summary>What reaches the app through the phone: pushes shown as snackbars (ChatTests), the network.</summary>
     [Collection("app")]
     public class DeviceTests
     {

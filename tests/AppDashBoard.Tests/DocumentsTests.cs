@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>Documents and directives (issue 7): lists, annotate and forward, finish, notes, directives.</summary>
+    /// <summary>Documents and directives: lists, annotate and forward, finish, notes, directives.</summary>
     [Collection("app")]
     public class DocumentsTests
     {
@@ -66,7 +66,7 @@ namespace AppDashBoard.Tests
 
         Newtonsoft.Json.Linq.JObject Step(long id) => app.Server.Store.Find("vb_quatrinh", q => (long)q["QuaTrinhID"] == id);
 
-        /// <summary>Job 1: my documents by kind (handle, coordinate) and the outgoing ones awaiting issue, from the home tab.</summary>
+        /// <summary>My documents by kind (handle, coordinate) and the outgoing ones awaiting issue, from the home tab.</summary>
         [Fact]
         public void DocumentListsByKindAndOutgoingByState()
         {
@@ -85,7 +85,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("301/UBND-VP", screen);
         }
 
-        /// <summary>Job 1: the fourth tab (finished documents) is paged: its next page comes when its last row shows.</summary>
+        /// <summary>The fourth tab (finished documents) is paged: its next page comes when its last row shows.</summary>
         [Fact]
         public void FinishedDocumentsArePaged()
         {
@@ -98,7 +98,7 @@ namespace AppDashBoard.Tests
             app.See("601/SXD-LT");
         }
 
-        /// <summary>Job 1: the home tab's counts of incoming documents by source unit → a unit's documents → a document: its detail, its attached file (opened) and its processing history.</summary>
+        /// <summary>The home tab's counts of incoming documents by source unit → a unit's documents → a document: its detail, its attached file (opened) and its processing history.</summary>
         [Fact]
         public void OpenADocumentItsFileAndHistory()
         {
@@ -115,7 +115,7 @@ namespace AppDashBoard.Tests
             app.See("Người xử lý:");
         }
 
-        /// <summary>Job 3: a processing note, then finishing the document; both reach the server and the document leaves my list.</summary>
+        /// <summary>A processing note, then finishing the document; both reach the server and the document leaves my list.</summary>
         [Fact]
         public void NoteThenFinishADocument()
         {
@@ -146,7 +146,7 @@ namespace AppDashBoard.Tests
             Assert.True((bool)Step(6)["DaXuLy"]);
         }
 
-        /// <summary>Job 4: documents awaiting my annotation; a row's detail and its work group chat.</summary>
+        /// <summary>Documents awaiting my annotation; a row's detail and its work group chat.</summary>
         [Fact]
         public void PendingAnnotations()
         {
@@ -163,7 +163,7 @@ namespace AppDashBoard.Tests
             Assert.Contains(app.Server.Store.Rows("chatgroups"), g => g["groupCode"].ToString() == "4" && g["ID"].ToString() == "1001");   // the document's work group
         }
 
-        /// <summary>Job 5: the home tab's directive counts by source unit → a unit's overdue directives → a directive's detail.</summary>
+        /// <summary>The home tab's directive counts by source unit → a unit's overdue directives → a directive's detail.</summary>
         [Fact]
         public void DirectivesBySourceUnitToDetail()
         {
@@ -178,7 +178,7 @@ namespace AppDashBoard.Tests
             Assert.Contains("Số văn bản: 45/KH-UBND", screen);
         }
 
-        /// <summary>Job 5: directives addressed to me, with their state against the deadline → a directive's detail and its processing history.</summary>
+        /// <summary>Directives addressed to me, with their state against the deadline → a directive's detail and its processing history.</summary>
         [Fact]
         public void DirectiveDetailAndHistory()
         {
@@ -195,7 +195,7 @@ namespace AppDashBoard.Tests
             app.See("Người xử lý:");
         }
 
-        /// <summary>Job 5: a directive addressed to me → annotate it (its row's button) and forward it to a colleague.</summary>
+        /// <summary>A directive addressed to me → annotate it (its row's button) and forward it to a colleague.</summary>
         [Fact]
         public void AnnotateADirectiveFromMyDirectives()
         {
@@ -215,7 +215,7 @@ namespace AppDashBoard.Tests
             Assert.True((bool)app.Server.Store.Rows("vb_quatrinh").First(q => (long)q["NguoiXuLyID"] == 3 && (long)q["VanBanID"] == (long)sent["VanBanID"])["DaXuLy"]);
         }
 
-        /// <summary>Job 2: the recipient picker reopened after picking a user ticks that user only, not the user's department.</summary>
+        /// <summary>The recipient picker reopened after picking a user ticks that user only, not the user's department.</summary>
         [Fact]
         public void ReopenedRecipientPickerTicksOnlyThePick()
         {
@@ -234,7 +234,7 @@ namespace AppDashBoard.Tests
             app.See("[Checkedc.png] | Lê Văn Cường");
         }
 
-        /// <summary>Job 2: annotate and forward with the server's deadline to people picked from the unit and a department; an unsigned forward is refused until confirmed; the document leaves my list.</summary>
+        /// <summary>Annotate and forward with the server's deadline to people picked from the unit and a department; an unsigned forward is refused until confirmed; the document leaves my list.</summary>
         [Fact]
         public void AnnotateAndForwardAnIncomingDocument()
         {
@@ -304,7 +304,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("45/KH-UBND", app.See("Không tìm thấy kết quả!"));
         }
 
-        /// <summary>Job 7: the search tab → a document's portal detail with its attachment (opened).</summary>
+        /// <summary>The search tab → a document's portal detail with its attachment (opened).</summary>
         [Fact]
         public void SearchOpensADocumentsPortalDetailWithItsAttachment()
         {
@@ -319,7 +319,7 @@ namespace AppDashBoard.Tests
             }, "the attachment row never showed");
             app.See("document VanBanDen_ke-hoach.pdf");
         }
-            /// <summary>Job 7: the documents tab (being handled by me) → forward one with an uploaded file and the portal's computed deadline; it leaves my list.</summary>
+            /// <summary>The documents tab (being handled by me) → forward one with an uploaded file and the portal's computed deadline; it leaves my list.</summary>
         [Fact]
         public void ForwardAPortalDocumentWithAFileAndAComputedDeadline()
         {
@@ -358,7 +358,7 @@ namespace AppDashBoard.Tests
             Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("Lê Văn Cường, Bộ phận Địa chính - Xây dựng"));
         }
 
-        /// <summary>Job 7: the forward's person picker keeps a pick that a later search hides, and brings an earlier pick back once.</summary>
+        /// <summary>The forward's person picker keeps a pick that a later search hides, and brings an earlier pick back once.</summary>
         [Fact]
         public void ForwardPickerKeepsEachPickOnce()
         {
@@ -381,7 +381,7 @@ namespace AppDashBoard.Tests
             Assert.DoesNotContain("Lê Văn Cường,Trần", app.See("Chuyển VB: 125/UBND-VP"));
         }
 
-        /// <summary>Job 7: a file whose upload failed (network off) stops the forward with a message.</summary>
+        /// <summary>A file whose upload failed (network off) stops the forward with a message.</summary>
         [Fact]
         public void ForwardWithAFailedUploadIsStopped()
         {
@@ -397,7 +397,7 @@ namespace AppDashBoard.Tests
             });
         }
 
-        /// <summary>Job 7: finish a document from the documents tab: refused without a file, done with one.</summary>
+        /// <summary>Finish a document from the documents tab: refused without a file, done with one.</summary>
         [Fact]
         public void FinishAPortalDocumentNeedsAFile()
         {
@@ -414,7 +414,7 @@ namespace AppDashBoard.Tests
             Assert.Contains(app.Server.Store.Rows("qlvb_quatrinh"), q => (long)q["VanBanId"] == 101 && ((string)q["Noidungxuly"]).Contains("bao-cao.pdf"));
         }
 
-        /// <summary>Job 7: on the finish page, a picture attached after a file opens as itself in the viewer.</summary>
+        /// <summary>On the finish page, a picture attached after a file opens as itself in the viewer.</summary>
         [Fact]
         public void FinishPageViewsTheTappedPicture()
         {

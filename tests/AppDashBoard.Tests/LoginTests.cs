@@ -2,7 +2,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>The start and logging in (issues 2 and 3), through the device screen.</summary>
+    /// <summary>The start and logging in, through the device screen.</summary>
     [Collection("app")]
     public class LoginTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>Tasks and schedules (issue 8), through the device screen.</summary>
+    /// <summary>Tasks and schedules, through the device screen.</summary>
     [Collection("app")]
     public class TasksTests
     {

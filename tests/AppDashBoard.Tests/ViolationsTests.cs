@@ -9,7 +9,7 @@ using Xunit;
 
 namespace AppDashBoard.Tests
 {
-    /// <summary>Urban-order violation handling, "Xử lý phản ánh" (issue 10), through the device screen.</summary>
+    /// <summary>Urban-order violation handling, "Xử lý phản ánh", through the device screen.</summary>
     [Collection("app")]
     public class ViolationsTests
     {
