@@ -20,7 +20,7 @@ namespace ServerStandIn
         void Map(Api api);
     }
 
-    /// <summary>Service roots as "host/path", the way the app writes them (survey-server-endpoints.md §0).</summary>
+    /// <summary>Service roots as "host/path", the way the app writes them.</summary>
     public static class Hosts
     {
         public const string PortalApi = "portal.example/App.Portal/ServiceAPI";          // PORTAL_API

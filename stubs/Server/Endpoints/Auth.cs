@@ -1,4 +1,4 @@
-// Stand-in for the login and profile services (AUTH-01..10) and the SMS gateway: the user is
+// Stand-in for the login and profile services and the SMS gateway: the user is
 // found by user name, an activation code is made, kept per phone number (table "login_codes")
 // and "sent" by writing "SMS to <phone>: ... <code>" to the server log; the code check logs in.
 using System;
@@ -39,7 +39,7 @@ namespace ServerStandIn.Endpoints
         {
             var store = api.Store;
 
-            // AUTH-01 (and AUTH-02, same answer): who is this user name, and is it their first login?
+            // Two calls, same answer: who is this user name, and is it their first login?
             Func<Call, object> checkUserName = r =>
             {
                 var u = UserByName(store, r.Form("UserName"));
@@ -77,7 +77,7 @@ namespace ServerStandIn.Endpoints
             api.Post(Hosts.PortalApi + "/api/LoginCheckUserName", checkUserName);
             api.Post(Hosts.PortalApi + "/api/LoginCheckUserName_Dashboard", checkUserName);
 
-            // AUTH-03: the user's roles.
+            // The user's roles.
             api.Get(Hosts.PortalApi + "/api/UserRoles_GetRolesByUserName/{username}", r =>
             {
                 var u = UserByName(store, r.Route("username"));
@@ -97,7 +97,7 @@ namespace ServerStandIn.Endpoints
                 }));
             });
 
-            // AUTH-04: record e-mail and phone, make an activation code and "send" it by SMS.
+            // Record e-mail and phone, make an activation code and "send" it by SMS.
             api.Post(Hosts.PortalApi + "/api/Insert_UserLogin_First", r =>
             {
                 var userName = r.Form("UserName");
@@ -134,7 +134,7 @@ namespace ServerStandIn.Endpoints
                 return result;
             });
 
-            // AUTH-05: check the code sent to this phone (the app sends the phone as UserName).
+            // Check the code sent to this phone (the app sends the phone as UserName).
             api.Post(Hosts.PortalApi + "/api/CheckCodeByUser_Login", r =>
             {
                 var phone = (r.Form("UserName") ?? "").Trim();
@@ -147,7 +147,7 @@ namespace ServerStandIn.Endpoints
                 return true;
             });
 
-            // AUTH-06 (chat service) and AUTH-07 (LAN token service): client-credentials tokens.
+            // The chat service and the LAN token service: client-credentials tokens.
             api.Post(Hosts.ChatApi + "/getToken", r =>
             {
                 var id = r.Form("client_id");
@@ -163,7 +163,7 @@ namespace ServerStandIn.Endpoints
                 return Token();
             });
 
-            // AUTH-08: session check (password is not checked: the app has none).
+            // Session check (password is not checked: the app has none).
             api.Post(Hosts.PortalApi + "/api/CheckLogin", r =>
             {
                 var u = UserByName(store, r.Form("username"));
@@ -174,7 +174,7 @@ namespace ServerStandIn.Endpoints
                 };
             });
 
-            // AUTH-09: profile.
+            // Profile.
             api.Get(Hosts.PortalApi + "/api/GetThongTinUser/{userid}", r =>
             {
                 var u = store.Find("users", x => x.Str("UserID") == r.Route("userid"));
@@ -187,7 +187,7 @@ namespace ServerStandIn.Endpoints
                 };
             });
 
-            // AUTH-10: profile update.
+            // Profile update.
             api.Post(Hosts.PortalApi + "/api/GetModuleChangeUser", r =>
             {
                 var id = r.Form("UserID");

@@ -1,6 +1,6 @@
-// Stand-in for the chat service's calls on the login path: conversation history (CHAT-09),
-// recent messages of all the user's groups (CHAT-24), and push-token registration (CHAT-26,
-// CHAT-18). Tables: chatgroups, chatmembers, messages, tokens.
+// Stand-in for the chat service's calls on the login path: conversation history,
+// recent messages of all the user's groups, and push-token registration and removal.
+// Tables: chatgroups, chatmembers, messages, tokens.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -32,7 +32,7 @@ namespace ServerStandIn.Endpoints
         {
             var store = api.Store;
 
-            // CHAT-09: one row per group of the user, with its last message, newest first.
+            // One row per group of the user, with its last message, newest first.
             api.Post(Hosts.ChatApi + "/api/Chat_GetHistory", r =>
             {
                 var userId = r.Form("userID");
@@ -73,7 +73,7 @@ namespace ServerStandIn.Endpoints
                 return new JArray(rows.Skip(page * pageSize).Take(pageSize));
             });
 
-            // CHAT-24: messages of one group (groupId=0: every group of the user) since lastDate.
+            // Messages of one group (groupId=0: every group of the user) since lastDate.
             api.Post(Hosts.ChatApi + "/api/Chat_GetListMessageByGroupId", r =>
             {
                 var userId = r.Form("userID");
@@ -87,7 +87,7 @@ namespace ServerStandIn.Endpoints
                 return new JArray(list.Select(m => MessageRow(store, m)));
             });
 
-            // CHAT-26: register the device's push token for the user (one row per token).
+            // Register the device's push token for the user (one row per token).
             api.Post(Hosts.PortalApi + "/api/Chat_InsertToken", r =>
             {
                 var token = r.Form("token");
@@ -97,7 +97,7 @@ namespace ServerStandIn.Endpoints
                 return token;
             });
 
-            // CHAT-18: logout removes the device's token (userName holds the numeric UserID).
+            // Logout removes the device's token (userName holds the numeric UserID).
             api.Post(Hosts.ChatApi + "/api/Chat_RemoveUserOnline", r =>
                 store.Delete("tokens", t => t.Is("token", r.Form("token")) && t.Str("userID") == r.Form("userName")) > 0);
         }

@@ -1,6 +1,6 @@
 // Stand-in for the chat service's other calls (ChatsDb.cs): private and group conversations,
 // sending (kept as FCM pushes for each receiver's token), read marks, deleting, group info,
-// members, personal/unit/work groups. (The chat uploads are answered by CoreScreens.cs, FILE-01/02/20.)
+// members, personal/unit/work groups. (The chat uploads are answered by CoreScreens.cs.)
 // Tables: chatgroups, chatmembers, messages, tokens, users.
 using System;
 using System.Collections.Generic;

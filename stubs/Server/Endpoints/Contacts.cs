@@ -1,5 +1,5 @@
-// Stand-in for the directory services: the contacts list (DIR-01: the units' staff, not the outside
-// accounts without a unit) and the unit and position catalogs (CHAT-02, CHAT-03, each with how many
+// Stand-in for the directory services: the contacts list (the units' staff, not the outside
+// accounts without a unit) and the unit and position catalogs (each with how many
 // users it has), read from tables users, donvi, phongban and chucvu.
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -36,11 +36,11 @@ namespace ServerStandIn.Endpoints
 
         public void Map(Api api)
         {
-            // DIR-01: the whole contacts list (the app always sends the literal segment "null").
+            // The whole contacts list (the app always sends the literal segment "null").
             api.Get(Hosts.PortalApi + "/api/DanhSachUserMaster/{userid}", r =>
                 new JArray(api.Store.Rows("users", u => u.Long("DonViID") != 0).OrderBy(u => u.Long("ThuTu")).Select(u => Contact(api.Store, u))));
 
-            // CHAT-02: positions.
+            // Positions.
             api.Get(Hosts.ChatApi + "/api/getchucvu", r =>
                 new JArray(api.Store.Rows("chucvu").Select(c => new JObject
                 {
@@ -48,7 +48,7 @@ namespace ServerStandIn.Endpoints
                     ["intThanhVien"] = api.Store.Rows("users", u => u.Long("ChucVuID") == c.Long("id")).Count,
                 })));
 
-            // CHAT-03: units.
+            // Units.
             api.Get(Hosts.ChatApi + "/api/GetListDonVi_V2", r =>
                 new JArray(api.Store.Rows("donvi").Select(d => new JObject
                 {

@@ -1,7 +1,7 @@
-// Stand-in for the core screens' services: document search (DOC-18, tables qlvb_vanbanden for type "I"
-// and qlvb_vanbandi for "O"), dossier search (STAT-03, table hoso_motcua), feedback (FB-01/02, table
-// gopy), uploads (FILE-01/02, table uploads; kept and served back under every ".../website/" root),
-// and the Alfresco proxy download (FILE-03) of a kept upload.
+// Stand-in for the core screens' services: document search (tables qlvb_vanbanden for type "I"
+// and qlvb_vanbandi for "O"), dossier search (table hoso_motcua), feedback (table
+// gopy), uploads (table uploads; kept and served back under every ".../website/" root),
+// and the Alfresco proxy download of a kept upload.
 using System;
 using System.IO;
 using System.Linq;
@@ -30,7 +30,7 @@ namespace ServerStandIn.Endpoints
         {
             var store = api.Store;
 
-            // DOC-18: documents whose number or summary holds the keyword, 10 a page.
+            // Documents whose number or summary holds the keyword, 10 a page.
             api.Post(Hosts.VanBanApi + "/api/GetListTraCuuVanBan", r =>
             {
                 var key = r.Form("keySearch");
@@ -48,7 +48,7 @@ namespace ServerStandIn.Endpoints
                     }));
             });
 
-            // STAT-03: one-stop dossiers whose receipt number, sender or field holds the keyword.
+            // One-stop dossiers whose receipt number, sender or field holds the keyword.
             api.Post(Hosts.VpdtDash + "/iso/get_danhsachhoso_keysearch", r =>
             {
                 var key = r.Form("keySearch");
@@ -60,7 +60,7 @@ namespace ServerStandIn.Endpoints
                 };
             });
 
-            // FB-01: keep a feedback text.
+            // Keep a feedback text.
             api.Post(Hosts.PortalApi + "/api/GopY_Ins", r =>
             {
                 if (string.IsNullOrWhiteSpace(r.Form("NoiDung"))) return false;
@@ -73,7 +73,7 @@ namespace ServerStandIn.Endpoints
                 return true;
             });
 
-            // FB-02: feedback, newest first, filtered by the keyword, 10 a page.
+            // Feedback, newest first, filtered by the keyword, 10 a page.
             api.Post(Hosts.PortalApi + "/api/GopY_Lst", r =>
             {
                 var key = r.Form("keySearch");
@@ -82,19 +82,19 @@ namespace ServerStandIn.Endpoints
                     .OrderByDescending(g => g.Long("Id")).Skip((page - 1) * size).Take(size));
             });
 
-            // FILE-01 (raw "~/Upload/<name>") and FILE-02 ("Upload/<name>" as a JSON string, which its callers put
+            // The two uploads (one answers raw "~/Upload/<name>", the other "Upload/<name>" as a JSON string, which its callers put
             // after a site's root): keep the part "filedata".
             api.Post(Hosts.OfficeWeb + "/upload.ashx", r => { var p = r.KeepUpload(store, "filedata"); return Reply.Plain(p == null ? "" : "~/" + p); });
             api.Post(Hosts.OfficeWeb + "/Support/receiTypeFileFromApp", r => { var p = r.KeepUpload(store, "filedata"); return p == null ? Reply.Plain("") : (object)p; });
 
-            // FILE-03: the base64 content of a kept file named by its URL (null when unknown).
+            // The base64 content of a kept file named by its URL (null when unknown).
             api.Post(Hosts.OfficeApi + "/api/DownloadFile", r =>
             {
                 var key = StaticKey(r.Form("fileUrl")) ?? (r.Form("fileUrl") ?? "").TrimStart('~', '/');
                 return store.Find("uploads", u => u.Str("Path") == key)?.Str("Base64");
             });
 
-            // FILE-20: a kept file under any ".../website/" (or ".../files/") root, with its length.
+            // A kept file under any ".../website/" (or ".../files/") root, with its length.
             api.App.Use(async (ctx, next) =>
             {
                 var key = ctx.Request.Method == "GET" ? StaticKey(ctx.Request.Path.Value) : null;

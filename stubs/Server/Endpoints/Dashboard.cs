@@ -1,5 +1,5 @@
-// Stand-in for the home-screen statistics: STAT-01 (tiles, counted from the rows of the page each
-// tile opens, as that page's service counts them; the names from table dashboard_modules), TASK-03 (task totals, counted from table giaoviec) and the
+// Stand-in for the home-screen statistics: the tiles (counted from the rows of the page each
+// tile opens, as that page's service counts them; the names from table dashboard_modules), the task totals (counted from table giaoviec) and the
 // user's meetings between two days (table lichcongtac), which the home tab shows as today's reminders.
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace ServerStandIn.Endpoints
         {
             var store = api.Store;
 
-            // STAT-01: tong = open rows, ch = in time, qh = late, dxl = handled, for the user's unit (or the unit in
+            // tong = open rows, ch = in time, qh = late, dxl = handled, for the user's unit (or the unit in
             // "phuong"): violations of the group (TTDT, ANTT; DDN of every ward, as the hotline page), citizen
             // reports (HTDT), late-file complaints (HSTH), land records (HSDD), tasks of every unit (PCNV). The
             // indicator rows count the district's (Huyen) or the wards' (Xa) indicators, ch = met, qh = not met, as
@@ -69,7 +69,7 @@ namespace ServerStandIn.Endpoints
                 }));
             });
 
-            // TASK-03: the user's open tasks (a leader, GiaoViec_LD: the unit's), and the tasks they gave (_TT).
+            // The user's open tasks (a leader, GiaoViec_LD: the unit's), and the tasks they gave (_TT).
             api.Get(Hosts.PortalApi + "/api/ThongKe_GiaoViec_Tong/{userID}/{donviID}/{roleName}", r =>
             {
                 var portalId = r.Route("userID");

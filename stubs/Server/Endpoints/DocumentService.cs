@@ -1,4 +1,4 @@
-// Stand-in for the document service (VANBAN_API, DOC-01..23 and CD-06..08): form posts and path
+// Stand-in for the document service (VANBAN_API): form posts and path
 // parameters in, bare JSON out (arrays, objects, ints, dates). Rows come from tables vb_vanban
 // (incoming "Den" and outgoing "Di" documents, with their source unit NoiPhatHanhID and files as
 // qlvb_files ids), vb_quatrinh (one work step per person: LoaiXuLy 0 = awaiting the leader's
@@ -55,7 +55,7 @@ namespace ServerStandIn.Endpoints
                 };
             }
 
-            // Incoming documents still open, grouped by source unit (DOC-20/21/23).
+            // Incoming documents still open, grouped by source unit.
             List<JObject> BySource()
             {
                 var open = Steps(q => q.Long("LoaiXuLy") == 1 && !Done(q)).ToList();
@@ -70,14 +70,14 @@ namespace ServerStandIn.Endpoints
                 }).ToList();
             }
 
-            // DOC-22: the login user's open work: documents to handle, directives, annotations awaited.
+            // The login user's open work: documents to handle, directives, annotations awaited.
             api.Get(Vb + "/CongViecChuaXuLyByUserID/{user}/{dv}", r =>
             {
                 var mine = Steps(q => q.Str("NguoiXuLyID") == r.Route("user") && !Done(q)).ToList();
                 return new JObject { ["VB"] = mine.Count(q => q.Long("LoaiXuLy") > 0), ["CD"] = mine.Count(q => (bool?)q["ChiDao"] ?? false), ["TM"] = mine.Count(q => q.Long("LoaiXuLy") == 0) };
             });
 
-            // DOC-19: outgoing documents issued / awaiting issue.
+            // Outgoing documents issued / awaiting issue.
             api.Get(Vb + "/ThongKeVanBanDi/{pb}/{x}/{user}/{dv}", r =>
             {
                 var di = store.Rows("vb_vanban", d => d.Is("Loai", "Di"));
@@ -85,12 +85,12 @@ namespace ServerStandIn.Endpoints
                 return new JArray(new JObject { ["DaPhatHanh"] = issued, ["ChoPhatHanh"] = di.Count - issued, ["TongCong"] = di.Count });
             });
 
-            // DOC-20 / DOC-21 / DOC-23.
+            // Open incoming documents by source unit.
             api.Get(Vb + "/ThongKeVanBanDen_new/{pb}/{x}/{user}/{dv}", r => new JObject { ["lstDonVi"] = new JArray(BySource()) });
             api.Get(Vb + "/ThongKeVanBanDen/{pb}/{x}/{user}/{dv}", r => new JObject { ["lstDonVi"] = new JArray(BySource()) });
             api.Get(Vb + "/ThongKeVanBanTheoNguonDen/", r => new JArray(BySource()));
 
-            // DOC-17: the login user's documents by step kind (1 handle, 2 coordinate, 3 follow; 4 = finished).
+            // The login user's documents by step kind (1 handle, 2 coordinate, 3 follow; 4 = finished).
             api.Post(Vb + "/DanhSachVanBanCXL", r =>
             {
                 var kind = r.FormLong("LoaiXuLy");
@@ -98,7 +98,7 @@ namespace ServerStandIn.Endpoints
                 return Page(steps.OrderByDescending(q => q.Long("QuaTrinhID")).Select(q => ListRow(Doc(q.Long("VanBanID")), q)), r);
             });
 
-            // DOC-14 / DOC-15: incoming documents of one source unit (XuLyID), open within (CH) or past (QH) the deadline.
+            // Incoming documents of one source unit (XuLyID), open within (CH) or past (QH) the deadline.
             Func<Call, object> incoming = r =>
             {
                 var src = r.FormLong("XuLyID");
@@ -110,7 +110,7 @@ namespace ServerStandIn.Endpoints
             api.Post(Vb + "/ThongKeVanBanDen_Lst", incoming);
             api.Post(Vb + "/ThongKeVanBanDen_Lst_new_Tong", incoming);
 
-            // DOC-16: outgoing documents, issued (DPH) or awaiting issue (CPH).
+            // Outgoing documents, issued (DPH) or awaiting issue (CPH).
             api.Post(Vb + "/ThongKeVanBanDi_Lst", r =>
             {
                 var state = r.Form("trangThai");
@@ -118,11 +118,11 @@ namespace ServerStandIn.Endpoints
                     .Select(d => ListRow(d, null)), r);
             });
 
-            // DOC-01: documents awaiting the login user's annotation.
+            // Documents awaiting the login user's annotation.
             api.Post(Vb + "/ThongKeButPheChuaXuLy", r =>
                 Page(Steps(q => q.Str("NguoiXuLyID") == r.Form("UserID") && q.Long("LoaiXuLy") == 0 && !Done(q)).Select(q => ListRow(Doc(q.Long("VanBanID")), q)), r));
 
-            // DOC-05: a document's processing history.
+            // A document's processing history.
             JObject Step(JObject q)
             {
                 var u = User(q.Long("NguoiXuLyID"));
@@ -139,7 +139,7 @@ namespace ServerStandIn.Endpoints
             }
             api.Get(Vb + "/QuaTrinhVanBanByID/{id}/{loai}", r => new JArray(Steps(q => q.Str("VanBanID") == r.Route("id")).Select(Step)));
 
-            // DOC-06 / DOC-07: a document with its files.
+            // A document with its files.
             Func<Call, object> detail = r =>
             {
                 var d = Doc(long.TryParse(r.Route("id"), out var id) ? id : 0);
@@ -160,7 +160,7 @@ namespace ServerStandIn.Endpoints
             api.Get(Vb + "/ChiTietVanBanCXL/{id}/{user}/{dv}", detail);
             api.Get(Vb + "/ChiTietVanBan/{id}/{loai}/{user}/{dv}", detail);
 
-            // DOC-04: an incoming document (camelCase) with its history, for the directive and annotation screens.
+            // An incoming document (camelCase) with its history, for the directive and annotation screens.
             api.Get(Vb + "/ChiTietButPheVanBan/{id}/{user}/{dv}/{loai}", r =>
             {
                 var d = Doc(long.TryParse(r.Route("id"), out var id) ? id : 0);
@@ -179,21 +179,21 @@ namespace ServerStandIn.Endpoints
                 };
             });
 
-            // DOC-02: one work step.
+            // One work step.
             api.Get(Vb + "/GetByQuaTrinhID/{id}", r =>
             {
                 var q = store.Find("vb_quatrinh", x => x.Str("QuaTrinhID") == r.Route("id"));
                 return q == null ? null : Step(q);
             });
 
-            // DOC-08: the step's current opinion and deadline.
+            // The step's current opinion and deadline.
             api.Get(Vb + "/YKXL_ChuyenVanBan/{id}", r =>
             {
                 var q = store.Find("vb_quatrinh", x => x.Str("QuaTrinhID") == r.Route("id"));
                 return new JObject { ["ykxl"] = q?["NoiDungXuLy"], ["hanxuly"] = q?["HanXuLy"] };
             });
 
-            // DOC-09: NgayBD (yyyy/MM/dd) + soNgay working days.
+            // NgayBD (yyyy/MM/dd) + soNgay working days.
             api.Post(Vb + "/GetDate/", r =>
             {
                 var day = DateTime.TryParseExact(r.Form("NgayBD") ?? "", "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var b) ? b : DateTime.Today;
@@ -212,7 +212,7 @@ namespace ServerStandIn.Endpoints
                 return f == null ? null : new JObject { ["fileName"] = f["TenFile"], ["bytes"] = f["Base64File"] };
             });
 
-            // DOC-10 / DOC-11: people of the unit, departments.
+            // People of the unit, departments.
             api.Get(Vb + "/GetDanhSachNguoiDung/{dv}/{pb}", r => new JArray(store.Rows("users", u => u.Str("DonViID") == r.Route("dv")).Select(u =>
             {
                 var cv = store.Find("chucvu", c => c.Long("id") == u.Long("ChucVuID"));
@@ -228,7 +228,7 @@ namespace ServerStandIn.Endpoints
                 ["NguoiDungID"] = -p.Long("PhongBanID"), ["PhongBanID"] = p["PhongBanID"], ["DonViID"] = p["DonViID"], ["TenDonVi"] = p["TenPhongBan"], ["TenVietTat"] = p["TenPhongBan"], ["MaDonVi"] = "PB" + p.Str("PhongBanID"), ["Cap"] = 1,
             })));
 
-            // DOC-12: annotate and forward: each listed person (userId=phongBanId; a department picked whole
+            // Annotate and forward: each listed person (userId=phongBanId; a department picked whole
             // comes as -phongBanId=phongBanId, the id its picker row carries) gets a step; then the sender's step is done.
             api.Post(Vb + "/VanBanDenChuyen", r =>
             {
@@ -257,7 +257,7 @@ namespace ServerStandIn.Endpoints
                 return to.Count;
             });
 
-            // DOC-03: finish a step (and the document when it is the main handler's).
+            // Finish a step (and the document when it is the main handler's).
             api.Post(Vb + "/VANBANDEN_KetThuc", r =>
             {
                 JObject step = null;
@@ -271,7 +271,7 @@ namespace ServerStandIn.Endpoints
                 return 1;
             });
 
-            // DOC-13: a processing note.
+            // A processing note.
             api.Post(Vb + "/VANBANDEN_Ins_NoiDungXuLy_Dashboard", r =>
             {
                 if (Doc(r.FormLong("VanBanID")) == null) return -1;
@@ -296,11 +296,11 @@ namespace ServerStandIn.Endpoints
             }
             IEnumerable<JObject> OpenDirectives() => Steps(q => ((bool?)q["ChiDao"] ?? false) && !Done(q));
 
-            // CD-08: open directives addressed to a user.
+            // Open directives addressed to a user.
             api.Get(Vb + "/CongViecChuaXuLyByUser_DanhSachChiDao/{user}", r =>
                 new JArray(OpenDirectives().Where(q => q.Str("NguoiXuLyID") == r.Route("user")).Select(Directive)));
 
-            // CD-07: open directives counted by the documents' source unit (BoSoID).
+            // Open directives counted by the documents' source unit (BoSoID).
             api.Post(Vb + "/ThongKeChiDaoSo/", r =>
             {
                 var open = OpenDirectives().ToList();
@@ -317,7 +317,7 @@ namespace ServerStandIn.Endpoints
                 };
             });
 
-            // CD-06: one source unit's open directives, within (1) or past (2) the deadline, paged.
+            // One source unit's open directives, within (1) or past (2) the deadline, paged.
             api.Post(Vb + "/ThongKeChiDaoList/", r =>
             {
                 var src = r.FormLong("BoSoID");

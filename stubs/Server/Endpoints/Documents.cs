@@ -1,4 +1,4 @@
-// Stand-in for the document portal (PORTAL_LR, Liferay JSON-WS: DOC-24..39) that the QLVB screens
+// Stand-in for the document portal (PORTAL_LR, Liferay JSON-WS) that the QLVB screens
 // call: Basic auth, one form field json=<object>, answers wrapped as {data:{array:[...]}} or
 // {data:{...}}; updates answer {Success}. Rows come from tables qlvb_vanbanden (incoming
 // documents, one work item each), qlvb_quatrinh (processing history), qlvb_files (attachments,
@@ -64,7 +64,7 @@ namespace ServerStandIn.Endpoints
             (ids as JArray ?? new JArray()).Select(i => store.Find("users", u => u.Str("UserID") == (string)i["nguoiNhanId"]))
                 .Where(u => u != null).Select(u => u.Str("FullName")).ToList();
 
-        /// <summary>The temp uploads (DOC-39) that a form's tepDinhKem names by fileTempId.</summary>
+        /// <summary>The temp uploads that a form's tepDinhKem names by fileTempId.</summary>
         private static IEnumerable<JObject> Uploads(Store store, JObject a) =>
             (a["tepDinhKem"] as JArray ?? new JArray()).Select(f => store.Find("qlvb_files", x => x.Str("FileEntryId") == (string)f["fileTempId"])).Where(f => f != null);
 
@@ -84,7 +84,7 @@ namespace ServerStandIn.Endpoints
             var store = api.Store;
             IEnumerable<JObject> Docs() => store.Rows("qlvb_vanbanden");
 
-            // DOC-24: the login user's open documents, counted within / past the deadline.
+            // The login user's open documents, counted within / past the deadline.
             api.Post(Lr + "/secure/jsonws/thongkevanbanden/thong-ke-van-ban-dang-xy-ly-user", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -92,7 +92,7 @@ namespace ServerStandIn.Endpoints
                 return Arr(new[] { new JObject { ["DangXuLyTrongHan"] = mine.Count(d => Open(d) && !Late(d)), ["DangXuLyQuaHan"] = mine.Count(Late), ["TongDangXuLy"] = mine.Count(Open) } });
             });
 
-            // DOC-25: the login user's documents of one kind (CH/QH), paged.
+            // The login user's documents of one kind (CH/QH), paged.
             api.Post(Lr + "/secure/jsonws/thongkevanbanden/danh-sach-van-ban-dang-xu-ly-user", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -100,7 +100,7 @@ namespace ServerStandIn.Endpoints
                 return Arr(Page(Filter(Docs().Where(d => d.Is("NguoiXuLy", (string)a["tenUser"])), (string)a["loaiTK"], (string)a["key"]), a));
             });
 
-            // DOC-26: the login user's open work items, optionally of one document type, paged.
+            // The login user's open work items, optionally of one document type, paged.
             api.Post(Lr + "/jsonws/xulyvanban/danh-sach-cong-viec-van-ban-den-dxl", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -115,7 +115,7 @@ namespace ServerStandIn.Endpoints
                 }));
             });
 
-            // DOC-27 / DOC-28: counts per department (DOC-28 for one classification).
+            // Counts per department (or for one classification).
             api.Post(Lr + "/secure/jsonws/thongkevanbanden/thong-ke-van-ban-dang-xy-ly-phong-ban", r =>
                 Authorized(r) ? Arr(ByDepartment(store, Docs())) : Reply.Plain("", 401));
             api.Post(Lr + "/secure/jsonws/thongkevanbanden/thong-ke-van-ban-dang-xy-ly-phan-loai", r =>
@@ -125,7 +125,7 @@ namespace ServerStandIn.Endpoints
                 return Arr(ByDepartment(store, Docs().Where(d => string.IsNullOrEmpty(ma) || d.Is("MaPhanLoai", ma))));
             });
 
-            // DOC-29 / DOC-30: one department's documents of one kind (DOC-30 for one classification), paged.
+            // One department's documents of one kind (or of one classification), paged.
             api.Post(Lr + "/secure/jsonws/thongkevanbanden/danh-sach-van-ban-dang-xu-ly-phong-ban", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -140,7 +140,7 @@ namespace ServerStandIn.Endpoints
                 return Arr(Page(Filter(Docs().Where(d => d.Str("PhongBanId") == (string)a["phongId"] && (string.IsNullOrEmpty(ma) || d.Is("MaPhanLoai", ma))), (string)a["loaiTK"], (string)a["key"]), a));
             });
 
-            // DOC-35: the whole unit's documents of one classification, paged.
+            // The whole unit's documents of one classification, paged.
             api.Post(Lr + "/secure/jsonws/thongkevanbanden/danh-sach-van-ban-dang-xu-ly-phan-loai", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -149,7 +149,7 @@ namespace ServerStandIn.Endpoints
                 return Arr(Page(Filter(Docs().Where(d => string.IsNullOrEmpty(ma) || d.Is("MaPhanLoai", ma)), null, (string)a["key"]), a));
             });
 
-            // DOC-32: one document with its attachments and history.
+            // One document with its attachments and history.
             api.Get(Lr + "/jsonws/xulyvanban/get-chi-tiet-van-ban", r =>
             {
                 var d = store.Find("qlvb_vanbanden", x => x.Str("VanBanId") == r.Query("vanBanId"));
@@ -163,14 +163,14 @@ namespace ServerStandIn.Endpoints
                 });
             });
 
-            // DOC-31: an attachment as base64.
+            // An attachment as base64.
             api.Get(Lr + "/jsonws/danhmucdungchung/get-tep-tin-dinh-kem", r =>
             {
                 var f = store.Find("qlvb_files", x => x.Str("FileEntryId") == r.Query("fileEntryId"));
                 return One(f == null ? null : new JObject { ["Base64File"] = f["Base64File"], ["TenFile"] = f["TenFile"] });
             });
 
-            // DOC-36 / DOC-37: the people and departments to forward to.
+            // The people and departments to forward to.
             api.Get(Lr + "/jsonws/danhmucdungchung/get-users", r => Arr(store.Rows("users").Select(u =>
             {
                 var cv = store.Find("chucvu", c => c.Long("id") == u.Long("ChucVuID"));
@@ -185,7 +185,7 @@ namespace ServerStandIn.Endpoints
             api.Get(Lr + "/jsonws/danhmucdungchung/get-phong-bans", r => Arr(store.Rows("phongban").Select(p =>
                 new JObject { ["PhongBanId"] = p["PhongBanID"], ["MaPhongBan"] = "PB" + p.Str("PhongBanID"), ["TenPhongBan"] = p["TenPhongBan"] })));
 
-            // DOC-38: deadline = today + soNgayXuLy working days (Saturdays and Sundays skipped).
+            // Deadline = today + soNgayXuLy working days (Saturdays and Sundays skipped).
             api.Get(Lr + "/secure/jsonws/xulyvanban/get-thoi-han-xu-ly", r =>
             {
                 var day = DateTime.Today;
@@ -197,7 +197,7 @@ namespace ServerStandIn.Endpoints
                 return One(new JObject { ["thoiHanXuLy"] = day.ToString("dd/MM/yyyy") });
             });
 
-            // DOC-34: forward a work item to the main handler picked, a person or a department (the others are noted in the history).
+            // Forward a work item to the main handler picked, a person or a department (the others are noted in the history).
             api.Post(Lr + "/jsonws/xulyvanban/chuyen-van-ban-den", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -225,7 +225,7 @@ namespace ServerStandIn.Endpoints
                 return new JObject { ["Success"] = true };
             });
 
-            // DOC-33: finish a document.
+            // Finish a document.
             api.Post(Lr + "/jsonws/xulyvanban/ket-thuc-van-ban", r =>
             {
                 if (!Authorized(r)) return Reply.Plain("", 401);
@@ -240,7 +240,7 @@ namespace ServerStandIn.Endpoints
                 return new JObject { ["Success"] = true };
             });
 
-            // DOC-39: a temp upload (multipart part "File"), kept as an attachment.
+            // A temp upload (multipart part "File"), kept as an attachment.
             api.Post("portal.example/delegate/upload", r =>
             {
                 var file = r.FormData?.Files.FirstOrDefault();

@@ -1,5 +1,5 @@
-// Stand-in for the public-services (DVC) design-unit endpoints (survey-server-endpoints.md
-// DVC-01..05) on PORTAL_API: design units that registered (table dvc_donvithietke, DaDuyet
+// Stand-in for the public-services (DVC) design-unit endpoints
+// on PORTAL_API: design units that registered (table dvc_donvithietke, DaDuyet
 // false = awaiting approval) and the files that owners handed to a design unit (dvc_hosodanop).
 using System;
 using System.Collections.Generic;
@@ -31,14 +31,14 @@ namespace ServerStandIn.Endpoints
                 ((bool?)u["DaDuyet"] ?? false) == approved && Match(u, r.Form("KeySearch"), "TenDonViThietKe", "UserName", "SoDT", "Email", "DiaChi"))
                 .OrderByDescending(u => u.Str("NgayDK")).ToList();
 
-            // DVC-01: awaiting approval.
+            // Awaiting approval.
             api.Post(P + "DVC_DonViThietKe_LstChuaDuyet", r => Page(Units(r, false).Select(u =>
             {
                 u["NgayDK_str"] = Day(u.Str("NgayDK")); u["IsShow"] = false;
                 return u;
             }), r));
 
-            // DVC-02: approved, with the files handed to each.
+            // Approved, with the files handed to each.
             api.Post(P + "DVC_DonViThietKe_LstDaDuyet", r => Page(Units(r, true).Select(u =>
             {
                 u["NgayDKStr"] = Day(u.Str("NgayDK")); u["IsShow"] = false;
@@ -46,7 +46,7 @@ namespace ServerStandIn.Endpoints
                 return u;
             }), r));
 
-            // DVC-03: files handed to a design unit that the owner has not rated yet.
+            // Files handed to a design unit that the owner has not rated yet.
             api.Post(P + "DVC_ChuDauTu_DVTK_LstChuaDanhGiaDVDV", r => Page(store.Rows("dvc_hosodanop", h => !((bool?)h["DaDanhGia"] ?? false) &&
                 (string.IsNullOrEmpty(r.Form("DonViID")) || r.Form("DonViID") == "0" || h.Str("DonViID") == r.Form("DonViID")) &&
                 Match(h, r.Form("KeySearch"), "TenChuDat", "DiaChiChuDat", "SoTo", "SoThua")).Select(h =>
@@ -59,7 +59,7 @@ namespace ServerStandIn.Endpoints
                 };
             }), r));
 
-            // DVC-04: approve; the reply is the FCM tokens of the unit's account, which the app then notifies.
+            // Approve; the reply is the FCM tokens of the unit's account, which the app then notifies.
             api.Post(P + "DVC_DonViThietKe_XacNhanDuyet", r =>
             {
                 var id = r.Form("DonViThietKeID");
@@ -72,7 +72,7 @@ namespace ServerStandIn.Endpoints
                 return new JArray(store.Rows("tokens", t => user != null && t.Long("userID") == user.Long("UserID")).Select(t => t.Str("token")));
             });
 
-            // DVC-05: delete a registration.
+            // Delete a registration.
             api.Post(P + "DVC_DonViThietKe_Delete", r => store.Delete("dvc_donvithietke", u => u.Str("DonViThietKeID") == r.Form("DonViThietKeID")) > 0);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the work-schedule service (survey-server-endpoints.md SCH-02..19), answered from
+// Stand-in for the work-schedule service, answered from
 // tables lichcongtac (entries; daDuyet 0 waiting, 1 approved, 2 postponed, 3 not approved), lct_diadiem (rooms),
 // lct_thanhphan (attendees), lichcanhan (personal entries) and nhacnho (key-task reminders).
 using System;
@@ -24,7 +24,7 @@ namespace ServerStandIn.Endpoints
             string TenLoaiLich(string id) => store.Find("donvi", d => d.Str("DonViID") == id) is JObject d ? "Lịch " + d.Str("TenDonVi") : null; // the calendar list's name for an id
             JArray Files(JObject l) => JArray.Parse(string.IsNullOrEmpty(l.Str("fileDinhKem")) ? "[]" : l.Str("fileDinhKem")); // the app's ListFile_Upload rows
 
-            // SCH-02: approved entries from this week on, the user's own ("User": chaired or attended, and their
+            // Approved entries from this week on, the user's own ("User": chaired or attended, and their
             // personal entries that have not ended before this week) or the unit's ("DV").
             api.Post(Hosts.PortalApi + "/api/LichCongTac/", r =>
             {
@@ -48,7 +48,7 @@ namespace ServerStandIn.Endpoints
                 }));
             });
 
-            // SCH-07..10: entries waiting for approval; approve (type 1) / reject (2), postpone, delete.
+            // Entries waiting for approval; approve (type 1) / reject (2), postpone, delete.
             api.Get(Hosts.LctApi + "/api/DanhSachDuyetLich/", r =>
                 new JArray(store.Rows("lichcongtac", l => l.Long("daDuyet") != 1).OrderBy(l => When(l.Str("ngayHop")))));
             api.Get(Hosts.LctApi + "/api/DuyetLich/{id}/{master}/{type}", r =>
@@ -60,7 +60,7 @@ namespace ServerStandIn.Endpoints
                 store.Update("lichcongtac", l => l.Str("lichCongTacID") == r.Route("id"), l => { l["daDuyet"] = 2; l["tinhTrang"] = "Hoãn"; }));
             api.Get(Hosts.LctApi + "/api/XoaLich/{id}/{master}", r => store.Delete("lichcongtac", l => l.Str("lichCongTacID") == r.Route("id")));
 
-            // SCH-11..15: one entry; attendee, room, chair and calendar lists.
+            // One entry; attendee, room, chair and calendar lists.
             api.Get(Hosts.LctApi + "/api/TimLichCongTac/{id}", r =>
             {
                 var l = store.Find("lichcongtac", x => x.Str("lichCongTacID") == r.Route("id"));
@@ -88,7 +88,7 @@ namespace ServerStandIn.Endpoints
                 ["DonViID"] = d.Long("DonViID"), ["LoaiLichID"] = d.Long("DonViID"), ["TenDonVi"] = d["TenDonVi"], ["TenLoaiLich"] = TenLoaiLich(d.Str("DonViID")), ["MoTa"] = "", ["Used"] = true,
             })));
 
-            // SCH-16/17: edit or add an entry (added entries wait for approval).
+            // Edit or add an entry (added entries wait for approval).
             Action<JObject> Fill(Call r) => l =>
             {
                 l["noiDungCongViec"] = r.Form("Noidung"); l["thanhPhanID"] = r.Form("ThanhPhan"); l["ngayHop"] = When(r.Form("NgayHop")).ToString("yyyy-MM-ddTHH:mm:ss");
@@ -110,14 +110,14 @@ namespace ServerStandIn.Endpoints
                 return store.Insert("lichcongtac", l, "lichCongTacID").Long("lichCongTacID");
             });
 
-            // SCH-18: reschedule and/or change room.
+            // Reschedule and/or change room.
             api.Post(Hosts.LctApi + "/api/DoiLich/", r => store.Update("lichcongtac", l => l.Str("lichCongTacID") == r.Form("LichCongTacID"), l =>
             {
                 l["ngayHop"] = When(r.Form("NgayHop")).ToString("yyyy-MM-ddTHH:mm:ss"); l["lyDoDoi"] = r.Form("LyDo");
                 if (!string.IsNullOrEmpty(r.Form("TenPhongHopDoi"))) { l["phongHopID"] = r.Form("PhongHopID"); l["tenPhongHop"] = r.Form("TenPhongHopDoi"); }
             }) > 0 ? r.FormLong("LichCongTacID") : -1);
 
-            // SCH-19: a personal entry.
+            // A personal entry.
             api.Post(Hosts.LctApi + "/api/DangKyLichCaNhan/", r =>
             {
                 if (string.IsNullOrWhiteSpace(r.Form("NoiDung"))) return -1;
@@ -128,7 +128,7 @@ namespace ServerStandIn.Endpoints
                 }, "ID").Long("ID");
             });
 
-            // SCH-03..06: the user's key-task reminders; delete, edit, add.
+            // The user's key-task reminders; delete, edit, add.
             api.Post(Hosts.LctApi + "/api/GetListNhacNho/", r => new JArray(store.Rows("nhacnho", n => n.Is("UserName", r.Form("UserName"))).OrderBy(n => n.Long("ID"))));
             api.Get(Hosts.LctApi + "/api/ListNhacNho_Del/{id}", r => store.Delete("nhacnho", n => n.Str("ID") == r.Route("id")));
             Action<JObject> Reminder(Call r) => n =>

@@ -1,5 +1,5 @@
-// Stand-in for the statistics services behind the home tab's drill-downs (survey-server-endpoints.md
-// STAT-02, STAT-04..26, STAT-28..32): one-stop (ISO) case files on the vpdt/dashboard/portal
+// Stand-in for the statistics services behind the home tab's drill-downs:
+// one-stop (ISO) case files on the vpdt/dashboard/portal
 // "vi-dashboard-api-1.0" hosts (table iso_hoso), complaints KNTC (kntc_donthu), land records
 // (datdai_hoso), the statistics menu (loaithongke) and the satisfaction ratings (danhgia).
 // An open file (no finish date) is "CH" while its due date is today or later, "QH" after it; a
@@ -103,7 +103,7 @@ namespace ServerStandIn.Endpoints
             var store = api.Store;
             foreach (var host in new[] { Hosts.VpdtDash, Hosts.PortalDash })
             {
-                // STAT-10 / STAT-20: one file with its steps.
+                // One file with its steps.
                 api.Post(host + "/iso/get_thongtin_hoso", r =>
                 {
                     var f = store.Find("iso_hoso", x => x.Str("hoSoMotCuaId") == r.Form("hoSoMotCuaId"));
@@ -111,7 +111,7 @@ namespace ServerStandIn.Endpoints
                 });
             }
 
-            // STAT-04: files finished in the range, on time and late.
+            // Files finished in the range, on time and late.
             api.Post(Hosts.VpdtDash + "/iso/get_thongkedunghan", r =>
             {
                 var t = OnTime(Finished(store, r), new JObject());
@@ -128,12 +128,12 @@ namespace ServerStandIn.Endpoints
                     ["phantramDungHan"] = t["phantramDungHan"], ["phantramQuaHan"] = Percent((int)t.Long("soLuongGQQH"), g.Count()),
                 };
             }));
-            // STAT-05: the field with the most late files; STAT-06: every field.
+            // The field with the most late files; every field.
             api.Post(Hosts.VpdtDash + "/iso/get_thongketrehannhatbylinhvuc", r =>
                 ByLinhVuc(r).OfType<JObject>().OrderByDescending(x => x.Long("soLuongDaGQQH")).FirstOrDefault());
             api.Post(Hosts.VpdtDash + "/iso/get_thongkedunghanbylinhvuc", r => ByLinhVuc(r));
 
-            // STAT-07: open files by field; STAT-08: by procedure of one field.
+            // Open files by field; by procedure of one field.
             api.Post(Hosts.VpdtDash + "/iso/rpt_soluonghoso_linhvuc", r =>
                 new JArray(store.Rows("iso_hoso", f => IsOpen(f, "ngayHoanThanh") && (!Has(r.Form("maLinhVuc")) || f.Is("maLinhVuc", r.Form("maLinhVuc"))))
                     .GroupBy(f => f.Long("linhVucId")).Select(g => OpenCounts(g, new JObject
@@ -148,13 +148,13 @@ namespace ServerStandIn.Endpoints
                         ["loaiHoSoId"] = g.Key, ["maLoaiHoSo"] = g.First()["maLoaiHoSo"], ["tenloaiHoSo"] = g.First()["tenLoaiHoSo"], ["linhVucID"] = g.First()["linhVucId"],
                     }))));
 
-            // STAT-09: open files of one procedure or field (maLinhVuc, from the reminders), CH or QH, paged (a bare array).
+            // Open files of one procedure or field (maLinhVuc, from the reminders), CH or QH, paged (a bare array).
             api.Post(Hosts.VpdtDash + "/iso/get_danhsachhoso_loaiTK", r =>
                 Page(store.Rows("iso_hoso", f => OpenIs(f, r.Form("loaiTK")) && (!Has(r.Form("loaiHoSo")) || f.Str("loaiHoSoId") == r.Form("loaiHoSo")) &&
                     (!Has(r.Form("maLinhVuc")) || f.Str("linhVucId") == r.Form("maLinhVuc")) && Match(f, r.Form("keySearch")))
                     .Select(f => HoSo(f, false)), r.Form("page"), r.Form("pageSize")));
 
-            // STAT-11..14: finished files on time/late by level, receiving department, field, type.
+            // Finished files on time/late by level, receiving department, field, type.
             api.Post(Hosts.DashDash + "/iso/get_thongkedunghan_theocap", r =>
             {
                 var files = Finished(store, r, f => Level(f, r));
@@ -170,7 +170,7 @@ namespace ServerStandIn.Endpoints
                 new JArray(Finished(store, r, f => Level(f, r, true)).GroupBy(f => f.Long("loaiHoSoId"))
                     .Select(g => OnTime(g, new JObject { ["loaiHoSoId"] = g.Key, ["tenLoaiHoSo"] = g.First()["tenLoaiHoSo"] }))));
 
-            // STAT-15..18: open files by level, receiving department, field, type (ThongKeIsoTong).
+            // Open files by level, receiving department, field, type (ThongKeIsoTong).
             JObject Tong(IEnumerable<JObject> g) => OpenCounts(g, new JObject
             {
                 ["cap"] = g.First()["cap"], ["tenCap"] = CapName(g.First().Str("cap")), ["tenDonVi"] = g.First()["tenDonVi"], ["donViId"] = g.First()["donViId"],
@@ -181,13 +181,13 @@ namespace ServerStandIn.Endpoints
             api.Post(Hosts.PortalDash + "/iso/rpt_soluonghoso_donvi_theocaptiepnhan", r => new JArray(OpenAt(r).GroupBy(f => f.Long("donViId")).Select(Tong)));
             api.Post(Hosts.PortalDash + "/iso/rpt_soluonghoso_linhvuc_theocap", r => new JArray(OpenAt(r).GroupBy(f => f.Long("linhVucId")).Select(Tong)));
             api.Post(Hosts.PortalDash + "/iso/rpt_soluonghoso_loaihoso_theocap", r => new JArray(OpenAt(r, true).GroupBy(f => f.Long("loaiHoSoId")).Select(Tong)));
-            // STAT-19: the open files of that selection, CH or QH, paged, wrapped in danhSachHoSoMotCua.
+            // The open files of that selection, CH or QH, paged, wrapped in danhSachHoSoMotCua.
             api.Post(Hosts.PortalDash + "/iso/get_danhsachhoso_loaiTK_theocap", r => new JObject
             {
                 ["danhSachHoSoMotCua"] = Page(OpenAt(r, true, true).Where(f => OpenIs(f, r.Form("LoaiTK")) && Match(f, r.Form("keySearh"))).Select(f => HoSo(f, false)), r.Form("pageNum"), r.Form("pageSize")),
             });
 
-            // STAT-26: a user's open files by field (ISO reminders).
+            // A user's open files by field (ISO reminders).
             api.Post(Hosts.PortalApi + "/api/DS_HoSoDXL_TheoLinhvuc", r =>
                 new JArray(store.Rows("iso_hoso", f => IsOpen(f, "ngayHoanThanh") && f.Is("nguoiXuLyUser", r.Form("UserName"))).GroupBy(f => f.Long("linhVucId")).Select(g => new JObject
                 {
@@ -204,10 +204,10 @@ namespace ServerStandIn.Endpoints
                 row["daXuLy"] = all.Count(k => !IsOpen(k, "NgayHoanThanh")).ToString();
                 return row;
             }
-            api.Post(Hosts.PortalDash + "/kntc/thongke_KNTC", r => KntcTong(store.Rows("kntc_donthu"), new JObject { ["phongBanId"] = 0, ["tenPhongBan"] = "" }));  // STAT-21
-            api.Post(Hosts.PortalDash + "/kntc/thongkebyDept_KNTC", r =>                                                                                            // STAT-22
+            api.Post(Hosts.PortalDash + "/kntc/thongke_KNTC", r => KntcTong(store.Rows("kntc_donthu"), new JObject { ["phongBanId"] = 0, ["tenPhongBan"] = "" }));
+            api.Post(Hosts.PortalDash + "/kntc/thongkebyDept_KNTC", r =>
                 new JArray(store.Rows("kntc_donthu").GroupBy(k => k.Long("phongBanId")).Select(g => KntcTong(g, new JObject { ["phongBanId"] = g.Key, ["tenPhongBan"] = g.First()["PhongTiepNhan"] }))));
-            // STAT-23: key 3 (the reminders' CGQ_TrongHan) = pending in time, 4 (CGQ_TreHan) = pending late (else every file); orgId = department.
+            // Key 3 (the reminders' CGQ_TrongHan) = pending in time, 4 (CGQ_TreHan) = pending late (else every file); orgId = department.
             api.Post(Hosts.PortalDash + "/kntc/danhsachhoso_KNTC", r => new JObject
             {
                 ["listStatisticDept"] = Page(store.Rows("kntc_donthu", k =>
@@ -215,12 +215,12 @@ namespace ServerStandIn.Endpoints
                     (r.Form("key") is "3" or "CGQ_TrongHan" ? OpenIs(k, "CH", "NgayHenTra", "NgayHoanThanh") : r.Form("key") is "4" or "CGQ_TreHan" ? OpenIs(k, "QH", "NgayHenTra", "NgayHoanThanh") : true))
                     .Select(k => Kntc(k, false)), r.Form("page"), r.Form("pageSize")),
             });
-            api.Post(Hosts.PortalDash + "/kntc/get_thongtindonthuKNTC", r =>                                                                                        // STAT-24
+            api.Post(Hosts.PortalDash + "/kntc/get_thongtindonthuKNTC", r =>
             {
                 var k = store.Find("kntc_donthu", x => x.Str("DonThuID") == r.Form("donthuId"));
                 return k == null ? null : Kntc(k, true);
             });
-            // STAT-25: a user's pending complaints by kind.
+            // A user's pending complaints by kind.
             api.Post(Hosts.PortalApi + "/api/ThongKeLoaiDon_TheoUserLogin", r =>
                 new JArray(store.Rows("kntc_donthu", k => IsOpen(k, "NgayHoanThanh") && k.Is("NguoiXuLy", r.Form("UserName"))).GroupBy(k => k.Long("loaiDonID")).Select(g => new JObject
                 {
@@ -228,7 +228,7 @@ namespace ServerStandIn.Endpoints
                     ["CGQ_TrongHan"] = g.Count(k => OpenIs(k, "CH", "NgayHenTra", "NgayHoanThanh")), ["CGQ_TreHan"] = g.Count(k => OpenIs(k, "QH", "NgayHenTra", "NgayHoanThanh")),
                 })));
 
-            // ---- land records (STAT-28..30) ----
+            // ---- land records ----
             var kinds = new Dictionary<string, Func<JObject, bool>>
             {
                 ["total"] = f => true,
@@ -263,7 +263,7 @@ namespace ServerStandIn.Endpoints
                 ["message"] = "", ["status"] = 200, ["data"] = store.Find("datdai_hoso", f => f.Str("fileId") == r.Form("fileId")),
             });
 
-            // ---- satisfaction (STAT-31/32): how many ratings, and the share that were satisfied (%) ----
+            // ---- satisfaction: how many ratings, and the share that were satisfied (%) ----
             foreach (var (path, kind) in new[] { ("/TyLeHaiLongKhiNopHoSo", "NopHoSo"), ("/TyLeHaiLongKhiTraHoSo", "TraHoSo") })
                 api.Post(Danhgia + path, r =>
                 {
@@ -273,7 +273,7 @@ namespace ServerStandIn.Endpoints
                     return new JArray(new JObject { ["SoLuotDanhGia"] = rows.Count, ["HaiLong"] = Math.Round(100.0 * ok / rows.Count, 2) });
                 });
 
-            // ---- statistics menu (STAT-02): top-level groups with their reports ----
+            // ---- statistics menu: top-level groups with their reports ----
             api.Get(Hosts.PortalApi + "/api/ListLoaiThongKe", r =>
             {
                 var all = store.Rows("loaithongke");

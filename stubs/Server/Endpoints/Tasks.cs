@@ -1,5 +1,5 @@
-// Stand-in for the task-assignment service (survey-server-endpoints.md TASK-01/02, 04-18) and its
-// attachment uploads (FILE-10..13), answered from tables giaoviec, giaoviec_quatrinh, nhiemvu,
+// Stand-in for the task-assignment service and its
+// attachment uploads, answered from tables giaoviec, giaoviec_quatrinh, nhiemvu,
 // chitieu. Task states (TinhTrangID): 1 new, 2 reported, 3 approved (done), 4 returned.
 using System;
 using System.Collections.Generic;
@@ -104,7 +104,7 @@ namespace ServerStandIn.Endpoints
                 return t;
             }
 
-            // TASK-01, TASK-02: one task; its history, oldest first.
+            // One task; its history, oldest first.
             api.Get(Hosts.PortalApi + "/api/ThongKe_GiaoViecChiTiet/{id}", r =>
             {
                 var t = store.Find("giaoviec", x => x.Str("GiaoViecID") == r.Route("id"));
@@ -114,7 +114,7 @@ namespace ServerStandIn.Endpoints
                 new JArray(store.Rows("giaoviec_quatrinh", q => q.Str("GiaoViecID") == r.Route("id")).OrderBy(q => q.Long("QuaTrinhID"))
                     .Select(q => { q["attachFileEntrys"] = Files(q.Str("UpLoadURL")); return q; })));
 
-            // TASK-04: "DV" the tasks a user gave (a leader: the whole unit's), "XL" the tasks they must do; every row
+            // "DV" the tasks a user gave (a leader: the whole unit's), "XL" the tasks they must do; every row
             // carries both lists' totals (totalCount, totalCount_XuLy), which the tabs show; an empty first page is one totals row (GiaoViecID -1).
             api.Post(Hosts.PortalApi + "/api/ThongKe_GiaoViecByUserID", r =>
             {
@@ -132,7 +132,7 @@ namespace ServerStandIn.Endpoints
                 return page;
             });
 
-            // TASK-05: "DGV" tasks the user gave, "DBC" those reported back to them; "ch"/"qh" one assignee's tasks from NguoiGiaoID.
+            // "DGV" tasks the user gave, "DBC" those reported back to them; "ch"/"qh" one assignee's tasks from NguoiGiaoID.
             api.Post(Hosts.PortalApi + "/api/ThongKe_GiaoViecList", r =>
             {
                 var user = r.FormLong("userID");
@@ -154,7 +154,7 @@ namespace ServerStandIn.Endpoints
                 };
             }
 
-            // TASK-06: per person who gave tasks in the unit; TASK-07: per assignee of one giver.
+            // Per person who gave tasks in the unit; per assignee of one giver.
             api.Get(Hosts.PortalApi + "/api/ThongKe_PCGiaoViec_TheoLD/{userID}/{donviID}", r =>
                 new JArray(store.Rows("giaoviec", t => t.Str("DonViID") == r.Route("donviID")).GroupBy(t => t.Long("NguoiGiaoID"))
                     .OrderBy(g => g.Key).Select(g => Counts(g, g.Key, 0, g.Key))));
@@ -165,7 +165,7 @@ namespace ServerStandIn.Endpoints
                     .GroupBy(t => t.Long("NguoiXuLyID")).OrderBy(g => g.Key).Select(g => Counts(g, giver, g.Key, giver)));
             });
 
-            // TASK-10: the unit's people ("CN_<PortalID>") and, with IsDonVi, the units ("DV_<DonViID>").
+            // The unit's people ("CN_<PortalID>") and, with IsDonVi, the units ("DV_<DonViID>").
             api.Post(Hosts.PortalApi + "/api/App_GetListUser_DonVi/", r =>
             {
                 var key = r.Form("KeySearch") ?? "";
@@ -187,7 +187,7 @@ namespace ServerStandIn.Endpoints
                 return new JArray(rows.Skip((page - 1) * Math.Max(size, 1)).Take(size <= 0 ? int.MaxValue : size));
             });
 
-            // TASK-08: one task per picked person (CN_) or unit (DV_, to its leader).
+            // One task per picked person (CN_) or unit (DV_, to its leader).
             api.Post(Hosts.PortalApi + "/api/App_GiaoViec_Ins_V2/", r =>
             {
                 var giver = r.FormLong("NguoiGiaoViecID");
@@ -209,7 +209,7 @@ namespace ServerStandIn.Endpoints
                 return first == 0 ? Token(0, 0, "Chưa chọn người thực hiện", 0) : Token(1, first, "Giao việc thành công", doer);
             });
 
-            // TASK-09: a sub-task under GiaoViec_ParentID.
+            // A sub-task under GiaoViec_ParentID.
             api.Post(Hosts.PortalApi + "/api/App_PhanCong_Ins/", r =>
             {
                 var doer = r.FormLong("NguoiThucHienID");
@@ -220,7 +220,7 @@ namespace ServerStandIn.Endpoints
                 return Token(1, t.Long("GiaoViecID"), "Phân công thành công", doer);
             });
 
-            // TASK-11: 1 when deleted, 0 when unknown.
+            // 1 when deleted, 0 when unknown.
             api.Get(Hosts.PortalApi + "/api/ThongKe_GiaoViec_Delete/{id}", r =>
             {
                 var n = store.Delete("giaoviec", t => t.Str("GiaoViecID") == r.Route("id"));
@@ -228,7 +228,7 @@ namespace ServerStandIn.Endpoints
                 return n > 0 ? 1 : 0;
             });
 
-            // TASK-12: edit; TASK-13: report (state 2); TASK-14: approve (3) or return (4).
+            // Edit; report (state 2); approve (3) or return (4).
             JObject Change(Call r, Action<JObject> change, string message, Func<JObject, (string, string, string, int, string)> history)
             {
                 var id = r.FormLong("GiaoViecID");
@@ -260,12 +260,12 @@ namespace ServerStandIn.Endpoints
                 t => (r.Form("TenNguoiGiaoViec"), Name(t.Long("NguoiXuLyID")), (ok ? "Duyệt" : "Trả lại: " + r.Form("NoiDungGiaoViec")), ok ? 3 : 4, null));
             });
 
-            // FILE-10..13 (and the schedule's FILE-09): keep the uploaded part, answer its URL as a JSON string.
+            // The task and schedule uploads: keep the uploaded part, answer its URL as a JSON string.
             foreach (var root in new[] { "files.example/App.Example/ServiceAPI", "upload.example/App/ServiceAPI", "upload.example/ServiceAPI",
                                          "upload.example/App.Portal/ServiceAPI", "api.example/App.Portal/ServiceAPI" })
                 api.Post(root + "/api/UploadFileAlfresco/", r => r.KeepUpload(store) is string path ? "http://files.example/website/" + path : (object)Reply.Plain("", 400));
 
-            // TASK-15/16: missions per unit and one unit's missions; TASK-17/18: indicators likewise.
+            // Missions per unit and one unit's missions; indicators likewise.
             api.Post(Hosts.PortalApi + "/api/GetDSNhiemVu", r =>
                 new JArray(store.Rows("donvi").Select(d =>
                 {

@@ -1,7 +1,7 @@
 // Stand-in for the urban-order violation service (VPTT, "Xử lý phản ánh") on PORTAL_API: the ward,
 // street, type and decision catalogs, reports sent by citizens and officers, their handling
 // (record, transfer, reply, decision, follow-up report, spam, delete), follows, citizen
-// complaints and the statistics (survey-server-endpoints.md VP-04, VP-12..VP-43, VP-46..VP-48).
+// complaints and the statistics.
 // Tables: vipham, vp_phuong, vp_duong, vp_loaivipham, vp_loaipa, vp_dmquyetdinh, vp_phananh,
 // vp_quantam, vp_sobienban. Status (TinhTrangID): 1 new, 2 recorded (biên bản), 3 decided,
 // 4/5 reported after handling, 6 replied, 7 transferred, 9 spam, 10 handled on site.
@@ -122,20 +122,20 @@ namespace ServerStandIn.Endpoints
             var store = api.Store;
 
             // ---- catalogs ----
-            api.Get(P + "GetDMPhuong", r => new JArray(store.Rows("vp_phuong")));                      // VP-14
-            api.Get(P + "GetDMPhuong_To", r => new JArray(store.Rows("vp_phuong")));                   // VP-35
-            api.Get(P + "GetDMDuong/{maphuong}", r =>                                                   // VP-15
+            api.Get(P + "GetDMPhuong", r => new JArray(store.Rows("vp_phuong")));
+            api.Get(P + "GetDMPhuong_To", r => new JArray(store.Rows("vp_phuong")));
+            api.Get(P + "GetDMDuong/{maphuong}", r =>
                 new JArray(store.Rows("vp_duong", d => d.Str("PhuongID") == r.Route("maphuong") || d.Is("MaPhuong", r.Route("maphuong")))));
-            api.Get(P + "DM_LoaiViPham_GetByLoaiPADT_DonVi/{loaivp}/{donviid?}", r =>                  // VP-16
+            api.Get(P + "DM_LoaiViPham_GetByLoaiPADT_DonVi/{loaivp}/{donviid?}", r =>
                 new JArray(store.Rows("vp_loaivipham", l => InList(r.Route("loaivp"), l.Str("LoaiPADT"))
                     && (!Has(r.Route("donviid")) || !Has(l.Str("DonViID")) || l.Str("DonViID") == r.Route("donviid")))));
-            api.Get(P + "GetDMLoaiPA/{maloai}", r =>                                                    // VP-48
+            api.Get(P + "GetDMLoaiPA/{maloai}", r =>
                 new JArray(store.Rows("vp_loaipa", l => InList(r.Route("maloai"), l.Str("MaLoai")))));
-            api.Get(P + "GetDMQuyetDinh", r => new JArray(store.Rows("vp_dmquyetdinh")));              // VP-29
-            api.Get(P + "GetDMPhuong_DonVi/{IsHoSo}", r =>                                              // VP-13
+            api.Get(P + "GetDMQuyetDinh", r => new JArray(store.Rows("vp_dmquyetdinh")));
+            api.Get(P + "GetDMPhuong_DonVi/{IsHoSo}", r =>
                 new JArray(store.Rows("donvi", d => !d.Is("Quan", "true"))));
 
-            // VP-12: the ward and streets nearest to the device's position.
+            // The ward and streets nearest to the device's position.
             api.Post(P + "SearchGeoAPI", r =>
             {
                 double.TryParse(r.Form("X"), NumberStyles.Float, CultureInfo.InvariantCulture, out var lat);
@@ -151,7 +151,7 @@ namespace ServerStandIn.Endpoints
                 return new JObject { ["ID"] = near["ID"], ["Json"] = "", ["ListDuongPhuong"] = list, ["ListDuongPhuongNew"] = list };
             });
 
-            // VP-17: a new report of one or more types (ids joined by ','); the ward's unit handles it, under the first type's category, due in 7 days.
+            // A new report of one or more types (ids joined by ','); the ward's unit handles it, under the first type's category, due in 7 days.
             api.Post(P + "PhanAnhTrucTuyenIns", r =>
             {
                 var phuong = store.Find("vp_phuong", p => p.Str("PhuongID") == r.Form("PhuongID"));
@@ -183,27 +183,27 @@ namespace ServerStandIn.Endpoints
             });
 
             // ---- lists ----
-            api.Post(P + "TraCuuViPham", r => Page(store.Rows("vipham", v => Where(v, r) && v.Is("Imei", r.Form("Imei")) && StatusIs(v, r.Form("TinhTrang"))), r));   // VP-18
-            api.Post(P + "ListLapBienBan", r => Page(store.Rows("vipham", v => Where(v, r) && OfUnit(api, v, r.Form("UserName"))                                      // VP-19
+            api.Post(P + "TraCuuViPham", r => Page(store.Rows("vipham", v => Where(v, r) && v.Is("Imei", r.Form("Imei")) && StatusIs(v, r.Form("TinhTrang"))), r));
+            api.Post(P + "ListLapBienBan", r => Page(store.Rows("vipham", v => Where(v, r) && OfUnit(api, v, r.Form("UserName"))
                 && (Has(r.Form("TinhTrang")) ? StatusIs(v, r.Form("TinhTrang")) : Open.Contains(v.Long("TinhTrangID"))) && DueIs(v, r.Form("HanXuLy"))), r));
-            api.Post(P + "ListLapQuyetDinh", r => Page(store.Rows("vipham", v => Where(v, r) && OfUnit(api, v, r.Form("UserName"))                                    // VP-27
+            api.Post(P + "ListLapQuyetDinh", r => Page(store.Rows("vipham", v => Where(v, r) && OfUnit(api, v, r.Form("UserName"))
                 && (r.Form("TinhTrang") == "DXL" ? v.Long("TinhTrangID") == 3 : v.Long("TinhTrangID") == 2) && DueIs(v, r.Form("HanXuLy"))), r));
-            api.Post(P + "TraCuuAll", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && StatusIs(v, r.Form("TinhTrang"))), r));                        // VP-28
-            api.Post(P + "ListBaoCaoSauXL", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && v.Long("TinhTrangID") == 3), r));                        // VP-31
-            api.Post(P + "ListTinRac", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && v.Long("TinhTrangID") == 9), r));                              // VP-38
-            api.Post(P + "ListPhanAnh_New", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && StatusIs(v, r.Form("TinhTrang")) && DueIs(v, r.Form("HanXuLy"))  // VP-39
+            api.Post(P + "TraCuuAll", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && StatusIs(v, r.Form("TinhTrang"))), r));
+            api.Post(P + "ListBaoCaoSauXL", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && v.Long("TinhTrangID") == 3), r));
+            api.Post(P + "ListTinRac", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && v.Long("TinhTrangID") == 9), r));
+            api.Post(P + "ListPhanAnh_New", r => Page(store.Rows("vipham", v => Where(v, r) && InDates(v, r) && StatusIs(v, r.Form("TinhTrang")) && DueIs(v, r.Form("HanXuLy"))
                 && store.Rows("vp_phananh", p => p.Str("ViPhamId") == v.Str("ViPhamID")).Count > 0), r));
-            api.Post(P + "ViPhamQuanTamTraCuu", r => Page(store.Rows("vipham", v => Where(v, r)                                                                          // VP-42
+            api.Post(P + "ViPhamQuanTamTraCuu", r => Page(store.Rows("vipham", v => Where(v, r)
                 && store.Find("vp_quantam", q => q.Str("ViPhamId") == v.Str("ViPhamID") && q.Str("UserId") == r.Form("UserID")) != null), r));
 
-            // VP-20: counts for the due-date tabs of the handling list.
+            // Counts for the due-date tabs of the handling list.
             api.Post(P + "TinhHanXuLy", r =>
             {
                 var open = store.Rows("vipham", v => Open.Contains(v.Long("TinhTrangID")) && OfUnit(api, v, r.Form("UserName")) && !v.Is("IsDelete", "true"));
                 return new JObject { ["QuaHan"] = open.Count(v => DueIs(v, "QH")), ["ConHan"] = open.Count(v => DueIs(v, "CH")) };
             });
 
-            // VP-04: one report's detail, as a one-row list.
+            // One report's detail, as a one-row list.
             api.Post(P + "ViPhamDetail", r =>
             {
                 var v = store.Find("vipham", x => x.Str("ViPhamID") == r.Form("ViPhamID") && !x.Is("IsDelete", "true"));
@@ -212,15 +212,15 @@ namespace ServerStandIn.Endpoints
             });
 
             // ---- handling ----
-            api.Post(P + "TinRac", r => r.Form("isHoSo") == "True" ? store.Update("pahs", p => p.Str("PhanAnhHoSoID") == r.Form("ViPhamID"), p => p["IsTinRac"] = true) > 0 : Change(api, r.Form("ViPhamID"), v => { v["TinhTrangID"] = 9; v["TenTinhTrang"] = "Tin rác"; v["NguoiChuyen"] = r.Form("FullName"); }) > 0);  // VP-21
+            api.Post(P + "TinRac", r => r.Form("isHoSo") == "True" ? store.Update("pahs", p => p.Str("PhanAnhHoSoID") == r.Form("ViPhamID"), p => p["IsTinRac"] = true) > 0 : Change(api, r.Form("ViPhamID"), v => { v["TinhTrangID"] = 9; v["TenTinhTrang"] = "Tin rác"; v["NguoiChuyen"] = r.Form("FullName"); }) > 0);
 
-            api.Post(P + "getSoBienBan", r =>                                                                                                                            // VP-22
+            api.Post(P + "getSoBienBan", r =>
             {
                 var n = store.Rows("vp_sobienban", s => s.Str("DonViID") == r.Form("DonViID") && s.Str("LoaiSoID") == r.Form("LoaiSoID")).Select(s => s.Long("So")).DefaultIfEmpty(0).Max() + 1;
                 return new[] { n.ToString(), $"{n}/BB-{DateTime.Now.Year}" };
             });
 
-            api.Post(P + "HuySoBienBan", r =>                                                                                                                            // VP-23
+            api.Post(P + "HuySoBienBan", r =>
             {
                 var so = r.Form("SoBienBan")?.Split('/')[0];
                 store.Insert("vp_sobienban", new JObject { ["DonViID"] = r.Form("DonViID"), ["LoaiSoID"] = r.Form("LoaiSoID"), ["So"] = long.TryParse(so, out var s) ? s : 0,
@@ -228,7 +228,7 @@ namespace ServerStandIn.Endpoints
                 return 1;
             });
 
-            api.Post(P + "ViPhamUpd", r =>                                                                                                                               // VP-24
+            api.Post(P + "ViPhamUpd", r =>
             {
                 var so = r.Form("SoBB");
                 var unit = UnitOf(api, r.Form("UserName"));
@@ -242,7 +242,7 @@ namespace ServerStandIn.Endpoints
                 return Handled(api, store.Find("vipham", v => v.Str("ViPhamID") == r.Form("ViPhamID")), r.Form("UserName"));
             });
 
-            api.Post(P + "Update_Chuyen_HanhViKhac", r =>                                                                                                                // VP-25
+            api.Post(P + "Update_Chuyen_HanhViKhac", r =>
             {
                 long.TryParse(r.Form("DonViNhan"), out var to);
                 if (Change(api, r.Form("ViPhamID"), v =>
@@ -258,14 +258,14 @@ namespace ServerStandIn.Endpoints
                 }));
             });
 
-            api.Post(P + "PhanHoi", r =>                                                                                                                                 // VP-26
+            api.Post(P + "PhanHoi", r =>
                 Change(api, r.Form("ViPhamID"), v =>
                 {
                     v["TinhTrangID"] = 6; v["TenTinhTrang"] = "Đã phản hồi"; v["NoiDungPhanHoi"] = r.Form("NoiDung");
                     v["NguoiPhanHoi"] = r.Form("FullName"); v["ThoiGianPhanHoi"] = DateTime.Now;
                 }) > 0 ? "1" : "");
 
-            api.Post(P + "UpdateLapQuyetDinh", r =>                                                                                                                      // VP-30
+            api.Post(P + "UpdateLapQuyetDinh", r =>
             {
                 if (Change(api, r.Form("ViPhamID"), v =>
                     {
@@ -275,7 +275,7 @@ namespace ServerStandIn.Endpoints
                 return Handled(api, store.Find("vipham", v => v.Str("ViPhamID") == r.Form("ViPhamID")), r.Form("UserName"));
             });
 
-            api.Post(P + "UpdateBaoCaoSauXL", r =>                                                                                                                       // VP-32
+            api.Post(P + "UpdateBaoCaoSauXL", r =>
             {
                 long.TryParse(r.Form("TinhTrangID"), out var status);
                 if (Change(api, r.Form("ViPhamID"), v =>
@@ -286,13 +286,13 @@ namespace ServerStandIn.Endpoints
                 return Handled(api, store.Find("vipham", v => v.Str("ViPhamID") == r.Form("ViPhamID")), r.Form("NguoiChuyenID"));
             });
 
-            api.Post(P + "XuLyLaiViPham", r =>                                                                                                                           // VP-46
+            api.Post(P + "XuLyLaiViPham", r =>
                 new JArray(Change(api, r.Form("ViPhamID"), v => { v["TinhTrangID"] = 1; v["IsXuLyLai"] = true; v["NoiDungXuLyLai"] = r.Form("NoiDungXuLy"); }) > 0
                     ? new[] { Handled(api, store.Find("vipham", v => v.Str("ViPhamID") == r.Form("ViPhamID")), r.Form("UserName")) } : new JObject[0]));
 
-            api.Get(P + "XoaViPham/{viphamid}", r => Change(api, r.Route("viphamid"), v => v["IsDelete"] = true));                                                       // VP-47
+            api.Get(P + "XoaViPham/{viphamid}", r => Change(api, r.Route("viphamid"), v => v["IsDelete"] = true));
 
-            // VP-43: follow / unfollow (a toggle); answers the user's follow row, IsQuanTam false once unfollowed.
+            // Follow / unfollow (a toggle); answers the user's follow row, IsQuanTam false once unfollowed.
             api.Post(P + "ViPhamQuanTam", r =>
             {
                 var id = r.Form("ViPhamID"); var user = r.Form("UserID");
@@ -305,7 +305,7 @@ namespace ServerStandIn.Endpoints
             });
 
             // ---- citizen complaints after handling ----
-            api.Post(P + "PhanAnhLst", r =>                                                                                                                              // VP-40
+            api.Post(P + "PhanAnhLst", r =>
             {
                 var v = store.Find("vipham", x => x.Str("ViPhamID") == r.Form("ViPhamID"));
                 if (v == null) return null;
@@ -313,7 +313,7 @@ namespace ServerStandIn.Endpoints
                     ["Phananh"] = new JArray(store.Rows("vp_phananh", p => p.Str("ViPhamId") == r.Form("ViPhamID")).OrderBy(p => RowDate(p, "CreateDate"))) };
             });
 
-            api.Post(P + "PhanAnhIns", r =>                                                                                                                              // VP-41
+            api.Post(P + "PhanAnhIns", r =>
             {
                 var v = store.Find("vipham", x => x.Str("ViPhamID") == r.Form("ViPhamID"));
                 if (v == null) return null;
@@ -353,11 +353,11 @@ namespace ServerStandIn.Endpoints
             bool TabIs(JObject v, string tab) => !Has(tab) ? true : tiles.TryGetValue(tab, out var f) ? f(v) : StatusIs(v, tab);
             List<JObject> Stat(Call r) => store.Rows("vipham", v => !v.Is("IsDelete", "true") && InDates(v, r) && OfWard(v, r.Form("MaPhuong")));
 
-            api.Post(P + "ThongKeTinhHinhXL", r => new JArray(Counts(Stat(r))));                                                                                         // VP-33
-            api.Get(P + "ThongKe_LuyKe", r => new JArray(Counts(store.Rows("vipham", v => !v.Is("IsDelete", "true")))));                                                // VP-34
-            api.Post(P + "ThongKeTinhHinhXLTheoLoaiVP", r => new JArray(Stat(r).Where(v => TabIs(v, r.Form("TinhTrang")))                                               // VP-36
+            api.Post(P + "ThongKeTinhHinhXL", r => new JArray(Counts(Stat(r))));
+            api.Get(P + "ThongKe_LuyKe", r => new JArray(Counts(store.Rows("vipham", v => !v.Is("IsDelete", "true")))));
+            api.Post(P + "ThongKeTinhHinhXLTheoLoaiVP", r => new JArray(Stat(r).Where(v => TabIs(v, r.Form("TinhTrang")))
                 .GroupBy(v => v.Str("LoaiViPhamID")).Select(g => new JObject { ["LoaiViPhamID"] = g.First()["LoaiViPhamID"], ["TenLoaiViPham"] = g.First()["TenLoaiViPham"], ["SoLoaiViPham"] = g.Count() })));
-            api.Post(P + "ThongKeTinhHinhXLList", r => Page(Stat(r).Where(v => TabIs(v, r.Form("TinhTrang")) && InList(r.Form("LoaiViPhamID"), v.Str("LoaiViPhamID"))), r));  // VP-37
+            api.Post(P + "ThongKeTinhHinhXLList", r => Page(Stat(r).Where(v => TabIs(v, r.Form("TinhTrang")) && InList(r.Form("LoaiViPhamID"), v.Str("LoaiViPhamID"))), r));
         }
     }
 }

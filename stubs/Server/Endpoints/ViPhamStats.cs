@@ -1,5 +1,5 @@
-// Stand-in for the violation statistics on the home tab (survey-server-endpoints.md VP-01..03,
-// VP-09, VP-10, VP-45) and for the late-file complaints (PAHS: VP-05..08, VP-44, VP-49..53) on
+// Stand-in for the violation statistics on the home tab
+// and for the late-file complaints (PAHS) on
 // PORTAL_API. Violations are the rows of table vipham kept by Endpoints/ViPham.cs (its statuses:
 // 1 and 7 wait for a record (BB), 2 waits for a decision (QD), the rest are handled; LoaiPADT 1 =
 // violation, 2 = citizen report; a type in vp_loaivipham may name its group in NhomPA: TTDT, ANTT,
@@ -94,7 +94,7 @@ namespace ServerStandIn.Endpoints
                 };
             }
 
-            // VP-01: open violations of a group (phuong = TTDT/ANTT) by type and by handling unit, and citizen reports by unit.
+            // Open violations of a group (phuong = TTDT/ANTT) by type and by handling unit, and citizen reports by unit.
             api.Post(P + "ThongKeVPTT_TongHop_V2", r =>
             {
                 var viewer = UserById(r.Form("UserID"));
@@ -119,7 +119,7 @@ namespace ServerStandIn.Endpoints
                 };
             });
 
-            // VP-02: open citizen reports, in total and by unit.
+            // Open citizen reports, in total and by unit.
             api.Post(P + "PhanAnhVPTT_PVLD", r =>
             {
                 var rows = Open(UserById(r.Form("userID"))?.Long("DonViID") ?? r.FormLong("donviID"), "2");
@@ -134,10 +134,10 @@ namespace ServerStandIn.Endpoints
                 };
             });
 
-            // VP-45: one unit's open citizen reports, CH or QH.
+            // One unit's open citizen reports, CH or QH.
             api.Post(P + "ThongKePhanAnhTongLst_New", r => Page(Open(0, "2", v => v.Str("DonViXuLyID") == r.Form("DonViID") && DueIs(v, r.Form("TrangThai"))), r.Form("PageNum"), r.Form("PageSize")));
 
-            // VP-03 / VP-10: open violations (TrangThai CH/QH; TinhTrangID BB/QD or "User" = either; UserName = that officer's unit).
+            // Open violations (TrangThai CH/QH; TinhTrangID BB/QD or "User" = either; UserName = that officer's unit).
             JArray List(Call r, string group)
             {
                 var viewerUnit = Auth.UserByName(store, r.Form("UserNameLogin"))?.Long("DonViID") ?? (Has(r.Form("DonViID")) ? long.Parse(r.Form("DonViID")) : 0);
@@ -152,7 +152,7 @@ namespace ServerStandIn.Endpoints
             api.Post(P + "ListThongKe", r => List(r, r.Form("LoaiPAID")));
             api.Post(P + "ListThongKeViPham", r => List(r, "DDN"));
 
-            // VP-09: hotline (group DDN) open violations by type; maphuong "0" = every ward.
+            // Hotline (group DDN) open violations by type; maphuong "0" = every ward.
             api.Get(P + "ThongKeViPhamTheoLoaiVP_HanhviKhac/{maphuong}", r =>
             {
                 var ward = r.Route("maphuong");
@@ -174,7 +174,7 @@ namespace ServerStandIn.Endpoints
             List<JObject> Pahs(Func<JObject, bool> where) => store.Rows("pahs", where).Select(Row).ToList();
             bool UnitSees(long viewerUnit, JObject p) => ViPhamStats.UnitSees(store, viewerUnit, p);
 
-            // VP-05: waiting complaints by type; "QH" = the whole district, else a ward code.
+            // Waiting complaints by type; "QH" = the whole district, else a ward code.
             api.Get(P + "ThongKeHoSoTheoLoaiVP/{maPhuong}", r =>
             {
                 var ward = r.Route("maPhuong");
@@ -187,11 +187,11 @@ namespace ServerStandIn.Endpoints
                     ["ConhanBB"] = rows.Count(p => p.Str("LoaiViPhamID") == t.Str("LoaiViPhamID") && !Late(p)),
                 }));
             });
-            // VP-06: waiting complaints of a type, CH or QH, optionally of one unit.
+            // Waiting complaints of a type, CH or QH, optionally of one unit.
             api.Post(P + "ListThongKeHoSo", r => Page(Pahs(p => Waiting(p) && DueIs(p, r.Form("TrangThai")) &&
                 (!Has(r.Form("LoaiViPhamID")) || p.Str("LoaiViPhamID") == r.Form("LoaiViPhamID")) &&
                 (!Has(r.Form("DonViID")) || p.Str("DonViID") == r.Form("DonViID")) && Match(p, r.Form("KeySearch"))), r.Form("PageNum"), r.Form("PageSize")));
-            // VP-07: one complaint, in the violation detail shape.
+            // One complaint, in the violation detail shape.
             api.Post(P + "PhanAnhHoSo_Detail", r =>
             {
                 var p = store.Find("pahs", x => x.Str("PhanAnhHoSoID") == r.Form("ViPhamID"));
@@ -202,9 +202,9 @@ namespace ServerStandIn.Endpoints
                 p["SoLuotLike"] = store.Rows("pahs_quantam", q => q.Str("PhanAnhHoSoID") == r.Form("ViPhamID")).Count;
                 return p;
             });
-            // VP-08: the complaint types.
+            // The complaint types.
             api.Get(P + "DM_LoaiViPham_GetByLoaiPADT/3", r => new JArray(store.Rows("pahs_loai")));
-            // VP-44: follow / unfollow a complaint.
+            // Follow / unfollow a complaint.
             api.Post(P + "PhanAnhHoSoQuanTam", r =>
             {
                 var id = r.Form("ViPhamID"); var user = r.Form("UserID");
@@ -212,7 +212,7 @@ namespace ServerStandIn.Endpoints
                     store.Insert("pahs_quantam", new JObject { ["PhanAnhHoSoID"] = long.Parse(id), ["UserId"] = long.Parse(user), ["DonViId"] = r.FormLong("DonViID"), ["IsQuanTam"] = true });
                 return new JArray(store.Rows("pahs_quantam", q => q.Str("PhanAnhHoSoID") == id && q.Str("UserId") == user));
             });
-            // VP-49: look-up by type, state (CXL/DXL) and report date.
+            // Look-up by type, state (CXL/DXL) and report date.
             api.Post(P + "TraCuu_All_PAHS", r =>
             {
                 var from = Date(r.Form("TuNgay")); var to = Date(r.Form("DenNgay"));
@@ -221,7 +221,7 @@ namespace ServerStandIn.Endpoints
                     (r.Form("TinhTrang") == "CXL" ? Waiting(p) : r.Form("TinhTrang") == "DXL" ? !Waiting(p) : true) &&
                     (from == null || Date(p.Str("ThoiGianPhanAnh")) >= from) && (to == null || Date(p.Str("ThoiGianPhanAnh")) < to.Value.AddDays(1))), r.Form("PageIndex"), r.Form("PageSize"));
             });
-            // VP-50: the user's unit's complaints to handle (TinhTrang CXL/DXL, HanXuLy CH/QH).
+            // The user's unit's complaints to handle (TinhTrang CXL/DXL, HanXuLy CH/QH).
             api.Post(P + "DanhSachXuLyPAHS", r =>
             {
                 var unit = Auth.UserByName(store, r.Form("UserName"))?.Long("DonViID") ?? -1;
@@ -230,14 +230,14 @@ namespace ServerStandIn.Endpoints
                     (r.Form("TinhTrang") == "DXL" ? !Waiting(p) : r.Form("TinhTrang") == "CXL" ? Waiting(p) : true) && (Waiting(p) ? DueIs(p, r.Form("HanXuLy")) : true)),
                     r.Form("PageIndex"), r.Form("PageSize"));
             });
-            // VP-51: how many of them are late / in time.
+            // How many of them are late / in time.
             api.Post(P + "TinhHanXuLyPAHS", r =>
             {
                 var unit = Auth.UserByName(store, r.Form("UserName"))?.Long("DonViID") ?? -1;
                 var rows = store.Rows("pahs", p => Waiting(p) && unit >= 0 && UnitSees(unit, p));
                 return new JObject { ["QuaHan"] = rows.Count(Late), ["ConHan"] = rows.Count(p => !Late(p)) };
             });
-            // VP-52: handled on site: the report and the new state are stored.
+            // Handled on site: the report and the new state are stored.
             api.Post(P + "XuLyTaiChoPAHS", r =>
             {
                 var id = r.Form("ViPhamID");
@@ -257,7 +257,7 @@ namespace ServerStandIn.Endpoints
                         .SelectMany(u => store.Rows("tokens", t => t.Long("userID") == u.Long("UserID"))).Select(t => t.Str("token")).FirstOrDefault(),
                 };
             });
-            // VP-53: forwarded to a ward: the ward now handles it; the reply names its users and their tokens.
+            // Forwarded to a ward: the ward now handles it; the reply names its users and their tokens.
             api.Post(P + "ChuyenPAHS", r =>
             {
                 var id = r.Form("ViPhamID"); var to = r.FormLong("DonViNhan");
