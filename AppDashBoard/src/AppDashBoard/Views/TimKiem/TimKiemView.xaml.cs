@@ -13,7 +13,7 @@ namespace AppDashBoard.Views.TimKiem
         public TimKiemView()
         {
             InitializeComponent();
-            // The document rows are built in code (TimKiemView.4.xaml.cs).
+            // The document rows are built in code (TimKiemView.DocumentCell.xaml.cs).
             listVanBan.ItemTemplate = new DataTemplate(CreateVanBanCell);
         }
 
