@@ -60,12 +60,12 @@ namespace AppDashBoard.Extensions
 
         void btnTimKiem_Clicked(object sender, System.EventArgs e)
         {
-            string test = inputTimKiem?.Text;
+            string searchText = inputTimKiem?.Text;
             // With no command bound, tapping search does nothing; otherwise the term goes out as
             // typed, possibly empty.
             if (TappedTimKiem != null)
             {
-                valueTemp = test;
+                valueTemp = searchText;
                 TappedTimKiem?.Execute(valueTemp);
             }
         }
