@@ -135,15 +135,15 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                         _common.ShowLoading("Đang vào nhóm...");
                         // When no group comes back, the overlay is hidden and nothing else
                         // happens.
-                        var resul = await ChatsDb.CheckGroupCongViec(obj.ViTri, "12", obj.PhanAnhHoSoID, App._appSetting.UserID, App._appSetting.DonViID);
-                        if (resul != null)
+                        var result = await ChatsDb.CheckGroupCongViec(obj.ViTri, "12", obj.PhanAnhHoSoID, App._appSetting.UserID, App._appSetting.DonViID);
+                        if (result != null)
                         {
                             NavigationParameters param = new NavigationParameters();
                             var obj_to_send = new LichSuModel() {
-                                groupCode = resul.groupCode,
-                                groupId = resul.groupId,
-                                FullName = App._common.GetNameGroupCongViec(resul.groupCode),
-                                groupName = resul.groupName,
+                                groupCode = result.groupCode,
+                                groupId = result.groupId,
+                                FullName = App._common.GetNameGroupCongViec(result.groupCode),
+                                groupName = result.groupName,
                                 FlagIDGroup = obj.PhanAnhHoSoID
                             };
                             param.Add("infoGroup", obj_to_send);
