@@ -62,20 +62,20 @@ namespace AppDashBoard.Extensions
         /// </summary>
         private static void ItemVPTTSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ChiTietVPTTView demoView = (ChiTietVPTTView)bindable;
-            if (demoView is null) return;
+            ChiTietVPTTView view = (ChiTietVPTTView)bindable;
+            if (view is null) return;
 
             if (newValue != null)
             {
                 ViPhamDetail Item = (ViPhamDetail)newValue;
                 if (Item != null)
                 {
-                    demoView.spanViTri.Text = Item.ViTri;
-                    demoView.spanTenLoaiVP.Text = Item.TenLoaiViPham;
-                    demoView.lblnoidung.IsVisible = !String.IsNullOrEmpty(Item.NoiDungPhanAnh);
-                    demoView.spanNoiDung.Text = Item.NoiDungPhanAnh;
-                    demoView.lblthongtin.IsVisible = !String.IsNullOrEmpty(Item.DienThoaiNguoiPhanAnh);
-                    demoView.spanThongTin.Text = Item.DienThoaiNguoiPhanAnh;
+                    view.spanViTri.Text = Item.ViTri;
+                    view.spanTenLoaiVP.Text = Item.TenLoaiViPham;
+                    view.lblnoidung.IsVisible = !String.IsNullOrEmpty(Item.NoiDungPhanAnh);
+                    view.spanNoiDung.Text = Item.NoiDungPhanAnh;
+                    view.lblthongtin.IsVisible = !String.IsNullOrEmpty(Item.DienThoaiNguoiPhanAnh);
+                    view.spanThongTin.Text = Item.DienThoaiNguoiPhanAnh;
 
                     // && binds tighter than ||, so the report date counts only when it is non-null
                     // and not DateTime.MinValue. The whole section opens for a transfer person
@@ -91,73 +91,73 @@ namespace AppDashBoard.Extensions
                             // DateTime.MinValue is treated like null and prints as an empty
                             // string, so the row still shows "name (  ) - content".
                             string thoiGianChuyen = Item.ThoiGianChuyen != null && Item.ThoiGianChuyen != DateTime.MinValue ? Item.ThoiGianChuyen?.ToString("HH:mm dd/MM/yyyy") : "";
-                            demoView.spanChuyen.Text = string.Format("{0} ( {1} ) - {2}", Item.NguoiChuyen, thoiGianChuyen, Item.NoiDungChuyen);
+                            view.spanChuyen.Text = string.Format("{0} ( {1} ) - {2}", Item.NguoiChuyen, thoiGianChuyen, Item.NoiDungChuyen);
                         }
                         else
                         {
-                            demoView.lblChuyen.IsVisible = false;
+                            view.lblChuyen.IsVisible = false;
                         }
 
                         // The decision transfer content shows only with status 9.
                         if (!string.IsNullOrEmpty(Item.NoiDungChuyenQuyetDinh) && Item.TinhTrangID == 9)
                         {
-                            demoView.spanChuyenQD.Text = Item.NoiDungChuyenQuyetDinh;
+                            view.spanChuyenQD.Text = Item.NoiDungChuyenQuyetDinh;
                         }
                         else
                         {
-                            demoView.lblChuyenQD.IsVisible = false;
+                            view.lblChuyenQD.IsVisible = false;
                         }
 
                         // The record row is hidden for statuses 5, 6 and 7 even when a record
                         // number exists.
                         if (!string.IsNullOrEmpty(Item.SoBB) && Item.TinhTrangID != 5 && Item.TinhTrangID != 6 && Item.TinhTrangID != 7)
                         {
-                            demoView.spanSoBB.Text = Item.SoBB;
-                            demoView.spanNgayBB.Text = Item.NgayLapBB != null && Item.NgayLapBB != DateTime.MinValue ? Item.NgayLapBB?.ToString("HH:mm dd/MM/yyyy") : "";
+                            view.spanSoBB.Text = Item.SoBB;
+                            view.spanNgayBB.Text = Item.NgayLapBB != null && Item.NgayLapBB != DateTime.MinValue ? Item.NgayLapBB?.ToString("HH:mm dd/MM/yyyy") : "";
                         }
                         else
                         {
-                            demoView.lblSoBB.IsVisible = false;
+                            view.lblSoBB.IsVisible = false;
                         }
 
                         // The handling row is hidden for statuses 6 and 7.
                         if (!string.IsNullOrEmpty(Item.NoiDungXuLy) && Item.TinhTrangID != 6 && Item.TinhTrangID != 7)
                         {
-                            demoView.spanXuLyBB.Text = string.Format("{0} - {1}", Item.TenChuViPham, Item.NoiDungXuLy);
+                            view.spanXuLyBB.Text = string.Format("{0} - {1}", Item.TenChuViPham, Item.NoiDungXuLy);
                         }
                         else
                         {
-                            demoView.lblXuLyBB.IsVisible = false;
+                            view.lblXuLyBB.IsVisible = false;
                         }
 
                         // This goes by the report content, not the date, so the section can open
                         // on a report date alone and still hide both report rows.
                         if (!string.IsNullOrEmpty(Item.NoiDungBaoCaoSauXL))
                         {
-                            demoView.lblNgayBaoCao.IsVisible = true;
-                            demoView.lblBaoCaoSauXL.IsVisible = true;
-                            demoView.spanNgayBaoCao.Text = Item.NgayBaoCaoSauXL != null && Item.NgayBaoCaoSauXL != DateTime.MinValue ? Item.NgayBaoCaoSauXL?.ToString("HH:mm dd/MM/yyyy") : "";
-                            demoView.spanBaoCaoSauXL.Text = string.Format("{0} - {1}", Item.TenNguoiBaoCao, Item.NoiDungBaoCaoSauXL);
+                            view.lblNgayBaoCao.IsVisible = true;
+                            view.lblBaoCaoSauXL.IsVisible = true;
+                            view.spanNgayBaoCao.Text = Item.NgayBaoCaoSauXL != null && Item.NgayBaoCaoSauXL != DateTime.MinValue ? Item.NgayBaoCaoSauXL?.ToString("HH:mm dd/MM/yyyy") : "";
+                            view.spanBaoCaoSauXL.Text = string.Format("{0} - {1}", Item.TenNguoiBaoCao, Item.NoiDungBaoCaoSauXL);
                             // Status 4 labels the report as reply content, and every other status
                             // labels it as handling content.
-                            demoView.spanBaoCao.Text = Item.TinhTrangID == 4 ? "Nội dung phản hồi" : "Nội dung xử lý: ";
+                            view.spanBaoCao.Text = Item.TinhTrangID == 4 ? "Nội dung phản hồi" : "Nội dung xử lý: ";
                         }
                         else
                         {
-                            demoView.lblNgayBaoCao.IsVisible = false;
-                            demoView.lblBaoCaoSauXL.IsVisible = false;
+                            view.lblNgayBaoCao.IsVisible = false;
+                            view.lblBaoCaoSauXL.IsVisible = false;
                         }
 
                         // The decision row is hidden for status 5.
                         if (!string.IsNullOrEmpty(Item.SoQD) && Item.TinhTrangID != 5)
                         {
-                            demoView.spanSoQD.Text = Item.SoQD;
+                            view.spanSoQD.Text = Item.SoQD;
                             // The decision date has no time and starts with a space.
-                            demoView.spanNgayQD.Text = Item.NgayLapQD != null && Item.NgayLapQD != DateTime.MinValue ? Item.NgayLapQD?.ToString(" dd/MM/yyyy") : "";
+                            view.spanNgayQD.Text = Item.NgayLapQD != null && Item.NgayLapQD != DateTime.MinValue ? Item.NgayLapQD?.ToString(" dd/MM/yyyy") : "";
                         }
                         else
                         {
-                            demoView.lblSoQD.IsVisible = false;
+                            view.lblSoQD.IsVisible = false;
                         }
 
                         if (!string.IsNullOrEmpty(Item.NguoiPhanHoi))
@@ -165,61 +165,61 @@ namespace AppDashBoard.Extensions
                             if (!string.IsNullOrEmpty(Item.NguoiPhanHoi))
                             {
                                 string thoiGianPhanHoi = Item.ThoiGianPhanHoi != null && Item.ThoiGianPhanHoi != DateTime.MinValue ? Item.ThoiGianPhanHoi?.ToString("HH:mm dd/MM/yyyy") : "";
-                                demoView.spanPhanHoi.Text = String.Format("{0} ( {1} ) - {2}", Item.NguoiPhanHoi, thoiGianPhanHoi, Item.NoiDungPhanHoi);
+                                view.spanPhanHoi.Text = String.Format("{0} ( {1} ) - {2}", Item.NguoiPhanHoi, thoiGianPhanHoi, Item.NoiDungPhanHoi);
                             }
                             else
                             {
-                                demoView.lblPhanHoi.IsVisible = false;
+                                view.lblPhanHoi.IsVisible = false;
                             }
 
                         }
                         else
                         {
-                            demoView.stackPhanHoi.IsVisible = false;
+                            view.stackPhanHoi.IsVisible = false;
                         }
                     }
                     else
                     {
-                        demoView.noiDungXuLy.IsVisible = false;
+                        view.noiDungXuLy.IsVisible = false;
                     }
 
                     // Empty slots are hidden, so their tap handlers never see an empty URL.
                     if (!String.IsNullOrEmpty(Item.URL1))
-                        demoView.imgURL1.Source = ImagevsVideoConverter(Item.URL1);
-                    else demoView.imgURL1.IsVisible = false;
+                        view.imgURL1.Source = ImagevsVideoConverter(Item.URL1);
+                    else view.imgURL1.IsVisible = false;
 
                     if (!String.IsNullOrEmpty(Item.URL2))
-                        demoView.imgURL2.Source = ImagevsVideoConverter(Item.URL2);
-                    else demoView.imgURL2.IsVisible = false;
+                        view.imgURL2.Source = ImagevsVideoConverter(Item.URL2);
+                    else view.imgURL2.IsVisible = false;
 
                     if (!String.IsNullOrEmpty(Item.URL3))
-                        demoView.imgURL3.Source = ImagevsVideoConverter(Item.URL3);
-                    else demoView.imgURL3.IsVisible = false;
+                        view.imgURL3.Source = ImagevsVideoConverter(Item.URL3);
+                    else view.imgURL3.IsVisible = false;
 
-                    demoView.lblTinhTrang.Text = Item.TenTinhTrang;
+                    view.lblTinhTrang.Text = Item.TenTinhTrang;
                     // Unlisted and null status IDs fall through to red.
-                    demoView.lblTinhTrang.TextColor = TinhTrangColor(Item.TinhTrangID);
+                    view.lblTinhTrang.TextColor = TinhTrangColor(Item.TinhTrangID);
 
-                    demoView.spanThoiGian.Text = Item.ThoiGianPhanAnh != null && Item.ThoiGianPhanAnh != DateTime.MinValue ? Item.ThoiGianPhanAnh?.ToString("HH:mm dd/MM/yyyy") : "";
+                    view.spanThoiGian.Text = Item.ThoiGianPhanAnh != null && Item.ThoiGianPhanAnh != DateTime.MinValue ? Item.ThoiGianPhanAnh?.ToString("HH:mm dd/MM/yyyy") : "";
                 }
             }
         }
 
         private static void IsQuanTamPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ChiTietVPTTView demoView = (ChiTietVPTTView)bindable;
-            if (demoView is null) return;
+            ChiTietVPTTView view = (ChiTietVPTTView)bindable;
+            if (view is null) return;
             // A null value hides the follow icon and text instead of colouring them.
             if (newValue != null)
             {
                 bool IsQuantam = (bool)newValue;
-                demoView.lblQuanTamIcon.TextColor = QuanTamColor(IsQuantam);
-                demoView.lblQuanTamText.TextColor = QuanTamColor(IsQuantam);
+                view.lblQuanTamIcon.TextColor = QuanTamColor(IsQuantam);
+                view.lblQuanTamText.TextColor = QuanTamColor(IsQuantam);
             }
             else
             {
-                demoView.lblQuanTamIcon.IsVisible = false;
-                demoView.lblQuanTamText.IsVisible = false;
+                view.lblQuanTamIcon.IsVisible = false;
+                view.lblQuanTamText.IsVisible = false;
             }
         }
 
@@ -229,12 +229,12 @@ namespace AppDashBoard.Extensions
         /// </summary>
         private static void QuanTamTappedPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ChiTietVPTTView demoView = (ChiTietVPTTView)bindable;
-            if (demoView is null) return;
+            ChiTietVPTTView view = (ChiTietVPTTView)bindable;
+            if (view is null) return;
             if (newValue != null)
             {
-                demoView.lblQuanTamIcon.IsVisible = true;
-                demoView.lblQuanTamText.IsVisible = true;
+                view.lblQuanTamIcon.IsVisible = true;
+                view.lblQuanTamText.IsVisible = true;
             }
         }
 
