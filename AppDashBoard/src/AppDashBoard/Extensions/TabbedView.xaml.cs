@@ -46,23 +46,23 @@ namespace AppDashBoard.Extensions
         /// </summary>
         private static void TapActivePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var cNotiStatusRequestDetails = bindable as TabbedView;
-            if (cNotiStatusRequestDetails is object && newValue is object)
+            var tabbedView = bindable as TabbedView;
+            if (tabbedView is object && newValue is object)
                 if (newValue.ToString() == "1")
                 {
-                    cNotiStatusRequestDetails.TextTap1_Btn.TextColor = Color.White;
+                    tabbedView.TextTap1_Btn.TextColor = Color.White;
                     // Requires a Color resource keyed "ColorSecondary" in the application
                     // resources; the cast throws if it is missing or of another type.
-                    cNotiStatusRequestDetails.TextTap1_Btn.BackgroundColor = (Color)Application.Current.Resources["ColorSecondary"];
-                    cNotiStatusRequestDetails.TextTap2_Btn.TextColor = (Color)Application.Current.Resources["ColorSecondary"];
-                    cNotiStatusRequestDetails.TextTap2_Btn.BackgroundColor = Color.Transparent;
+                    tabbedView.TextTap1_Btn.BackgroundColor = (Color)Application.Current.Resources["ColorSecondary"];
+                    tabbedView.TextTap2_Btn.TextColor = (Color)Application.Current.Resources["ColorSecondary"];
+                    tabbedView.TextTap2_Btn.BackgroundColor = Color.Transparent;
                 }
                 else
                 {
-                    cNotiStatusRequestDetails.TextTap2_Btn.TextColor = Color.White;
-                    cNotiStatusRequestDetails.TextTap2_Btn.BackgroundColor = (Color)Application.Current.Resources["ColorSecondary"];
-                    cNotiStatusRequestDetails.TextTap1_Btn.TextColor = (Color)Application.Current.Resources["ColorSecondary"];
-                    cNotiStatusRequestDetails.TextTap1_Btn.BackgroundColor = Color.Transparent;
+                    tabbedView.TextTap2_Btn.TextColor = Color.White;
+                    tabbedView.TextTap2_Btn.BackgroundColor = (Color)Application.Current.Resources["ColorSecondary"];
+                    tabbedView.TextTap1_Btn.TextColor = (Color)Application.Current.Resources["ColorSecondary"];
+                    tabbedView.TextTap1_Btn.BackgroundColor = Color.Transparent;
                 }
         }
 
@@ -88,17 +88,17 @@ namespace AppDashBoard.Extensions
 
         private static void TextTap1PropertyChange(BindableObject bindable, object oldValue, object newValue)
         {
-            var cNotiStatusRequestDetails = bindable as TabbedView;
+            var tabbedView = bindable as TabbedView;
             // A null text is ignored, so the button keeps its previous label rather than being
             // cleared.
-            if (cNotiStatusRequestDetails is object && newValue is object)
-                cNotiStatusRequestDetails.TextTap1_Btn.Text = newValue.ToString();
+            if (tabbedView is object && newValue is object)
+                tabbedView.TextTap1_Btn.Text = newValue.ToString();
         }
         private static void TextTap2PropertyChange(BindableObject bindable, object oldValue, object newValue)
         {
-            var cNotiStatusRequestDetails = bindable as TabbedView;
-            if (cNotiStatusRequestDetails is object && newValue is object)
-                cNotiStatusRequestDetails.TextTap2_Btn.Text = newValue.ToString();
+            var tabbedView = bindable as TabbedView;
+            if (tabbedView is object && newValue is object)
+                tabbedView.TextTap2_Btn.Text = newValue.ToString();
         }
 
         void TextTap1_Btn_Clicked(object sender, System.EventArgs e)
