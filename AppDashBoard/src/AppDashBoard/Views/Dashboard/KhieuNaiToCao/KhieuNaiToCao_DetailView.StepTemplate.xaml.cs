@@ -103,13 +103,13 @@ namespace AppDashBoard.Views.Dashboard.KhieuNaiToCao
 
 				// StartAndExpand pins the bullet to the top of the cell so it lines up with the
 				// step name, not the middle of the text block.
-				var idicator = new Image()
+				var indicator = new Image()
 				{
 					VerticalOptions = LayoutOptions.StartAndExpand,
 					Source = ImageSource.FromFile("Bullet.png")
 				};
-				Grid.SetColumn(idicator, 0);
-				_grid.Children.Add(idicator);
+				Grid.SetColumn(indicator, 0);
+				_grid.Children.Add(indicator);
 				#endregion
 
 				// The return type is object because a DataTemplate factory expects one; callers
