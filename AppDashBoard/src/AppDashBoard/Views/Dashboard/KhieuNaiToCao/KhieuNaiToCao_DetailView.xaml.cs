@@ -57,14 +57,14 @@ namespace AppDashBoard.Views.Dashboard.KhieuNaiToCao
             khongCoKetQuaViewThanhVien.SetBinding(IsVisibleProperty, new Binding("IsHaveData", converter: new DaoNguocBoolConverter()));
             dulieu.Children.Add(khongCoKetQuaViewThanhVien, 0, 1);
 
-            ActivityView get_data = new ActivityView
+            ActivityView loadingView = new ActivityView
             {
                 Margin = new Thickness(0)
             };
-            get_data.SetValue(Grid.RowProperty, 1);
-            get_data.SetBinding(ActivityView.IsRunningActivityProperty, new Binding("IsLoadingInit"));
-            get_data.SetBinding(IsVisibleProperty, new Binding("IsLoadingInit"));
-            dulieu.Children.Add(get_data, 0, 1);
+            loadingView.SetValue(Grid.RowProperty, 1);
+            loadingView.SetBinding(ActivityView.IsRunningActivityProperty, new Binding("IsLoadingInit"));
+            loadingView.SetBinding(IsVisibleProperty, new Binding("IsLoadingInit"));
+            dulieu.Children.Add(loadingView, 0, 1);
             #endregion
 
 
