@@ -122,11 +122,11 @@ namespace AppDashBoard.ViewModels.Member
             get { return _userInfo; }
             set { SetProperty(ref _userInfo, value); }
         }
-        private async void InitData(IAppSettings appseting)
+        private async void InitData(IAppSettings appSetting)
         {
             try
             {
-                var info = await MemberDb.GetThongTinUser(appseting.UserID.ToString());
+                var info = await MemberDb.GetThongTinUser(appSetting.UserID.ToString());
                 if (info != null)
                 {
                     UserInfo = info;
@@ -179,8 +179,8 @@ namespace AppDashBoard.ViewModels.Member
         }
         private async void ShowActionSheet()
         {
-            string[] splitings = new string[] { "Chụp hình", "Album" };
-            var option = await _common.ActionSheet("Chọn chức năng", "Hủy", null, splitings);
+            string[] choices = new string[] { "Chụp hình", "Album" };
+            var option = await _common.ActionSheet("Chọn chức năng", "Hủy", null, choices);
             switch (option)
             {
                 case "Chụp hình":
