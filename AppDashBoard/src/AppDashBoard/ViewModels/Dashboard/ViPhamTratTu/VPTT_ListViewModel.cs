@@ -104,17 +104,17 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                 {
                     NavigationParameters parameters = new NavigationParameters();
 
-                    LichSuModel temp = new LichSuModel();
+                    LichSuModel lichSuModel = new LichSuModel();
 
-                    temp.groupCode = group.groupCode;
-                    temp.groupId = group.groupId;
-                    temp.FullName = App._common.GetNameGroupCongViec(group.groupCode);
-                    temp.groupName = group.groupName;
+                    lichSuModel.groupCode = group.groupCode;
+                    lichSuModel.groupId = group.groupId;
+                    lichSuModel.FullName = App._common.GetNameGroupCongViec(group.groupCode);
+                    lichSuModel.groupName = group.groupName;
                     // The case id travels with the group so the chat page can tie messages back to
                     // this case.
-                    temp.FlagIDGroup = _viPhamID;
+                    lichSuModel.FlagIDGroup = _viPhamID;
 
-                    parameters.Add("infoGroup", temp);
+                    parameters.Add("infoGroup", lichSuModel);
 
                     _common.HideLoading();
                     await NavigationService.NavigateToAsync(typeof(ChatCongViecViewModel), parameters);
