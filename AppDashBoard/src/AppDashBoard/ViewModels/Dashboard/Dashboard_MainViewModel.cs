@@ -1246,12 +1246,12 @@ namespace AppDashBoard.ViewModels.Dashboard
                     if (IsBusy)
                         return;
                     IsBusy = true;
-                    ThongKeNhacViec newOj = new ThongKeNhacViec();
-                newOj.NoiDung = obj.Description;
-                newOj.TieuDe = obj.Name;
-                newOj.NgayNhacNhoStr = obj.Start.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
+                    ThongKeNhacViec reminder = new ThongKeNhacViec();
+                reminder.NoiDung = obj.Description;
+                reminder.TieuDe = obj.Name;
+                reminder.NgayNhacNhoStr = obj.Start.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                 var navParam = new NavigationParameters();
-                navParam.Add("NhacViecObj", newOj);
+                navParam.Add("NhacViecObj", reminder);
                 await NavigationService.NavigateToAsync(typeof(Model_CTNhacViecViewModel), navParam);
                     IsBusy = false;
                 }); }
