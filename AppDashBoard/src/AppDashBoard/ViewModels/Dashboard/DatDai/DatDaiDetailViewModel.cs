@@ -79,12 +79,11 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
                 var result = await DashBoardMainDb.ThongKeDatDaiDetail(fieldId);
                 if (result != null && result.treeJobCycle != null)
                 {
-                    QuaTrinh de = new QuaTrinh();
-                    de = result.treeJobCycle;
+                    QuaTrinh root = result.treeJobCycle;
                     // Items are appended to the existing collection, so ChiTiet_QuaTrinh must not
                     // be replaced or rebound before this runs.
-                    _chitiet_QuaTrinh.Add(de);
-                    doSomething(de);
+                    _chitiet_QuaTrinh.Add(root);
+                    AddFirstChildChain(root);
                 }
                 // Assigned even when null so IsHaveData below reflects whether the server returned
                 // a record.
@@ -103,12 +102,12 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
         /// Recursion depth equals the chain length; stops when a node has null children. An empty
         /// children list would throw on [0] and is caught by InItData, which then shows no data.
         /// </summary>
-        private void doSomething(QuaTrinh de)
+        private void AddFirstChildChain(QuaTrinh node)
         {
-            if (de.children != null)
+            if (node.children != null)
             {
-                _chitiet_QuaTrinh.Add(de.children[0]);
-                doSomething(de.children[0]);
+                _chitiet_QuaTrinh.Add(node.children[0]);
+                AddFirstChildChain(node.children[0]);
             }
         }
 
