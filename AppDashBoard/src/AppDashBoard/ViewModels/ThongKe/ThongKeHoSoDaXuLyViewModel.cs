@@ -312,8 +312,7 @@ namespace AppDashBoard.ViewModels.ThongKe
             {
                 App._common.ShowLoading("Đang tải dữ liệu", Acr.UserDialogs.MaskType.None);
 
-                var data = await ThongKeHoSoDaXuLyDb.ThongKeHoSoDaXuLy_DanhSachLoaiHoSo(capCode, phongBanID, linhVucID, tuNgay, denNgay);
-                ThongKeHoSoDaXuLyTheoLoaiHoSo = data;
+                ThongKeHoSoDaXuLyTheoLoaiHoSo = await ThongKeHoSoDaXuLyDb.ThongKeHoSoDaXuLy_DanhSachLoaiHoSo(capCode, phongBanID, linhVucID, tuNgay, denNgay);
                 //Check IsHaveData
                 if (ThongKeHoSoDaXuLyTheoLoaiHoSo?.Count > 0)
                 {

@@ -67,8 +67,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiTieu
             {
                 IsHaveData = false;
             }
-            string date_nc = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-            NgayCapNhat = date_nc;
+            NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
             IsLoading = false;
             _common.HideLoading();
         }
@@ -198,8 +197,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiTieu
                 {
                     IsHaveData = false;
                 }
-                string date_nc = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                NgayCapNhat = date_nc;
+                NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                 IsLoading = false;
                 App._common.HideLoading();
 

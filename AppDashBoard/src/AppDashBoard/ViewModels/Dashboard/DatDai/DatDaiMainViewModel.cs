@@ -183,8 +183,7 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
                     QuaHanTong = tinh;
                     ConHanTong = huyen;
                     IsHaveData = true;
-                    string date_nc = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    NgayCapNhat = date_nc;
+                    NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                     IsLoadingInit = false;
                     if (check == 1)
                     {

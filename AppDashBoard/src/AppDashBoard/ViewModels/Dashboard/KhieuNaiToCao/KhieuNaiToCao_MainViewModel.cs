@@ -190,8 +190,7 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
                     QHTong = quaHan;
                     CHTong = conHan;
                     IsHaveData = true;
-                    string dateTime = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    NgayCapNhat = dateTime;
+                    NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                 }
                 _common.HideLoading();
 

@@ -125,8 +125,7 @@ namespace AppDashBoard.ViewModels.Dashboard.NhiemVu
                     ConHanTong = conHan;
                     // The timestamp, list and totals change only when data arrives; an empty
                     // result leaves the earlier figures showing.
-                    string FormattedDate = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    NgayCapNhat = FormattedDate;
+                    NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                     ListNhiemVu = new ObservableCollection<ListNhiemVu_Main>(dsThongKe);
                     IsHaveData = true;
                 }

@@ -258,8 +258,7 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
                 }
                 // The timestamp is updated on every successful call, including one that returns an
                 // empty list.
-                string FormattedDate = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                NgayCapNhat = FormattedDate;
+                NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                 if (check == 1)
                 {
                     _common.HideLoading();

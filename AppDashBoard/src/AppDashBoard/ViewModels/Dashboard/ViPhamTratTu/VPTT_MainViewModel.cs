@@ -470,8 +470,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                     #endregion Loại đi kèm
                     // This is the fetch time on the device, not a server timestamp. The invariant
                     // culture keeps the "/" and ":" separators fixed whatever the device locale.
-                    string date = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    NgayCapNhat = date;
+                    NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
 
                 }
 

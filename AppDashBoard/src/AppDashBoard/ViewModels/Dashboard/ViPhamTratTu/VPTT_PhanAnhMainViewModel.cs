@@ -207,8 +207,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                     }
 
                     // Records the time of this successful fetch, not of the server data.
-                    var ngayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    NgayCapNhat = ngayCapNhat;
+                    NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
 
                     if (check == 1)
                     {
