@@ -139,11 +139,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
             {
                 // Key is per user name, so different users on one device never share cached
                 // totals; the cached value is emitted first, then the fetched one.
-                var arcticles = BlobCache.LocalMachine.GetAndFetchLatest($"{App._appSetting.UserName}_PhanAnh", async () => await VPTTOnService(),
+                var phanAnhByDonVi = BlobCache.LocalMachine.GetAndFetchLatest($"{App._appSetting.UserName}_PhanAnh", async () => await VPTTOnService(),
                     null, null, false, x => x != null);
                 // The subscriber can run twice (cached, then fresh); a null result, such as when
                 // offline, keeps whatever list is already shown.
-                arcticles.Subscribe((cachedThenUpdatedThought) =>
+                phanAnhByDonVi.Subscribe((cachedThenUpdatedThought) =>
                 {
                     IsLoadingInit = false;
                     if (cachedThenUpdatedThought != null)
