@@ -116,7 +116,7 @@ namespace AppDashBoard.Views.Dashboard.ChiDao
             tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.GoChiTiet", source: list));
             tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
             stack.GestureRecognizers.Add(tap);
-            // The row's annotate button (the list's goChuyenVanBan with the row, as in ThongKeChiDaoListView.2's cell).
+            // The row's annotate button (the list's goChuyenVanBan with the row, as in ThongKeChiDaoListView.OtherAppApprovals's cell).
             var annotate = new Button { Text = "\uF378", FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["IonIcons"], FontSize = 24 };
             annotate.SetBinding(Button.CommandProperty, new Binding("BindingContext.goChuyenVanBan", source: list));
             annotate.SetBinding(Button.CommandParameterProperty, new Binding("."));

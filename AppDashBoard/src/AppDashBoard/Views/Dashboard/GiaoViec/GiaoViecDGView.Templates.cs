@@ -4,8 +4,8 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
     /// <summary>
     /// The joins between the pieces of GiaoViecDGView: the list's row loader (the row is
-    /// GiaoViecItemTemplate in .2) and the two attachment rows it names, built from the
-    /// attachment templates of .3 (task files) and .4 (report files).
+    /// GiaoViecItemTemplate in GiaoViecDGView.ItemTemplate) and the two attachment rows it names, built from the
+    /// attachment templates of the TaskFileTemplate and ReportFileTemplate pieces.
     /// </summary>
     public partial class GiaoViecDGView
     {

@@ -5,7 +5,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
     /// <summary>
     /// The joins between the pieces of GiaoViec_DetailView: the named layouts that
     /// InitializeComponent fills, and the row templates it names, built from the history row (wm,
-    /// .3), the file rows of .2 and the attachment row of .4 (wn, the history row's files).
+    /// HistoryTemplate), the file rows of FileTemplates and the attachment row of HistoryFileTemplate (wn, the history row's files).
     /// </summary>
     public partial class GiaoViec_DetailView
     {

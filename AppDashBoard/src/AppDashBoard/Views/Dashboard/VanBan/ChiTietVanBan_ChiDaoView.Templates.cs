@@ -5,7 +5,8 @@ namespace AppDashBoard.Views.Dashboard.VanBan
     /// <summary>
     /// The joins between the pieces of ChiTietVanBan_ChiDaoView: the constructor, the named views
     /// that InitializeComponent fills, and the row templates it names, built from the attachment
-    /// row of .2 (the document's files), the history row of .3 and the history row's file row (.4).
+    /// row of DocumentFileTemplate, the history row of HistoryTemplate and the history row's file row
+    /// (HistoryFileTemplate).
     /// </summary>
     public partial class ChiTietVanBan_ChiDaoView
     {

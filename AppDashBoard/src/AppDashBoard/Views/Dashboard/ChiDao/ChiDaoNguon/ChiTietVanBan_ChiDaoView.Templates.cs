@@ -4,8 +4,9 @@ namespace AppDashBoard.Views.Dashboard.ChiDao.ChiDaoNguon
 {
     /// <summary>
     /// The joins between the pieces of ChiTietVanBan_ChiDaoView: the row templates that
-    /// InitializeComponent names, built from the attachment row of .2 (the document's files), the
-    /// history row of .3 and the file row of .4 (the history row's files).
+    /// InitializeComponent names, built from the attachment row of DocumentFileTemplate (the
+    /// document's files), the history row of HistoryTemplate and the file row of HistoryFileTemplate
+    /// (the history row's files).
     /// </summary>
     public partial class ChiTietVanBan_ChiDaoView
     {
