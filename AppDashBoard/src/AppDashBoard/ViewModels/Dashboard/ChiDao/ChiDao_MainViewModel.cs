@@ -189,18 +189,18 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
 
                 if (result != null)
                 {
-                    var reusult2 = 0;
-                    var result3 = 0;
+                    var quaHanTong = 0;
+                    var conHanTong = 0;
 
                     foreach (var item in result)
                     {
-                        result3 += item.conHan;
-                        reusult2 += item.quaHan;
+                        conHanTong += item.conHan;
+                        quaHanTong += item.quaHan;
                     }
                     // Totals come from the unsorted service result; e.g. units with (conHan 2,
                     // quaHan 5) and (3, 0) give ConHanTong 5 and QuaHanTong 5.
-                    QuaHanTong = reusult2;
-                    ConHanTong = result3;
+                    QuaHanTong = quaHanTong;
+                    ConHanTong = conHanTong;
                     IsHaveData = true;
 
                 }

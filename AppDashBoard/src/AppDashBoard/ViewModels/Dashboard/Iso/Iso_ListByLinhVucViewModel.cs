@@ -174,17 +174,17 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 var rs = await DashBoardMainDb.ThongKeDSThuTuc_ISO(linhVucID);
                 if (rs != null)
                 {
-                    var sum1 = 0;
-                    var sum2 = 0;
+                    var quaHanTong = 0;
+                    var conHanTong = 0;
                     // Totals for the header, e.g. rows (quaHan 2, conHan 5) and (1, 0) give
                     // QuaHanTong 3 and ConHanTong 5.
                     foreach (var item in rs)
                     {
-                        sum2 += item.conHan;
-                        sum1 += item.quaHan;
+                        conHanTong += item.conHan;
+                        quaHanTong += item.quaHan;
                     }
-                    QuaHanTong = sum1;
-                    ConHanTong = sum2;
+                    QuaHanTong = quaHanTong;
+                    ConHanTong = conHanTong;
                     IsHaveData = true;
                 }
                 else
