@@ -53,12 +53,12 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                     if (IsBusy)
                         return;
                     IsBusy = true;
-                    var parameter1s = new NavigationParameters();
-                    parameter1s.Add("ButPheVanBanID", obj.VanBanDenID);
+                    var parameters = new NavigationParameters();
+                    parameters.Add("ButPheVanBanID", obj.VanBanDenID);
                     // A null QuaTrinhID is passed on purpose; the detail page then reads it as
                     // null through its null-conditional ToString.
-                    parameter1s.Add("QuaTrinhID", null);
-                    await NavigationService.NavigateToAsync(typeof(VanBan.ChiTietVanBan_ChiDaoViewModel), parameter1s);
+                    parameters.Add("QuaTrinhID", null);
+                    await NavigationService.NavigateToAsync(typeof(VanBan.ChiTietVanBan_ChiDaoViewModel), parameters);
                     IsBusy = false;
                 });
             }
@@ -116,7 +116,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                         var res = await ChatsDb.CheckGroupCongViec(obj.NoiDung, "1", ID, App._appSetting.UserID, App._appSetting.DonViID);
                         if (res != null)
                         {
-                            var params1s = new NavigationParameters();
+                            var parameters = new NavigationParameters();
                             var lich = new Models.Chats.Lichsu.LichSuModel
                             {
                                 groupCode = res.groupCode,
@@ -125,11 +125,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                                 groupName = res.groupName,
                                 FlagIDGroup = ID
                             };
-                            params1s.Add("infoGroup", lich);
+                            parameters.Add("infoGroup", lich);
                             // The mask is hidden before navigating so it does not cover the chat
                             // page.
                             _common.HideLoading();
-                            await NavigationService.NavigateToAsync(typeof(Chats.ChatCongViecViewModel), params1s);
+                            await NavigationService.NavigateToAsync(typeof(Chats.ChatCongViecViewModel), parameters);
                         }
                         else
                         {
@@ -159,18 +159,18 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                     if (IsBusy)
                         return;
                     IsBusy = true;
-                    var parameters1s = new NavigationParameters();
-                    parameters1s.Add("ButPheVanBanID", obj.VanBanDenID);
-                    parameters1s.Add("QuaTrinhID", obj.QuaTrinhID);
+                    var parameters = new NavigationParameters();
+                    parameters.Add("ButPheVanBanID", obj.VanBanDenID);
+                    parameters.Add("QuaTrinhID", obj.QuaTrinhID);
                     if (this._loaixuly == "4")
                     {
-                        parameters1s.Add("IsXuLy", true);
+                        parameters.Add("IsXuLy", true);
                     }
                     else
                     {
-                        parameters1s.Add("IsXuLy", false);
+                        parameters.Add("IsXuLy", false);
                     }
-                    await NavigationService.NavigateToAsync(typeof(ButPhe.ButPheVanBanViewModel), parameters1s);
+                    await NavigationService.NavigateToAsync(typeof(ButPhe.ButPheVanBanViewModel), parameters);
                     IsBusy = false;
                 });
             }

@@ -108,9 +108,9 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                 // Set before navigating. When the picker page returns, the Back handler reads this
                 // flag to decide which attendee group the returned list belongs to.
                 isTrong_Ngoai = true;
-                var a = new NavigationParameters();
-                a.Add("Model", LstThanhPhanThamDu_trong);
-                await NavigationService.NavigateToAsync(typeof(Show_ThanhPhanThamDuViewModel), a);
+                var parameters = new NavigationParameters();
+                parameters.Add("Model", LstThanhPhanThamDu_trong);
+                await NavigationService.NavigateToAsync(typeof(Show_ThanhPhanThamDuViewModel), parameters);
                 IsBusy = false;
             });
 
@@ -124,9 +124,9 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich {
                 // False routes the returned selection to the external attendee strings in the Back
                 // handler.
                 isTrong_Ngoai = false;
-                var a = new NavigationParameters();
-                a.Add("Model", LstThanhPhanThamDu_Ngoai);
-                await NavigationService.NavigateToAsync(typeof(Show_ThanhPhanThamDuViewModel), a);
+                var parameters = new NavigationParameters();
+                parameters.Add("Model", LstThanhPhanThamDu_Ngoai);
+                await NavigationService.NavigateToAsync(typeof(Show_ThanhPhanThamDuViewModel), parameters);
                 IsBusy = false;
             });
 
