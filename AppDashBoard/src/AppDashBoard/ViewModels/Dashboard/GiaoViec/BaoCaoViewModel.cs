@@ -94,8 +94,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         GiaoViecParams.TepTin += item.UrlFile + "@";
                     }
                 }
-                var objResuft = await DashBoardMainDb.App_BaoCaoGiaoViec(GiaoViecParams);
-                if (objResuft != null)
+                var objResult = await DashBoardMainDb.App_BaoCaoGiaoViec(GiaoViecParams);
+                if (objResult != null)
                 {
                     NavigationParameters parameters = new NavigationParameters
                     {

@@ -133,12 +133,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 };
                 // Page 1 is fetched directly rather than through OnLoadMore, so pageNum is still 1
                 // here.
-                var itss = await DashBoardMainDb.ThongKe_GiaoViecList(userID, App._appSetting.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
+                var firstPage = await DashBoardMainDb.ThongKe_GiaoViecList(userID, App._appSetting.DonViID.ToString(), loaitk, isDV.ToString(), nguoiGiaoID, keySearch, pageNum.ToString(), pageSize.ToString());
                 if (version != loadVersion)
                     return;
-                if (itss?.Count > 0)
+                if (firstPage?.Count > 0)
                 {
-                    foreach (App_ThongKe_GiaoViecByUserID_Result dt in itss)
+                    foreach (App_ThongKe_GiaoViecByUserID_Result dt in firstPage)
                     {
                         if (!string.IsNullOrEmpty(dt.FileGiaoViec))
                         {
@@ -190,7 +190,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 }
                 // Same full-page rule as in OnLoadMore. This decides whether the first scroll to
                 // the end triggers a load.
-                IsPhanTrang = itss?.Count >= pageSize ? true : false;
+                IsPhanTrang = firstPage?.Count >= pageSize ? true : false;
                 IsLoadingInit = false;
             }
             catch (Exception ex)

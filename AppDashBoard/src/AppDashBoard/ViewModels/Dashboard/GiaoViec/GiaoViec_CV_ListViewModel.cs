@@ -128,12 +128,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                 item.IsListFileBaoCao = true;
                                 string[] filebc = item.FileBaoCao.Split('@');
                                 var lsbc = new System.Collections.Generic.List<ListFile>();
-                                foreach (var ix in filebc)
+                                foreach (var filePath in filebc)
                                 {
-                                    if (!string.IsNullOrEmpty(ix))
+                                    if (!string.IsNullOrEmpty(filePath))
                                     {
-                                        var name = ix.Split('/').Last();
-                                        lsbc.Add(new ListFile { path = ix, name = name });
+                                        var name = filePath.Split('/').Last();
+                                        lsbc.Add(new ListFile { path = filePath, name = name });
                                     }
                                 }
                                 item.attachFileBaoCao = lsbc;
@@ -208,12 +208,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                 item.IsListFileBaoCao = true;
                                 string[] filebc = item.FileBaoCao.Split('@');
                                 var lsbc = new System.Collections.Generic.List<ListFile>();
-                                foreach (var ix in filebc)
+                                foreach (var filePath in filebc)
                                 {
-                                    if (!string.IsNullOrEmpty(ix))
+                                    if (!string.IsNullOrEmpty(filePath))
                                     {
-                                        var name = ix.Split('/').Last();
-                                        lsbc.Add(new ListFile { path = ix, name = name });
+                                        var name = filePath.Split('/').Last();
+                                        lsbc.Add(new ListFile { path = filePath, name = name });
                                     }
                                 }
                                 item.attachFileBaoCao = lsbc;

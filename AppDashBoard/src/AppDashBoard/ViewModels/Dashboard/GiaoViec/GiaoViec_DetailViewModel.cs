@@ -109,12 +109,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         string[] filebc = models.FileBaoCao.Split('@');
                         models.IsListFileBaoCao = true;
                         var lsbc = new System.Collections.Generic.List<ListFile>();
-                        foreach (var ix in filebc)
+                        foreach (var filePath in filebc)
                         {
-                            if (!string.IsNullOrEmpty(ix))
+                            if (!string.IsNullOrEmpty(filePath))
                             {
-                                var name = ix.Split('/').Last();
-                                lsbc.Add(new ListFile { path = ix, name = name });
+                                var name = filePath.Split('/').Last();
+                                lsbc.Add(new ListFile { path = filePath, name = name });
                             }
                         }
                         models.attachFileBaoCao = lsbc;

@@ -64,12 +64,12 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             // toggle each other.
                             if (!obj.IsDonVi)
                             {
-                                var findex = _lsttemp.Find(x => x.UserID == obj.UserID);
-                                if (findex != null)
+                                var found = _lsttemp.Find(x => x.UserID == obj.UserID);
+                                if (found != null)
                                 {
                                     // When the entry is already held, the held instance is toggled
                                     // rather than obj, because the held one is what GoOK reads.
-                                    findex.IsSelected = !findex.IsSelected;
+                                    found.IsSelected = !found.IsSelected;
                                 }
                                 else
                                 {
@@ -79,10 +79,10 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                             }
                             else
                             {
-                                var findex = _lsttemp.Find(x => x.IsDonVi == true && x.DonViID == obj.DonViID);
-                                if (findex != null)
+                                var found = _lsttemp.Find(x => x.IsDonVi == true && x.DonViID == obj.DonViID);
+                                if (found != null)
                                 {
-                                    findex.IsSelected = !findex.IsSelected;
+                                    found.IsSelected = !found.IsSelected;
                                 }
                                 else
                                 {

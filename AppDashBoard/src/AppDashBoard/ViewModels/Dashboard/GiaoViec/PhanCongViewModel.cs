@@ -384,22 +384,22 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                 if (!IsBusy)
                 {
                     IsBusy = true;
-                    var resul = await App._common.TakePhoto();
+                    var photo = await App._common.TakePhoto();
 
-                    if (resul != null)
+                    if (photo != null)
                     {
                         fileid++;
-                        string fileName = resul.Path?.Split('/').Last();
+                        string fileName = photo.Path?.Split('/').Last();
                         var itemFileUpload = new ListFile_Upload()
                         {
                             FileID = fileid,
                             FileName = fileName,
-                            FilePath = resul.Path,
+                            FilePath = photo.Path,
                             IsUpload = true
                         };
                         ListFileUpLoad.Add(itemFileUpload);
 
-                        var uploadFile = CrossFileManager.Current.CreateFileUpload("http://upload.example/ServiceAPI/api/UploadFileAlfresco/", fileName, resul.Path);
+                        var uploadFile = CrossFileManager.Current.CreateFileUpload("http://upload.example/ServiceAPI/api/UploadFileAlfresco/", fileName, photo.Path);
 
                         uploadFile.FileUploadCallback += (obj, result) =>
                         {

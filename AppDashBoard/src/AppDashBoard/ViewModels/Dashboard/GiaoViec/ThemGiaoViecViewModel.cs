@@ -416,16 +416,16 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         GiaoViecParams.HanXuLyGV = DateHanXuLy + TimeHanXuLy;
                         GiaoViecParams.NguoiGiaoViecID = App._appSetting.PortalID;
                         GiaoViecParams.TenNguoiGiaoViec = App._appSetting.FullName;
-                        var strf = "";
+                        var listCB = "";
                         // The selected staff and units are sent as their Loai values, each
                         // followed by a comma, for example "a,b,"; the same string is reused as
                         // the realtime list below.
                         foreach (var item in _ListSelect)
                         {
-                            strf += item.Loai + ",";
+                            listCB += item.Loai + ",";
                         }
 
-                        GiaoViecParams.ListCB = strf;
+                        GiaoViecParams.ListCB = listCB;
                         var result = await DashBoardMainDb.App_GiaoViec_Ins(GiaoViecParams);
                         // A non-null result with Row_Inserted above zero is the only success
                         // signal; anything else shows the retry message and clears TepTin.
@@ -457,7 +457,7 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                                     loai = "GV",
                                     Id = result.GiaoViecID,
                                     groupId = 0,
-                                    list = strf,
+                                    list = listCB,
                                     userId = 0,
                                     donviId = 0,
                                 };
