@@ -356,13 +356,13 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
                                         {
                                             if (!String.IsNullOrEmpty(file))
                                             {
-                                                var ssFile = file.Split('|');
-                                                if (ssFile != null && ssFile.Length > 1)
+                                                var fileParts = file.Split('|');
+                                                if (fileParts != null && fileParts.Length > 1)
                                                 {
                                                     item.Lst_FileDinhKem.Add(new FileDinhKem()
                                                     {
-                                                        FileEntryId = int.Parse(ssFile[0] ?? "0"),
-                                                        TenFile = ssFile[1]
+                                                        FileEntryId = int.Parse(fileParts[0] ?? "0"),
+                                                        TenFile = fileParts[1]
                                                     });
                                                 }
                                             }
@@ -378,13 +378,13 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
                                         {
                                             if (!String.IsNullOrEmpty(file))
                                             {
-                                                var ssFile = file.Split('|');
-                                                if (ssFile != null && ssFile.Length > 1)
+                                                var fileParts = file.Split('|');
+                                                if (fileParts != null && fileParts.Length > 1)
                                                 {
                                                     item.Lst_FileDinhKem.Add(new FileDinhKem()
                                                     {
-                                                        FileEntryId = int.Parse(ssFile[0] ?? "0"),
-                                                        TenFile = ssFile[1]
+                                                        FileEntryId = int.Parse(fileParts[0] ?? "0"),
+                                                        TenFile = fileParts[1]
                                                     });
                                                 }
                                             }
@@ -408,11 +408,11 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
 
                 // Loads the first page directly instead of through OnLoadMore, so PageIndex is not
                 // increased for it.
-                var resultt = await quanLyVanBanDb.listVanBanCXL(_loaixuly, LoaiVanBan, phongBanID, nguoiXuLyID, trangThai, this.PageIndex, isCheckClickTong, _xuLyID);
+                var firstPage = await quanLyVanBanDb.listVanBanCXL(_loaixuly, LoaiVanBan, phongBanID, nguoiXuLyID, trangThai, this.PageIndex, isCheckClickTong, _xuLyID);
                 // If the result is null, loading ends and the list is shown as having no data.
-                if (resultt != null)
+                if (firstPage != null)
                 {
-                    foreach (var item in resultt)
+                    foreach (var item in firstPage)
                     {
                         item.method = LoaiVanBan;
                         item.Lst_FileDinhKem = new List<FileDinhKem>();
@@ -428,13 +428,13 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
                                 {
                                     if (!String.IsNullOrEmpty(file))
                                     {
-                                        var ssFile = file.Split('|');
-                                        if (ssFile != null && ssFile.Length > 1)
+                                        var fileParts = file.Split('|');
+                                        if (fileParts != null && fileParts.Length > 1)
                                         {
                                             item.Lst_FileDinhKem.Add(new FileDinhKem()
                                             {
-                                                FileEntryId = int.Parse(ssFile[0] ?? "0"),
-                                                TenFile = ssFile[1]
+                                                FileEntryId = int.Parse(fileParts[0] ?? "0"),
+                                                TenFile = fileParts[1]
                                             });
                                         }
                                     }
@@ -450,13 +450,13 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
                                 {
                                     if (!String.IsNullOrEmpty(file))
                                     {
-                                        var ssFile = file.Split('|');
-                                        if (ssFile != null && ssFile.Length > 1)
+                                        var fileParts = file.Split('|');
+                                        if (fileParts != null && fileParts.Length > 1)
                                         {
                                             item.Lst_FileDinhKem.Add(new FileDinhKem()
                                             {
-                                                FileEntryId = int.Parse(ssFile[0] ?? "0"),
-                                                TenFile = ssFile[1]
+                                                FileEntryId = int.Parse(fileParts[0] ?? "0"),
+                                                TenFile = fileParts[1]
                                             });
                                         }
                                     }
@@ -467,9 +467,9 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
 
                     // The attachment parsing above repeats the OnLoadMore logic, so changes to the
                     // format must be made in both places.
-                    DanhSachVanBan.AddRange(resultt);
-                    this.IsPhanTrang = resultt?.Count >= 10 ? true : false;
-                    this.IsHaveData = resultt?.Count > 0 ? true : false;
+                    DanhSachVanBan.AddRange(firstPage);
+                    this.IsPhanTrang = firstPage?.Count >= 10 ? true : false;
+                    this.IsHaveData = firstPage?.Count > 0 ? true : false;
                     IsLoadingInit = false;
                 }
                 else

@@ -204,11 +204,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
                                     // "id|name". Empty entries and entries without '|' are
                                     // skipped. For example "12|a.pdf☺☺7|b.doc" gives two files.
                                     var arr_dinhkem = item.DinhKem.Split('☺');
-                                    foreach (var demo in arr_dinhkem)
+                                    foreach (var dinhKem in arr_dinhkem)
                                     {
-                                        if (!string.IsNullOrEmpty(demo))
+                                        if (!string.IsNullOrEmpty(dinhKem))
                                         {
-                                            string[] arr = demo.Split('|');
+                                            string[] arr = dinhKem.Split('|');
                                             if (arr != null && arr.Length > 1)
                                             {
                                                 // `?? "0"` never applies because Split does not
@@ -244,11 +244,11 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
                         if (!string.IsNullOrEmpty(item.DinhKem))
                         {
                             var arr_dinhkem = item.DinhKem.Split('☺');
-                            foreach (var demo in arr_dinhkem)
+                            foreach (var dinhKem in arr_dinhkem)
                             {
-                                if (!string.IsNullOrEmpty(demo))
+                                if (!string.IsNullOrEmpty(dinhKem))
                                 {
-                                    string[] arr = demo.Split('|');
+                                    string[] arr = dinhKem.Split('|');
                                     if (arr != null && arr.Length > 1)
                                     {
                                         item.Lst_FileDinhKem.Add(new FileDinhKem { FileEntryId = int.Parse(arr[0] ?? "0"), TenFile = arr[1] });
