@@ -53,7 +53,7 @@ namespace AppDashBoard.ViewModels.LichCongTac
                         }))
                         {
                             App._common.ShowLoading("");
-                            var sss = await lichCongTacDb.XoaCongViecQuanTrong(obj.ID.ToString());
+                            var deleteResult = await lichCongTacDb.XoaCongViecQuanTrong(obj.ID.ToString());
                             // The device calendar is looked up by a name that ends with the user
                             // ID; if none is found, Schedule is null.
                             Calendar Schedule = (await CrossCalendars.Current.GetCalendarsAsync()).Where(ca => ca.Name == "Dashboard_TALLERIA_" + App._appSetting.UserID).FirstOrDefault();
@@ -73,7 +73,7 @@ namespace AppDashBoard.ViewModels.LichCongTac
                                 }
                             // Success depends on the server delete; the calendar delete is only
                             // attempted when a matching event is found.
-                            if (sss != -1)
+                            if (deleteResult != -1)
                             {
                                 InitData();
                                 App._common.Toast("Xóa thành công.", 2000, 3);

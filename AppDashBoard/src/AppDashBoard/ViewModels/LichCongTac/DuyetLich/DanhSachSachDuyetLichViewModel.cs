@@ -343,9 +343,9 @@ namespace AppDashBoard.ViewModels.LichCongTac.DuyetLich
         /// Maps an English DayOfWeek name to its Vietnamese label; any other string gives an empty
         /// label.
         /// </summary>
-        public string getVietSubWeek(string sss)
+        public string getVietSubWeek(string dayName)
         {
-            switch (sss)
+            switch (dayName)
             {
                 case "Sunday":
                     return "Chủ nhật";
