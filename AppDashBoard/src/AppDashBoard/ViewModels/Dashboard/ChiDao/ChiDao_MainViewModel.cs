@@ -210,8 +210,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                 }
 
                 // The update time is stamped even when the result is null.
-                var updatetime = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                NgayCapNhat = updatetime;
+                NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
 
                 App._common.HideLoading();
                 if (check == 1)

@@ -250,8 +250,7 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                 }
                 // Invariant culture keeps the timestamp in the fixed form like "14:05 03/07/2024"
                 // regardless of device locale.
-                var ngayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                NgayCapNhat = ngayCapNhat;
+                NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                 IsLoadingInit = false;
                 App._common.HideLoading();
                 if (check == 1)

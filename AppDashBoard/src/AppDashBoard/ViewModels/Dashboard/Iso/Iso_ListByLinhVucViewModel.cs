@@ -193,8 +193,7 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                 }
                 // The update time is formatted with the invariant culture so the pattern does not
                 // change with the device locale, e.g. "14:05 03/07/2024".
-                var abc = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
-                NgayCapNhat = abc;
+                NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy", CultureInfo.InvariantCulture);
                 IsLoadingInit = false;
                 if (check == 1)
                 {

@@ -226,8 +226,7 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
                
                 // The update time is the device clock at fetch, formatted as hour:minute
                 // day/month/year.
-                var date = DateTime.Now.ToString("HH:mm dd/MM/yyyy");
-                NgayCapNhat = date;
+                NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy");
                 App._common.HideLoading();
                 if (check == 1)
                 {

@@ -140,8 +140,7 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
                 Akavache.BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_TKVanBanDen",
                 async () =>
                 {
-                    var data = await ChiDaoOnService();
-                    return data;
+                    return await ChiDaoOnService();
                 },
                 offset =>
                 {
@@ -214,8 +213,7 @@ namespace AppDashBoard.ViewModels.QLVB.VBDToanDV
                 }
                 // The timestamp is the device's local time when the fetch finished, not the time
                 // the server produced the data.
-                var ngayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy");
-                NgayCapNhat = ngayCapNhat;
+                NgayCapNhat = DateTime.Now.ToString("HH:mm dd/MM/yyyy");
                 App._common.HideLoading();
                 if (check == 1)
                 {

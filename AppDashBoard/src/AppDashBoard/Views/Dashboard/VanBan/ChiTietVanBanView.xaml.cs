@@ -460,8 +460,7 @@ namespace AppDashBoard.Views.Dashboard.VanBan
             {
                 Realms.Realm realm = Realms.Realm.GetInstance();
                 // ID is parsed with Convert.ToInt32, so a non-numeric ID throws here.
-                var getChiTiet = realm.All<ResultInfoRealm>().FirstOrDefault(m => m.ID == Convert.ToInt32(ID)).MapToReal();
-                ChiTiet = getChiTiet;
+                ChiTiet = realm.All<ResultInfoRealm>().FirstOrDefault(m => m.ID == Convert.ToInt32(ID)).MapToReal();
                 var getFileDetail = realm.All<ManageFile.FileRealm>().Where(f => f.DocID == ID).ToList();
                 List<ManageFile.File> file = new List<ManageFile.File>();
                 foreach (var item in getFileDetail)
