@@ -24,159 +24,159 @@ namespace QLXayDungModule.CommonsView
         /// </summary>
         private static void SoGiayPhepPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_sogiayphep.IsVisible = false;
+                control.lbl_sogiayphep.IsVisible = false;
             }
             else
             {
-                buyer.lbl_sogiayphep.IsVisible = true;
-                buyer.lbl_sogiayphep.Text = val;
+                control.lbl_sogiayphep.IsVisible = true;
+                control.lbl_sogiayphep.Text = val;
             }
         }
         public string SoGiayPhep { get => (string)GetValue(SoGiayPhepProperty); set => SetValue(SoGiayPhepProperty, value); }
 
         private static void ChuDauTuPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_chudautu.IsVisible = false;
+                control.lbl_chudautu.IsVisible = false;
             }
             else
             {
                 // The span text is set before the label is shown, so the label never appears
                 // briefly with the previous value.
-                buyer.span_chudautu.Text = val;
-                buyer.lbl_chudautu.IsVisible = true;
+                control.span_chudautu.Text = val;
+                control.lbl_chudautu.IsVisible = true;
             }
         }
         public string ChuDauTu { get => (string)GetValue(ChuDauTuProperty); set => SetValue(ChuDauTuProperty, value); }
 
         private static void SoQuyetDinhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_soquyetdinh.IsVisible = false;
+                control.lbl_soquyetdinh.IsVisible = false;
             }
             else
             {
-                buyer.span_soquyetdinh.Text = val;
-                buyer.lbl_soquyetdinh.IsVisible = true;
+                control.span_soquyetdinh.Text = val;
+                control.lbl_soquyetdinh.IsVisible = true;
             }
         }
         public string SoQuyetDinh { get => (string)GetValue(SoQuyetDinhProperty); set => SetValue(SoQuyetDinhProperty, value); }
 
         private static void SoBienBanPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_sobienban.IsVisible = false;
+                control.lbl_sobienban.IsVisible = false;
             }
             else
             {
-                buyer.span_sobienban.Text = val;
-                buyer.lbl_sobienban.IsVisible = true;
+                control.span_sobienban.Text = val;
+                control.lbl_sobienban.IsVisible = true;
             }
         }
         public string SoBienBan { get => (string)GetValue(SoBienBanProperty); set => SetValue(SoBienBanProperty, value); }
 
         private static void DiaChiPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_diachi.IsVisible = false;
+                control.lbl_diachi.IsVisible = false;
             }
             else
             {
-                buyer.lbl_diachi.Text = val;
-                buyer.lbl_diachi.IsVisible = true;
+                control.lbl_diachi.Text = val;
+                control.lbl_diachi.IsVisible = true;
             }
         }
         public string DiaChi { get => (string)GetValue(DiaChiProperty); set => SetValue(DiaChiProperty, value); }
 
         private static void SoLuotKiemTraPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             // SoLuotKiemTra is a string, so the value must be numeric text. Anything else hides
             // the block. A count of "0" or less hides the whole inspection block, the same
             // as null does.
             if(newValue is null || !int.TryParse(newValue.ToString(), out var soLuot) || soLuot <= 0)
             {
-                buyer.viewThongTinKiemTra.IsVisible = false;
+                control.viewThongTinKiemTra.IsVisible = false;
                 // The count is cleared as well as hidden, so a stale count from an earlier binding
                 // never shows if the block is made visible again some other way.
-                buyer.span_SoLuotKiemTra.Text = null;
+                control.span_SoLuotKiemTra.Text = null;
                 return;
             }
-            buyer.span_SoLuotKiemTra.Text = newValue.ToString();
-            buyer.viewThongTinKiemTra.IsVisible = true;
+            control.span_SoLuotKiemTra.Text = newValue.ToString();
+            control.viewThongTinKiemTra.IsVisible = true;
         }
         public string SoLuotKiemTra { get => (string)GetValue(SoLuotKiemTraProperty); set => SetValue(SoLuotKiemTraProperty, value); }
 
         private static void NgayKiemTraCuoiPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             // Unlike the other date fields, a null here only clears the text and hides nothing.
             // This field is also a string, shown as-is without date formatting.
             if (newValue is null)
             {
-                buyer.span_NgayKiemTraCuoi.Text = null;
+                control.span_NgayKiemTraCuoi.Text = null;
                 return;
             }
-            buyer.span_NgayKiemTraCuoi.Text = newValue.ToString();
+            control.span_NgayKiemTraCuoi.Text = newValue.ToString();
         }
         public string NgayKiemTraCuoi { get => (string)GetValue(NgayKiemTraCuoiProperty); set => SetValue(NgayKiemTraCuoiProperty, value); }
         
         private static void DienTichPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_dientich.IsVisible = false;
+                control.lbl_dientich.IsVisible = false;
             }
             else
             {
-                buyer.span_dientich.Text = val;
-                buyer.lbl_dientich.IsVisible = true;
+                control.span_dientich.Text = val;
+                control.lbl_dientich.IsVisible = true;
             }
         }
         public string DienTich { get => (string)GetValue(DienTichProperty); set => SetValue(DienTichProperty, value); }
 
         private static void DienTichDatPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_dientichdat.IsVisible = false;
+                control.lbl_dientichdat.IsVisible = false;
             }
             else
             {
-                buyer.span_dientichdat.Text = val;
-                buyer.lbl_dientichdat.IsVisible = true;
+                control.span_dientichdat.Text = val;
+                control.lbl_dientichdat.IsVisible = true;
             }
         }
         public string DienTichDat { get => (string)GetValue(DienTichDatProperty); set => SetValue(DienTichDatProperty, value); }
 
         private static void NgayCapPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             // A non-null DateTime never gives an empty string, so in practice only null hides the
             // row.
             if (newValue is null || string.IsNullOrEmpty(newValue.ToString()))
             {
-                buyer.lbl_ngaycap.IsVisible = false;
+                control.lbl_ngaycap.IsVisible = false;
             }
             else
             {
@@ -184,8 +184,8 @@ namespace QLXayDungModule.CommonsView
                 // once null is excluded. The "/" in the format is the current culture's date
                 // separator, so the output can differ between cultures. Day and month are always
                 // two digits.
-                buyer.span_ngaycap.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
-                buyer.lbl_ngaycap.IsVisible = true;
+                control.span_ngaycap.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
+                control.lbl_ngaycap.IsVisible = true;
             }
         }
         public DateTime? NgayCap { get => (DateTime?)GetValue(NgayCapProperty); set => SetValue(NgayCapProperty, value); }
@@ -193,37 +193,37 @@ namespace QLXayDungModule.CommonsView
 
         private static void NgayKhoiCongPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is null || string.IsNullOrEmpty(newValue.ToString()))
             {
-                buyer.lbl_ngaykhoicong.IsVisible = false;
+                control.lbl_ngaykhoicong.IsVisible = false;
             }
             else
             {
-                buyer.span_ngaykhoicong.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
-                buyer.lbl_ngaykhoicong.IsVisible = true;
+                control.span_ngaykhoicong.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
+                control.lbl_ngaykhoicong.IsVisible = true;
             }
         }
         public DateTime? NgayKhoiCong { get => (DateTime?)GetValue(NgayKhoiCongProperty); set => SetValue(NgayKhoiCongProperty, value); }
 
         private static void NgayHoanThanhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is null || string.IsNullOrEmpty(newValue.ToString()))
             {
-                buyer.lbl_ngayhoanthanh.IsVisible = false;
+                control.lbl_ngayhoanthanh.IsVisible = false;
             }
             else
             {
-                buyer.span_ngayhoanthanh.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
-                buyer.lbl_ngayhoanthanh.IsVisible = true;
+                control.span_ngayhoanthanh.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
+                control.lbl_ngayhoanthanh.IsVisible = true;
             }
         }
         public DateTime? NgayHoanThanh { get => (DateTime?)GetValue(NgayHoanThanhProperty); set => SetValue(NgayHoanThanhProperty, value); }
 
         private static void FileGiayPhepPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is not null)
             {
                 // Only visibility depends on the list. Adding items to the same list instance
@@ -232,167 +232,167 @@ namespace QLXayDungModule.CommonsView
                 var _list = newValue as List<string>;
                 if(_list is not null && _list.Count > 0)
                 {
-                    buyer.grid_filegiayphep.IsVisible = true;
+                    control.grid_filegiayphep.IsVisible = true;
                     return;
                 }
             }
             // Null, a value of another type, or an empty list all end here and hide the grid.
-            buyer.grid_filegiayphep.IsVisible = false;
+            control.grid_filegiayphep.IsVisible = false;
         }
         public List<string> FileGiayPhep { get => (List<string>)GetValue(FileGiayPhepProperty); set => SetValue(FileGiayPhepProperty, value); }
 
         private static void FileBanVePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is not null)
             {
                 var _list = newValue as List<string>;
                 if (_list is not null && _list.Count > 0)
                 {
-                    buyer.grid_filebanve.IsVisible = true;
+                    control.grid_filebanve.IsVisible = true;
                     return;
                 }
             }
-            buyer.grid_filebanve.IsVisible = false;
+            control.grid_filebanve.IsVisible = false;
         }
         public List<string> FileBanVe { get => (List<string>)GetValue(FileBanVeProperty); set => SetValue(FileBanVeProperty, value); }
 
         private static void FileBienBanPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is not null)
             {
                 var _list = newValue as List<string>;
                 if (_list is not null && _list.Count > 0)
                 {
-                    buyer.grid_filebienban.IsVisible = true;
+                    control.grid_filebienban.IsVisible = true;
                     return;
                 }
             }
-            buyer.grid_filebienban.IsVisible = false;
+            control.grid_filebienban.IsVisible = false;
         }
         public List<string> FileBienBan { get => (List<string>)GetValue(FileBienBanProperty); set => SetValue(FileBienBanProperty, value); }
 
         private static void FileQuyetDinhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is not null)
             {
                 var _list = newValue as List<string>;
                 if (_list is not null && _list.Count > 0)
                 {
-                    buyer.grid_filequyetdinh.IsVisible = true;
+                    control.grid_filequyetdinh.IsVisible = true;
                     return;
                 }
             }
-            buyer.grid_filequyetdinh.IsVisible = false;
+            control.grid_filequyetdinh.IsVisible = false;
         }
         public List<string> FileQuyetDinh { get => (List<string>)GetValue(FileQuyetDinhProperty); set => SetValue(FileQuyetDinhProperty, value); }
 
         private static void FileThiHanhQDPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is not null)
             {
                 var _list = newValue as List<string>;
                 if (_list is not null && _list.Count > 0)
                 {
-                    buyer.grid_filethihanhqd.IsVisible = true;
+                    control.grid_filethihanhqd.IsVisible = true;
                     return;
                 }
             }
-            buyer.grid_filethihanhqd.IsVisible = false;
+            control.grid_filethihanhqd.IsVisible = false;
         }
         public List<string> FileThiHanhQD { get => (List<string>)GetValue(FileThiHanhQDProperty); set => SetValue(FileThiHanhQDProperty, value); }
 
         private static void NgayKiemTraPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is null || string.IsNullOrEmpty(newValue.ToString()))
             {
-                buyer.lbl_ngaykiemtra.IsVisible = false;
+                control.lbl_ngaykiemtra.IsVisible = false;
             }
             else
             {
-                buyer.span_ngaykiemtra.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
-                buyer.lbl_ngaykiemtra.IsVisible = true;
+                control.span_ngaykiemtra.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
+                control.lbl_ngaykiemtra.IsVisible = true;
             }
         }
         public DateTime? NgayKiemTra { get => (DateTime?)GetValue(NgayKiemTraProperty); set => SetValue(NgayKiemTraProperty, value); }
 
         private static void NgayBienBanPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is null || string.IsNullOrEmpty(newValue.ToString()))
             {
-                buyer.lbl_ngaybienban.IsVisible = false;
+                control.lbl_ngaybienban.IsVisible = false;
             }
             else
             {
-                buyer.span_ngaybienban.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
-                buyer.lbl_ngaybienban.IsVisible = true;
+                control.span_ngaybienban.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
+                control.lbl_ngaybienban.IsVisible = true;
             }
         }
         public DateTime? NgayBienBan { get => (DateTime?)GetValue(NgayBienBanProperty); set => SetValue(NgayBienBanProperty, value); }
 
         private static void NgayQuyetDinhPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is null || string.IsNullOrEmpty(newValue.ToString()))
             {
-                buyer.lbl_ngayquyetdinh.IsVisible = false;
+                control.lbl_ngayquyetdinh.IsVisible = false;
             }
             else
             {
-                buyer.span_ngayquyetdinh.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
-                buyer.lbl_ngayquyetdinh.IsVisible = true;
+                control.span_ngayquyetdinh.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
+                control.lbl_ngayquyetdinh.IsVisible = true;
             }
         }
         public DateTime? NgayQuyetDinh { get => (DateTime?)GetValue(NgayQuyetDinhProperty); set => SetValue(NgayQuyetDinhProperty, value); }
 
         private static void NgayThiHanhQDPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             if (newValue is null || string.IsNullOrEmpty(newValue.ToString()))
             {
-                buyer.lbl_ngaythihanhqd.IsVisible = false;
+                control.lbl_ngaythihanhqd.IsVisible = false;
             }
             else
             {
-                buyer.span_ngaythihanhqd.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
-                buyer.lbl_ngaythihanhqd.IsVisible = true;
+                control.span_ngaythihanhqd.Text = ((DateTime)newValue).ToString("dd/MM/yyyy");
+                control.lbl_ngaythihanhqd.IsVisible = true;
             }
         }
         public DateTime? NgayThiHanhQD { get => (DateTime?)GetValue(NgayThiHanhQDProperty); set => SetValue(NgayThiHanhQDProperty, value); }
 
         private static void NoiDungPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_noidung.IsVisible = false;
+                control.lbl_noidung.IsVisible = false;
             }
             else
             {
-                buyer.lbl_noidung.Text = val;
-                buyer.lbl_noidung.IsVisible = true;
+                control.lbl_noidung.Text = val;
+                control.lbl_noidung.IsVisible = true;
             }
         }
         public string NoiDung { get => (string)GetValue(NoiDungProperty); set => SetValue(NoiDungProperty, value); }
 
         private static void TinhTrangPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var buyer = (Template_CongTrinh)bindable;
+            var control = (Template_CongTrinh)bindable;
             var val = (string)newValue;
             if (String.IsNullOrEmpty(val))
             {
-                buyer.lbl_tinhtrang.IsVisible = false;
+                control.lbl_tinhtrang.IsVisible = false;
             }
             else
             {
-                buyer.lbl_tinhtrang.Text = val;
-                buyer.lbl_tinhtrang.IsVisible = true;
+                control.lbl_tinhtrang.Text = val;
+                control.lbl_tinhtrang.IsVisible = true;
             }
         }
         public string TinhTrang { get => (string)GetValue(TinhTrangProperty); set => SetValue(TinhTrangProperty, value); }

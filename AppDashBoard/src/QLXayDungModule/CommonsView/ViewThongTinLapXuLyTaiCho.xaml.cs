@@ -31,9 +31,9 @@ namespace QLXayDungModule.CommonsView
                 declaringType: typeof(ViewThongTinLapXuLyTaiCho),
                 defaultValue: default(ThongTinXuLyPhanAnh),
                 defaultBindingMode: BindingMode.TwoWay,
-                propertyChanged: (bindindable, oldValue, newValue) =>
+                propertyChanged: (bindable, oldValue, newValue) =>
                 {
-                    var control = (ViewThongTinLapXuLyTaiCho)bindindable;
+                    var control = (ViewThongTinLapXuLyTaiCho)bindable;
                     var item = (ThongTinXuLyPhanAnh)newValue;
                     if (item != null)
                     {
