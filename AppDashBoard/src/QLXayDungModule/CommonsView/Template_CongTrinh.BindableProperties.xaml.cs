@@ -181,13 +181,13 @@ namespace QLXayDungModule.CommonsView
         /// The complaint-count view is shown only when this flag is true. It defaults to false, so
         /// the view stays hidden unless a binding turns it on.
         /// </summary>
-        public static BindableProperty IsShowSoLuotPhanAnhProperty = BindableProperty.Create("IsShowSoLuotPhanAnh", typeof(bool), typeof(Template_CongTrinh), false, BindingMode.TwoWay, propertyChanged: (b, v1, v2) =>
+        public static BindableProperty IsShowSoLuotPhanAnhProperty = BindableProperty.Create("IsShowSoLuotPhanAnh", typeof(bool), typeof(Template_CongTrinh), false, BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) =>
         {
-            var s = (Template_CongTrinh)b;
+            var s = (Template_CongTrinh)bindable;
 
             // The flag alone drives visibility. The count in SoLuotPhanAnh does not hide or show
             // this view.
-            if (!(bool)v2)
+            if (!(bool)newValue)
             {
                 s.viewSoLuotPhanAnh.IsVisible = false;
                 return;
@@ -202,15 +202,15 @@ namespace QLXayDungModule.CommonsView
         /// Sets the complaint count shown inside viewSoLuotPhanAnh. It defaults to 0 and is
         /// independent of the visibility flag.
         /// </summary>
-        public static BindableProperty SoLuotPhanAnhProperty = BindableProperty.Create("SoLuotPhanAnh", typeof(int), typeof(Template_CongTrinh), 0, BindingMode.TwoWay, propertyChanged: (b, v1, v2) =>
+        public static BindableProperty SoLuotPhanAnhProperty = BindableProperty.Create("SoLuotPhanAnh", typeof(int), typeof(Template_CongTrinh), 0, BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) =>
         {
-            var s = (Template_CongTrinh)b;
+            var s = (Template_CongTrinh)bindable;
             // The view animates only for a positive count. A count of 0 or a negative value stops
             // the animation but still shows the number.
-            s.viewSoLuotPhanAnh.IsAnimation = (int)v2 > 0 ? true : false;
+            s.viewSoLuotPhanAnh.IsAnimation = (int)newValue > 0 ? true : false;
             // The number is always written, so a count of 0 is displayed as "0" rather than
             // hidden.
-            s.span_SoLuotPhanAnh.Text = v2.ToString();
+            s.span_SoLuotPhanAnh.Text = newValue.ToString();
         });
         #endregion
 

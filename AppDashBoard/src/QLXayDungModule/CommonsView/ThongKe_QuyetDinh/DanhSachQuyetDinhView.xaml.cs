@@ -81,8 +81,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
         void ItemPhanAnhVPXD_TappedShowDetailEventHandler(System.Object sender, System.EventArgs e)
         {
             // The tapped view passes the bound card item as sender; any other sender is ignored.
-            ThongKeTTQuyetDinh_Result temp = (sender as ThongKeTTQuyetDinh_Result);
-            if (temp == null) return;
+            ThongKeTTQuyetDinh_Result item = (sender as ThongKeTTQuyetDinh_Result);
+            if (item == null) return;
             titleDetail.Text = "Thông tin lập biên bản";
             ViewThongTinLapBienBan viewThongTinLapBienBan = new ViewThongTinLapBienBan();
             // viewModel is only set in OnAppearing, so this tap assumes the page has appeared with
@@ -93,12 +93,12 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
             // replaces any previous detail each tap.
             viewThongTinLapBienBan.ItemView = new QLXayDungModule.Models.ThongTinXuLyPhanAnh()
             {
-                SoBB = temp.SoBB,
-                SufixSoBB = temp.SufixSoBB,
-                NoiDungXuLyBB = temp.NoiDungXuLyBB,
-                NguoiXuLyBB = temp.CanBoKiemTra,
-                NgayLapBB = temp.NgayLapBB,
-                FileBB = temp.FileBB
+                SoBB = item.SoBB,
+                SufixSoBB = item.SufixSoBB,
+                NoiDungXuLyBB = item.NoiDungXuLyBB,
+                NguoiXuLyBB = item.CanBoKiemTra,
+                NgayLapBB = item.NgayLapBB,
+                FileBB = item.FileBB
             };
             OnAnimationViewDetail(true);
         }

@@ -133,14 +133,14 @@ namespace QLXayDungModule.CommonsView.ThongKe_QuyetDinh
                          if (chat != null)
                          {
                              NavigationParameters nav = new NavigationParameters();
-                             LichSuModel testInfo = new LichSuModel();
-                             testInfo.groupCode = chat.groupCode;
-                             testInfo.groupId = chat.groupId;
-                             testInfo.FullName = ConfigUtils.GetNameGroupCongViec(chat.groupCode);
-                             testInfo.groupName = chat.groupName;
-                             testInfo.FlagIDGroup = obj.ID;
-                             testInfo.Metatitles = obj.LoaiKT;
-                             nav.Add("infoGroup", testInfo);
+                             LichSuModel infoGroup = new LichSuModel();
+                             infoGroup.groupCode = chat.groupCode;
+                             infoGroup.groupId = chat.groupId;
+                             infoGroup.FullName = ConfigUtils.GetNameGroupCongViec(chat.groupCode);
+                             infoGroup.groupName = chat.groupName;
+                             infoGroup.FlagIDGroup = obj.ID;
+                             infoGroup.Metatitles = obj.LoaiKT;
+                             nav.Add("infoGroup", infoGroup);
                              // The overlay is hidden before navigating, so it does not stay over
                              // the chat page.
                              ConfigUtils.HideLoading();

@@ -175,12 +175,12 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             }
             // This casts lat_to and long_to to double once the parameters or the search have
             // produced coordinates.
-            TimDuongDiMapAPI APi = new TimDuongDiMapAPI {TuX=LocationCurrent.Latitude, TuY=LocationCurrent.Longitude, DenX=(double)lat_to, Deny=(double)long_to };
-            var map = await mapXayDungAPI.TimDuongDiMapApi(APi);
+            TimDuongDiMapAPI request = new TimDuongDiMapAPI {TuX=LocationCurrent.Latitude, TuY=LocationCurrent.Longitude, DenX=(double)lat_to, Deny=(double)long_to };
+            var map = await mapXayDungAPI.TimDuongDiMapApi(request);
             if (map != null)
             {
                 // The request is passed as the sender so the view can place the destination pin.
-                AddPolylineHandler?.Invoke(APi, map);
+                AddPolylineHandler?.Invoke(request, map);
             }
             ConfigUtils.HideLoading();
         }
