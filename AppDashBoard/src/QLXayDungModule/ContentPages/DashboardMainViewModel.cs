@@ -498,12 +498,12 @@ namespace QLXayDungModule.ContentPages
                 // the last saved copy.
                 DanhSachNhacViec = objData;
                 //lấy dữ liệu chỉ số thống kê local
-                var objData1 = await Akavache.BlobCache.LocalMachine.GetObject<ThongKeThongTinCongTrinhResult>($"{ConfigUtils.GetUserID()}_CongTrinh");
+                var objDataCongTrinh = await Akavache.BlobCache.LocalMachine.GetObject<ThongKeThongTinCongTrinhResult>($"{ConfigUtils.GetUserID()}_CongTrinh");
                 // The statistics object replaces the current one only when the cache holds a
                 // value. An empty read keeps whatever the screen already shows.
-                if(objData1!=null)
+                if(objDataCongTrinh!=null)
                 {
-                    ThongKeCongTrinh = objData1;
+                    ThongKeCongTrinh = objDataCongTrinh;
                 }
                 // The refresh runs on a pool thread and is not awaited, so the cached figures stay
                 // visible while the server call is in progress.

@@ -92,8 +92,8 @@ namespace QLXayDungModule.CommonsView.ThongKe_PhanAnhXD
             // The attachment field holds file names separated by "@". Each name is joined to
             // mediaURL to build the list for the media viewer.
             var flagSplit = new string[] { "@" };
-            var newImgUR2 = ConfigUtils.SplitStringToListFile(tep, flagSplit, mediaURL);
-            parameters.Add("ImgURL", newImgUR2);
+            var imgURLs = ConfigUtils.SplitStringToListFile(tep, flagSplit, mediaURL);
+            parameters.Add("ImgURL", imgURLs);
             // The viewer opens on the first file.
             parameters.Add("Pos", 0);
             await NavigationService.NavigateToAsync(typeof(AppDashBoard.ViewModels.Media.MediaViewModel), parameters);
