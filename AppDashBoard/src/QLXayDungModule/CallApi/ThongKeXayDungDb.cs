@@ -32,8 +32,7 @@ namespace QLXayDungModule.CallApi
             var jsonResponse = await httpService.CallHttpPostApi(apiUrl, dic, serviceUrl, null);
             // The reply is read as a JSON array, so each endpoint must return a list shape. What
             // an empty or failed reply becomes depends on JsonConvertCommand.
-            var result = JsonConvertCommand<CongTrinhDaCapPhep_Result>.JsonToList(jsonResponse);
-            return result;
+            return JsonConvertCommand<CongTrinhDaCapPhep_Result>.JsonToList(jsonResponse);
         }
 
         /// <summary>
@@ -47,8 +46,7 @@ namespace QLXayDungModule.CallApi
             string serviceUrl = "http://qlxd-portal.example/App/Service_QLXD";
 
             var jsonResponse = await httpService.CallHttpPostApi(apiUrl, dic, serviceUrl, null);
-            var result = JsonConvertCommand<CongTrinhDaCapPhep_Result>.JsonToList(jsonResponse);
-            return result;
+            return JsonConvertCommand<CongTrinhDaCapPhep_Result>.JsonToList(jsonResponse);
         }
 
         public async Task<List<KiemTraViPham_LstKhongPhep_Result>> KiemTraViPham_LstKhongPhep(KiemTraViPham_Param param)
@@ -58,8 +56,7 @@ namespace QLXayDungModule.CallApi
             string serviceUrl = "http://qlxd-portal.example/App/Service_QLXD";
 
             var jsonResponse = await httpService.CallHttpPostApi(apiUrl, dic, serviceUrl, null);
-            var result = JsonConvertCommand<KiemTraViPham_LstKhongPhep_Result>.JsonToList(jsonResponse);
-            return result;
+            return JsonConvertCommand<KiemTraViPham_LstKhongPhep_Result>.JsonToList(jsonResponse);
         }
 
         public async Task<List<KiemTraViPham_LstSaiPhep_Result>> KiemTraViPham_LstSaiPhep(KiemTraViPham_Param param)
@@ -69,8 +66,7 @@ namespace QLXayDungModule.CallApi
             string serviceUrl = "http://qlxd-portal.example/App/Service_QLXD";
 
             var jsonResponse = await httpService.CallHttpPostApi(apiUrl, dic, serviceUrl, null);
-            var result = JsonConvertCommand<KiemTraViPham_LstSaiPhep_Result>.JsonToList(jsonResponse);
-            return result;
+            return JsonConvertCommand<KiemTraViPham_LstSaiPhep_Result>.JsonToList(jsonResponse);
         }
 
         /// <summary>
@@ -83,8 +79,7 @@ namespace QLXayDungModule.CallApi
             string serviceUrl = "http://qlxd-portal.example/App/Service_QLXD";
 
             var jsonResponse = await httpService.CallHttpPostApi(apiUrl, dic, serviceUrl, null);
-            var result = JsonConvertCommand<QuyetDinh_Lst_Result>.JsonToList(jsonResponse);
-            return result;
+            return JsonConvertCommand<QuyetDinh_Lst_Result>.JsonToList(jsonResponse);
         }
 
         public async Task<ThongKeThongTinCongTrinhResult> ThongTinThongKeCongTrinh(Param_CongTrinh param)
@@ -96,8 +91,7 @@ namespace QLXayDungModule.CallApi
             var jsonResponse = await httpService.CallHttpPostApi(apiUrl, dic, serviceUrl, null);
             // This is the only endpoint read as a single object rather than a list, so its reply
             // must be one JSON record.
-            var result = JsonConvertCommand<ThongKeThongTinCongTrinhResult>.JsonToItem(jsonResponse);
-            return result;
+            return JsonConvertCommand<ThongKeThongTinCongTrinhResult>.JsonToItem(jsonResponse);
         }
 
         public async Task<List<XayDungKhongPhep_LstCongTrinh_Result>> XayDungKhongPhep_LstCongTrinh(ThongKeByMaDonVi_Param param)
@@ -107,8 +101,7 @@ namespace QLXayDungModule.CallApi
             string serviceUrl = "http://qlxd-portal.example/App/Service_QLXD";
 
             var jsonResponse = await httpService.CallHttpPostApi(apiUrl, dic, serviceUrl, null);
-            var result = JsonConvertCommand<XayDungKhongPhep_LstCongTrinh_Result>.JsonToList(jsonResponse);
-            return result;
+            return JsonConvertCommand<XayDungKhongPhep_LstCongTrinh_Result>.JsonToList(jsonResponse);
         }
     }
 }

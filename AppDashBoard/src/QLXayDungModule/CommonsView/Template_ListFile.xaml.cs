@@ -74,7 +74,7 @@ namespace QLXayDungModule.CommonsView
             TappedEventArgs eventArg = (TappedEventArgs)e;
             // Parameter is the tapped item's full UrlFile, from the template's CommandParameter
             // binding.
-            object parameter = eventArg.Parameter as object;
+            object parameter = eventArg.Parameter;
             XemFileCommand?.Execute(parameter);
         }
 
