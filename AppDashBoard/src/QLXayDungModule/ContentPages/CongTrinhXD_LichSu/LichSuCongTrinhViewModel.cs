@@ -303,8 +303,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 MaDonVi = ConfigUtils.GetMaDonVi(),
                 UserID = ConfigUtils.GetUserID(),
                 DonViID = ConfigUtils.GetDonViID(),
-                PhuongXaID = (long)ConfigUtils.GetPhuongXaID(),
-                QuanHuyenID = (long)ConfigUtils.GetQuanHuyenID(),
+                PhuongXaID = ConfigUtils.GetPhuongXaID(),
+                QuanHuyenID = ConfigUtils.GetQuanHuyenID(),
                 PageSize = 10
             };
 
@@ -315,8 +315,8 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_LichSu
                 MaDonVi = ConfigUtils.GetMaDonVi(),
                 UserID = ConfigUtils.GetUserID(),
                 DonViID = ConfigUtils.GetDonViID(),
-                PhuongXaID = (long)ConfigUtils.GetPhuongXaID(),
-                QuanHuyenID = (long)ConfigUtils.GetQuanHuyenID(),
+                PhuongXaID = ConfigUtils.GetPhuongXaID(),
+                QuanHuyenID = ConfigUtils.GetQuanHuyenID(),
                 PageSize = 10
             };
         }
