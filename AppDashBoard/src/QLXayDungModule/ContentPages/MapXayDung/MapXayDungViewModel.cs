@@ -76,7 +76,7 @@ namespace QLXayDungModule.ContentPages.MapXayDung
             await ConfigUtils.CheckAndRequestPermissionLocationAsync();
 
             // A fixed starting location gives the map a position before the device reports one.
-            LocationCurrent = new Location(10.6632623, 106.6938826);
+            LocationCurrent = new Location(App.Config.CommonUrl.LatitudeCurrent, App.Config.CommonUrl.LongitudeCurrent);
 
             settingPrompt.GpsSettingCallback += OnGpsSettingCallback;
             var checkEnableGPS = await settingPrompt.CheckLocationServices();
