@@ -99,7 +99,7 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                         var group = await AppDashBoard.DataGetOnService.ChatsDb.CheckGroupCongViec(obj.DiaChi, "7", obj.ID, ConfigUtils.GetUserID(), ConfigUtils.GetDonViID());
                         if (group != null)
                         {
-                            var parlabel = new NavigationParameters();
+                            var navParams = new NavigationParameters();
                             var infoGroup = new AppDashBoard.Models.Chats.Lichsu.LichSuModel();
                             infoGroup.groupCode = group.groupCode;
                             infoGroup.groupId = group.groupId;
@@ -107,11 +107,11 @@ namespace QLXayDungModule.CommonsView.ThongKe_KiemTraCongTrinh
                             infoGroup.groupName = group.groupName;
                             infoGroup.FlagIDGroup = obj.ID;
                             infoGroup.Metatitles = obj.LoaiKT;
-                            parlabel.Add("infoGroup", infoGroup);
+                            navParams.Add("infoGroup", infoGroup);
                             // The loading dialog is hidden before navigating so it does not stay
                             // over the chat screen.
                             ConfigUtils.HideLoading();
-                            await NavigationService.NavigateToAsync(typeof(ChatCongViecViewModel), parlabel);
+                            await NavigationService.NavigateToAsync(typeof(ChatCongViecViewModel), navParams);
                         }
                         else
                         {

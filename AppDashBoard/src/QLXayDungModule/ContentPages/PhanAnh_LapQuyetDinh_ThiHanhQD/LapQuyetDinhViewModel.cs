@@ -636,7 +636,7 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
 
         private void XemMedia(int index)
         {
-            var tt = new List<string>();
+            var urlImages = new List<string>();
             if (DanhSachMedia != null)
             {
                 var serverUrl = "http://portal.example/website/";
@@ -644,12 +644,12 @@ namespace QLXayDungModule.ContentPages.PhanAnh_LapQuyetDinh_ThiHanhQD
                 {
                     if (item != null && !string.IsNullOrEmpty(item.UrlIMG))
                     {
-                        tt.Add($"{ serverUrl}/{item.UrlIMG}");
+                        urlImages.Add($"{ serverUrl}/{item.UrlIMG}");
                     }
                 }
             }
 
-            NavigationMediaView(tt, index);
+            NavigationMediaView(urlImages, index);
         }
 
         private void XoaMedia(CameraQLXDModel item)
