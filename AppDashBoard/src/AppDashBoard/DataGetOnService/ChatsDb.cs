@@ -21,13 +21,13 @@ namespace AppDashBoard.DataGetOnService
         {
             _httpservice = AppDashBoard.Services.ServiceLocator.Instance.Resolve<Services.Http.IHttpService>();
         }
-        public static async Task<List<resultDanhSachNhom>> GetListGroup(long IDCrrrent, long donviID)
+        public static async Task<List<resultDanhSachNhom>> GetListGroup(long IDCurrent, long donviID)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()}
                 };
 
@@ -79,13 +79,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<List<Models.Main.DanhBaObject>> GetListUserByGroupId_ListUser(long IDCrrrent, long donviID, long groupId)
+        public static async Task<List<Models.Main.DanhBaObject>> GetListUserByGroupId_ListUser(long IDCurrent, long donviID, long groupId)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"groupId", groupId.ToString()}
                 };
@@ -104,13 +104,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<ListToken> Insert_GroupPrivate(long IDCrrrent, long donviID, string userID)
+        public static async Task<ListToken> Insert_GroupPrivate(long IDCurrent, long donviID, string userID)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"toUserID", userID}
                 };
@@ -129,13 +129,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<List<ListMessageDetail>> GetListMessageByUserID(long IDCrrrent, long donviID, long senderid, long groupId, string groupCode, int _pageIndex)
+        public static async Task<List<ListMessageDetail>> GetListMessageByUserID(long IDCurrent, long donviID, long senderid, long groupId, string groupCode, int _pageIndex)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"toUserID", senderid.ToString()},
                     {"groupId", groupId.ToString()},
@@ -158,13 +158,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<ResultInsertMessage> InsertMessages(long IDCrrrent, long donviID, long senderid, string tbody, string imgFlag, long groupID, ClassFirebase classFirebase)
+        public static async Task<ResultInsertMessage> InsertMessages(long IDCurrent, long donviID, long senderid, string tbody, string imgFlag, long groupID, ClassFirebase classFirebase)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"message", tbody},
                     {"toUserID", senderid.ToString()},
@@ -187,13 +187,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<string> UpdateMessageUnRead(long IDCrrrent, long donviID, long groupid)
+        public static async Task<string> UpdateMessageUnRead(long IDCurrent, long donviID, long groupid)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"groupId", groupid.ToString()},
                 };
@@ -212,13 +212,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<List<Models.Realm_data.TinNhanLichSu>> GetHistory(long IDCrrrent, long donviID, int _pageIndex, int PageSize)
+        public static async Task<List<Models.Realm_data.TinNhanLichSu>> GetHistory(long IDCurrent, long donviID, int _pageIndex, int PageSize)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"PageNumber", _pageIndex.ToString()},
                     {"PageSize", "20"}
@@ -238,13 +238,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<List<Models.Realm_data.TinNhanLichSu>> GetHistory_UnRead(long IDCrrrent, long donviID)
+        public static async Task<List<Models.Realm_data.TinNhanLichSu>> GetHistory_UnRead(long IDCurrent, long donviID)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()}
                 };
 
@@ -262,13 +262,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<bool> MoveGroup(long IDCrrrent, long donviID, long groupid)
+        public static async Task<bool> MoveGroup(long IDCurrent, long donviID, long groupid)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"groupId", groupid.ToString()},
                 };
@@ -287,13 +287,13 @@ namespace AppDashBoard.DataGetOnService
             return false;
         }
 
-        public static async Task<resultGroupInfo> GetInfoGroup(long IDCrrrent, long donviID, long groupId)
+        public static async Task<resultGroupInfo> GetInfoGroup(long IDCurrent, long donviID, long groupId)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"groupId", groupId.ToString()},
                 };
@@ -312,13 +312,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<resultGroupInfo> GetAllInfoGroup(long IDCrrrent, long groupId, string groupCode, string ID, string donviID_CTNV, string listUserId)
+        public static async Task<resultGroupInfo> GetAllInfoGroup(long IDCurrent, long groupId, string groupCode, string ID, string donviID_CTNV, string listUserId)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID_CTNV},
                     {"groupId", groupId.ToString()},
                     {"groupCode", groupCode},
@@ -340,13 +340,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<ResultInsertMessage> InsertMessageInGroup(long IDCrrrent, long donviID, long senderid, string listIdString, string tbody, string imgFlag, long groupId, string groupCode, ClassFirebase classFirebase)
+        public static async Task<ResultInsertMessage> InsertMessageInGroup(long IDCurrent, long donviID, long senderid, string listIdString, string tbody, string imgFlag, long groupId, string groupCode, ClassFirebase classFirebase)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"senderID", senderid.ToString()},
                     {"receiverID", listIdString},
@@ -371,13 +371,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<resultDanhSachNhom> InsertGroupCaNhan(long IDCrrrent, long donviID, long _groupId, string _groupName, string _groupType, string _groupCode, int _ID, int _len, string _listUserID)
+        public static async Task<resultDanhSachNhom> InsertGroupCaNhan(long IDCurrent, long donviID, long _groupId, string _groupName, string _groupType, string _groupCode, int _ID, int _len, string _listUserID)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"groupId", _groupId.ToString()},
                     {"groupName",_groupName},
@@ -402,13 +402,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<resultDanhSachNhom> EditGroupCongViec(long IDCrrrent, long donviID, long _groupId, int _len, string _listUserID)
+        public static async Task<resultDanhSachNhom> EditGroupCongViec(long IDCurrent, long donviID, long _groupId, int _len, string _listUserID)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"groupId", _groupId.ToString()},
                     {"counter", _len.ToString()},
@@ -429,13 +429,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async Task<resultDanhSachNhom> CreateGroupDonVi(string groupName, int count, string ID, long IDCrrrent, long donviID)
+        public static async Task<resultDanhSachNhom> CreateGroupDonVi(string groupName, int count, string ID, long IDCurrent, long donviID)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userID", IDCrrrent.ToString()},
+                    {"userID", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"groupName", groupName},
                     {"ID", ID},
@@ -457,13 +457,13 @@ namespace AppDashBoard.DataGetOnService
             return null;
         }
 
-        public static async void RemoveUserOnline(long IDCrrrent, long donviID, string token)
+        public static async void RemoveUserOnline(long IDCurrent, long donviID, string token)
         {
             try
             {
                 Dictionary<string, object> body = new Dictionary<string, object>()
                 {
-                    {"userName", IDCrrrent.ToString()},
+                    {"userName", IDCurrent.ToString()},
                     {"donviID", donviID.ToString()},
                     {"token", token}
                 };

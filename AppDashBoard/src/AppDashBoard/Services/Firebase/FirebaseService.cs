@@ -56,12 +56,12 @@ namespace AppDashBoard.Services.Firebase
             }
         }
 
-        public async Task<string> InsertToken(long IDCrrrent, long donviID, string token)
+        public async Task<string> InsertToken(long IDCurrent, long donviID, string token)
         {
             try
             {
                 Dictionary<string, object> dict = new Dictionary<string, object>();
-                dict.Add("userID", IDCrrrent.ToString());
+                dict.Add("userID", IDCurrent.ToString());
                 dict.Add("donviID", donviID.ToString());
                 dict.Add("token", token);
                 var url = HttpService.Url_Api + "/api/Chat_InsertToken";

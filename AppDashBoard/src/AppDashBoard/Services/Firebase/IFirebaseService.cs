@@ -12,7 +12,7 @@ namespace AppDashBoard.Services.Firebase
         /// </summary>
         Task PushNotifiAsync(List<string> lstTokens, string title, string noidung, string id = "", string key = "");
 
-        Task<string> InsertToken(long IDCrrrent, long donviID, string token);
+        Task<string> InsertToken(long IDCurrent, long donviID, string token);
 
         Task<string> sendFirebase(object item);
     }
