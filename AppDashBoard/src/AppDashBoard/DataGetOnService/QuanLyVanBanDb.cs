@@ -79,11 +79,11 @@ namespace AppDashBoard.DataGetOnService
             try
             {
                 string url = "http://vanban.example/App/ServiceAPI/api/GetByQuaTrinhID/" + QuaTrinhID;
-                var reponse = await httpService.GetAsync(url);
+                var response = await httpService.GetAsync(url);
 
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<QuaTrinhModel>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<QuaTrinhModel>(response.Content);
                     return results;
                 }
                 else
@@ -109,10 +109,10 @@ namespace AppDashBoard.DataGetOnService
                 data.Add("quaTrinhID", quaTrinhID);
                 data.Add("NoiDungKetThuc", NoiDungKetThuc);
 
-                var reponse = await httpService.PostAsync(url, data);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.PostAsync(url, data);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<int>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<int>(response.Content);
                     return results;
                 }
                 else
@@ -435,11 +435,11 @@ namespace AppDashBoard.DataGetOnService
             {
                 string url = "http://vanban.example/App/ServiceAPI/api/ChiTietButPheVanBan/" + ButPheVanBanID + "/" + App._appSetting.UserID.ToString() + "/" + App._appSetting.DonViID.ToString() +
                                                         "/I";
-                var reponse = await httpService.GetAsync(url);
+                var response = await httpService.GetAsync(url);
 
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ChiTietVanBan_ChiDao_Model>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<ChiTietVanBan_ChiDao_Model>(response.Content);
                     return results;
                 }
                 else
@@ -476,11 +476,11 @@ namespace AppDashBoard.DataGetOnService
 
 
                 var url_ = "http://vanban.example/App/ServiceAPI/api/ThongKeChiDaoList/";
-                var reponse = await httpService.PostAsync(url_, data);
+                var response = await httpService.PostAsync(url_, data);
 
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeChiDaoList_Model>>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<List<ThongKeChiDaoList_Model>>(response.Content);
                     return results;
                 }
                 else
@@ -504,11 +504,11 @@ namespace AppDashBoard.DataGetOnService
                 data.Add("LoaiThongKe", "N"); //get all list
 
                 var url_ = "http://vanban.example/App/ServiceAPI/api/ThongKeChiDaoSo/";
-                var reponse = await httpService.PostAsync(url_, data);
+                var response = await httpService.PostAsync(url_, data);
 
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(response.Content);
                     return results;
                 }
                 else
@@ -595,11 +595,11 @@ namespace AppDashBoard.DataGetOnService
 
 
                 var url_ = "http://vanban.example/App/ServiceAPI/api/ThongKeChiDaoSo/";
-                var reponse = await httpService.PostAsync(url_, data);
+                var response = await httpService.PostAsync(url_, data);
 
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(response.Content);
                     return results;
                 }
                 else
@@ -620,10 +620,10 @@ namespace AppDashBoard.DataGetOnService
             try
             {
                 string url = "http://vanban.example/App/ServiceAPI/api/QuaTrinhVanBanByID/" + vanbanid + "/" + loaivanban;
-                var reponse = await httpService.GetAsync(url);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.GetAsync(url);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<Quatrinh>>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<List<Quatrinh>>(response.Content);
                     return results;
                 }
                 else
@@ -655,10 +655,10 @@ namespace AppDashBoard.DataGetOnService
                 url = url + "/" + App._appSetting.UserID.ToString() + "/" + App._appSetting.DonViID.ToString();
 
 
-                var reponse = await httpService.GetAsync(url);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.GetAsync(url);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ChiTietVanBanModel>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<ChiTietVanBanModel>(response.Content);
                     return results;
                 }
                 else
@@ -685,11 +685,11 @@ namespace AppDashBoard.DataGetOnService
                     xs1 = QuaTrinhID;
                 }
                 string url = "http://vanban.example/App/ServiceAPI/api/YKXL_ChuyenVanBan/" + xs1;
-                var reponse = await httpService.GetAsync(url);
+                var response = await httpService.GetAsync(url);
 
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<QuaTrinhChuyenHienTai>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<QuaTrinhChuyenHienTai>(response.Content);
                     return results;
                 }
                 else
@@ -717,10 +717,10 @@ namespace AppDashBoard.DataGetOnService
                     data.Add("soNgay", soNgay);
 
                     var url_ = "http://vanban.example/App/ServiceAPI/api/GetDate/";
-                    var reponse = await httpService.PostAsync(url_, data);
-                    if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                    var response = await httpService.PostAsync(url_, data);
+                    if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                     {
-                        var results = JsonConvert.DeserializeObject<DateTime>(reponse.Content);
+                        var results = JsonConvert.DeserializeObject<DateTime>(response.Content);
                         return results;
                     }
                 }
@@ -740,11 +740,11 @@ namespace AppDashBoard.DataGetOnService
             try
             {
                 string url = "http://vanban.example/App/ServiceAPI/api/GetDanhSachNguoiDung/" + donViID.ToString() + "/" + phongBanID;
-                var reponse = await httpService.GetAsync(url);
+                var response = await httpService.GetAsync(url);
 
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<LstNguoiDung_Model>>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<List<LstNguoiDung_Model>>(response.Content);
                     return results;
                 }
                 else
@@ -765,10 +765,10 @@ namespace AppDashBoard.DataGetOnService
             try
             {
                 string url = "http://vanban.example/App/ServiceAPI/api/GetDanhSachPhongBan/" + userID + "/" + donViID;
-                var reponse = await httpService.GetAsync(url);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.GetAsync(url);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<LstPhongBan_Model>>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<List<LstPhongBan_Model>>(response.Content);
                     return results;
                 }
                 else
@@ -841,10 +841,10 @@ namespace AppDashBoard.DataGetOnService
                 data.Add("VanBanID", VanBanID);
                 data.Add("NoiDungXL", NoiDungXL);
 
-                var reponse = await httpService.PostAsync(url, data);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.PostAsync(url, data);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<int>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<int>(response.Content);
                     return results;
                 }
                 else
@@ -995,10 +995,10 @@ namespace AppDashBoard.DataGetOnService
                 }
 
 
-                var reponse = await httpService.GetAsync(url);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.GetAsync(url);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeVanBanDi>>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<List<ThongKeVanBanDi>>(response.Content);
                     return results;
                 }
                 else
@@ -1037,10 +1037,10 @@ namespace AppDashBoard.DataGetOnService
                 url = url + "/" + userID + "/" + donViID;
 
 
-                var reponse = await httpService.GetAsync(url);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.GetAsync(url);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<VanBanDen_Model>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<VanBanDen_Model>(response.Content);
 
                     return results;
                 }
@@ -1366,10 +1366,10 @@ namespace AppDashBoard.DataGetOnService
             try
             {
                 string url = "http://vanban.example/App/ServiceAPI/api/ThongKeVanBanTheoNguonDen/";
-                var reponse = await httpService.GetAsync(url);
-                if (!string.IsNullOrEmpty(reponse.Content) && reponse.Content != "null")
+                var response = await httpService.GetAsync(url);
+                if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeVanBanTheoNguonDenResult>>(reponse.Content);
+                    var results = JsonConvert.DeserializeObject<List<ThongKeVanBanTheoNguonDenResult>>(response.Content);
                     return results;
                 }
                 else
