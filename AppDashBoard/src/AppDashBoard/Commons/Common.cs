@@ -601,10 +601,10 @@ namespace AppDashBoard.Commons
             }
         }
 
-        public async Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons)
+        public async Task<string> ActionSheet(string title, string cancelText, string destruction, string[] buttons)
         {
             // Returns the text of the chosen button.
-            return await Application.Current.MainPage.DisplayActionSheet(title, cancelText, detrustion, buttons);
+            return await Application.Current.MainPage.DisplayActionSheet(title, cancelText, destruction, buttons);
         }
 
         public async Task<bool> Confirm(string title, string message, string okText, string cancelText)

@@ -63,7 +63,7 @@ namespace AppDashBoard.Commons
         /// </summary>
         Task ConfirmYes(string title, string message, string okText = "Đóng");
 
-        Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons);
+        Task<string> ActionSheet(string title, string cancelText, string destruction, string[] buttons);
 
         void Alert(string title, string message, string cancelText);
         object GetValObjDy(object obj, string propertyName);

@@ -23,7 +23,7 @@ namespace AppDashBoard.Services.UserDialog
         void Toast(string message, int time, int viTri);
         void ToastScroll(string message, int time, int viTri, StyleToast style, string color = "#00C853");
         Task<bool> Confirm(string title, string message, string okText, string cancelText = "");
-        Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons);
+        Task<string> ActionSheet(string title, string cancelText, string destruction, string[] buttons);
 
         void Alert(string title, string message, string cancelText = "Đóng");
 

@@ -9,9 +9,9 @@ namespace AppDashBoard.Services.UserDialog
 {
     public class UserDialogServices : IUserDialogServices
     {
-        public async Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons)
+        public async Task<string> ActionSheet(string title, string cancelText, string destruction, string[] buttons)
         {
-            return await Application.Current.MainPage.DisplayActionSheet(title, cancelText, detrustion, buttons);
+            return await Application.Current.MainPage.DisplayActionSheet(title, cancelText, destruction, buttons);
         }
 
         public async Task<bool> Confirm(string title, string message, string okText, string cancelText)
