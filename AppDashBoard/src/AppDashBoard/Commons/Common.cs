@@ -116,57 +116,57 @@ namespace AppDashBoard.Commons
 
         public string GetTypeMime(string str)
         {
-            string str1 = "";
+            string mimeType = "";
             // The match is exact and case-sensitive on an extension without its dot, so "PDF" or
             // ".pdf" give "".
             if (str == "docx")
-            { str1 = "application/vnd.openxmlformats-officedocument.wordprocessingml.document"; }
+            { mimeType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document"; }
 
             if (str == "xml")
             {
-                str1 = "application/xml";
+                mimeType = "application/xml";
             }
             if (str == "pdf")
             {
-                str1 = "application/pdf";
+                mimeType = "application/pdf";
             }
             if (str == "doc")
             {
-                str1 = "application/msword";
+                mimeType = "application/msword";
             }
             if (str == "xlsx")
             {
-                str1 = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
+                mimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
             }
             if (str == "xlsb")
             {
-                str1 = "application/vnd.ms-excel.sheet.binary.macroenabled.12";
+                mimeType = "application/vnd.ms-excel.sheet.binary.macroenabled.12";
             }
             if (str == "xltx")
             {
-                str1 = "application/vnd.openxmlformats-officedocument.spreadsheetml.template";
+                mimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.template";
             }
             if (str == "ppt")
             {
-                str1 = "application/vnd.ms-powerpoint";
+                mimeType = "application/vnd.ms-powerpoint";
             }
             if (str == "xls")
             {
-                str1 = "application/vnd.ms-excel";
+                mimeType = "application/vnd.ms-excel";
             }
             if (str == "txt")
             {
-                str1 = "text/plain";
+                mimeType = "text/plain";
             }
             if (str == "mp3")
             {
-                str1 = "audio/mp3";
+                mimeType = "audio/mp3";
             }
             if (str == "mp4")
             {
-                str1 = "video/mp4";
+                mimeType = "video/mp4";
             }
-            return str1;
+            return mimeType;
         }
 
         public string EncodeTo64(string toEncode)
@@ -297,9 +297,9 @@ namespace AppDashBoard.Commons
                         return null;
                     }
                 }
-                var file2 = await App._dependency.MultiMediaPickerService().PickPhotosAsync(false);
+                var photos = await App._dependency.MultiMediaPickerService().PickPhotosAsync(false);
                 // An empty selection also returns null, so callers never receive an empty list.
-                return file2?.Count > 0 ? file2 : null;
+                return photos?.Count > 0 ? photos : null;
             }
             catch (Exception ex)
             {
@@ -869,23 +869,23 @@ namespace AppDashBoard.Commons
 
         public string checkURL(string uriName)
         {
-            string outpustr = "";
+            string outputStr = "";
             Uri uri;
             // Absolute http and https links are returned unchanged.
-            var test2 = (Uri.TryCreate(uriName, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps));
-            if (test2)
+            var isHttpUrl = (Uri.TryCreate(uriName, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps));
+            if (isHttpUrl)
             {
                 return uriName;
             }
             else
             {
                 Regex matchWebSite = new Regex(@"^(www.|[a-zA-Z].)[a-zA-Z0-9\-\.]+\.(com|edu|gov|mil|net|org|biz|info|name|museum|us|ca|uk)(\:[0-9]+)*(/($|[a-zA-Z0-9\.\,\;\?\'\\\+&amp;%\$#\=~_\-]+))*$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
-                var resulttest = matchWebSite.IsMatch(uriName);
-                if (resulttest)
+                var isWebSite = matchWebSite.IsMatch(uriName);
+                if (isWebSite)
                 {
                     return "http://" + uriName;
                 }
-                return outpustr;
+                return outputStr;
             }
         }
 
