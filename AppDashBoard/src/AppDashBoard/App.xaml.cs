@@ -216,9 +216,9 @@ namespace AppDashBoard
 
         private async void InitNavigation()
         {
-            var buildTest = VersionTracking.CurrentVersion;
+            var currentVersion = VersionTracking.CurrentVersion;
             bool isEnter = true;
-            if (buildTest != _appSetting.VersionCurrent)
+            if (currentVersion != _appSetting.VersionCurrent)
             {
                 MasterDetailPageViewModel.LogoutApp();
                 isEnter = false;
@@ -453,9 +453,9 @@ namespace AppDashBoard
                     string[] datas = ID.Split('@');
                     if(datas.Length > 1)
                     {
-                        string vehieplid = datas[0];
+                        string viPhamID = datas[0];
                         string tinhTrangID = datas[1];
-                        param.Add("ViPhamID", vehieplid);
+                        param.Add("ViPhamID", viPhamID);
                         param.Add("TinhTrangID", tinhTrangID);
                         types.Add(typeof(ChiTietPhanAnhViewModel));
                     }                    
