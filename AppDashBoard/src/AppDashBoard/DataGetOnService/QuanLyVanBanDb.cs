@@ -679,12 +679,12 @@ namespace AppDashBoard.DataGetOnService
         {
             try
             {
-                var xs1 = "0";
+                var quaTrinhIdOrZero = "0";
                 if (QuaTrinhID != null)
                 {
-                    xs1 = QuaTrinhID;
+                    quaTrinhIdOrZero = QuaTrinhID;
                 }
-                string url = "http://vanban.example/App/ServiceAPI/api/YKXL_ChuyenVanBan/" + xs1;
+                string url = "http://vanban.example/App/ServiceAPI/api/YKXL_ChuyenVanBan/" + quaTrinhIdOrZero;
                 var response = await httpService.GetAsync(url);
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
@@ -1445,8 +1445,8 @@ namespace AppDashBoard.DataGetOnService
             var response = await CallAPIAsyncGet(url);
             if (!string.IsNullOrEmpty(response))
             {
-                var il = JObject.Parse(response);
-                return il["data"]["thoiHanXuLy"]?.ToString();
+                var json = JObject.Parse(response);
+                return json["data"]["thoiHanXuLy"]?.ToString();
             }
 
             return null;
