@@ -250,8 +250,8 @@ namespace AppDashBoard.Services.Http
                 {
                     foreach (var item in keyValuePairs)
                     {
-                        var contentRequiter = new StringContent(item.Value);
-                        m.Add(contentRequiter, item.Key);
+                        var valueContent = new StringContent(item.Value);
+                        m.Add(valueContent, item.Key);
                     }
                 }
 
@@ -280,8 +280,8 @@ namespace AppDashBoard.Services.Http
                     {
                         foreach (var item in keyValuePairs)
                         {
-                            var contentRequiter = new StringContent(item.Value);
-                            content.Add(contentRequiter, item.Key);
+                            var valueContent = new StringContent(item.Value);
+                            content.Add(valueContent, item.Key);
                         }
                     }
                 }).Wait();
