@@ -218,14 +218,14 @@ namespace AppDashBoard.Services.Files
         /// The name built in t is never passed on; the upload uses tenFile, which may still hold
         /// its extension, plus a new timestamp.
         /// </summary>
-        public async Task<string> UploadFileByte(string tenFile, byte[] oo)
+        public async Task<string> UploadFileByte(string tenFile, byte[] fileBytes)
         {
             try
             {
                 var _extension = tenFile.Split('.').Last();
                 var t = $"{tenFile.Split('.')[0] + "_"}{DateTime.Now.ToString("yyyyMMddHHmmssfff")}.{_extension}";
                 t = App._common.RemoveUnicode(t);
-                return await UploadFile(_extension, tenFile, oo);
+                return await UploadFile(_extension, tenFile, fileBytes);
             }
             catch (Exception)
             {

@@ -39,7 +39,7 @@ namespace AppDashBoard.Services.Files
         /// </summary>
         Task<string> UploadFile(string typeFile, string tenFile, byte[] b);
 
-        Task<string> UploadFileByte(string tenFile, byte[] oo);
+        Task<string> UploadFileByte(string tenFile, byte[] fileBytes);
 
         /// <summary>
         /// Nullable result: null is a third outcome besides true and false.
