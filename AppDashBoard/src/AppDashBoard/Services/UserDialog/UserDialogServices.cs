@@ -20,9 +20,9 @@ namespace AppDashBoard.Services.UserDialog
             {
                 return await UserDialogs.Instance.ConfirmAsync(message, title, okText, cancelText);
             }
-            catch (Exception exx)
+            catch (Exception ex)
             {
-                Crashes.TrackError(exx);
+                Crashes.TrackError(ex);
                 return true;
             }
         }
