@@ -21,9 +21,9 @@ namespace AppDashBoard.DataGetOnService
 
 
         /// <summary>
-        /// keyWork is sent under the key "keySearch".
+        /// keyWord is sent under the key "keySearch".
         /// </summary>
-        public static async Task<List<ListTraCuuViPham>> ThongKeTinNongDS(string UserName, string TrangThai,string TinhTrangID, string UserNameLogin, string DonViID, string LoaiViPhamID, string PageNum, string PageSize,string keyWork)
+        public static async Task<List<ListTraCuuViPham>> ThongKeTinNongDS(string UserName, string TrangThai,string TinhTrangID, string UserNameLogin, string DonViID, string LoaiViPhamID, string PageNum, string PageSize,string keyWord)
         {
             var dict = new System.Collections.Generic.Dictionary<string, object>
             {
@@ -35,7 +35,7 @@ namespace AppDashBoard.DataGetOnService
                 { "PageNum", PageNum},
                 { "PageSize", PageSize},
                 { "UserNameLogin", UserNameLogin},
-                { "keySearch", keyWork},
+                { "keySearch", keyWord},
             };
             string url = "/api/ListThongKeViPham";
             var obj = JsonConvertCommand<ListTraCuuViPham>.JsonToList(await httpService.CallHttpPostApi(url, dict));
