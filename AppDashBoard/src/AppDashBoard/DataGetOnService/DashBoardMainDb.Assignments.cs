@@ -155,8 +155,7 @@ namespace AppDashBoard.DataGetOnService
             var result = await httpService.CallHttpGetApi(url);
             if (!string.IsNullOrEmpty(result))
             {
-                int obj = Newtonsoft.Json.JsonConvert.DeserializeObject<int>(result);
-                return obj;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<int>(result);
             }
             return -2;
         }

@@ -90,8 +90,7 @@ namespace AppDashBoard.DataGetOnService
             var objdata = await httpService.CallHttpPostApi(url, dict);
             if (!string.IsNullOrEmpty(objdata))
             {
-                bool obj = Newtonsoft.Json.JsonConvert.DeserializeObject<bool>(objdata);
-                return obj;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<bool>(objdata);
             }
             return null;
         }

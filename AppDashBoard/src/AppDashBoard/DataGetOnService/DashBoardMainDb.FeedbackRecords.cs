@@ -19,8 +19,7 @@ namespace AppDashBoard.DataGetOnService
             {
                 maPhuong = !string.IsNullOrEmpty(maPhuong) ? maPhuong : "QH";
                 string url = "/api/ThongKeHoSoTheoLoaiVP/" + maPhuong;
-                var obj = JsonConvertCommand<ThongKePhanAnhHoSo_LoaiVP>.JsonToList(await httpService.CallHttpGetApi(url));
-                return obj;
+                return JsonConvertCommand<ThongKePhanAnhHoSo_LoaiVP>.JsonToList(await httpService.CallHttpGetApi(url));
             }
             catch (Exception ex)
             { return null; }
@@ -58,8 +57,7 @@ namespace AppDashBoard.DataGetOnService
                 { "ViPhamID", viPhamID }
             };
             string url = "/api/PhanAnhHoSo_Detail";
-            var obj = JsonConvertCommand<ViPhamDetail>.JsonToItem(await httpService.CallHttpPostApi(url, dict));
-            return obj;
+            return JsonConvertCommand<ViPhamDetail>.JsonToItem(await httpService.CallHttpPostApi(url, dict));
         }
 
 

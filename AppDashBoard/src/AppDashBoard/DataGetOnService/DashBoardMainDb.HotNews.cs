@@ -38,8 +38,7 @@ namespace AppDashBoard.DataGetOnService
                 { "keySearch", keyWord},
             };
             string url = "/api/ListThongKeViPham";
-            var obj = JsonConvertCommand<ListTraCuuViPham>.JsonToList(await httpService.CallHttpPostApi(url, dict));
-            return obj;
+            return JsonConvertCommand<ListTraCuuViPham>.JsonToList(await httpService.CallHttpPostApi(url, dict));
         }
 
 

@@ -22,8 +22,7 @@ namespace AppDashBoard.DataGetOnService
                 {"phuong", maPhuong}
             };
             string url = "/api/ThongKeVPTT_TongHop_V2";
-            var obj = JsonConvertCommand<ThongKeVPTT_TongHop>.JsonToItem(await httpService.CallHttpPostApi(url, dict));
-            return obj;
+            return JsonConvertCommand<ThongKeVPTT_TongHop>.JsonToItem(await httpService.CallHttpPostApi(url, dict));
         }
 
         /// <summary>
@@ -40,8 +39,7 @@ namespace AppDashBoard.DataGetOnService
                     { "userID", userID}
                 };
                 string url = "/api/PhanAnhVPTT_PVLD";
-                var obj = JsonConvertCommand<PhanAnhViPhamTong>.JsonToItem(await httpService.CallHttpPostApi(url, dict));
-                return obj;
+                return JsonConvertCommand<PhanAnhViPhamTong>.JsonToItem(await httpService.CallHttpPostApi(url, dict));
             }
             catch(Exception ex)
             { return null; }

@@ -30,8 +30,7 @@ namespace AppDashBoard.DataGetOnService
             var result = await httpService.CallHttpPostApi(url, dict);
             if (!string.IsNullOrEmpty(result))
             {
-                bool obj = Newtonsoft.Json.JsonConvert.DeserializeObject<bool>(result);
-                return obj;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<bool>(result);
             }
             return false;
         }
