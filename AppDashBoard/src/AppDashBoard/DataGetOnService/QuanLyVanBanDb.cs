@@ -58,8 +58,7 @@ namespace AppDashBoard.DataGetOnService
                 var result = await httpService.CallHttpPostApi(url_, data, "http://vanban.example/App/ServiceAPI", null);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<List<LstVanBanModel>>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<LstVanBanModel>>(result);
                 }
                 else
                 {
@@ -83,8 +82,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<QuaTrinhModel>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<QuaTrinhModel>(response.Content);
                 }
                 else
                 {
@@ -112,8 +110,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.PostAsync(url, data);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<int>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<int>(response.Content);
                 }
                 else
                 {
@@ -146,8 +143,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
                 }
                 else
                 {
@@ -175,8 +171,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
                 }
                 else
                 {
@@ -205,8 +200,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
                 }
                 else
                 {
@@ -236,8 +230,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<ThongKeIsoTong>>(result);
                 }
                 else
                 {
@@ -300,8 +293,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<DanhSachHoSo>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<DanhSachHoSo>(result);
                 }
                 return null;
             }
@@ -324,8 +316,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<TK_KNTC_Tong>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<TK_KNTC_Tong>(result);
                 }
                 else
                 {
@@ -348,8 +339,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<List<TK_KNTC_Tong>>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<TK_KNTC_Tong>>(result);
                 }
                 else
                 {
@@ -412,8 +402,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(result))
                 {
-                    var results = JsonConvert.DeserializeObject<ThongKeKNTC_Detail>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<ThongKeKNTC_Detail>(result);
                 }
                 else
                 {
@@ -439,8 +428,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ChiTietVanBan_ChiDao_Model>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<ChiTietVanBan_ChiDao_Model>(response.Content);
                 }
                 else
                 {
@@ -480,8 +468,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeChiDaoList_Model>>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<ThongKeChiDaoList_Model>>(response.Content);
                 }
                 else
                 {
@@ -508,8 +495,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(response.Content);
                 }
                 else
                 {
@@ -599,8 +585,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<ThongKeChiDaoTongModel>(response.Content);
                 }
                 else
                 {
@@ -623,8 +608,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.GetAsync(url);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<Quatrinh>>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<Quatrinh>>(response.Content);
                 }
                 else
                 {
@@ -658,8 +642,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.GetAsync(url);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<ChiTietVanBanModel>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<ChiTietVanBanModel>(response.Content);
                 }
                 else
                 {
@@ -689,8 +672,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<QuaTrinhChuyenHienTai>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<QuaTrinhChuyenHienTai>(response.Content);
                 }
                 else
                 {
@@ -720,8 +702,7 @@ namespace AppDashBoard.DataGetOnService
                     var response = await httpService.PostAsync(url_, data);
                     if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                     {
-                        var results = JsonConvert.DeserializeObject<DateTime>(response.Content);
-                        return results;
+                        return JsonConvert.DeserializeObject<DateTime>(response.Content);
                     }
                 }
 
@@ -744,8 +725,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<LstNguoiDung_Model>>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<LstNguoiDung_Model>>(response.Content);
                 }
                 else
                 {
@@ -768,8 +748,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.GetAsync(url);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<LstPhongBan_Model>>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<LstPhongBan_Model>>(response.Content);
                 }
                 else
                 {
@@ -815,8 +794,7 @@ namespace AppDashBoard.DataGetOnService
                 var result = await httpService.PostAsync(url, data);
                 if (!string.IsNullOrEmpty(result.Content) && result.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<int>(result.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<int>(result.Content);
                 }
                 else
                 {
@@ -844,8 +822,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.PostAsync(url, data);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<int>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<int>(response.Content);
                 }
                 else
                 {
@@ -904,8 +881,7 @@ namespace AppDashBoard.DataGetOnService
 
                     if (!string.IsNullOrEmpty(res.Content) && res.Content != "null")
                     {
-                        var results = JsonConvert.DeserializeObject<List<LstVanBanModel>>(res.Content);
-                        return results;
+                        return JsonConvert.DeserializeObject<List<LstVanBanModel>>(res.Content);
                     }
                     else
                     {
@@ -930,8 +906,7 @@ namespace AppDashBoard.DataGetOnService
 
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var result = JsonConvert.DeserializeObject<List<LstVanBanModel>>(response.Content);
-                    return result;
+                    return JsonConvert.DeserializeObject<List<LstVanBanModel>>(response.Content);
                 }
                 else
                 {
@@ -959,8 +934,7 @@ namespace AppDashBoard.DataGetOnService
 
             if (!string.IsNullOrEmpty(results.Content) && results.Content != "null")
             {
-                var result = JsonConvert.DeserializeObject<List<VanBanDen_Result>>(results.Content);
-                return result;
+                return JsonConvert.DeserializeObject<List<VanBanDen_Result>>(results.Content);
             }
             else
             {
@@ -998,8 +972,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.GetAsync(url);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeVanBanDi>>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<ThongKeVanBanDi>>(response.Content);
                 }
                 else
                 {
@@ -1068,8 +1041,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.GetAsync(url);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var result = JsonConvert.DeserializeObject<ThongKeNhacViec_Model>(response.Content);
-                    return result;
+                    return JsonConvert.DeserializeObject<ThongKeNhacViec_Model>(response.Content);
                 }
                 else
                 {
@@ -1099,8 +1071,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.GetAsync(url);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var result = JsonConvert.DeserializeObject<List<ThongKeChiDaoModel>>(response.Content);
-                    return result;
+                    return JsonConvert.DeserializeObject<List<ThongKeChiDaoModel>>(response.Content);
                 }
                 else
                 {
@@ -1369,8 +1340,7 @@ namespace AppDashBoard.DataGetOnService
                 var response = await httpService.GetAsync(url);
                 if (!string.IsNullOrEmpty(response.Content) && response.Content != "null")
                 {
-                    var results = JsonConvert.DeserializeObject<List<ThongKeVanBanTheoNguonDenResult>>(response.Content);
-                    return results;
+                    return JsonConvert.DeserializeObject<List<ThongKeVanBanTheoNguonDenResult>>(response.Content);
                 }
                 else
                 {
@@ -1489,8 +1459,7 @@ namespace AppDashBoard.DataGetOnService
                 _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(user));
                 request.Content = new CustomFormUrlEncodedContent(data);
                 var response = await _httpClient.PostAsync(url, request.Content);
-                var results = await response.Content.ReadAsStringAsync();
-                return results;
+                return await response.Content.ReadAsStringAsync();
             }
             catch (Exception)
             {
@@ -1507,8 +1476,7 @@ namespace AppDashBoard.DataGetOnService
                 var user = Encoding.ASCII.GetBytes("<api-user>:<api-password>");
                 _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(user));
                 var response = await _httpClient.GetAsync(url);
-                var results = await response.Content.ReadAsStringAsync();
-                return results;
+                return await response.Content.ReadAsStringAsync();
             }
             catch (Exception)
             {
@@ -1535,8 +1503,7 @@ namespace AppDashBoard.DataGetOnService
                 var results = await response.Content.ReadAsStringAsync();
                 if (!string.IsNullOrEmpty(results))
                 {
-                    var model = ConvertType_Upload<List<Upload_Result>>(results).FirstOrDefault();
-                    return model;
+                    return ConvertType_Upload<List<Upload_Result>>(results).FirstOrDefault();
                 }
 
                 return null;
