@@ -174,8 +174,7 @@ namespace AppDashBoard.Commons
             // ASCII turns every non-ASCII character into '?' before encoding, so Vietnamese text
             // does not survive a round trip through DecodeFrom64.
             byte[] toEncodeAsBytes = System.Text.Encoding.ASCII.GetBytes(toEncode);
-            string returnValue = System.Convert.ToBase64String(toEncodeAsBytes);
-            return returnValue;
+            return System.Convert.ToBase64String(toEncodeAsBytes);
         }
         public string DecodeFrom64(string encodedData)
         {
@@ -438,8 +437,7 @@ namespace AppDashBoard.Commons
         public string ImageToBase64(string path)
         {
             Byte[] bytes = File.ReadAllBytes(path);
-            String file = Convert.ToBase64String(bytes);
-            return file;
+            return Convert.ToBase64String(bytes);
         }
 
         public string GetPathFileBase64(string tenfile, string fileid)
@@ -454,8 +452,7 @@ namespace AppDashBoard.Commons
                     Directory.CreateDirectory(folder);
                 }
                 var docsName = fileid;
-                var filename = Path.Combine(folder, docsName);
-                return filename;
+                return Path.Combine(folder, docsName);
             }
             catch (Exception ex)
             {

@@ -195,8 +195,7 @@ namespace AppDashBoard.Services.Files
                 // The stored name is tenFile, a timestamp and the extension, e.g.
                 // "anh_20240101120000123.jpg".
                 var t = $"{tenFile}_{DateTime.Now.ToString("yyyyMMddHHmmssfff")}.{_extension}";
-                var result = await httpService.PostUploadFileAsync(url, t, path, null);
-                return result;
+                return await httpService.PostUploadFileAsync(url, t, path, null);
             }
             catch (Exception ex)
             {

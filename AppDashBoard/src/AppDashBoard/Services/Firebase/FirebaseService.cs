@@ -44,8 +44,7 @@ namespace AppDashBoard.Services.Firebase
                     var httpResponseMessage = await httpClient.PostAsync("https://fcm.googleapis.com/fcm/send", httpContent);
                     if (httpResponseMessage.IsSuccessStatusCode)
                     {
-                        var resultStr = await httpResponseMessage.Content.ReadAsStringAsync();
-                        return resultStr;
+                        return await httpResponseMessage.Content.ReadAsStringAsync();
                     }
                 }
                 return null;

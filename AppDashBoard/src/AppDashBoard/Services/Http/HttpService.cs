@@ -58,15 +58,13 @@ namespace AppDashBoard.Services.Http
         public async Task<HttpResponse> GetAsync(string url)
         {
             var request = DefaultRequest(HttpMethod.Get, url);
-            var response = await SendAsync(request);
-            return response;
+            return await SendAsync(request);
         }
 
         public async Task<HttpResponse> GetAsync(string url, Headers additionalHeaders)
         {
             var request = DefaultRequest(HttpMethod.Get, url, additionalHeaders);
-            var response = await SendAsync(request);
-            return response;
+            return await SendAsync(request);
         }
 
         public async Task<HttpResponse> PostAsync(string url, Dictionary<string, object> data)
@@ -74,8 +72,7 @@ namespace AppDashBoard.Services.Http
             var request = DefaultRequest(HttpMethod.Post, url);
             request.Content = new CustomFormUrlEncodedContent(data);
 
-            var response = await SendAsync(request);
-            return response;
+            return await SendAsync(request);
         }
 
         public async Task<HttpResponse> PostAsync(string url, Dictionary<string, object> data, Headers additionalHeaders)
@@ -84,8 +81,7 @@ namespace AppDashBoard.Services.Http
             if (data != null)
                 request.Content = new CustomFormUrlEncodedContent(data);
 
-            var response = await SendAsync(request);
-            return response;
+            return await SendAsync(request);
         }
 
         public async Task<HttpResponse> PostAsync(string url, string content, string mediaType)
@@ -93,8 +89,7 @@ namespace AppDashBoard.Services.Http
             var request = DefaultRequest(HttpMethod.Post, url);
             request.Content = new StringContent(content, Encoding.UTF8, mediaType);
 
-            var response = await SendAsync(request);
-            return response;
+            return await SendAsync(request);
         }
 
         public async Task<HttpResponse> PostAsync(string url, string content, string mediaType, Headers additionalHeaders)
@@ -102,8 +97,7 @@ namespace AppDashBoard.Services.Http
             var request = DefaultRequest(HttpMethod.Post, url, additionalHeaders);
             request.Content = new StringContent(content, Encoding.UTF8, mediaType);
 
-            var response = await SendAsync(request);
-            return response;
+            return await SendAsync(request);
         }
 
         public string GetCookie(string url)
@@ -256,8 +250,7 @@ namespace AppDashBoard.Services.Http
                 }
 
                 var response = await _httpClient.PostAsync(url, m);
-                var stringResult = await response.Content.ReadAsStringAsync();
-                return stringResult;
+                return await response.Content.ReadAsStringAsync();
             }
             catch (Exception ex)
             {
@@ -286,8 +279,7 @@ namespace AppDashBoard.Services.Http
                     }
                 }).Wait();
                 response = await _httpClient.PostAsync(url, content: content);
-                var stringResult = await response.Content.ReadAsStringAsync();
-                return stringResult;
+                return await response.Content.ReadAsStringAsync();
             }
             catch (Exception ex)
             {
@@ -300,8 +292,7 @@ namespace AppDashBoard.Services.Http
         {
             var request = DefaultRequest(HttpMethod.Post, url);
             request.Content = new CustomFormUrlEncodedContent(data);
-            var response = await SendAsync(request);
-            return response;
+            return await SendAsync(request);
         }
 
         public Task<string> UploadFileAlfresco(string nameFile, string pathFile, byte[] byteFile, IDictionary<string, string> keyValuePairs)
