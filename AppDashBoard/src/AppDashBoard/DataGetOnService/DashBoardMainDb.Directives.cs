@@ -44,8 +44,7 @@ namespace AppDashBoard.DataGetOnService
                 { "page",  page},
                 { "pageSize", "10"}
             };
-            string url_c = url;
-            return JsonConvertCommand<ThongKeChiDao_List>.JsonToList(await httpService.CallHttpPostApi(url_c, dict));
+            return JsonConvertCommand<ThongKeChiDao_List>.JsonToList(await httpService.CallHttpPostApi(url, dict));
         }
 
 
