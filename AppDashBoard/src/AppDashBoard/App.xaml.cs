@@ -559,7 +559,7 @@ namespace AppDashBoard
             }
         }
 
-        private void IniModuleNotification()
+        private void InitModuleNotification()
         {
             OnReceiverMessage = (data, e) =>
             {
@@ -665,7 +665,7 @@ namespace AppDashBoard
             AppCenter.Start("android=YOUR_ANDROID_APP_SECRET;ios=YOUR_IOS_APP_SECRET",
                   typeof(Crashes));
 
-            IniModuleNotification();
+            InitModuleNotification();
         }
     }
 }
