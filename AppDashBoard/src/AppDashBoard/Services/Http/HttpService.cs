@@ -184,15 +184,15 @@ namespace AppDashBoard.Services.Http
                 var response = await _httpClient.SendAsync(request);
                 if (response.StatusCode != HttpStatusCode.Unauthorized)
                 {
-                    var rss = string.Empty;
+                    var body = string.Empty;
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        rss = await response.Content.ReadAsStringAsync();
+                        body = await response.Content.ReadAsStringAsync();
                     }
                     var result = new HttpResponse
                     {
                         Code = response.StatusCode,
-                        Content = rss
+                        Content = body
                     };
                     return result;
                 }
@@ -205,11 +205,11 @@ namespace AppDashBoard.Services.Http
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
-                    var rss = await response.Content.ReadAsStringAsync();
+                    var body = await response.Content.ReadAsStringAsync();
                     var result = new HttpResponse
                     {
                         Code = response.StatusCode,
-                        Content = rss
+                        Content = body
                     };
                     return result;
                 }
