@@ -1,6 +1,0 @@
-namespace AppDashBoard.DataGetOnService
-{
-    public partial class DashBoardMainDb
-    {
-    }
-}
