@@ -120,9 +120,9 @@ namespace QLXayDungModule
             common.ToastScroll(message, time, viTri, style, color);
         }
 
-        public async Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons)
+        public async Task<string> ActionSheet(string title, string cancelText, string destruction, string[] buttons)
         {
-            return await common.ActionSheet(title, cancelText, detrustion, buttons);
+            return await common.ActionSheet(title, cancelText, destruction, buttons);
         }
 
         public void Toast(string message, int time, int viTri, string style, string background)

@@ -23,7 +23,7 @@ namespace QLXayDungModule.Interfaces
         /// </summary>
         void Toast(string message, int time, int viTri, string style = "", string background = "");
 
-        Task<string> ActionSheet(string title, string cancelText, string detrustion, string[] buttons);
+        Task<string> ActionSheet(string title, string cancelText, string destruction, string[] buttons);
 
         Task<bool> Confirm(string title, string message, string okText, string cancelText);
     }

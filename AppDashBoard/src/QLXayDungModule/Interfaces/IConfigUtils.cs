@@ -46,7 +46,7 @@ namespace QLXayDungModule.Interfaces
         void ToastScroll(string alertContent, int duration, int textSize, StyleToast style, string colorHex = "#00C853");
         void Toast(string message, int time = 2000, int viTri = 2, string style = "", string background = "");
 
-        Task<string> ActionSheet(string title, string cancelText, string detrustion, params string[] buttons);
+        Task<string> ActionSheet(string title, string cancelText, string destruction, params string[] buttons);
 
         Task<bool> Confirm(string title, string message, string okText, string cancelText);
 
