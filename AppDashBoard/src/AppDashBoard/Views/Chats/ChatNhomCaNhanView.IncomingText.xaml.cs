@@ -99,14 +99,14 @@ namespace AppDashBoard.Views.Chats
                 // Commands are bound through the list's BindingContext because the cell's own
                 // context is the message item. The item itself is passed as the parameter through
                 // the "." binding.
-                var tes = new Binding
+                var replyTappedBinding = new Binding
                 {
                     Source = this.LvViewChat,
                     Path = "BindingContext.TappedViewCell_reply"
                 };
 
                 var tapGestureRecognizer = new TapGestureRecognizer();
-                tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, tes);
+                tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, replyTappedBinding);
                 tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 grid1Reply.GestureRecognizers.Add(tapGestureRecognizer);
 
@@ -119,13 +119,13 @@ namespace AppDashBoard.Views.Chats
                 grid1Reply.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
 
-                var tesBoxView = new BoxView
+                var replyBar = new BoxView
                 {
                     BackgroundColor = (Color)this.findResource("ColorBlueDetail"),
                 };
-                Grid.SetColumn(tesBoxView, 0);
-                Grid.SetRowSpan(tesBoxView, 2);
-                grid1Reply.Children.Add(tesBoxView);
+                Grid.SetColumn(replyBar, 0);
+                Grid.SetRowSpan(replyBar, 2);
+                grid1Reply.Children.Add(replyBar);
 
                 var labelFullName = new Label
                 {
@@ -180,23 +180,23 @@ namespace AppDashBoard.Views.Chats
                 labelMessageiOS.SetBinding(Label.TextProperty, "Message");
                 labelMessageiOS.FontSize = (double)this.findResource("SizeNormal");
                 labelMessageiOS.SetDynamicResource(Label.TextColorProperty, "ColorBlack");
-                var tapReply = new Binding
+                var longTappedBinding = new Binding
                 {
                     Source = this.LvViewChat,
                     Path = "BindingContext.TappedLongViewCell"
                 };
-                labelMessageiOS.SetBinding(TappedAndLongTappedEffect.CommandProperty, tapReply);
+                labelMessageiOS.SetBinding(TappedAndLongTappedEffect.CommandProperty, longTappedBinding);
                 labelMessageiOS.SetBinding(TappedAndLongTappedEffect.CommandParameterProperty, new Binding("."));
 
-                var tap213 = new Binding
+                var tappedBinding = new Binding
                 {
                     Source = this.LvViewChat,
                     Path = "BindingContext.TappedViewCell"
                 };
-                var tap_31 = new TapGestureRecognizer();
-                tap_31.SetBinding(TapGestureRecognizer.CommandProperty, tap213);
-                tap_31.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-                labelMessageiOS.GestureRecognizers.Add(tap_31);
+                var messageTap = new TapGestureRecognizer();
+                messageTap.SetBinding(TapGestureRecognizer.CommandProperty, tappedBinding);
+                messageTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                labelMessageiOS.GestureRecognizers.Add(messageTap);
                 labelMessageiOS.Effects.Add(new TappedAndLongTappedEffect());
 
                 // Only the label for the running platform is used. On any platform other than
@@ -271,14 +271,14 @@ namespace AppDashBoard.Views.Chats
 
                 count.Source = this.LvViewChat;
                 count.Path = $@"BindingContext.{nameof(ChatNhomCaNhanViewModel.ViewerMessage)}";
-                var tapGesturReader = new TapGestureRecognizer();
-                tapGesturReader.SetBinding(TapGestureRecognizer.CommandProperty, count);
-                tapGesturReader.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                var viewerTap = new TapGestureRecognizer();
+                viewerTap.SetBinding(TapGestureRecognizer.CommandProperty, count);
+                viewerTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 // A tap both runs the ViewerMessage command with the message item and raises
                 // eventShowListUser. The two are independent, and the order in which they run
                 // should not be relied on.
-                tapGesturReader.Tapped += this.eventShowListUser;
-                checkCountTime.GestureRecognizers.Add(tapGesturReader);
+                viewerTap.Tapped += this.eventShowListUser;
+                checkCountTime.GestureRecognizers.Add(viewerTap);
 
                 gridCheckCount.Children.Add(checkCountTime);
                 #endregion
