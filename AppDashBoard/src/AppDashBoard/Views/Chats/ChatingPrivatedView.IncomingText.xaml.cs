@@ -102,14 +102,14 @@ namespace AppDashBoard.Views.Chats
             };
             grid_main.RowSpacing = 0;
 
-            var b_TapGester = new TapGestureRecognizer();
+            var replyTap = new TapGestureRecognizer();
             // The command lives on the list's binding context, not on the message item, so the
             // binding is sourced from LvViewChat. The tapped message itself is passed as the
             // parameter through the "." binding.
-            b_TapGester.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TappedViewCell_reply", source: LvViewChat));
-            b_TapGester.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            replyTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TappedViewCell_reply", source: LvViewChat));
+            replyTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 
-            grid_main.GestureRecognizers.Add(b_TapGester);
+            grid_main.GestureRecognizers.Add(replyTap);
             // Column 0 is a 4-unit strip for the coloured bar, and column 1 takes the remaining
             // width for the quoted name and text.
             grid_main.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(4) });
@@ -220,10 +220,10 @@ namespace AppDashBoard.Views.Chats
 
             // The effect on this label has no tapped command bound, so this recognizer is what
             // sends single taps to TappedViewCell on iOS.
-            var tapGester_iOS = new TapGestureRecognizer();
-            tapGester_iOS.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TappedViewCell", source: LvViewChat));
-            tapGester_iOS.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-            label_message_iOS.GestureRecognizers.Add(tapGester_iOS);
+            var messageTap_iOS = new TapGestureRecognizer();
+            messageTap_iOS.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.TappedViewCell", source: LvViewChat));
+            messageTap_iOS.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            label_message_iOS.GestureRecognizers.Add(messageTap_iOS);
 
             label_message_iOS.Effects.Add(new AppDashBoard.Effects.TappedAndLongTappedEffect());
 
