@@ -468,9 +468,8 @@ namespace AppDashBoard.ViewModels.Chats
                     currentFileDownload.FileDownloadCallback += (filedata, obj) =>
                     {
                         var data = filedata as IDownloadFile;
-                        var abc = obj.StatusCode;
 
-                        switch (abc)
+                        switch (obj.StatusCode)
                         {
                             case FileStatus.Started:
                                 row.IsDownloading = true;
@@ -499,8 +498,7 @@ namespace AppDashBoard.ViewModels.Chats
                     };
                     currentFileDownload.FileDownloadProgress += (filedata, obj) =>
                     {
-                        var objratio = obj;
-                        row.ProccessCurrent = (int)objratio.Percentage;
+                        row.ProccessCurrent = (int)obj.Percentage;
                     };
                     CrossFileManager.Current.StartDownloadFile(currentFileDownload);
                 }
