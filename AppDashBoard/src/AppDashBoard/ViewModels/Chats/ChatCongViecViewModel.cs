@@ -645,25 +645,25 @@ namespace AppDashBoard.ViewModels.Chats
         {
             if (row.MessageType == "0")
             {
-                var iSopen = App._common.checkURL(row.Message);
-                if (!string.IsNullOrEmpty(iSopen))
-                    Device.OpenUri(new Uri(iSopen));
+                var link = App._common.checkURL(row.Message);
+                if (!string.IsNullOrEmpty(link))
+                    Device.OpenUri(new Uri(link));
             }
             else if (row.MessageType == "1")
             {
                 var p = new NavigationParameters();
-                var litem = new List<string>();
-                litem.Add(row.Message);
-                p.Add("ImgURL", litem);
+                var listUrl = new List<string>();
+                listUrl.Add(row.Message);
+                p.Add("ImgURL", listUrl);
                 p.Add("Pos", 0);
                 await NavigationService.NavigateToAsync(typeof(Modal_ViewMediaViewModel), p);
             }
             else if (row.MessageType == "2")
             {
                 var p = new NavigationParameters();
-                var litem = new List<string>();
-                litem.Add(row.Message);
-                p.Add("ImgURL", litem);
+                var listUrl = new List<string>();
+                listUrl.Add(row.Message);
+                p.Add("ImgURL", listUrl);
                 p.Add("Pos", 0);
                 await NavigationService.NavigateToAsync(typeof(Modal_ViewMediaViewModel), p);
             }
@@ -913,13 +913,13 @@ namespace AppDashBoard.ViewModels.Chats
                                 // name, quoted text, body. Otherwise the raw text is kept.
                                 if (item.Message.IndexOf("☹") != -1)
                                 {
-                                    var arry = App._common.CheckIsReply(item.Message);
-                                    if (arry != null && arry.Length > 2)
+                                    var replyParts = App._common.CheckIsReply(item.Message);
+                                    if (replyParts != null && replyParts.Length > 2)
                                     {
                                         item.IsReply = true;
-                                        item.FullNameReply = arry[0];
-                                        item.TextReply = arry[1];
-                                        item.Message = arry[2];
+                                        item.FullNameReply = replyParts[0];
+                                        item.TextReply = replyParts[1];
+                                        item.Message = replyParts[2];
                                     }
                                 }
                             }
@@ -1048,13 +1048,13 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             if (result[i].Message.IndexOf("☹") != -1)
                             {
-                                var arry = App._common.CheckIsReply(result[i].Message);
-                                if (arry != null && arry.Length > 2)
+                                var replyParts = App._common.CheckIsReply(result[i].Message);
+                                if (replyParts != null && replyParts.Length > 2)
                                 {
                                     result[i].IsReply = true;
-                                    result[i].FullNameReply = arry[0];
-                                    result[i].TextReply = arry[1];
-                                    result[i].Message = arry[2];
+                                    result[i].FullNameReply = replyParts[0];
+                                    result[i].TextReply = replyParts[1];
+                                    result[i].Message = replyParts[2];
                                 }
                             }
                         }
@@ -1147,16 +1147,16 @@ namespace AppDashBoard.ViewModels.Chats
                         // as stored history.
                         if (listItem.text.IndexOf("☹") != -1)
                         {
-                            var arry = App._common.CheckIsReply(listItem.text);
-                            if (arry != null && arry.Length > 2)
+                            var replyParts = App._common.CheckIsReply(listItem.text);
+                            if (replyParts != null && replyParts.Length > 2)
                             {
                                 IsReply = true;
-                                FullName_Reply = arry[0];
-                                TextReply = arry[1];
-                                listItem.text = arry[2];
+                                FullName_Reply = replyParts[0];
+                                TextReply = replyParts[1];
+                                listItem.text = replyParts[2];
                             }
                         }
-                        var temp2 = new ListMessageDetail
+                        var newMessage = new ListMessageDetail
                         {
                             Message = listItem.text,
                             CreateDate = DateTime.Now,
@@ -1171,7 +1171,7 @@ namespace AppDashBoard.ViewModels.Chats
                             TextReply = TextReply,
                             IsGroup = true,
                         };
-                        CurrencyList.Add(temp2);
+                        CurrencyList.Add(newMessage);
                         var lastItem = CurrencyList[CurrencyList.Count() - 1];
                         lastItem.FlagReceiMessage = true;
                         GoBottom?.Execute(lastItem);
@@ -1563,8 +1563,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // the placeholder is shown, and its catch does not cover errors inside this task.
                 Task.Run(async () =>
                 {
-                    var sendFile = await DependencyService.Get<IMobileFeature>().CompressVideo(path, _folderNew);
-                    if (sendFile)
+                    if (await DependencyService.Get<IMobileFeature>().CompressVideo(path, _folderNew))
                     {
                         var value = await fileServices.UploadFile(_folderNew, "ChatVideo_", true);
                         if (!string.IsNullOrEmpty(value))
