@@ -631,10 +631,10 @@ namespace AppDashBoard.ViewModels.Chats
                 // download is complete, a tap opens the saved file in the document viewer.
                 if (!row.IsDownloaded)
                 {
-                    var fileDowload = snk.CrossFileManager.Current.CreateFileDownload(row.Message);
-                    fileDowload.FileDownloadCallback += (filedata, obj) =>
+                    var fileDownload = snk.CrossFileManager.Current.CreateFileDownload(row.Message);
+                    fileDownload.FileDownloadCallback += (filedata, obj) =>
                     {
-                        var fileD = filedata as snk.Abstractions.IDownloadFile;
+                        var downloadedFile = filedata as snk.Abstractions.IDownloadFile;
 
                         switch (obj.StatusCode)
                         {
@@ -646,7 +646,7 @@ namespace AppDashBoard.ViewModels.Chats
                             case snk.Abstractions.FileStatus.DownloadComplete:
                                 row.IsDownloaded = true;
                                 row.IsDownloading = false;
-                                row.FileDownload = fileD;
+                                row.FileDownload = downloadedFile;
                                 break;
                             case snk.Abstractions.FileStatus.DownloadFailed:
                                 App._common.Toast("Tải file không thành công", 3000, 3, "style", "background");
@@ -659,12 +659,11 @@ namespace AppDashBoard.ViewModels.Chats
                                 break;
                         }
                     };
-                    fileDowload.FileDownloadProgress += (filedata, obj) =>
+                    fileDownload.FileDownloadProgress += (filedata, obj) =>
                     {
-                        var process = obj;
-                        row.ProccessCurrent = (int)process.Percentage;
+                        row.ProccessCurrent = (int)obj.Percentage;
                     };
-                    snk.CrossFileManager.Current.StartDownloadFile(fileDowload);
+                    snk.CrossFileManager.Current.StartDownloadFile(fileDownload);
                 }
                 else
                 {
@@ -688,7 +687,7 @@ namespace AppDashBoard.ViewModels.Chats
                 var body = App._common.GetTitleByImgFlag(item.MessageType);
                 body = body == "" ? item.Message : body;
 
-                ClassFirebase mIt = new ClassFirebase
+                ClassFirebase classFirebase = new ClassFirebase
                 {
                     notification = new objNotifis(),
                     data = new objdata()
@@ -701,7 +700,7 @@ namespace AppDashBoard.ViewModels.Chats
                 {
                     item.Message = (FullName_Reply + "☹" + TextCopy + "☹" + item.Message);
                     IsShowReply = false;
-                    mIt.data.isReplay = "1";
+                    classFirebase.data.isReplay = "1";
                 }
                 // Images and videos keep their local path until sent, so they are uploaded again
                 // before the message is stored.
@@ -716,25 +715,25 @@ namespace AppDashBoard.ViewModels.Chats
                         return;
                     }
                 }
-                mIt.notification.body = body;
-                mIt.notification.title = fullNameCurrent;
-                mIt.notification.sound = "default";
-                mIt.data.text = isMedia ? UrlCurrent + tbody : tbody;
-                mIt.data.imgFlag = item.MessageType;
-                mIt.data.userID = IDCrrrent.ToString();
-                mIt.data.fullName = fullNameCurrent;
-                mIt.data.avatar = urlAvatarCurrent;
-                mIt.data.groupId = groupID.ToString();
-                mIt.data.groupCode = "6";
-                mIt.data.groupName = "";
-                mIt.data.logout = "No";
-                mIt.data.flagGroup = "0";
-                mIt.data.receiver_sender = "";
+                classFirebase.notification.body = body;
+                classFirebase.notification.title = fullNameCurrent;
+                classFirebase.notification.sound = "default";
+                classFirebase.data.text = isMedia ? UrlCurrent + tbody : tbody;
+                classFirebase.data.imgFlag = item.MessageType;
+                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.fullName = fullNameCurrent;
+                classFirebase.data.avatar = urlAvatarCurrent;
+                classFirebase.data.groupId = groupID.ToString();
+                classFirebase.data.groupCode = "6";
+                classFirebase.data.groupName = "";
+                classFirebase.data.logout = "No";
+                classFirebase.data.flagGroup = "0";
+                classFirebase.data.receiver_sender = "";
                 // Without a group id the message cannot be stored, so it stays marked as failed.
                 if (groupID != 0)
                 {
                     var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, tbody, item.MessageType,
-                                                         groupID, mIt);
+                                                         groupID, classFirebase);
                     if (tinnhan != null)
                     {
                         item.sended = false;
@@ -995,7 +994,7 @@ namespace AppDashBoard.ViewModels.Chats
                 var body = App._common.GetTitleByImgFlag(imgFlag);
                 body = body == "" ? TextMessage : body;
 
-                ClassFirebase mIt = new ClassFirebase
+                ClassFirebase classFirebase = new ClassFirebase
                 {
                     notification = new objNotifis(),
                     data = new objdata()
@@ -1006,29 +1005,29 @@ namespace AppDashBoard.ViewModels.Chats
                     // A text reply is rebuilt from the current reply state, which overrides tbody.
                     tbody = (FullName_Reply + "☹" + TextCopy + "☹" + TextMessage);
                     IsShowReply = false;
-                    mIt.data.isReplay = "1";
+                    classFirebase.data.isReplay = "1";
                 }
-                mIt.notification.body = body;
-                mIt.notification.title = fullNameCurrent;
-                mIt.notification.sound = "default";
+                classFirebase.notification.body = body;
+                classFirebase.notification.title = fullNameCurrent;
+                classFirebase.notification.sound = "default";
                 // Images, videos and files are sent as absolute URLs in the push payload, while
                 // the stored message keeps the relative path.
-                mIt.data.text = imgFlag != "0" ? UrlCurrent + tbody : tbody;
-                mIt.data.imgFlag = imgFlag;
-                mIt.data.userID = IDCrrrent.ToString();
-                mIt.data.fullName = fullNameCurrent;
-                mIt.data.avatar = urlAvatarCurrent;
-                mIt.data.groupId = groupID.ToString();
-                mIt.data.groupCode = "6";
-                mIt.data.groupName = "";
-                mIt.data.logout = "No";
-                mIt.data.flagGroup = "0";
-                mIt.data.receiver_sender = "";
+                classFirebase.data.text = imgFlag != "0" ? UrlCurrent + tbody : tbody;
+                classFirebase.data.imgFlag = imgFlag;
+                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.fullName = fullNameCurrent;
+                classFirebase.data.avatar = urlAvatarCurrent;
+                classFirebase.data.groupId = groupID.ToString();
+                classFirebase.data.groupCode = "6";
+                classFirebase.data.groupName = "";
+                classFirebase.data.logout = "No";
+                classFirebase.data.flagGroup = "0";
+                classFirebase.data.receiver_sender = "";
                 // The input box is cleared only after the notification body has been read from it.
                 if (imgFlag == "0") TextMessage = "";
                 if (groupID != 0)
                 {
-                    var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, tbody, imgFlag, groupID, mIt);
+                    var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, tbody, imgFlag, groupID, classFirebase);
                     if (tinnhan != null)
                     {
                         row.MessageID = tinnhan.MessageID;
@@ -1116,8 +1115,7 @@ namespace AppDashBoard.ViewModels.Chats
 
                 Task.Run(async () =>
                 {
-                    var statuscp = await DependencyService.Get<IMobileFeature>().CompressVideo(path, _folderNew);
-                    if (statuscp)
+                    if (await DependencyService.Get<IMobileFeature>().CompressVideo(path, _folderNew))
                     {
                         var url = await fileServices.UploadFile(_folderNew, "ChatVideo_", true);
                         if (!string.IsNullOrEmpty(url))
