@@ -233,7 +233,7 @@ namespace AppDashBoard.ViewModels.Chats
 					{
 						if (DbImportenLst[x].groupCode == "6")
 						{
-							long resala = DbImportenLst[x].senderid;
+							long otherUserId = DbImportenLst[x].senderid;
 							if (DbImportenLst[x].senderid == IDCrrrent)
 							{
 								// In a private chat sent by the current user, receiverid holds
@@ -241,13 +241,13 @@ namespace AppDashBoard.ViewModels.Chats
 								// leaves the other member. For example, with current id 7 and
 								// receiverid "7,42", the result is 42. A null receiverid makes
 								// Convert.ToInt64 return 0.
-								resala = Convert.ToInt64(DbImportenLst[x].receiverid?.Replace((IDCrrrent + ","), "").Replace("," + IDCrrrent, ""));
+								otherUserId = Convert.ToInt64(DbImportenLst[x].receiverid?.Replace((IDCrrrent + ","), "").Replace("," + IDCrrrent, ""));
 							}
 
 							_count = _count + 1;
 							lstUser.Add(new DanhBaObject
 							{
-								UserId = resala,
+								UserId = otherUserId,
 								FullName = DbImportenLst[x].FullName,
 								UrlImage = DbImportenLst[x].Avatar,
 							});
