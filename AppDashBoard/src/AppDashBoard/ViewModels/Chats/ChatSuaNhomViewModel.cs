@@ -360,8 +360,8 @@ namespace AppDashBoard.ViewModels.Chats
                 }
                 if (list_CV?.Count > 0)
                 {
-                    var item1s = list_CV?.OrderBy(x => x.FullName).ToList();
-                    Items = new ObservableCollection<DanhBaObject>(item1s);
+                    var sortedItems = list_CV?.OrderBy(x => x.FullName).ToList();
+                    Items = new ObservableCollection<DanhBaObject>(sortedItems);
                     IsShowAll = true;
                 }
                 else
