@@ -834,28 +834,28 @@ namespace AppDashBoard.ViewModels.Chats
         {
             if (groupId == Item.groupId)
             {
-                var getlast = CurrencyList?.LastOrDefault();
-                if (getlast == null)
+                var lastMessage = CurrencyList?.LastOrDefault();
+                if (lastMessage == null)
                     return;
                 // Viewer is a list of user IDs each followed by a comma, e.g. "12,34,". Matching
                 // on "id," prevents one ID from counting as seen inside another, and the count
                 // goes up once per new viewer.
                 var userSender = userId + ",";
-                var viewer = getlast.Viewer;
+                var viewer = lastMessage.Viewer;
                 if (!string.IsNullOrEmpty(viewer))
                 {
                     if (!viewer.Contains(userSender))
                     {
-                        getlast.IsSeem = true;
-                        getlast.Viewer += userSender;
-                        getlast.ViewerNumber += 1;
+                        lastMessage.IsSeem = true;
+                        lastMessage.Viewer += userSender;
+                        lastMessage.ViewerNumber += 1;
                     }
                 }
                 else
                 {
-                    getlast.IsSeem = true;
-                    getlast.Viewer = userSender;
-                    getlast.ViewerNumber = 1;
+                    lastMessage.IsSeem = true;
+                    lastMessage.Viewer = userSender;
+                    lastMessage.ViewerNumber = 1;
                 }
             }
         }
