@@ -185,7 +185,7 @@ namespace AppDashBoard.ViewModels.Modal
                                         else
                                         {
                                             var calendars = await CrossCalendars.Current.GetCalendarsAsync();
-                                            var checkca = calendars.Where(ca => ca.Name == _calendar.Name).FirstOrDefault();
+                                            var appCalendar = calendars.Where(ca => ca.Name == _calendar.Name).FirstOrDefault();
                                             if (_isUpdate)
                                             {
                                                 // An edited event keeps a single reminder: the one
@@ -204,7 +204,7 @@ namespace AppDashBoard.ViewModels.Modal
                                                 // so the old event stays as it was.
                                                 if (check)
                                                 {
-                                                    await CrossCalendars.Current.AddOrUpdateEventAsync(checkca, _event);
+                                                    await CrossCalendars.Current.AddOrUpdateEventAsync(appCalendar, _event);
                                                     if (!string.IsNullOrEmpty(_loailaplai))
                                                     {
                                                         await App._dependency.RecurringEvents()?.SetRecurringCalendar(_loailaplai, _event, NgayKetThuc);
@@ -220,10 +220,10 @@ namespace AppDashBoard.ViewModels.Modal
                                             }
                                             else
                                             {
-                                                if (checkca != null)
+                                                if (appCalendar != null)
                                                 {
                                                     _event.Reminders.Add(_reminders);
-                                                    await CrossCalendars.Current.AddOrUpdateEventAsync(checkca, _event);
+                                                    await CrossCalendars.Current.AddOrUpdateEventAsync(appCalendar, _event);
                                                     if (!string.IsNullOrEmpty(_loailaplai))
                                                     {
                                                         await App._dependency.RecurringEvents()?.SetRecurringCalendar(_loailaplai, _event, NgayKetThuc);
@@ -241,11 +241,11 @@ namespace AppDashBoard.ViewModels.Modal
                                                     // created and then fetched again by name, so the
                                                     // event is saved to the instance the device returns.
                                                     await CrossCalendars.Current.AddOrUpdateCalendarAsync(_calendar);
-                                                    var add = await CrossCalendars.Current.GetCalendarsAsync();
-                                                    var add1 = add.Where(ca => ca.Name == _calendar.Name).FirstOrDefault();
-                                                    if (add1 != null)
+                                                    var refreshedCalendars = await CrossCalendars.Current.GetCalendarsAsync();
+                                                    var createdCalendar = refreshedCalendars.Where(ca => ca.Name == _calendar.Name).FirstOrDefault();
+                                                    if (createdCalendar != null)
                                                     {
-                                                        await CrossCalendars.Current.AddOrUpdateEventAsync(add1, _event);
+                                                        await CrossCalendars.Current.AddOrUpdateEventAsync(createdCalendar, _event);
                                                         if (!string.IsNullOrEmpty(_loailaplai))
                                                         {
                                                             await App._dependency.RecurringEvents()?.SetRecurringCalendar(_loailaplai, _event, NgayKetThuc);
@@ -357,13 +357,13 @@ namespace AppDashBoard.ViewModels.Modal
 
                         // The recurrence string is split on ';' and only the first part is matched
                         // against the option values, ignoring case.
-                        var rece = App._dependency.RecurringEvents()?.GetRecurring(check)?.Split(new string[] { ";" }, StringSplitOptions.None);
+                        var recurrenceParts = App._dependency.RecurringEvents()?.GetRecurring(check)?.Split(new string[] { ";" }, StringSplitOptions.None);
 
-                        if (rece != null)
+                        if (recurrenceParts != null)
                         {
                             foreach (var item in SourceRecurring)
                             {
-                                if (rece[0].ToLower() == item.Value.ToLower())
+                                if (recurrenceParts[0].ToLower() == item.Value.ToLower())
                                 {
                                     ItemRecurring = item;
                                     _loailaplai = item.Value;
