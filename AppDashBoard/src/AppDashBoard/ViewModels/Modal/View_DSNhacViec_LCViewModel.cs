@@ -25,7 +25,7 @@ namespace AppDashBoard.ViewModels.Modal
             get => _dsNhacViec_Local;
             set => SetProperty(ref _dsNhacViec_Local, value);
         }
-        private Calendar checkca;
+        private Calendar appCalendar;
 
         public View_DSNhacViec_LCViewModel(INavigationService navigationService)
           : base(navigationService)
@@ -94,12 +94,12 @@ namespace AppDashBoard.ViewModels.Modal
             var calendars = await CrossCalendars.Current.GetCalendarsAsync();
             // The calendar is found by the name "Dashboard_NB_" plus the user ID; if it is missing
             // the list stays empty.
-            checkca = calendars.Where(ca => ca.Name == "Dashboard_NB_" + App._appSetting.UserID).FirstOrDefault();
-            if (checkca != null)
+            appCalendar = calendars.Where(ca => ca.Name == "Dashboard_NB_" + App._appSetting.UserID).FirstOrDefault();
+            if (appCalendar != null)
             {
                 // The window runs from today's midnight to one tick before midnight two months
                 // later, e.g. from 1 March up to the last tick of 30 April.
-                var events = await CrossCalendars.Current.GetEventsAsync(checkca, DateTime.Now.Date, DateTime.Now.Date.AddMonths(2).AddTicks(-1));
+                var events = await CrossCalendars.Current.GetEventsAsync(appCalendar, DateTime.Now.Date, DateTime.Now.Date.AddMonths(2).AddTicks(-1));
                 this.DSNhacViec_Local = events != null ? events.ToList() : this.DSNhacViec_Local;
             }
             this.IsHaveData = this.DSNhacViec_Local.Count > 0 ? true : false;
