@@ -31,7 +31,7 @@ namespace AppDashBoard.ViewModels.Modal
             get => _arrImage;
             set
             {
-                var a = SetProperty(ref _arrImage, value);
+                SetProperty(ref _arrImage, value);
 
             }
         }
@@ -43,7 +43,7 @@ namespace AppDashBoard.ViewModels.Modal
         {
             get => _pos; set
             {
-                var a = SetProperty(ref _pos, value);
+                SetProperty(ref _pos, value);
                 // count must already be set before Pos is assigned, otherwise the title shows a
                 // stale total.
                 Title = string.Format("Đính kèm {0}/{1}", _pos+1, count);
@@ -210,7 +210,7 @@ namespace AppDashBoard.ViewModels.Modal
                         var filename = (url.Split('/')).Last();
                         // Takes the part after the last dot, so a name like "a.b.jpg" yields "jpg";
                         // a name without a dot yields an empty string.
-                        var tst = App._common.GetTypeMime(Path.GetExtension(filename).TrimStart('.'));
+                        var mimeType = App._common.GetTypeMime(Path.GetExtension(filename).TrimStart('.'));
                         _common.ShowLoading("Đang tải ảnh", MaskType.Black);
                         var pathImage = App._common.GetPathFileBase64(filename, filename);
                         // An existing file is not overwritten; the user is told it already exists
