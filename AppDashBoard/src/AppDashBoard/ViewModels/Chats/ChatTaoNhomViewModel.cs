@@ -359,8 +359,7 @@ namespace AppDashBoard.ViewModels.Chats
                     else
                     {
                         // Empty text brings back the full directory.
-                        var dataAll2 = dataAll;
-                        Items = new ObservableCollection<DanhBaObject>(dataAll2);
+                        Items = new ObservableCollection<DanhBaObject>(dataAll);
                     }
                     IsLoading = false;
                     IsBusy = false;
@@ -416,8 +415,8 @@ namespace AppDashBoard.ViewModels.Chats
                 if (item.IsSelected == true)
                 {
                     var listName = item.FullName;
-                    var namSplit = listName.Split().Last();
-                    ListItemSelected.Insert(0, new DanhBaObject { FullName = namSplit, UserId = item.UserId, UrlImage = item.UrlImage });
+                    var givenName = listName.Split().Last();
+                    ListItemSelected.Insert(0, new DanhBaObject { FullName = givenName, UserId = item.UserId, UrlImage = item.UrlImage });
                 }
                 else
                 {
