@@ -356,18 +356,18 @@ namespace AppDashBoard.Views.Chats
 
                 grIconsCheck.Children.Add(Errorload);
                 Grid.SetColumn(Errorload, 2);
-                Label iconstv = new Label()
+                Label dateLabel = new Label()
                 {
                     FontSize = 11,
                     TextColor = Color.FromRgb(170, 184, 194),
                     VerticalOptions = LayoutOptions.CenterAndExpand
                 };
-                iconstv.SetBinding(Label.TextProperty, new Binding()
+                dateLabel.SetBinding(Label.TextProperty, new Binding()
                 {
                     Path = "StrDate"
                 });
-                grIconsCheck.Children.Add(iconstv);
-                Grid.SetColumn(iconstv, 4);
+                grIconsCheck.Children.Add(dateLabel);
+                Grid.SetColumn(dateLabel, 4);
 
                 #endregion Cheks and icons
                 grCellContent.Children.Add(grIconsCheck);
