@@ -78,8 +78,7 @@ namespace AppDashBoard.Views.Chats
             {
                 var ls = (LvViewChat.ItemsSource as IEnumerable<ListMessageDetail>)?.ToList();
                 _lastItemAppearedIdx = ls.IndexOf(item);
-                var idxOfItem = ls.Count - 13;
-                if (_lastItemAppearedIdx < idxOfItem)
+                if (_lastItemAppearedIdx < ls.Count - 13)
                 {
                     scrolBottom.IsVisible = true;
                 }
