@@ -223,8 +223,7 @@ namespace AppDashBoard.ViewModels.Chats
                     }
                     else
                     {
-                        var data = dataAll;
-                        Items = new ObservableCollection<DanhBaObject>(data);
+                        Items = new ObservableCollection<DanhBaObject>(dataAll);
                     }
                     IsLoading = false;
                     IsBusy = false;
@@ -477,8 +476,7 @@ namespace AppDashBoard.ViewModels.Chats
                             IsListUser = false;
                         }
                         IsSelected_All = false;
-                        var abc = ListItemSelected;
-                        ListItemSelected = new ObservableCollection<DanhBaObject>(abc);
+                        ListItemSelected = new ObservableCollection<DanhBaObject>(ListItemSelected);
                     }
                     catch (Exception ex)
                     {
@@ -530,8 +528,7 @@ namespace AppDashBoard.ViewModels.Chats
                 }
                 // Gán lại một tập hợp mới để giao diện nhận PropertyChanged và vẽ lại danh sách
                 // ngang.
-                var abc = ListItemSelected;
-                ListItemSelected = new ObservableCollection<DanhBaObject>(abc);
+                ListItemSelected = new ObservableCollection<DanhBaObject>(ListItemSelected);
             }
             catch (Exception ex)
             {
