@@ -393,10 +393,9 @@ namespace AppDashBoard.ViewModels.Chats
                     }
                     IsSelected_All = false;
 
-                    var NewItems = ListItemSelected;
                     // The collection is replaced with a copy so SetProperty sees a new reference
                     // and raises a change.
-                    ListItemSelected = new ObservableCollection<DanhBaObject>(NewItems);
+                    ListItemSelected = new ObservableCollection<DanhBaObject>(ListItemSelected);
 
                 });
             }
@@ -439,9 +438,8 @@ namespace AppDashBoard.ViewModels.Chats
                 IsListUser = false;
             }
 
-            var NewItems = ListItemSelected;
             // Same copy-to-notify step as in RemoveItem.
-            ListItemSelected = new ObservableCollection<DanhBaObject>(NewItems);
+            ListItemSelected = new ObservableCollection<DanhBaObject>(ListItemSelected);
         }
 
         public Command GoFilter
