@@ -6,7 +6,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatingPrivatedView
     {
-        /// <summary>The outgoing file cell, taken from the inline template of ChatingPrivatedView.15 (other app's page, left out).</summary>
+        /// <summary>The outgoing file cell, taken from the inline template of ChatingPrivatedView.SendChatConstructor (other app's page, left out).</summary>
         private DataTemplate CreateSentFileTemplate()
         {
             DataTemplate item_List = new DataTemplate(() =>
