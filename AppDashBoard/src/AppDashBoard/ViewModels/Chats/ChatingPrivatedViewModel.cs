@@ -11,7 +11,7 @@ using AppDashBoard.Models.Realm_data;
 using AppDashBoard.Services.Files;
 using AppDashBoard.ViewModels.Modal;
 using FFImageLoading;
-using snk = FileManager.Plugin;
+using FileManagerPlugin = FileManager.Plugin;
 using Newtonsoft.Json;
 using NugetNavigation;
 using NugetNavigation.Mvvm;
@@ -631,27 +631,27 @@ namespace AppDashBoard.ViewModels.Chats
                 // download is complete, a tap opens the saved file in the document viewer.
                 if (!row.IsDownloaded)
                 {
-                    var fileDownload = snk.CrossFileManager.Current.CreateFileDownload(row.Message);
+                    var fileDownload = FileManagerPlugin.CrossFileManager.Current.CreateFileDownload(row.Message);
                     fileDownload.FileDownloadCallback += (filedata, obj) =>
                     {
-                        var downloadedFile = filedata as snk.Abstractions.IDownloadFile;
+                        var downloadedFile = filedata as FileManagerPlugin.Abstractions.IDownloadFile;
 
                         switch (obj.StatusCode)
                         {
-                            case snk.Abstractions.FileStatus.Created:
+                            case FileManagerPlugin.Abstractions.FileStatus.Created:
                                 break;
-                            case snk.Abstractions.FileStatus.Downloading:
+                            case FileManagerPlugin.Abstractions.FileStatus.Downloading:
                                 row.IsDownloading = true;
                                 break;
-                            case snk.Abstractions.FileStatus.DownloadComplete:
+                            case FileManagerPlugin.Abstractions.FileStatus.DownloadComplete:
                                 row.IsDownloaded = true;
                                 row.IsDownloading = false;
                                 row.FileDownload = downloadedFile;
                                 break;
-                            case snk.Abstractions.FileStatus.DownloadFailed:
+                            case FileManagerPlugin.Abstractions.FileStatus.DownloadFailed:
                                 App._common.Toast("Tải file không thành công", 3000, 3, "style", "background");
                                 break;
-                            case snk.Abstractions.FileStatus.Deleted:
+                            case FileManagerPlugin.Abstractions.FileStatus.Deleted:
                                 row.IsDownloading = false;
                                 row.FileDownload = null;
                                 break;
@@ -663,7 +663,7 @@ namespace AppDashBoard.ViewModels.Chats
                     {
                         row.ProccessCurrent = (int)obj.Percentage;
                     };
-                    snk.CrossFileManager.Current.StartDownloadFile(fileDownload);
+                    FileManagerPlugin.CrossFileManager.Current.StartDownloadFile(fileDownload);
                 }
                 else
                 {
