@@ -9,7 +9,7 @@ namespace AppDashBoard.Views.Dashboard
         {
             InitializeComponent();
             BindableLayout.SetItemTemplate(csel_DanhSachNhacViec, CreateReminderTemplate());
-            BindableLayout.SetItemTemplate(csel_nhacviec, new DataTemplate(() => new um { parentValues = new object[] { this } }.LoadDataTemplate()));
+            BindableLayout.SetItemTemplate(csel_nhacviec, new DataTemplate(() => new NhacViecItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate()));
             BindableLayout.SetItemTemplate(listIso, CreateIsoItemTemplate());
         }
 

@@ -6,7 +6,7 @@ namespace AppDashBoard.Views.Dashboard
 {
     public partial class Dashboard_MainView : ContentPage
     {
-        private sealed partial class un
+        private sealed partial class VanBanTheoNguonDenItemTemplate
         {
             /// <summary>
             /// Builds one list row. The columns bind, in order, to xuLy, chuaXuLy, chuaXuLyConHan

@@ -11,7 +11,7 @@ namespace AppDashBoard.Views.Dashboard
 {
     public partial class Dashboard_MainView : ContentPage
     {
-        private sealed partial class um
+        private sealed partial class NhacViecItemTemplate
         {
             internal object[] parentValues;
 
@@ -93,7 +93,7 @@ namespace AppDashBoard.Views.Dashboard
             }
         }
 
-        private sealed partial class un
+        private sealed partial class VanBanTheoNguonDenItemTemplate
         {
             internal object[] parentValues;
             internal Dashboard_MainView root;
