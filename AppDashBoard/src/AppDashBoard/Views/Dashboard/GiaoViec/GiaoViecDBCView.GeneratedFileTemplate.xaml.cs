@@ -5,9 +5,9 @@ using Xamarin.Forms.Internals;
 namespace AppDashBoard.Views.Dashboard.GiaoViec {
     public partial class GiaoViecDBCView : SearchPage {
 
-        private sealed partial class vy {
+        private sealed partial class GiaoViecItemTemplate {
 
-            internal sealed partial class wa {
+            internal sealed partial class FileGiaoViecItemTemplate {
 
                 internal object LoadDataTemplate() {
                     var grid = new Grid { Margin = new Thickness(10, 0, 0, 0) };
