@@ -126,7 +126,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
             Content = layout;
         }
 
-        private sealed partial class we
+        private sealed partial class ItemTemplateLoader
         {
             internal object[] parentValues;
             internal GiaoViecListView root;
