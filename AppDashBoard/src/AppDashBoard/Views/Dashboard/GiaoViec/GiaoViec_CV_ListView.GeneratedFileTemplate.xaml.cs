@@ -4,9 +4,9 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
 	public partial class GiaoViec_CV_ListView : ContentPage
 	{
-		private sealed partial class wh
+		private sealed partial class GiaoViecItemTemplate
 		{
-			internal sealed class wi
+			internal sealed class FileGiaoViecItemTemplate
 			{
 				internal object[] parentValues;
 
@@ -51,7 +51,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 				}
 			}
 
-			internal sealed partial class wj
+			internal sealed partial class FileBaoCaoItemTemplate
 			{
 				internal object[] parentValues;
 
