@@ -14,7 +14,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec {
     using Xamarin.Forms.Xaml;
 
     public partial class GiaoViec_DetailView : ContentPage {
-        private sealed partial class wm {
+        private sealed partial class ProcessItemTemplate {
             /// <summary>
             /// Builds one handling-step row. Column 0 (30 wide) holds the timeline line and bullet,
             /// column 1 holds the text; the 5-high second row is spacing the line spans so
@@ -113,7 +113,7 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec {
                 // One child per attachFileEntrys item is created from the file template below; a
                 // null or empty source leaves the stack empty.
                 attachFiles.SetBinding (BindableLayout.ItemsSourceProperty, new Binding ("attachFileEntrys"));
-                var attachFileTemplate = new wn { root = root };
+                var attachFileTemplate = new AttachmentItemTemplate { root = root };
                 var itemTemplate = new DataTemplate (attachFileTemplate.LoadDataTemplate);
                 // The item template's parent chain is this row's elements (innermost first)
                 // followed by this template's own parents, so the file template can look up

@@ -4,8 +4,9 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
 {
     /// <summary>
     /// The joins between the pieces of GiaoViec_DetailView: the named layouts that
-    /// InitializeComponent fills, and the row templates it names, built from the history row (wm,
-    /// HistoryTemplate), the file rows of FileTemplates and the attachment row of HistoryFileTemplate (wn, the history row's files).
+    /// InitializeComponent fills, and the row templates it names, built from the history row
+    /// (ProcessItemTemplate, HistoryTemplate), the file rows of FileTemplates and the attachment
+    /// row of HistoryFileTemplate (AttachmentItemTemplate, the history row's files).
     /// </summary>
     public partial class GiaoViec_DetailView
     {
@@ -14,16 +15,16 @@ namespace AppDashBoard.Views.Dashboard.GiaoViec
         private sealed class QuaTrinhTemplate
         {
             internal GiaoViec_DetailView root;
-            internal object LoadDataTemplate() => new wm { root = root }.LoadDataTemplate();
+            internal object LoadDataTemplate() => new ProcessItemTemplate { root = root }.LoadDataTemplate();
         }
 
-        private sealed partial class wm
+        private sealed partial class ProcessItemTemplate
         {
             internal GiaoViec_DetailView root;
             internal object[] parentValues;
         }
 
-        private sealed class wn
+        private sealed class AttachmentItemTemplate
         {
             internal GiaoViec_DetailView root;
             internal object[] parentValues;
