@@ -183,7 +183,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 
         private object LoadGiayPhepItemTemplate() => CreateGiayPhepItemTemplate().CreateContent();
 
-        private object LoadKhongPhepItemTemplate() => new ji { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadKhongPhepItemTemplate() => new KhongPhepItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 
         /// <summary>
         /// Builds one tab header. Its underline shows only while TapActiveTemp equals tabIndex, and

@@ -9,7 +9,7 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
 {
     public partial class DanhSachGiayPhepXDView : ContentPage
     {
-        private sealed partial class ji
+        private sealed partial class KhongPhepItemTemplate
         {
             internal object[] parentValues;
 
