@@ -20,7 +20,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatCongViecView : KeyboardResizingAwareContentPage
     {
-        private sealed partial class yl
+        private sealed partial class IncomingFileTemplate
         {
             private static readonly Color SubTextColor = Color.FromHex("#8B8B8B");
             private static readonly Color InfoTextColor = Color.FromHex("#AAB8C2");

@@ -10,7 +10,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatCongViecView : KeyboardResizingAwareContentPage
     {
-        private sealed partial class yj
+        private sealed partial class IncomingVideoTemplate
         {
             /// <summary>
             /// Builds a fresh cell for each row; every value comes from bindings on the row item

@@ -12,7 +12,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatCongViecView : KeyboardResizingAwareContentPage
     {
-        private sealed partial class yg
+        private sealed partial class OutgoingTextTemplate
         {
             internal object LoadDataTemplate()
             {

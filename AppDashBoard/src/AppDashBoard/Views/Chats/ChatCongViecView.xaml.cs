@@ -26,21 +26,21 @@ namespace AppDashBoard.Views.Chats
         private ChatCongViecViewModel viewmodel;
         private int _lastItemAppearedIdx;
 
-        private sealed partial class yg { internal ChatCongViecView root; }
-        private sealed partial class yj { internal ChatCongViecView root; }
-        private sealed partial class yl { internal ChatCongViecView root; }
+        private sealed partial class OutgoingTextTemplate { internal ChatCongViecView root; }
+        private sealed partial class IncomingVideoTemplate { internal ChatCongViecView root; }
+        private sealed partial class IncomingFileTemplate { internal ChatCongViecView root; }
 
         /// <summary>Puts the message cells built in code into the page's template selector.</summary>
         private void LoadTemplates()
         {
             var selector = (CustomCell.ChatTemplateSelector)Resources["MessageTemplateSelector"];
             selector.incomingDataTemplate = new DataTemplate(() => CreateOtherMessageCell());
-            selector.outgoingDataTemplate = new DataTemplate(() => new yg { root = this }.LoadDataTemplate());
+            selector.outgoingDataTemplate = new DataTemplate(() => new OutgoingTextTemplate { root = this }.LoadDataTemplate());
             selector.incomingDataTemplate_img = new DataTemplate(() => CreateImageMessageCell());
             selector.outgoingDataTemplate_img = CreateOutgoingImageMessageTemplate();
-            selector.incomingDataTemplate_video = new DataTemplate(() => new yj { root = this }.LoadDataTemplate());
+            selector.incomingDataTemplate_video = new DataTemplate(() => new IncomingVideoTemplate { root = this }.LoadDataTemplate());
             selector.outgoingDataTemplate_video = LoadDataTemplate();
-            selector.incomingDataTemplate_file = new DataTemplate(() => new yl { root = this }.LoadDataTemplate());
+            selector.incomingDataTemplate_file = new DataTemplate(() => new IncomingFileTemplate { root = this }.LoadDataTemplate());
             selector.outgoingDataTemplate_file = CreateOutgoingFileTemplate();
         }
 
