@@ -10,7 +10,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatNhomCaNhanView : AppDashBoard.CustomRenderers.KeyboardResizingAwareContentPage
     {
-        private sealed partial class zm
+        private sealed partial class IncomingImageTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -9,7 +9,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatNhomCaNhanView : global::AppDashBoard.CustomRenderers.KeyboardResizingAwareContentPage
     {
-        private sealed partial class zo
+        private sealed partial class IncomingVideoTemplate
         {
             /// <summary>
             /// Builds one chat row; it is called per cell, so every view here is new and never

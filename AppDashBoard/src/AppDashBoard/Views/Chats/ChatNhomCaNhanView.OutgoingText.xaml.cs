@@ -5,7 +5,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatNhomCaNhanView : AppDashBoard.CustomRenderers.KeyboardResizingAwareContentPage
     {
-        private sealed partial class zl
+        private sealed partial class OutgoingTextTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -12,7 +12,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatNhomCaNhanView : KeyboardResizingAwareContentPage
     {
-        private sealed partial class zp
+        private sealed partial class OutgoingVideoTemplate
         {
             /// <summary>
             /// Builds one complete row for a new cell on each call, so no control is shared between

@@ -19,10 +19,10 @@ namespace AppDashBoard.Views.Chats
         private const int _animationTime = 30;
 
 
-        private sealed partial class zl { internal ChatNhomCaNhanView root; }
-        private sealed partial class zm { internal ChatNhomCaNhanView root; }
-        private sealed partial class zo { internal ChatNhomCaNhanView root; }
-        private sealed partial class zp
+        private sealed partial class OutgoingTextTemplate { internal ChatNhomCaNhanView root; }
+        private sealed partial class IncomingImageTemplate { internal ChatNhomCaNhanView root; }
+        private sealed partial class IncomingVideoTemplate { internal ChatNhomCaNhanView root; }
+        private sealed partial class OutgoingVideoTemplate
         {
             internal ChatNhomCaNhanView root;
             /// <summary>The elements whose name scopes and resources the row builder looks in, nearest first.</summary>
@@ -31,11 +31,11 @@ namespace AppDashBoard.Views.Chats
 
         // The message cells built in code, one per template key that InitializeComponent registers.
         private object LoadChatIncomingTemplate() => LoadDataTemplate().CreateContent();
-        private object LoadChatOutgoingTemplate() => new zl { root = this }.LoadDataTemplate();
-        private object LoadChatIncomingImageTemplate() => new zm { root = this }.LoadDataTemplate();
+        private object LoadChatOutgoingTemplate() => new OutgoingTextTemplate { root = this }.LoadDataTemplate();
+        private object LoadChatIncomingImageTemplate() => new IncomingImageTemplate { root = this }.LoadDataTemplate();
         private object LoadChatOutgoingImageTemplate() => CreateOwnImageMessageTemplate().CreateContent();
-        private object LoadChatIncomingVideoTemplate() => new zo { root = this }.LoadDataTemplate();
-        private object LoadChatOutgoingVideoTemplate() => new zp { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadChatIncomingVideoTemplate() => new IncomingVideoTemplate { root = this }.LoadDataTemplate();
+        private object LoadChatOutgoingVideoTemplate() => new OutgoingVideoTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
         private object LoadChatIncomingFileTemplate() => LoadFileMessageTemplate();
         private object LoadChatOutgoingFileTemplate() => BuildFileRightCell();
 
