@@ -11,7 +11,7 @@ namespace AppDashBoard.Views.Chats
 {
     public partial class ChatingPrivatedView : AppDashBoard.CustomRenderers.KeyboardResizingAwareContentPage
     {
-        private sealed partial class yv
+        private sealed partial class OutgoingTextTemplate
         {
             /// <summary>
             /// Builds one chat row cell. Every resource and name lookup runs when this is called,

@@ -12,7 +12,7 @@ namespace AppDashBoard.Views.Chats {
         private ChatingPrivatedViewModel viewmodel;
         private int _lastItemAppearedIdx;
 
-        private sealed partial class yv
+        private sealed partial class OutgoingTextTemplate
         {
             /// <summary>The elements whose name scopes and resources the row builder looks in, nearest first.</summary>
             internal object[] parentValues;
@@ -23,7 +23,7 @@ namespace AppDashBoard.Views.Chats {
         {
             var selector = (ChatTemplateSelector)Resources["MessageTemplateSelector"];
             selector.incomingDataTemplate = new DataTemplate(() => LoadDataTemplate());
-            selector.outgoingDataTemplate = new DataTemplate(() => new yv { parentValues = new object[] { this } }.LoadDataTemplate());
+            selector.outgoingDataTemplate = new DataTemplate(() => new OutgoingTextTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
             selector.incomingDataTemplate_img = CreateReceivedImageTemplate();
             selector.outgoingDataTemplate_img = new DataTemplate(() => LoadOwnImageMessageCell());
             selector.incomingDataTemplate_video = LoadIncomingVideoTemplate();
