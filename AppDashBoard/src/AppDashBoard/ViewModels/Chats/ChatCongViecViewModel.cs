@@ -68,7 +68,7 @@ namespace AppDashBoard.ViewModels.Chats
         /// Current user, unit, name and avatar are read once when the view model is built; changes
         /// to the app settings after that are not picked up.
         /// </summary>
-        private int IDCrrrent = App._appSetting.UserID;
+        private int IDCurrent = App._appSetting.UserID;
         private long donviID = App._appSetting.DonViID;
         private string fullNameCurrent = App._appSetting.FullName;
         private string urlAvatarCurrent = App._appSetting.URLAvatar;
@@ -488,7 +488,7 @@ namespace AppDashBoard.ViewModels.Chats
                         CreateDate = DateTime.Now,
                         Avatar = urlAvatarCurrent,
                         StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
-                        senderID = IDCrrrent,
+                        senderID = IDCurrent,
                         FullName = fullNameCurrent,
                         IsIncoming = true,
                         MessageType = "0",
@@ -542,7 +542,7 @@ namespace AppDashBoard.ViewModels.Chats
             {
                 // The local conversation row is removed only after the server confirms the leave,
                 // and the page then closes.
-                var rs = await ChatsDb.MoveGroup(IDCrrrent, donviID, Item.groupId);
+                var rs = await ChatsDb.MoveGroup(IDCurrent, donviID, Item.groupId);
                 if (rs)
                 {
                     var checkgroup = _realm.All<TinNhanLichSu>().Where(x => x.groupId == Item.groupId).FirstOrDefault();
@@ -755,7 +755,7 @@ namespace AppDashBoard.ViewModels.Chats
                 classFirebase.notification.sound = "default";
                 classFirebase.data.text = item.Message;
                 classFirebase.data.imgFlag = item.MessageType;
-                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.userID = IDCurrent.ToString();
                 classFirebase.data.fullName = fullNameCurrent;
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = this.Item.groupId.ToString();
@@ -779,7 +779,7 @@ namespace AppDashBoard.ViewModels.Chats
                         }
                         classFirebase.data.text = "http://portal.example/App/website/" + content;
                     }
-                    var IndertMessage = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, content, item.MessageType, Item.groupId, Item.groupCode, classFirebase);
+                    var IndertMessage = await ChatsDb.InsertMessageInGroup(IDCurrent, donviID, IDCurrent, listIdString, content, item.MessageType, Item.groupId, Item.groupCode, classFirebase);
                     if (IndertMessage != null)
                     {
                         item.sended = false;
@@ -789,7 +789,7 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             message = title,
                             imgFlag = Convert.ToInt32(item.MessageType),
-                            senderid = IDCrrrent,
+                            senderid = IDCurrent,
                             receiverid = Item.senderid.ToString(),
                             Avatar = Item.Avatar,
                             FullName = Item.FullName,
@@ -842,7 +842,7 @@ namespace AppDashBoard.ViewModels.Chats
                 messgeType = item.MessageType;
                 // Own messages show the delete option. Copy is offered only for text; reply is
                 // offered only for other people's text messages.
-                if (senderID == IDCrrrent)
+                if (senderID == IDCurrent)
                 {
                     IsOption = true;
                     if (item.MessageType == "1" || item.MessageType == "2" || item.MessageType == "4")
@@ -889,7 +889,7 @@ namespace AppDashBoard.ViewModels.Chats
                 if (IsHaveData)
                 {
                     _pageIndex = _pageIndex + 50;
-                    List<ListMessageDetail> rs = await ChatsDb.GetListMessageByUserID(IDCrrrent, donviID, 0, Item.groupId, Item.groupCode, _pageIndex);// Chat nhóm
+                    List<ListMessageDetail> rs = await ChatsDb.GetListMessageByUserID(IDCurrent, donviID, 0, Item.groupId, Item.groupCode, _pageIndex);// Chat nhóm
                     if (rs?.Count > 0)
                     {
                         foreach (var item in rs)
@@ -899,7 +899,7 @@ namespace AppDashBoard.ViewModels.Chats
                             item.Avatar = "http://portal.example/App/website/" + item.Avatar?.Replace("~", "");
                             item.IsGroup = true;
                             item.StrDate = item.CreateDate.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
-                            if (item.senderID == IDCrrrent)
+                            if (item.senderID == IDCurrent)
                             {
                                 item.IsIncoming = true;
                             }
@@ -967,7 +967,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // Akavache throws KeyNotFoundException when nothing is cached. In that case the
                 // catch loads from the server and scrolls to the end, because no cached list was
                 // shown.
-                var fromRealm = await BlobCache.LocalMachine.GetObject<ObservableCollection<ListMessageDetail>>((IDCrrrent + Item.groupId).ToString() + "_Chat");
+                var fromRealm = await BlobCache.LocalMachine.GetObject<ObservableCollection<ListMessageDetail>>((IDCurrent + Item.groupId).ToString() + "_Chat");
                 CurrencyList = fromRealm;
                 if (CurrencyList?.Count > 0)
                 {
@@ -999,7 +999,7 @@ namespace AppDashBoard.ViewModels.Chats
                     CurrencyList = rs;
                     if (scroll) GoBottom?.Execute(CurrencyList.LastOrDefault());
                     UpdateMessageUnRead();
-                    await BlobCache.LocalMachine.InsertObject((IDCrrrent + Item.groupId).ToString() + "_Chat", rs);
+                    await BlobCache.LocalMachine.InsertObject((IDCurrent + Item.groupId).ToString() + "_Chat", rs);
                 }
             }
             catch (Exception)
@@ -1017,7 +1017,7 @@ namespace AppDashBoard.ViewModels.Chats
             try
             {
                 ObservableCollection<ListMessageDetail> data = new ObservableCollection<ListMessageDetail>();
-                var result = await ChatsDb.GetListMessageByUserID(IDCrrrent, donviID, 0, Item.groupId, Item?.groupCode, 0);
+                var result = await ChatsDb.GetListMessageByUserID(IDCurrent, donviID, 0, Item.groupId, Item?.groupCode, 0);
                 if (result?.Count > 0)
                 {
                     for (int i = 0; i < result.Count; i++)
@@ -1036,7 +1036,7 @@ namespace AppDashBoard.ViewModels.Chats
                         result[i].IsGroup = true;
                         result[i].IsShowDelete = true;
                         result[i].StrDate = result[i].CreateDate.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
-                        if (result[i].senderID == IDCrrrent)
+                        if (result[i].senderID == IDCurrent)
                         {
                             result[i].IsIncoming = true;
                         }
@@ -1203,10 +1203,10 @@ namespace AppDashBoard.ViewModels.Chats
                 title = title == "" ? TextMessage : title;
                 if (!string.IsNullOrEmpty(listIdString))
                 {
-                    if (listIdString.LastIndexOf(IDCrrrent + ",") == -1)
+                    if (listIdString.LastIndexOf(IDCurrent + ",") == -1)
                     {
                         SoLuong = SoLuong + 1;
-                        var valueGroup = await ChatsDb.CheckUserInGroup(Item.groupId, IDCrrrent, donviID);
+                        var valueGroup = await ChatsDb.CheckUserInGroup(Item.groupId, IDCurrent, donviID);
                         // This branch checks for null only, while the one below also rejects an
                         // empty string.
                         if (valueGroup != null)
@@ -1223,7 +1223,7 @@ namespace AppDashBoard.ViewModels.Chats
                 else
                 {
                     SoLuong = SoLuong + 1;
-                    var valueGroup = await ChatsDb.CheckUserInGroup(Item.groupId, IDCrrrent, donviID);
+                    var valueGroup = await ChatsDb.CheckUserInGroup(Item.groupId, IDCurrent, donviID);
                     if (!string.IsNullOrEmpty(valueGroup))
                     {
                         listIdString = valueGroup;
@@ -1264,7 +1264,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // relative path.
                 classFirebase.data.text = imgFlag != "0" ? "http://portal.example/App/website/" + tbody : tbody;
                 classFirebase.data.imgFlag = imgFlag;
-                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.userID = IDCurrent.ToString();
                 classFirebase.data.fullName = fullNameCurrent;
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = this.Item.groupId.ToString();
@@ -1278,7 +1278,7 @@ namespace AppDashBoard.ViewModels.Chats
                 if (Item.groupId != 0)
                 {
                     // chat trong nhóm...
-                    var checkGroup = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, tbody, imgFlag, Item.groupId, Item.groupCode, classFirebase);
+                    var checkGroup = await ChatsDb.InsertMessageInGroup(IDCurrent, donviID, IDCurrent, listIdString, tbody, imgFlag, Item.groupId, Item.groupCode, classFirebase);
                     if (checkGroup != null)
                     {
                         entry.MessageID = checkGroup.MessageID;
@@ -1288,7 +1288,7 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             message = title,
                             imgFlag = Convert.ToInt32(imgFlag),
-                            senderid = IDCrrrent,
+                            senderid = IDCurrent,
                             receiverid = Item.senderid.ToString(),
                             Avatar = avatarImage,
                             FullName = Item.FullName,
@@ -1501,7 +1501,7 @@ namespace AppDashBoard.ViewModels.Chats
         {
             try
             {
-                var result = await ChatsDb.GetAllInfoGroup(IDCrrrent, Item.groupId,
+                var result = await ChatsDb.GetAllInfoGroup(IDCurrent, Item.groupId,
                            Item.groupCode, Item.FlagIDGroup.ToString(), Item.donviID, listUserId);
                 if (result != null)
                 {
@@ -1651,7 +1651,7 @@ namespace AppDashBoard.ViewModels.Chats
                 var result = await App._common.Confirm("Cảnh báo", "Tin nhắn này sẽ bị xóa vĩnh viễn khỏi cuộc trò chuyện. Bạn có muốn xóa?", "Đồng ý", "Hủy");
                 if (result)
                 {
-                    var rs = await ChatsDb.DeleteMessage(Item.groupId, messageID, donviID, IDCrrrent);
+                    var rs = await ChatsDb.DeleteMessage(Item.groupId, messageID, donviID, IDCurrent);
                     if (!string.IsNullOrEmpty(rs))
                     {
                         for (int i = 0; i < CurrencyList.Count; i++)
@@ -1678,14 +1678,14 @@ namespace AppDashBoard.ViewModels.Chats
                 if (object_lastModel != null)
                 {
                     long? userSended = object_lastModel.senderID;
-                    await ChatsDb.UpdateMessageUnRead(IDCrrrent, donviID, Item.groupId);
+                    await ChatsDb.UpdateMessageUnRead(IDCurrent, donviID, Item.groupId);
                     // A realtime read signal goes out only when the last message came from someone
                     // else; the server unread count is reset either way.
-                    if (userSended != IDCrrrent)
+                    if (userSended != IDCurrent)
                     {
                         if (App._client.IsConnectedOrConnecting)
                         {
-                            var data = new DataRealtime() { loai = "CHAT", Id = 0, groupId = Item.groupId, list = "", userId = IDCrrrent, donviId = 0 };
+                            var data = new DataRealtime() { loai = "CHAT", Id = 0, groupId = Item.groupId, list = "", userId = IDCurrent, donviId = 0 };
                             App._client.RealTimeToServer(data);
                         }
                     }
@@ -1738,7 +1738,7 @@ namespace AppDashBoard.ViewModels.Chats
                             }
                         }
                     }
-                    if (!text.Contains(IDCrrrent + ","))
+                    if (!text.Contains(IDCurrent + ","))
                     {
                         ListViewer.Add(new DanhBaObject { FullName = fullNameCurrent, UrlImage = urlAvatarCurrent });
                     }
@@ -1752,7 +1752,7 @@ namespace AppDashBoard.ViewModels.Chats
         {
             try
             {
-                var result = await ChatsDb.GetListUserByGroupId_ListUser(IDCrrrent, donviID, Item.groupId);
+                var result = await ChatsDb.GetListUserByGroupId_ListUser(IDCurrent, donviID, Item.groupId);
                 if (result?.Count > 0)
                 {
                     SoLuong = result.Count;

@@ -27,7 +27,7 @@ namespace AppDashBoard.ViewModels.Chats
         /// Read once when the view model is created, so a later change of user or unit needs a new
         /// instance.
         /// </summary>
-        long IDCrrrent = App._appSetting.UserID;
+        long IDCurrent = App._appSetting.UserID;
         long donviID = App._appSetting.DonViID;
         string _loaiCaNhan = "1";
         private bool _isDV;
@@ -104,14 +104,14 @@ namespace AppDashBoard.ViewModels.Chats
         async void getDanhSachNhom()
         {
 
-            var dataresult = await DataGetOnService.ChatsDb.GetListGroup(IDCrrrent, donviID);
+            var dataresult = await DataGetOnService.ChatsDb.GetListGroup(IDCurrent, donviID);
             if (dataresult != null && dataresult.Count > 0)
             {
                 #region Kiểm tra xem có phải người tạo nhóm
                 foreach (var model in dataresult)
                 {
                     // Flags the groups this user created, so the list can show the creator view.
-                    if (model.CreatedUserID == IDCrrrent)
+                    if (model.CreatedUserID == IDCurrent)
                     {
                         model.isCreate = true;
                     }

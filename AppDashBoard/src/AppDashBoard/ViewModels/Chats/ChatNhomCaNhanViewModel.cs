@@ -51,7 +51,7 @@ namespace AppDashBoard.ViewModels.Chats
         private long senderID;
         public ICommand GoBottom;
         private ObservableCollection<DanhBaObject> DanhBas;
-        long IDCrrrent = App._appSetting.UserID, donviID = App._appSetting.DonViID;
+        long IDCurrent = App._appSetting.UserID, donviID = App._appSetting.DonViID;
         string fullNameCurrent = App._appSetting.FullName, urlAvatarCurrent = App._appSetting.URLAvatar;
         Realm _realm = Realm.GetInstance(App._appSetting.UserName + ".db");
         public bool IsModalCopy
@@ -235,7 +235,7 @@ namespace AppDashBoard.ViewModels.Chats
                         CreateDate = DateTime.Now,
                         Avatar = urlAvatarCurrent,
                         StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
-                        senderID = IDCrrrent,
+                        senderID = IDCurrent,
                         FullName = fullNameCurrent,
                         IsIncoming = true,
                         MessageType = "0",
@@ -260,7 +260,7 @@ namespace AppDashBoard.ViewModels.Chats
                     // _pageIndex grows by 50 per load and is passed to the server as an offset, so
                     // each call assumes a page of 50 messages.
                     _pageIndex += 50;
-                    List<ListMessageDetail> response = await ChatsDb.GetListMessageByUserID(IDCrrrent, donviID, 0, Item.groupId, Item.groupCode, _pageIndex);
+                    List<ListMessageDetail> response = await ChatsDb.GetListMessageByUserID(IDCurrent, donviID, 0, Item.groupId, Item.groupCode, _pageIndex);
                     if (response?.Count > 0)
                     {
                         foreach (ListMessageDetail item in response)
@@ -270,7 +270,7 @@ namespace AppDashBoard.ViewModels.Chats
                             item.Avatar = "http://office.example/App/website/" + item.Avatar?.Replace("~", "");
                             item.IsGroup = true;
                             item.StrDate = item.CreateDate.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
-                            if (item.senderID == IDCrrrent)
+                            if (item.senderID == IDCurrent)
                                 item.IsIncoming = true;
                             else
                                 item.IsIncoming = false;
@@ -346,7 +346,7 @@ namespace AppDashBoard.ViewModels.Chats
             bool resultcheck = await App._common.Confirm("Thông báo", "Bạn muốn rời khỏi nhóm này?", "Đồng ý", "Hủy");
             if (resultcheck)
             {
-                var checkReturn = await AppDashBoard.DataGetOnService.ChatsDb.MoveGroup(IDCrrrent, donviID, Item.groupId);
+                var checkReturn = await AppDashBoard.DataGetOnService.ChatsDb.MoveGroup(IDCurrent, donviID, Item.groupId);
                 if (checkReturn)
                 {
                     // Only the first local history row for the group is removed, and only after
@@ -541,7 +541,7 @@ namespace AppDashBoard.ViewModels.Chats
                 classFirebase.notification.sound = "default";
                 classFirebase.data.text = item.Message;
                 classFirebase.data.imgFlag = item.MessageType;
-                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.userID = IDCurrent.ToString();
                 classFirebase.data.fullName = fullNameCurrent;
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = Item.groupId.ToString();
@@ -567,7 +567,7 @@ namespace AppDashBoard.ViewModels.Chats
                         }
                         classFirebase.data.text = "http://office.example/App/website/" + content;
                     }
-                    ResultInsertMessage response = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, content, item.MessageType,
+                    ResultInsertMessage response = await ChatsDb.InsertMessageInGroup(IDCurrent, donviID, IDCurrent, listIdString, content, item.MessageType,
                                    Item.groupId, Item.groupCode, classFirebase);
                     if (response != null)
                     {
@@ -578,7 +578,7 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             message = title,
                             imgFlag = Convert.ToInt32(item.MessageType),
-                            senderid = IDCrrrent,
+                            senderid = IDCurrent,
                             receiverid = Item.senderid.ToString(),
                             Avatar = Item.Avatar,
                             FullName = Item.FullName,
@@ -622,7 +622,7 @@ namespace AppDashBoard.ViewModels.Chats
                 messgeType = item.MessageType;
                 // Own messages show the owner options. Media and file messages (types 1, 2, 4)
                 // never offer copy; replying to others is also hidden for them.
-                if (senderID == IDCrrrent)
+                if (senderID == IDCurrent)
                 {
                     IsOption = true;
                     if (item.MessageType == "1" || item.MessageType == "2" || item.MessageType == "4")
@@ -746,7 +746,7 @@ namespace AppDashBoard.ViewModels.Chats
             try
             {
                 ObservableCollection<ListMessageDetail> data = new ObservableCollection<ListMessageDetail>();
-                List<ListMessageDetail> response = await ChatsDb.GetListMessageByUserID(IDCrrrent, donviID, 0, Item.groupId, Item?.groupCode, 0);
+                List<ListMessageDetail> response = await ChatsDb.GetListMessageByUserID(IDCurrent, donviID, 0, Item.groupId, Item?.groupCode, 0);
                 if (response?.Count > 0)
                 {
                     for (int i = 0; i < response.Count; i++)
@@ -765,7 +765,7 @@ namespace AppDashBoard.ViewModels.Chats
                         response[i].IsGroup = true;
                         response[i].IsShowDelete = true;
                         response[i].StrDate = response[i].CreateDate.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
-                        if (response[i].senderID == IDCrrrent)
+                        if (response[i].senderID == IDCurrent)
                             response[i].IsIncoming = true;
                         else
                             response[i].IsIncoming = false;
@@ -861,7 +861,7 @@ namespace AppDashBoard.ViewModels.Chats
         }
         private async void checkGroupInfo()
         {
-            resultGroupInfo response = await ChatsDb.GetInfoGroup(IDCrrrent, donviID, Item.groupId);
+            resultGroupInfo response = await ChatsDb.GetInfoGroup(IDCurrent, donviID, Item.groupId);
             if (response != null)
             {
                 SoLuong = response.SoLuong;
@@ -872,7 +872,7 @@ namespace AppDashBoard.ViewModels.Chats
                 {
                     IsEdit = true;
                 }
-                else if (response.ThongBao != 0 && response.ThongBao == IDCrrrent)
+                else if (response.ThongBao != 0 && response.ThongBao == IDCurrent)
                 {
                     IsEdit = true;
                 }
@@ -993,7 +993,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // the push data, so receivers can open it directly; plain text is sent unchanged.
                 classFirebase.data.text = imgFlag != "0" ? "http://office.example/App/website/" + tbody : tbody;
                 classFirebase.data.imgFlag = imgFlag;
-                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.userID = IDCurrent.ToString();
                 classFirebase.data.fullName = fullNameCurrent;
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = Item.groupId.ToString();
@@ -1010,7 +1010,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // success.
                 if (Item.groupId != 0)
                 {
-                    ResultInsertMessage response = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, listIdString, tbody, imgFlag, Item.groupId, Item.groupCode, classFirebase);
+                    ResultInsertMessage response = await ChatsDb.InsertMessageInGroup(IDCurrent, donviID, IDCurrent, listIdString, tbody, imgFlag, Item.groupId, Item.groupCode, classFirebase);
                     if (response != null)
                     {
                         row.MessageID = response.MessageID;
@@ -1019,7 +1019,7 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             message = title,
                             imgFlag = Convert.ToInt32(imgFlag),
-                            senderid = IDCrrrent,
+                            senderid = IDCurrent,
                             receiverid = Item.senderid.ToString(),
                             Avatar = App._common.GetIconGroup(Item.groupCode, Item.groupId),
                             FullName = Item.FullName,
@@ -1173,11 +1173,11 @@ namespace AppDashBoard.ViewModels.Chats
                 if (checkLast != null)
                 {
                     long? userSended = checkLast.senderID;
-                    await ChatsDb.UpdateMessageUnRead(IDCrrrent, donviID, Item.groupId);
+                    await ChatsDb.UpdateMessageUnRead(IDCurrent, donviID, Item.groupId);
                     // Tells others this user read the group only when the last message came from
                     // someone else, so sending one's own message gives no read event. The unread
                     // count on the server and in Realm is reset in both cases.
-                    if (userSended != IDCrrrent)
+                    if (userSended != IDCurrent)
                     {
                         if (App._client.IsConnectedOrConnecting)
                         {
@@ -1187,7 +1187,7 @@ namespace AppDashBoard.ViewModels.Chats
                                 Id = 0,
                                 groupId = Item.groupId,
                                 list = "",
-                                userId = IDCrrrent,
+                                userId = IDCurrent,
                                 donviId = 0
                             };
                             App._client.RealTimeToServer(realtime);
@@ -1221,7 +1221,7 @@ namespace AppDashBoard.ViewModels.Chats
                 {
                     // Only the first loaded message with the stored ID is marked deleted. A bubble
                     // that never got a server ID has ID 0, and may match another unsent bubble.
-                    var check = await ChatsDb.DeleteMessage(Item.groupId, messageID, donviID, IDCrrrent);
+                    var check = await ChatsDb.DeleteMessage(Item.groupId, messageID, donviID, IDCurrent);
                     if (!string.IsNullOrEmpty(check))
                     {
                         for (int i = 0; i < CurrencyList.Count; i++)
@@ -1268,7 +1268,7 @@ namespace AppDashBoard.ViewModels.Chats
                 }
                 // The current user is added to the viewers when absent from the list, so the
                 // sender or reader always appears. The added entry has no UserId.
-                if (!text.Contains(IDCrrrent.ToString() + ","))
+                if (!text.Contains(IDCurrent.ToString() + ","))
                 {
                     ListViewer.Add(new DanhBaObject()
                     {
@@ -1287,7 +1287,7 @@ namespace AppDashBoard.ViewModels.Chats
             {
                 if (Item.groupId != -1)
                 {
-                    List<DanhBaObject> response = await ChatsDb.GetListUserByGroupId_ListUser(IDCrrrent, donviID, Item.groupId);
+                    List<DanhBaObject> response = await ChatsDb.GetListUserByGroupId_ListUser(IDCurrent, donviID, Item.groupId);
                     if (response?.Count > 0)
                     {
                         foreach (DanhBaObject item in response)

@@ -62,7 +62,7 @@ namespace AppDashBoard.ViewModels.Chats
 		Realm _realm = Realm.GetInstance((App._appSetting.UserName + ".db"));
 		string urlImage = "";
 		string imgFlag = "";
-		long IDCrrrent = App._appSetting.UserID;
+		long IDCurrent = App._appSetting.UserID;
 		long donviID = App._appSetting.DonViID;
 		string fullNameCurrent = App._appSetting.FullName;
 		string urlAvatarCurrent = App._appSetting.URLAvatar;
@@ -77,7 +77,7 @@ namespace AppDashBoard.ViewModels.Chats
 				urlImage = parameters["myUrl"].ToString();
 				imgFlag = parameters["img"].ToString();
 			}
-			DownloadDataAsync(IDCrrrent);
+			DownloadDataAsync(IDCurrent);
 			return base.OnNavigationAsync(parameters, navigationType);
 		}
 
@@ -91,7 +91,7 @@ namespace AppDashBoard.ViewModels.Chats
 					IsBusy = true;
 					App._common.ShowLoading("Đang gửi...");
 					//Tao group ( trùng hay trả ra)
-					var _rs = await ChatsDb.Insert_GroupPrivate(IDCrrrent, donviID, item.UserId.ToString());
+					var _rs = await ChatsDb.Insert_GroupPrivate(IDCurrent, donviID, item.UserId.ToString());
 					if (_rs != null )
 					{
 						long idNhom = _rs.groupId;
@@ -137,7 +137,7 @@ namespace AppDashBoard.ViewModels.Chats
 					classFire.data = new objdata();
 					classFire.data.text = _url;
 					classFire.data.imgFlag = imgFlag;
-					classFire.data.userID = IDCrrrent.ToString();
+					classFire.data.userID = IDCurrent.ToString();
 					classFire.data.fullName = fullNameCurrent;
 					classFire.data.avatar = urlAvatarCurrent;
 					classFire.data.groupId = item.groupId.ToString();
@@ -148,7 +148,7 @@ namespace AppDashBoard.ViewModels.Chats
 					classFire.data.groupName = "";
 					classFire.data.logout = "No";
 					classFire.data.flagGroup = "0";
-					ResultInsertMessage rs = await ChatsDb.InsertMessageInGroup(IDCrrrent, donviID, IDCrrrent, "",
+					ResultInsertMessage rs = await ChatsDb.InsertMessageInGroup(IDCurrent, donviID, IDCurrent, "",
 							_url, imgFlag, item.groupId, item.groupCode, classFire);
 					if (rs != null)
 					{
@@ -157,7 +157,7 @@ namespace AppDashBoard.ViewModels.Chats
 						{
 							message = _title,
 							imgFlag = Convert.ToInt32(imgFlag),
-							senderid = IDCrrrent,
+							senderid = IDCurrent,
 							receiverid = "",
 							Avatar = "group.png",
 							FullName = item.groupName,
@@ -213,7 +213,7 @@ namespace AppDashBoard.ViewModels.Chats
 		/// takes at most five private chats (groupCode "6") and five groups (groupCode "2"). Any
 		/// exception leaves both lists empty and the flags unchanged.
 		/// </summary>
-		private void DownloadDataAsync(long IDCrrrent)
+		private void DownloadDataAsync(long IDCurrent)
 		{
 			Items = new ObservableCollection<DanhBaObject>();
 			DanhSachNhom = new ObservableCollection<resultDanhSachNhom>();
@@ -234,14 +234,14 @@ namespace AppDashBoard.ViewModels.Chats
 						if (DbImportenLst[x].groupCode == "6")
 						{
 							long otherUserId = DbImportenLst[x].senderid;
-							if (DbImportenLst[x].senderid == IDCrrrent)
+							if (DbImportenLst[x].senderid == IDCurrent)
 							{
 								// In a private chat sent by the current user, receiverid holds
 								// both member ids joined by a comma. Stripping "id," and ",id"
 								// leaves the other member. For example, with current id 7 and
 								// receiverid "7,42", the result is 42. A null receiverid makes
 								// Convert.ToInt64 return 0.
-								otherUserId = Convert.ToInt64(DbImportenLst[x].receiverid?.Replace((IDCrrrent + ","), "").Replace("," + IDCrrrent, ""));
+								otherUserId = Convert.ToInt64(DbImportenLst[x].receiverid?.Replace((IDCurrent + ","), "").Replace("," + IDCurrent, ""));
 							}
 
 							_count = _count + 1;
@@ -309,7 +309,7 @@ namespace AppDashBoard.ViewModels.Chats
 		{
 			try
 			{
-				if (id != IDCrrrent)
+				if (id != IDCurrent)
 				{
 					string _url = urlImage.Replace("http://portal.example/App.Portal/website/", "");
 					string _title = App._common.GetTitleByImgFlag(imgFlag);
@@ -326,7 +326,7 @@ namespace AppDashBoard.ViewModels.Chats
 					classFire.data = new objdata();
 					classFire.data.text = _url;
 					classFire.data.imgFlag = imgFlag;
-					classFire.data.userID = IDCrrrent.ToString();
+					classFire.data.userID = IDCurrent.ToString();
 					classFire.data.fullName = fullNameCurrent;
 					classFire.data.avatar = urlAvatarCurrent;
 					classFire.data.groupId = groupId.ToString();
@@ -334,7 +334,7 @@ namespace AppDashBoard.ViewModels.Chats
 					classFire.data.groupName = "";
 					classFire.data.logout = "No";
 					classFire.data.flagGroup = "0";
-					ResultInsertMessage rs = await ChatsDb.InsertMessages(IDCrrrent, donviID, id,
+					ResultInsertMessage rs = await ChatsDb.InsertMessages(IDCurrent, donviID, id,
 							_url, imgFlag, groupId, classFire);
 					if (rs != null)
 					{
@@ -343,7 +343,7 @@ namespace AppDashBoard.ViewModels.Chats
 						{
 							message = _url,
 							imgFlag = Convert.ToInt32(imgFlag),
-							senderid = IDCrrrent,
+							senderid = IDCurrent,
 							receiverid = id.ToString(),
 							Avatar = avatar,
 							FullName = fullName,

@@ -48,7 +48,7 @@ namespace AppDashBoard.ViewModels.Chats
         public ObservableCollection<DanhBaObject> ListItemSelected { get { return _itemSelected; } set { _itemSelected = value; OnPropertyChanged(nameof(ListItemSelected)); } }
         public bool IsGroupCongViec { get { return _isCongViec; } set { _isCongViec = value; OnPropertyChanged(); } }
 
-        private long IDCrrrent = App._appSetting.UserID;
+        private long IDCurrent = App._appSetting.UserID;
         public ICommand GoSavedGroup
         {
             get
@@ -100,11 +100,11 @@ namespace AppDashBoard.ViewModels.Chats
                                  resultDanhSachNhom data = new resultDanhSachNhom();
                                  if (infoGroup.groupCode == "2")
                                  {
-                                     data = await ChatsDb.InsertGroupCaNhan(IDCrrrent, 0, infoGroup.groupId, infoGroup.groupName, "App", infoGroup.groupCode, 0, totalMember,  members);
+                                     data = await ChatsDb.InsertGroupCaNhan(IDCurrent, 0, infoGroup.groupId, infoGroup.groupName, "App", infoGroup.groupCode, 0, totalMember,  members);
                                  }
                                  else
                                  {
-                                     data = await ChatsDb.EditGroupCongViec(IDCrrrent, 0, infoGroup.groupId, totalMember, members);
+                                     data = await ChatsDb.EditGroupCongViec(IDCurrent, 0, infoGroup.groupId, totalMember, members);
                                  }
                                  
                                  // Khi máy chủ trả về ThongBao thì đó là thông báo từ chối: hiện
@@ -401,14 +401,14 @@ namespace AppDashBoard.ViewModels.Chats
         {
             try
             {
-                var data = await ChatsDb.GetListUserByGroupId_ListUser(IDCrrrent, 0, groupId);
+                var data = await ChatsDb.GetListUserByGroupId_ListUser(IDCurrent, 0, groupId);
                 if (data != null)
                 {
                     ObservableCollection<DanhBaObject> listItem = new ObservableCollection<DanhBaObject>();
                     foreach (var item in data)
                     {
                         DanhBaObject temp = new DanhBaObject();
-                        if (item.Id != IDCrrrent)
+                        if (item.Id != IDCurrent)
                         {
                             // Thành viên chỉ hiển thị bằng từ cuối của họ tên; ví dụ "Nguyễn Văn
                             // An" thành "An". Người dùng hiện tại bị loại khỏi danh sách được
@@ -492,7 +492,7 @@ namespace AppDashBoard.ViewModels.Chats
                 IsListUser = true;
                 // Người dùng hiện tại không bao giờ được thêm vào hay bỏ ra khỏi danh sách đã
                 // chọn.
-                if (item.UserId != IDCrrrent)
+                if (item.UserId != IDCurrent)
                 {
                     if (item.IsSelected == true)
                     {
@@ -564,7 +564,7 @@ namespace AppDashBoard.ViewModels.Chats
                             foreach (var row in Items)
                             {
                                 row.IsSelected = true;
-                                if (row.UserId != IDCrrrent && !ListItemSelected.Any(x => x.UserId == row.UserId))
+                                if (row.UserId != IDCurrent && !ListItemSelected.Any(x => x.UserId == row.UserId))
                                 {
                                     ListItemSelected.Add(new DanhBaObject
                                     {

@@ -62,7 +62,7 @@ namespace AppDashBoard.ViewModels.Chats
         /// Read once when the view model is built; the current user is never added to the
         /// selection, so they are not sent as a member.
         /// </summary>
-        long IDCrrrent = App._appSetting.UserID;
+        long IDCurrent = App._appSetting.UserID;
 
         public ChatTaoNhomViewModel(INavigationService navigationService) : base(navigationService)
         {
@@ -262,7 +262,7 @@ namespace AppDashBoard.ViewModels.Chats
                                 item.IsSelected = true;
                                 // The current user is marked selected in the list but not added as
                                 // a member.
-                                if (item.UserId != IDCrrrent && !ListItemSelected.Any(x => x.UserId == item.UserId))
+                                if (item.UserId != IDCurrent && !ListItemSelected.Any(x => x.UserId == item.UserId))
                                 {
                                     // Only the last word of the full name is kept as the chip
                                     // label, e.g. "Nguyen Van An" gives "An". Members already
@@ -409,7 +409,7 @@ namespace AppDashBoard.ViewModels.Chats
         {
             // Set first and cleared below when nothing is left selected.
             IsListUser = true;
-            if (item.UserId != IDCrrrent)
+            if (item.UserId != IDCurrent)
             {
                 if (item.IsSelected == true)
                 {
@@ -503,7 +503,7 @@ namespace AppDashBoard.ViewModels.Chats
                                 {
                                     listuser += item.UserId + ",";
                                 }
-                                resultDanhSachNhom danhSachNhoms = await ChatsDb.InsertGroupCaNhan(IDCrrrent, 0, 0, txtTenNhom, "App", "2", 0, Count, listuser);
+                                resultDanhSachNhom danhSachNhoms = await ChatsDb.InsertGroupCaNhan(IDCurrent, 0, 0, txtTenNhom, "App", "2", 0, Count, listuser);
                                 // A non-empty ThongBao is treated as a server message and the
                                 // screen stays; otherwise the new group's conversation is opened.
                                 if (danhSachNhoms != null && !string.IsNullOrEmpty(danhSachNhoms.ThongBao))

@@ -103,7 +103,7 @@ namespace AppDashBoard.ViewModels.Chats
         /// These are read once at construction, so a change to the app settings later is not
         /// reflected in an open chat.
         /// </summary>
-        long IDCrrrent = App._appSetting.UserID, donviID = App._appSetting.DonViID;
+        long IDCurrent = App._appSetting.UserID, donviID = App._appSetting.DonViID;
         ObservableCollection<ListMessageDetail> _currencyList;
         public ObservableCollection<ListMessageDetail> CurrencyList
         {
@@ -326,7 +326,7 @@ namespace AppDashBoard.ViewModels.Chats
                         Avatar = urlAvatarCurrent,
                         StrDate = DateTime.Now.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture),
                         FullName = fullNameCurrent,
-                        senderID = IDCrrrent,
+                        senderID = IDCurrent,
                         IsIncoming = true,
                         MessageType = "0",
                         IsReply = replyCheck,
@@ -503,7 +503,7 @@ namespace AppDashBoard.ViewModels.Chats
                 _pageIndex += 50;
                 // Requests the page at the new offset. The server returns newest first, so each
                 // row is inserted at index 0, which leaves the oldest message at the top.
-                List<ListMessageDetail> Item_Mesage = await ChatsDb.GetListMessageByUserID(IDCrrrent, donviID, Item.senderid, 0, "6", _pageIndex);
+                List<ListMessageDetail> Item_Mesage = await ChatsDb.GetListMessageByUserID(IDCurrent, donviID, Item.senderid, 0, "6", _pageIndex);
                 if (Item_Mesage?.Count > 0)
                 {
                     foreach (ListMessageDetail item in Item_Mesage)
@@ -514,7 +514,7 @@ namespace AppDashBoard.ViewModels.Chats
                         // absolute against the portal URL.
                         item.Avatar = UrlCurrent + item.Avatar.Replace("~", "");
                         item.StrDate = item.CreateDate.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
-                        if (item.senderID == IDCrrrent)
+                        if (item.senderID == IDCurrent)
                         {
                             item.IsIncoming = true;
                             item.FullName = fullNameCurrent;
@@ -720,7 +720,7 @@ namespace AppDashBoard.ViewModels.Chats
                 classFirebase.notification.sound = "default";
                 classFirebase.data.text = isMedia ? UrlCurrent + tbody : tbody;
                 classFirebase.data.imgFlag = item.MessageType;
-                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.userID = IDCurrent.ToString();
                 classFirebase.data.fullName = fullNameCurrent;
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = groupID.ToString();
@@ -732,7 +732,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // Without a group id the message cannot be stored, so it stays marked as failed.
                 if (groupID != 0)
                 {
-                    var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, tbody, item.MessageType,
+                    var tinnhan = await ChatsDb.InsertMessages(IDCurrent, donviID, Item.senderid, tbody, item.MessageType,
                                                          groupID, classFirebase);
                     if (tinnhan != null)
                     {
@@ -746,7 +746,7 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             message = body,
                             imgFlag = Convert.ToInt32(item.MessageType),
-                            senderid = IDCrrrent,
+                            senderid = IDCurrent,
                             receiverid = Item.senderid.ToString(),
                             Avatar = Item.Avatar,
                             FullName = Item.FullName,
@@ -796,7 +796,7 @@ namespace AppDashBoard.ViewModels.Chats
                 messageID = item.MessageID;
                 senderID = item.senderID;
                 messgeType = item.MessageType;
-                if (senderID == IDCrrrent)
+                if (senderID == IDCurrent)
                 {
                     IsOption = true;
                     if (item.MessageType == "1" || item.MessageType == "2" || item.MessageType == "4")
@@ -901,7 +901,7 @@ namespace AppDashBoard.ViewModels.Chats
             {
                 ObservableCollection<ListMessageDetail> data = new ObservableCollection<ListMessageDetail>();
                 _pageIndex = 0;
-                var Item_Mesage = await ChatsDb.GetListMessageByUserID(IDCrrrent, donviID, Item.senderid, 0, "6", _pageIndex);
+                var Item_Mesage = await ChatsDb.GetListMessageByUserID(IDCurrent, donviID, Item.senderid, 0, "6", _pageIndex);
                 if (Item_Mesage != null && Item_Mesage.Count > 0)
                 {
                     for (int i = 0; i < Item_Mesage.Count; i++)
@@ -916,7 +916,7 @@ namespace AppDashBoard.ViewModels.Chats
                                 Item_Mesage[i].IsSeem = true;
                         }
                         Item_Mesage[i].StrDate = Item_Mesage[i].CreateDate.ToString("HH:mm dd/MM", CultureInfo.InvariantCulture);
-                        if (Item_Mesage[i].senderID == IDCrrrent)
+                        if (Item_Mesage[i].senderID == IDCurrent)
                         {
                             Item_Mesage[i].IsIncoming = true;
                             Item_Mesage[i].FullName = fullNameCurrent;
@@ -1014,7 +1014,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // the stored message keeps the relative path.
                 classFirebase.data.text = imgFlag != "0" ? UrlCurrent + tbody : tbody;
                 classFirebase.data.imgFlag = imgFlag;
-                classFirebase.data.userID = IDCrrrent.ToString();
+                classFirebase.data.userID = IDCurrent.ToString();
                 classFirebase.data.fullName = fullNameCurrent;
                 classFirebase.data.avatar = urlAvatarCurrent;
                 classFirebase.data.groupId = groupID.ToString();
@@ -1027,7 +1027,7 @@ namespace AppDashBoard.ViewModels.Chats
                 if (imgFlag == "0") TextMessage = "";
                 if (groupID != 0)
                 {
-                    var tinnhan = await ChatsDb.InsertMessages(IDCrrrent, donviID, Item.senderid, tbody, imgFlag, groupID, classFirebase);
+                    var tinnhan = await ChatsDb.InsertMessages(IDCurrent, donviID, Item.senderid, tbody, imgFlag, groupID, classFirebase);
                     if (tinnhan != null)
                     {
                         row.MessageID = tinnhan.MessageID;
@@ -1036,7 +1036,7 @@ namespace AppDashBoard.ViewModels.Chats
                         {
                             message = body,
                             imgFlag = Convert.ToInt32(imgFlag),
-                            senderid = IDCrrrent,
+                            senderid = IDCurrent,
                             receiverid = Item.senderid.ToString(),
                             Avatar = Item.Avatar,
                             FullName = Item.FullName,
@@ -1076,7 +1076,7 @@ namespace AppDashBoard.ViewModels.Chats
         {
             try
             {
-                var newItem = await ChatsDb.Insert_GroupPrivate(IDCrrrent, donviID, Item.senderid.ToString());
+                var newItem = await ChatsDb.Insert_GroupPrivate(IDCurrent, donviID, Item.senderid.ToString());
                 if (newItem != null)
                 {
                     groupID = newItem.groupId;
@@ -1185,8 +1185,8 @@ namespace AppDashBoard.ViewModels.Chats
             if (itemMs != null)
             {
                 var userSended = itemMs.senderID;
-                await ChatsDb.UpdateMessageUnRead(IDCrrrent, donviID, groupid);
-                if (userSended != IDCrrrent)
+                await ChatsDb.UpdateMessageUnRead(IDCurrent, donviID, groupid);
+                if (userSended != IDCurrent)
                 {
                     if (App._client.IsConnectedOrConnecting)
                     {
@@ -1196,7 +1196,7 @@ namespace AppDashBoard.ViewModels.Chats
                             Id = 0,
                             groupId = groupid,
                             list = "",
-                            userId = IDCrrrent,
+                            userId = IDCurrent,
                             donviId = 0
                         };
                         App._client.RealTimeToServer(mRealTime);
@@ -1228,7 +1228,7 @@ namespace AppDashBoard.ViewModels.Chats
                 bool status = await App._common.Confirm("Cảnh báo", "Tin nhắn này sẽ bị xóa vĩnh viễn khỏi cuộc trò chuyện. Bạn có muốn xóa?", "Đồng ý", "Hủy");
                 if (status)
                 {
-                    var result = await ChatsDb.DeleteMessage(Item.groupId, messageID, donviID, IDCrrrent);
+                    var result = await ChatsDb.DeleteMessage(Item.groupId, messageID, donviID, IDCurrent);
                     if (!string.IsNullOrEmpty(result))
                     {
                         // update the row has been deleted
