@@ -146,8 +146,8 @@ namespace AppDashBoard.Droid.Extentions.SelectMutilFile.Chat
             }
         }
 
-        // Returns null when no file path can be found, or when the MIME type is neither image nor
-        // video.
+        // Returns null when no file path can be found. A file that is neither image nor video (the
+        // PDF that the non-chat picker offers) keeps its own path, which is also its preview.
         private MediaFile_Custom CreateMediaFileFromUri(Uri uri)
         {
             MediaFile_Custom srcFilePicker = null;
@@ -192,6 +192,12 @@ namespace AppDashBoard.Droid.Extentions.SelectMutilFile.Chat
                     stream.Close();
 
                     mediaType = MediaFileType.Video;
+                }
+                else
+                {
+                    path = realPath;
+                    previewPath = realPath;
+                    mediaType = MediaFileType.File;
                 }
                
 
