@@ -152,6 +152,8 @@ namespace AppDashBoard.ViewModels.Dashboard
             }
             catch (Exception ex)
             {
+                await NavigationService.NavigateBackAsync();
+                await App._common.ConfirmYes("Thông báo", "Có lỗi xảy ra. Vui lòng thử lại.", "Đồng ý");
                 System.Diagnostics.Debugger.Break();
             }
         }
