@@ -17,7 +17,7 @@ namespace QLXayDungModule.CommonsView
         /// </summary>
         public static BindableProperty ItemVPTTSourceProperty =
       BindableProperty.Create(nameof(ItemVPTTSource),
-          typeof(DanhSachCacThongKe_Model), typeof(TemplateList),
+          typeof(object), typeof(TemplateList),
           null, BindingMode.OneWay, null,
           new BindableProperty.BindingPropertyChangedDelegate(ItemVPTTSourcePropertyChanged), null, null);
 
@@ -49,9 +49,9 @@ namespace QLXayDungModule.CommonsView
             get => (LoaiScreenXuLy)GetValue(LoaiScreenProperty);
             set => SetValue(LoaiScreenProperty, value);
         }
-        public PhanAnhVPXD_TraCuu_Result ItemVPTTSource
+        public object ItemVPTTSource
         {
-            get => (PhanAnhVPXD_TraCuu_Result)GetValue(ItemVPTTSourceProperty);
+            get => GetValue(ItemVPTTSourceProperty);
             set => SetValue(ItemVPTTSourceProperty, value);
         }
         public ICommand TappedChiTiet
@@ -127,7 +127,7 @@ namespace QLXayDungModule.CommonsView
         /// </summary>
         private void lblSoBB_XemTepTin_Tapped(object sender, EventArgs e)
         {
-            string path = ItemVPTTSource?.FileBB;
+            string path = (ItemVPTTSource as PhanAnhVPXD_TraCuu_Result)?.FileBB;
             if (XemTapTinTapped != null && !string.IsNullOrEmpty(path))
             {
                 XemTapTinTapped.Execute(path);
@@ -140,7 +140,7 @@ namespace QLXayDungModule.CommonsView
         /// </summary>
         private void lblXLTaiCho_XemTepTin_Tapped(object sender, EventArgs e)
         {
-            string path = ItemVPTTSource?.FileXLTaiCho;
+            string path = (ItemVPTTSource as PhanAnhVPXD_TraCuu_Result)?.FileXLTaiCho;
             if (XemTapTinTapped != null && !string.IsNullOrEmpty(path))
             {
                 XemTapTinTapped.Execute(path);
