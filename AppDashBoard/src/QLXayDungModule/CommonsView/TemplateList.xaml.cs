@@ -75,9 +75,9 @@ namespace QLXayDungModule.CommonsView
             if (newValue is DanhSachCacThongKe_Model item)
             {
                 mev.lblViTri.Text = item.DiaChi;
-                // NgayKiemTra is read through .Value, so a card bound to an item with no
-                // inspection time throws here. Example output: "14:05 03/07/2021".
-                mev.lblThoiGian.Text = item.NgayKiemTra.Value.ToString("HH:mm dd/MM/yyyy");
+                // An item with no inspection time leaves the time empty. Example output:
+                // "14:05 03/07/2021".
+                mev.lblThoiGian.Text = item.NgayKiemTra?.ToString("HH:mm dd/MM/yyyy");
                 mev.frameTinhTrang.BackgroundColor = Utils.ColorCommand.TinhTrangByID(item.TinhTrang);
                 // lblNoiDung starts hidden in the XAML and is only ever shown here. Empty content
                 // clears and hides it again.
