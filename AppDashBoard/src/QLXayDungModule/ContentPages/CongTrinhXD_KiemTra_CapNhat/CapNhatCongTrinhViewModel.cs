@@ -45,12 +45,12 @@ namespace QLXayDungModule.ContentPages.CongTrinhXD_KiemTra_CapNhat
                     return;
                 }
                 #endregion
+                // Guards against a second tap while a save is in flight; the flag is cleared
+                // in the finally block, so a thrown exception cannot leave the command locked.
+                if (IsBusy)
+                    return;
                 try
                 {
-                    // Guards against a second tap while a save is in flight; the flag is cleared
-                    // in the finally block, so a thrown exception cannot leave the command locked.
-                    if (IsBusy)
-                        return;
                     IsBusy = true;
                     ConfigUtils.ShowLoading(maskType: MaskType.Black);
                     await OnSubmitCommand();
