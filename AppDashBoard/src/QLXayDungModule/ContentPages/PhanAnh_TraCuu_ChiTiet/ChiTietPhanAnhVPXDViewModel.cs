@@ -212,24 +212,29 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
         {
             ConfigUtils.ShowLoading(maskType: MaskType.Black);
 
-            PhanAnhVPXD_ChiTiet_Result data = await this.TraCuuPhanAnhVPXDDb.ChiTietPhanAnh(viPhamID);
-            if (data != null)
+            try
             {
-                // Attachment URLs arrive as one string joined by "@" and are split into a list,
-                // with the portal base path passed alongside each piece.
-                data.ListURLFilePhanAnh = ConfigUtils.SplitStringToListFile(data.UrlFilePhanAnh, new string[] { "@" }, "http://portal.example/App/website/");
-                ChiTietViPham = data;
-                IsHaveData = true;
+                PhanAnhVPXD_ChiTiet_Result data = await this.TraCuuPhanAnhVPXDDb.ChiTietPhanAnh(viPhamID);
+                if (data != null)
+                {
+                    // Attachment URLs arrive as one string joined by "@" and are split into a list,
+                    // with the portal base path passed alongside each piece.
+                    data.ListURLFilePhanAnh = ConfigUtils.SplitStringToListFile(data.UrlFilePhanAnh, new string[] { "@" }, "http://portal.example/App/website/");
+                    ChiTietViPham = data;
+                    IsHaveData = true;
+                }
+                else
+                {
+                    // A null result leaves the previous ChiTietViPham in place; only IsHaveData
+                    // signals that nothing was found.
+                    IsHaveData = false;
+                }
             }
-            else
+            finally
             {
-                // A null result leaves the previous ChiTietViPham in place; only IsHaveData
-                // signals that nothing was found.
-                IsHaveData = false;
+                // Runs when ChiTietPhanAnh throws too, so the loading mask never stays on screen.
+                ConfigUtils.HideLoading();
             }
-
-            // If ChiTietPhanAnh throws, this is skipped and the loading mask stays on screen.
-            ConfigUtils.HideLoading();
         }
     }    
 }
