@@ -427,12 +427,18 @@ namespace AppDashBoard.ViewModels.Dashboard
             { //load công việc.
                 NhacViecOnService();
                 // Akavache's GetObject raises KeyNotFoundException when the key is absent, not
-                // null. Here nothing catches it, so on first use the rest of this back-navigation
-                // handler does not run.
-                var GiaoViec_Local = await BlobCache.LocalMachine.GetObject<App_ThongKe_CTNV_Tong_Result>($"{App._appSetting.UserName}_GiaoViec");
-                if (GiaoViec_Local != null)
+                // null: a user whose task figures were never cached skips them.
+                try
                 {
-                    addViewGiaoViec(GiaoViec_Local);
+                    var GiaoViec_Local = await BlobCache.LocalMachine.GetObject<App_ThongKe_CTNV_Tong_Result>($"{App._appSetting.UserName}_GiaoViec");
+                    if (GiaoViec_Local != null)
+                    {
+                        addViewGiaoViec(GiaoViec_Local);
+                    }
+                }
+                catch (KeyNotFoundException)
+                {
+                    //nothing.
                 }
                 // Back navigation reloads only from the cache (false), so no server sync is
                 // started.
