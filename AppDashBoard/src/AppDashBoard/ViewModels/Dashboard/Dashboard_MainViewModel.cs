@@ -1450,76 +1450,83 @@ namespace AppDashBoard.ViewModels.Dashboard
 
         async void InitNhacViec()
         {
-            //Get nhắc việc
-            var NhacViecObj = await App.QLVanBanDb.TK_NhacViec_TheoUser();
-            if (NhacViecObj != null)
+            try
             {
-                TongNhacViec = NhacViecObj;
-                var insertTongNhacViec = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_NhacViec_TheoUser", TongNhacViec);
-            }
-            //Thống kê chỉ đạo trực tiếp              
-            var obbChiDao = await App.QLVanBanDb.getThongKeChiDaoNguon(App._appSetting.DonViID);
-            if (obbChiDao != null)
-            {
-                // The total is recomputed locally as in-time plus overdue plus no-deadline items.
-                // TDCD is changed in place and then cached.
-                obbChiDao.Tong = obbChiDao.ConHan + obbChiDao.QuaHan + obbChiDao.KhongHan;
-                TDCD.dxl = obbChiDao.Tong;
-                TDCD.qh = obbChiDao.QuaHan;
-                TDCD.ch = obbChiDao.ConHan;
-                var insertVBD_TDCD = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_TDCD_ToanDV", TDCD);
-            }
-            //Thống kê văn bản đến top model
-            var VBDenObj = await App.QLVanBanDb.getThongKeVanBanDen();
-            if (VBDenObj != null)
-            {
+                //Get nhắc việc
+                var NhacViecObj = await App.QLVanBanDb.TK_NhacViec_TheoUser();
+                if (NhacViecObj != null)
+                {
+                    TongNhacViec = NhacViecObj;
+                    var insertTongNhacViec = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_NhacViec_TheoUser", TongNhacViec);
+                }
+                //Thống kê chỉ đạo trực tiếp              
+                var obbChiDao = await App.QLVanBanDb.getThongKeChiDaoNguon(App._appSetting.DonViID);
+                if (obbChiDao != null)
+                {
+                    // The total is recomputed locally as in-time plus overdue plus no-deadline items.
+                    // TDCD is changed in place and then cached.
+                    obbChiDao.Tong = obbChiDao.ConHan + obbChiDao.QuaHan + obbChiDao.KhongHan;
+                    TDCD.dxl = obbChiDao.Tong;
+                    TDCD.qh = obbChiDao.QuaHan;
+                    TDCD.ch = obbChiDao.ConHan;
+                    var insertVBD_TDCD = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_TDCD_ToanDV", TDCD);
+                }
+                //Thống kê văn bản đến top model
+                var VBDenObj = await App.QLVanBanDb.getThongKeVanBanDen();
                 if (VBDenObj != null)
                 {
-                    var newItem = VBDenObj;
-                    if (newItem.lstDonVi?.Count() > 0)
+                    if (VBDenObj != null)
                     {
-                        // Iterates over a copy so that removing items is allowed. Units with no
-                        // pending documents, either in time or overdue, are dropped. int.Parse
-                        // throws on a non-numeric count.
-                        foreach (var la in newItem.lstDonVi.ToList())
+                        var newItem = VBDenObj;
+                        if (newItem.lstDonVi?.Count() > 0)
                         {
-                            if (int.Parse(la.chuaXuLyConHan) <= 0 && int.Parse(la.chuaXuLyQuaHan) <= 0)
+                            // Iterates over a copy so that removing items is allowed. Units with no
+                            // pending documents, either in time or overdue, are dropped. int.Parse
+                            // throws on a non-numeric count.
+                            foreach (var la in newItem.lstDonVi.ToList())
                             {
-                                newItem.lstDonVi.Remove(la);
+                                if (int.Parse(la.chuaXuLyConHan) <= 0 && int.Parse(la.chuaXuLyQuaHan) <= 0)
+                                {
+                                    newItem.lstDonVi.Remove(la);
+                                }
                             }
                         }
+                        VBDenObj = newItem;
                     }
-                    VBDenObj = newItem;
+                    VBDen_ToanDV = VBDenObj;
+                    var insertVBD_ToanDV = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_VBD_ToanDV", VBDen_ToanDV);
                 }
-                VBDen_ToanDV = VBDenObj;
-                var insertVBD_ToanDV = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_VBD_ToanDV", VBDen_ToanDV);
-            }
-            //Thống kê văn bản đi top model
-            var VBDiObj = await App.QLVanBanDb.getThongKeVanBanDi();
-            if (VBDiObj != null)
-            {
-                if (VBDiObj.Count >= 1)
+                //Thống kê văn bản đi top model
+                var VBDiObj = await App.QLVanBanDb.getThongKeVanBanDi();
+                if (VBDiObj != null)
                 {
-                    var newVBDi = new ThongKeVanBanDi();
-                    foreach (var item in VBDiObj)
+                    if (VBDiObj.Count >= 1)
                     {
-                        // Issued and pending counts are summed over all entries into one total. An
-                        // empty list leaves the previous VBDi_ToanDV in place, but it is still
-                        // cached.
-                        newVBDi.DaPhatHanh += item.DaPhatHanh;
-                        newVBDi.ChoPhatHanh += item.ChoPhatHanh;
+                        var newVBDi = new ThongKeVanBanDi();
+                        foreach (var item in VBDiObj)
+                        {
+                            // Issued and pending counts are summed over all entries into one total. An
+                            // empty list leaves the previous VBDi_ToanDV in place, but it is still
+                            // cached.
+                            newVBDi.DaPhatHanh += item.DaPhatHanh;
+                            newVBDi.ChoPhatHanh += item.ChoPhatHanh;
+                        }
+                        newVBDi.TongCong = newVBDi.DaPhatHanh + newVBDi.ChoPhatHanh;
+                        VBDi_ToanDV = newVBDi;
                     }
-                    newVBDi.TongCong = newVBDi.DaPhatHanh + newVBDi.ChoPhatHanh;
-                    VBDi_ToanDV = newVBDi;
+                    var insertVBD_VBDi_ToanDV = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_VBDi_ToanDV", VBDi_ToanDV);
                 }
-                var insertVBD_VBDi_ToanDV = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_VBDi_ToanDV", VBDi_ToanDV);
+                //TK văn bản theo nguồn đến.
+                var vbd_theoLoai = await App.QLVanBanDb.ThongKeVanBanTheoNguonDen();
+                if (vbd_theoLoai?.Count > 0)
+                {
+                    VanBanTheoNguonDenResults = new ObservableCollection<ThongKeVanBanTheoNguonDenResult>(vbd_theoLoai);
+                    var insert_vbd_theoLoai = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_VBD_TheoLoai", VanBanTheoNguonDenResults);
+                }
             }
-            //TK văn bản theo nguồn đến.
-            var vbd_theoLoai = await App.QLVanBanDb.ThongKeVanBanTheoNguonDen();
-            if (vbd_theoLoai?.Count > 0)
+            catch (Exception ex)
             {
-                VanBanTheoNguonDenResults = new ObservableCollection<ThongKeVanBanTheoNguonDenResult>(vbd_theoLoai);
-                var insert_vbd_theoLoai = await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserName}_TK_VBD_TheoLoai", VanBanTheoNguonDenResults);
+
             }
         }
 
