@@ -439,12 +439,12 @@ namespace AppDashBoard.ViewModels.Dashboard.VanBan
                     {
                         if (IsBusy) return;
                         IsBusy = true;
-                        // An id of 0 or more picks the incoming id, otherwise the outgoing id. The
-                        // group type is always "4" here, unlike the first screen.
-                        long ID = ChiTiet_QuaTrinh.vanban.vanBanDenID >= 0 ? long.Parse(ChiTiet_QuaTrinh.vanban.vanBanDenID.ToString()) : long.Parse(ChiTiet_QuaTrinh.vanban.vanBanDiID.ToString());
+                        // As on the first screen, an incoming id above 0 picks the incoming
+                        // document's group ("4"), otherwise the outgoing one's ("5").
+                        long ID = ChiTiet_QuaTrinh.vanban.vanBanDenID > 0 ? long.Parse(ChiTiet_QuaTrinh.vanban.vanBanDenID.ToString()) : long.Parse(ChiTiet_QuaTrinh.vanban.vanBanDiID.ToString());
                         var result = await ChatsDb.CheckGroupCongViec(
                         ChiTiet_QuaTrinh.vanban.trichYeu,
-                        "4", ID,
+                        ChiTiet_QuaTrinh.vanban.vanBanDenID > 0 ? "4" : "5", ID,
                         App._appSetting.UserID, App._appSetting.DonViID
                         );
                         if (result != null)

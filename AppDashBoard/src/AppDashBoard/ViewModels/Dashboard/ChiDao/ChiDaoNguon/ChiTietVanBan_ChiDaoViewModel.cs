@@ -155,9 +155,9 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
                         IsBusy = true;
                         _common.ShowLoading("Đang vào nhóm...", Acr.UserDialogs.MaskType.Black);
                         long ID;
-                        // A null vanBanDenID compares false and falls back to vanBanDiID; if both
-                        // are null, long.Parse throws and the catch hides the mask.
-                        if (ChiTiet_QuaTrinh.vanban.vanBanDenID >= 0)
+                        // A null or zero vanBanDenID falls back to vanBanDiID; if both are null,
+                        // long.Parse throws and the catch hides the mask.
+                        if (ChiTiet_QuaTrinh.vanban.vanBanDenID > 0)
                         {
                             ID = long.Parse(ChiTiet_QuaTrinh.vanban.vanBanDenID?.ToString());
                         }
@@ -165,8 +165,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao.ChiDaoNguon
                         {
                             ID = long.Parse(ChiTiet_QuaTrinh.vanban.vanBanDiID?.ToString());
                         }
-                        // "4" is the group kind used for this detail page.
-                        var res = await ChatsDb.CheckGroupCongViec(ChiTiet_QuaTrinh.vanban.trichYeu, "4", ID, App._appSetting.UserID, App._appSetting.DonViID);
+                        // "4" is the incoming document's group kind, "5" the outgoing one's.
+                        var res = await ChatsDb.CheckGroupCongViec(ChiTiet_QuaTrinh.vanban.trichYeu, ChiTiet_QuaTrinh.vanban.vanBanDenID > 0 ? "4" : "5", ID, App._appSetting.UserID, App._appSetting.DonViID);
                         if (res != null)
                         {
                             var params1s = new NavigationParameters();
