@@ -210,9 +210,9 @@ namespace AppDashBoard.Views.Dashboard
             // The fixed height of 110 fits one 50-unit row plus the divider and the card padding.
             // Taller card content would be clipped.
             carouselView.HeightRequest = 110;
+            InitializeComponent();
             // The carousel is attached to frmChuong from code, not declared in XAML.
             frmChuong.Content = carouselView;
-            InitializeComponent();
         }
 
         /// <summary>
