@@ -146,11 +146,12 @@ namespace AppDashBoard.ViewModels.QLVB.TKPhanLoai
             {
                 IsLoadingInit = true;
                 IsHaveData = false;
-                // The cache key joins the user name and the category code, so each user and
-                // category has a separate entry. GetAndFetchLatest can emit twice, first the
+                // The cache key joins the user name, "_TH" and the category code, so each user and
+                // category has a separate entry, apart from the handled list that
+                // TKVB_PhongBan_PLViewModel keeps. GetAndFetchLatest can emit twice, first the
                 // cached list and then the fresh one, and each non-empty emission replaces the
                 // collection.
-                Akavache.BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_TKVanBanDen_PhanLoai_" + _maPhanLoai,
+                Akavache.BlobCache.LocalMachine.GetAndFetchLatest(App._appSetting.UserName + "_TKVanBanDen_PhanLoai_TH_" + _maPhanLoai,
                     async () =>
                     {
                         var x = await ChiDaoOnService();
