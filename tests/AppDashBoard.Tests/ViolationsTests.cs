@@ -223,6 +223,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Gửi Tin");
             app.See("Chưa lấy số biên bản");         // refused: no record number yet
             app.Phone.Tap("Đóng");
+            app.Offline(() => { app.Phone.Tap("Lấy số tự động"); app.Phone.Settle(); });     // no number without the network
             app.Phone.Tap("Lấy số tự động");
             app.See("Hủy biên bản");
             app.Phone.Tap("Hủy biên bản");                              // cancel the number taken

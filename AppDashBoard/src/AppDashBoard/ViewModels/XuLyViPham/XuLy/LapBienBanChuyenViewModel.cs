@@ -527,11 +527,14 @@ catch (Exception e)
             var Lay = await PhanAnhVPTTDb.GetSoBienBan(App._appSetting.DonViID.ToString(), "1");
 
             // Only the first element of the returned list is used as the reserved number. An empty
-            // or null result throws here, and IsBusy then stays true.
-            ChitietVP.SoBB = Lay[0];
-            ChitietVP.NgayLapBB = DateTime.Now;
+            // or null result takes no number.
+            if (Lay?.Length > 0)
+            {
+                ChitietVP.SoBB = Lay[0];
+                ChitietVP.NgayLapBB = DateTime.Now;
 
-            IsSoBB = true;
+                IsSoBB = true;
+            }
             IsBusy = false;
 
         });
