@@ -239,7 +239,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Quan tâm");
             app.Until(() => app.Server.Store.Rows("pahs_quantam").Count == before + 1 && FollowShown(), "the follow was not stored");
             app.Phone.Tap("Quan tâm");
-            app.Until(() => app.Server.Store.Rows("pahs_quantam").Count == before, "the unfollow was not stored");
+            app.Until(() => app.Server.Store.Rows("pahs_quantam").Count == before && !FollowShown(), "the unfollow was not shown");
         }
 
         [Fact]

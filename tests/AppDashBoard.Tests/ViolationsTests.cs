@@ -510,7 +510,7 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void LateFileDetailUnfollowsAndFollowsAgain()
+        public void LateFileDetailUnfollowsAfterAFailedFollowRequest()
         {
             app.LogIn("chutich", "0901000001");
             app.OpenMenu("Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
@@ -522,10 +522,9 @@ namespace AppDashBoard.Tests
             bool Shown() => app.Phone.Show(colours: true).Contains("Quan tâm (in Yellow)");
             app.Phone.Tap("Quan tâm");
             app.Until(() => Follows() == 1 && Shown(), "the follow was not stored");
-            app.Phone.Tap("Quan tâm");                 // the service answers no follow row
-            app.Until(() => Follows() == 0 && !Shown(), "the unfollow was not shown");
+            app.Offline(() => { app.Phone.Tap("Quan tâm"); app.Phone.Settle(); });     // a failed request answers no follow row
             app.Phone.Tap("Quan tâm");
-            app.Until(() => Follows() == 1 && Shown(), "the file was not followed again");
+            app.Until(() => Follows() == 0 && !Shown(), "the unfollow was not shown");
         }
 
         [Fact]

@@ -204,13 +204,16 @@ namespace ServerStandIn.Endpoints
             });
             // The complaint types.
             api.Get(P + "DM_LoaiViPham_GetByLoaiPADT/3", r => new JArray(store.Rows("pahs_loai")));
-            // Follow / unfollow a complaint.
+            // Follow / unfollow a complaint (a toggle); answers the user's follow row, IsQuanTam false once unfollowed.
             api.Post(P + "PhanAnhHoSoQuanTam", r =>
             {
                 var id = r.Form("ViPhamID"); var user = r.Form("UserID");
+                var row = new JObject { ["PhanAnhHoSoID"] = long.Parse(id), ["UserId"] = long.Parse(user), ["DonViId"] = r.FormLong("DonViID"), ["IsQuanTam"] = true };
                 if (store.Delete("pahs_quantam", q => q.Str("PhanAnhHoSoID") == id && q.Str("UserId") == user) == 0)
-                    store.Insert("pahs_quantam", new JObject { ["PhanAnhHoSoID"] = long.Parse(id), ["UserId"] = long.Parse(user), ["DonViId"] = r.FormLong("DonViID"), ["IsQuanTam"] = true });
-                return new JArray(store.Rows("pahs_quantam", q => q.Str("PhanAnhHoSoID") == id && q.Str("UserId") == user));
+                    store.Insert("pahs_quantam", row);
+                else
+                    row["IsQuanTam"] = false;
+                return new JArray(row);
             });
             // Look-up by type, state (CXL/DXL) and report date.
             api.Post(P + "TraCuu_All_PAHS", r =>

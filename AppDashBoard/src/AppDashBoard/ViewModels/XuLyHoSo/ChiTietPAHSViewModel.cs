@@ -60,9 +60,9 @@ namespace AppDashBoard.ViewModels.XuLyHoSo
                     ObservableCollection<QuanTamTraVe> Result = await PhanAnhVPTTDb.HoSoQuanTam(viPhamID, App._appSetting.UserID.ToString(), App._appSetting.DonViID.ToString());
                     if (Result != null)
                     {
-                        // Takes the follow state from the first returned row. The answer lists the
-                        // user's follows of the file, so an empty one means it is no longer followed.
-                        IsQuanTam = Result.FirstOrDefault()?.IsQuanTam ?? false;
+                        // Takes the follow state from the first returned row; an empty answer (a
+                        // failed request) keeps the state shown.
+                        IsQuanTam = Result.FirstOrDefault()?.IsQuanTam ?? IsQuanTam;
                     }
                     IsBusy = false;
                 });
