@@ -292,6 +292,13 @@ namespace AppDashBoard.Tests
             var screen = app.See("Thông tin phản ánh hồ sơ");
             Assert.Contains("[Xử lý]", screen);
             Assert.Contains("[Chuyển]", screen);
+            app.See("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
+            int Follows() => app.Server.Store.Rows("pahs_quantam", q => q.Long("PhanAnhHoSoID") == 701 && q.Long("UserId") == 1).Count;
+            app.Phone.Tap("Quan tâm");
+            app.Until(() => Follows() == 1 && FollowShown(), "the follow was not stored");
+            app.Offline(() => { app.Phone.Tap("Quan tâm"); app.Phone.Settle(); });     // a failed request answers no follow row
+            app.Phone.Tap("Quan tâm");
+            app.Until(() => Follows() == 0 && !FollowShown(), "the unfollow was not shown");
 
             app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Tra cứu");

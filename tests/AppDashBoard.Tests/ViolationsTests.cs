@@ -510,24 +510,6 @@ namespace AppDashBoard.Tests
         }
 
         [Fact]
-        public void LateFileDetailUnfollowsAfterAFailedFollowRequest()
-        {
-            app.LogIn("chutich", "0901000001");
-            app.OpenMenu("Xử lý phản ánh hồ sơ trễ hạn", "Xử lý");
-            app.See("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
-            app.Phone.Tap(ChiTiet);
-            app.See("Thông tin phản ánh hồ sơ");
-            app.See("Hồ sơ cấp phép xây dựng trễ hẹn 10 ngày");
-            int Follows() => app.Server.Store.Rows("pahs_quantam", q => q.Long("PhanAnhHoSoID") == 701 && q.Long("UserId") == 1).Count;
-            bool Shown() => app.Phone.Show(colours: true).Contains("Quan tâm (in Yellow)");
-            app.Phone.Tap("Quan tâm");
-            app.Until(() => Follows() == 1 && Shown(), "the follow was not stored");
-            app.Offline(() => { app.Phone.Tap("Quan tâm"); app.Phone.Settle(); });     // a failed request answers no follow row
-            app.Phone.Tap("Quan tâm");
-            app.Until(() => Follows() == 0 && !Shown(), "the unfollow was not shown");
-        }
-
-        [Fact]
         public void HandlingListDeletesAReHandledReport()
         {
             app.LogIn("chutich", "0901000001");
