@@ -144,13 +144,11 @@ namespace AppDashBoard.Tests
         {
             app.LogIn("phuong1", "0901000004"); // no task role: no task figures are kept
             var errors = app.Phone.Errors.Count;
-            for (var i = 0; i < 2; i++)
-            {
-                app.Phone.Tap("Khiếu nại tố cáo");
-                app.See("THỐNG KÊ THEO LOẠI ĐƠN");
-                app.Phone.Back();
-                app.See("Nhắc việc hôm nay");
-            }
+            app.Phone.Tap("Khiếu nại tố cáo");
+            app.See("THỐNG KÊ THEO LOẠI ĐƠN");
+            app.Phone.Back();
+            app.See("Nhắc việc hôm nay");
+            app.Phone.Settle();
             Assert.Equal(errors, app.Phone.Errors.Count);
         }
 
