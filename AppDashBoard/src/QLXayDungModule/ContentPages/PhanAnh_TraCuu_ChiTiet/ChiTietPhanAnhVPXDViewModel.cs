@@ -98,9 +98,15 @@ namespace QLXayDungModule.ContentPages.PhanAnh_TraCuu_ChiTiet
                 }
                 IsBusy = true;
                 // ConfigureAwait(true) keeps the continuation on the UI context so IsBusy is reset
-                // on the UI thread.
-                await InitChiTietViPham().ConfigureAwait(true);
-                IsBusy = false;
+                // on the UI thread, also when the load throws.
+                try
+                {
+                    await InitChiTietViPham().ConfigureAwait(true);
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
                 return;
             });
 
