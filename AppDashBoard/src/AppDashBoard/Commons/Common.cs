@@ -171,9 +171,9 @@ namespace AppDashBoard.Commons
 
         public string EncodeTo64(string toEncode)
         {
-            // ASCII turns every non-ASCII character into '?' before encoding, so Vietnamese text
-            // does not survive a round trip through DecodeFrom64.
-            byte[] toEncodeAsBytes = System.Text.Encoding.ASCII.GetBytes(toEncode);
+            // UTF-8 gives ASCII text the same bytes and keeps Vietnamese text through a round trip
+            // with DecodeFrom64.
+            byte[] toEncodeAsBytes = System.Text.Encoding.UTF8.GetBytes(toEncode);
             return System.Convert.ToBase64String(toEncodeAsBytes);
         }
         public string DecodeFrom64(string encodedData)
@@ -182,7 +182,7 @@ namespace AppDashBoard.Commons
             byte[] encodedDataAsBytes
                 = System.Convert.FromBase64String(encodedData);
             string returnValue =
-               System.Text.Encoding.ASCII.GetString(encodedDataAsBytes);
+               System.Text.Encoding.UTF8.GetString(encodedDataAsBytes);
             return returnValue;
         }
         public async Task<MediaFile> TakePhoto()
