@@ -189,9 +189,6 @@ namespace AppDashBoard.ViewModels.XuLyViPham.ThongKe
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex);
-                // Rethrowing from async void sends the error to the synchronization context, where
-                // it can end the app.
-                throw;
             }
         }
         /// <summary>
