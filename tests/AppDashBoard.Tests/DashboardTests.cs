@@ -217,6 +217,7 @@ namespace AppDashBoard.Tests
                     app.Phone.Tap("Trật tự đô thị");
                     app.See("(toast: Không có đường truyền mạng.)");
                     app.See("Quảng cáo sai quy định");
+                    app.See("Tổng cộng\n2\n2");     // the unit totals follow the cached rows
                     app.Phone.Back();
                 }
             });

@@ -5,6 +5,7 @@ using NugetNavigation;
 using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -372,13 +373,21 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                                    IsHaveData_DonVi = true;
                                    IsHaveData_LoaiVP = true;
 
+                                   // The header totals follow the rows shown, so a cached result
+                                   // seen offline gets them too, not only a fetched one.
                                    if (cachedThenUpdatedThought.DonVi != null)
                                    {
                                        ThongKeVPTT_DonVi = new ObservableCollection<ThongKeVPTT_DonVi>(cachedThenUpdatedThought.DonVi);
+                                       QuaHanTong_DonVi = cachedThenUpdatedThought.DonVi.Sum(x => x.QuaHan);
+                                       ConHanTong_DonVi = cachedThenUpdatedThought.DonVi.Sum(x => x.ConHan);
                                    }
                                    if (cachedThenUpdatedThought.LoaiViPham != null)
                                    {
                                        ThongKeVPTT_LoaiViPham = new ObservableCollection<ThongKeVPTT_LoaiViPham>(cachedThenUpdatedThought.LoaiViPham);
+                                       QuaHanTong_LoaiVP_BB = cachedThenUpdatedThought.LoaiViPham.Sum(x => x.QuaHanBb);
+                                       ConHanTong_LoaiVP_BB = cachedThenUpdatedThought.LoaiViPham.Sum(x => x.ConHanBb);
+                                       QuaHanTong_LoaiVP_QD = cachedThenUpdatedThought.LoaiViPham.Sum(x => x.QuaHanQd);
+                                       ConHanTong_LoaiVP_QD = cachedThenUpdatedThought.LoaiViPham.Sum(x => x.ConhanQd);
                                    }
                                }
                            });
