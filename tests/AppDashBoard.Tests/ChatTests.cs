@@ -186,6 +186,31 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("\uE163");
             app.See(text);
             app.Until(() => app.Server.Store.Rows("messages").Any(m => (string)m["Message"] == text && (long)m["groupId"] == 1 && (long)m["senderID"] == 1), "the message should be stored in group 1");
+
+            // A history kept on the phone stays its account's: user 1's group 3 is not shown to user 3 in group 1.
+            app.Phone.Back();
+            app.Phone.Tap("Tổ kiểm tra vỉa hè");
+            app.See("Sáng mai kiểm tra tuyến Nguyễn Huệ.");
+            app.Phone.Back();
+            app.Phone.Tap("☰");
+            app.Phone.Tap("Đăng xuất");
+            app.See("Không");
+            app.Phone.Tap("Không");
+            app.See("Tên đăng nhập");
+            app.Phone.Type("Tên đăng nhập", "chuyenvien");
+            app.Phone.Tap("Đăng nhập");
+            app.See("Mã xác thực");
+            app.Phone.Type("Mã xác thực", app.Code("0901000003"));
+            app.Phone.Tap("Gửi");
+            app.SeeMainScreen();
+            OpenChats();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Lãnh đạo Quận");
+                app.See("Nhập tin nhắn...");
+                app.Phone.Settle();
+                Assert.DoesNotContain("Sáng mai kiểm tra tuyến Nguyễn Huệ.", app.Phone.Show());
+            });
         }
 
         static bool Member(TheApp app, long group, long user) =>

@@ -956,8 +956,8 @@ namespace AppDashBoard.ViewModels.Chats
             }
         });
         /// <summary>
-        /// The cache key is the user ID plus the group ID, added as numbers before becoming a
-        /// string, so user 3 with group 5 and user 5 with group 3 share the key "8_Chat".
+        /// The cache key is the user ID and the group ID, so user 3 with group 5 gets the key
+        /// "3_5_Chat".
         /// </summary>
         private async void CallCacheAsync()
         {
@@ -967,7 +967,7 @@ namespace AppDashBoard.ViewModels.Chats
                 // Akavache throws KeyNotFoundException when nothing is cached. In that case the
                 // catch loads from the server and scrolls to the end, because no cached list was
                 // shown.
-                var fromRealm = await BlobCache.LocalMachine.GetObject<ObservableCollection<ListMessageDetail>>((IDCurrent + Item.groupId).ToString() + "_Chat");
+                var fromRealm = await BlobCache.LocalMachine.GetObject<ObservableCollection<ListMessageDetail>>($"{IDCurrent}_{Item.groupId}_Chat");
                 CurrencyList = fromRealm;
                 if (CurrencyList?.Count > 0)
                 {
@@ -999,7 +999,7 @@ namespace AppDashBoard.ViewModels.Chats
                     CurrencyList = rs;
                     if (scroll) GoBottom?.Execute(CurrencyList.LastOrDefault());
                     UpdateMessageUnRead();
-                    await BlobCache.LocalMachine.InsertObject((IDCurrent + Item.groupId).ToString() + "_Chat", rs);
+                    await BlobCache.LocalMachine.InsertObject($"{IDCurrent}_{Item.groupId}_Chat", rs);
                 }
             }
             catch (Exception)

@@ -697,10 +697,9 @@ namespace AppDashBoard.ViewModels.Chats
             try
             {
                 var store = BlobCache.LocalMachine;
-                // Cache key is the numeric sum of the user ID and the group ID, turned into a
-                // string only after adding, so user 10 in group 5 and user 5 in group 10 both give
-                // "15_Chat". DongBo writes under the same key, so the two must stay in step.
-                var value = await store.GetObject<ObservableCollection<ListMessageDetail>>((App._appSetting.UserID + Item.groupId).ToString() + "_Chat");
+                // Cache key is the user ID and the group ID, so user 10 in group 5 gives
+                // "10_5_Chat". DongBo writes under the same key, so the two must stay in step.
+                var value = await store.GetObject<ObservableCollection<ListMessageDetail>>($"{App._appSetting.UserID}_{Item.groupId}_Chat");
                 CurrencyList = value;
                 if (CurrencyList?.Count > 0)
                 {
@@ -738,7 +737,7 @@ namespace AppDashBoard.ViewModels.Chats
                 }
                 UpdateMessageUnRead();
                 var store = BlobCache.LocalMachine;
-                await store.InsertObject((App._appSetting.UserID + Item.groupId).ToString() + "_Chat", currency);
+                await store.InsertObject($"{App._appSetting.UserID}_{Item.groupId}_Chat", currency);
             }
         }
         public async Task<ObservableCollection<ListMessageDetail>> GetMessageOnServer()

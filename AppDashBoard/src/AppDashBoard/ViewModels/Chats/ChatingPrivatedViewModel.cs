@@ -216,9 +216,8 @@ namespace AppDashBoard.ViewModels.Chats
             try
             {
                 IsLoadingInit = true;
-                // UserID + groupID is a numeric sum before "_Chat" is appended. For example, user
-                // 10 and group 5 give the key "15_Chat".
-                CurrencyList = await BlobCache.LocalMachine.GetObject<ObservableCollection<ListMessageDetail>>((App._appSetting.UserID + groupID) + "_Chat");
+                // The key is the user ID and the group ID: user 10 and group 5 give "10_5_Chat".
+                CurrencyList = await BlobCache.LocalMachine.GetObject<ObservableCollection<ListMessageDetail>>($"{App._appSetting.UserID}_{groupID}_Chat");
 
                 if (CurrencyList?.Count > 0)
                 {
@@ -253,7 +252,7 @@ namespace AppDashBoard.ViewModels.Chats
                     // Marking the messages read runs after the list is replaced, because
                     // UpdateMessageUnRead inspects the last message in it.
                     Task.Run(() => UpdateMessageUnRead(groupID));
-                    await BlobCache.LocalMachine.InsertObject((App._appSetting.UserID + groupID) + "_Chat", data);
+                    await BlobCache.LocalMachine.InsertObject($"{App._appSetting.UserID}_{groupID}_Chat", data);
                 }
             }
             catch (Exception)
