@@ -39,6 +39,13 @@ namespace AppDashBoard.Tests
             app.See("Hồ sơ một cửa");
             app.Phone.Tap("Hồ sơ một cửa");
             app.See("THỐNG KÊ THEO LĨNH VỰC");
+            app.See("- Xây dựng | 1 | 1");
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Hồ sơ một cửa");
+                app.See("Tổng cộng\n2\n1");     // the totals follow the cached rows
+            });
             app.Phone.Tap("1");
             app.See("THỐNG KÊ THEO THỦ TỤC");
             app.Phone.Tap("1");
@@ -96,6 +103,12 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Hồ sơ");
             app.See("THỐNG KÊ THEO LĨNH VỰC");
             app.See("- Xây dựng | 1 | 1"); // BN-0102 in time, BN-0101 late
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Hồ sơ");
+                app.See("Tổng cộng\n1\n1");     // the totals follow the cached rows
+            });
             app.Phone.Tap("1");                // the in-time count opens its list: BN-0102 only
             var list = app.See("BN-0102");
             Assert.DoesNotContain("BN-0101", list); // late
@@ -159,6 +172,12 @@ namespace AppDashBoard.Tests
             app.See("Khiếu nại tố cáo");
             app.Phone.Tap("Khiếu nại tố cáo");
             app.See("Phòng Quản lý đô thị");
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Khiếu nại tố cáo");
+                app.See("Tổng cộng\n1\n1");     // the totals follow the cached rows
+            });
             app.Phone.Tap("1");
             app.See("KN-302");
             app.Phone.Tap(Detail);
@@ -175,6 +194,12 @@ namespace AppDashBoard.Tests
             app.See("Hồ sơ đất đai");
             app.Phone.Tap("Hồ sơ đất đai");
             app.See("Đăng ký biến động");
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Hồ sơ đất đai");
+                app.See("Tổng cộng\n1\n1");     // the totals follow the cached rows
+            });
             app.Phone.Tap("1#2");                    // late: DD-401, whose history is one step
             app.See("DD-401");
             app.Phone.Tap(Detail);
@@ -198,6 +223,12 @@ namespace AppDashBoard.Tests
             app.Phone.Back(); app.Phone.Back(); app.Phone.Back();
             app.Phone.Tap("Hạ tầng đô thị");
             app.See("Ủy ban nhân dân Phường 2");
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Hạ tầng đô thị");
+                app.See("Tổng cộng\n1\n0");     // the totals follow the cached rows
+            });
             app.Phone.Tap("1");
             app.See("30, Hai Bà Trưng, Phường 2");
         }
@@ -230,6 +261,13 @@ namespace AppDashBoard.Tests
             app.See("Hồ sơ trễ hạn\nTổng: 3");      // the tile counts the complaints its page lists
             app.Phone.Tap("Hồ sơ trễ hạn");
             app.See("Tổng cộng\n2\n1");
+            app.See("- Hồ sơ trễ hạn | 2 | 1");
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Hồ sơ trễ hạn");
+                app.See("Tổng cộng\n2\n1");     // the totals follow the cached rows
+            });
             app.Phone.Tap("2");
             app.See("Hồ sơ khai sinh chưa được trả");
             app.Phone.Tap(Detail);

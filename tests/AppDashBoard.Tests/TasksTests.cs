@@ -449,9 +449,21 @@ namespace AppDashBoard.Tests
             app.SeeMainScreen();
             app.Phone.Tap("Phân công giao việc");
             app.See("Nguyễn Văn An | 5 | 1");
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("Phân công giao việc");
+                app.See("Tổng cộng\n6\n1");     // the totals follow the cached rows
+            });
             app.Phone.Tap("5");
             app.See("TK CÁN BỘ/ĐƠN VỊ THỰC HIỆN");
             app.See("Trần Thị Bình | 5 | 0");
+            app.Phone.Back();
+            app.Offline(() =>
+            {
+                app.Phone.Tap("5");
+                app.See("Tổng cộng\n5\n0");     // the totals follow the cached rows
+            });
             app.Phone.Tap("5");
             var screen = app.See("Rà soát các công trình xây dựng không phép");
             Assert.Contains("Khảo sát nhu cầu bãi giữ xe", screen);

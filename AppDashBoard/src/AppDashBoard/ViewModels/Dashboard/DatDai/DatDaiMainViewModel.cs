@@ -134,6 +134,8 @@ namespace AppDashBoard.ViewModels.Dashboard.DatDai
                         IsHaveData = true;
                         IsLoadingInit = false;
                         ListDatDai = cachedThenUpdatedThought;
+                        QuaHanTong = cachedThenUpdatedThought.Sum(x => x.inProcessLate);
+                        ConHanTong = cachedThenUpdatedThought.Sum(x => x.inProcessOnTime);
 
                     }
                     else

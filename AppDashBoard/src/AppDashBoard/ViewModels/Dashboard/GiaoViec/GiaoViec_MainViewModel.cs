@@ -211,6 +211,8 @@ namespace AppDashBoard.ViewModels.Dashboard.GiaoViec
                         IsHaveData = true;
                         IsLoadingInit = false;
                         TKGiaoViec = cachedThenUpdatedThought;
+                        QuaHanTong = cachedThenUpdatedThought.Sum(x => x.QuaHan);
+                        ConHanTong = cachedThenUpdatedThought.Sum(x => x.ConHan);
                     }
                 });
             }

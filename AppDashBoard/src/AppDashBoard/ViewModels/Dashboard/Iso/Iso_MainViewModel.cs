@@ -154,6 +154,8 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                                 IsHaveData = true;
                                 IsLoadingInit = false;
                                 TKIso_DonVi = new ObservableCollection<ThongKeIso_Tong>(cachedThenUpdatedThought);
+                                QuaHanTong = cachedThenUpdatedThought.Sum(x => x.quaHan);
+                                ConHanTong = cachedThenUpdatedThought.Sum(x => x.conHan);
                             }
                         });
                 

@@ -139,6 +139,8 @@ namespace AppDashBoard.ViewModels.Dashboard.Iso
                             if (cachedThenUpdatedThought?.Count > 0)
                             {
                                 TKIso_DonVi = new ObservableCollection<ThongKeNVIso_Tong>(cachedThenUpdatedThought);
+                                QuaHanTong = cachedThenUpdatedThought.Sum(x => x.QuaHan);
+                                ConHanTong = cachedThenUpdatedThought.Sum(x => x.ConHan);
                             }
                             // The data and loading flags are set on every emission, even an empty
                             // or null one, unlike the list itself.

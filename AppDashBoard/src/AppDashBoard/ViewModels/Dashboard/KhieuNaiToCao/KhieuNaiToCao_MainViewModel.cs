@@ -154,6 +154,8 @@ namespace AppDashBoard.ViewModels.Dashboard.KhieuNaiToCao
                         IsHaveData = true;
                         IsLoadingInit = false;
                         TK_KNTC_Tong = new ObservableCollection<TK_KNTC_Tong>(items);
+                        CHTong = items.Sum(x => x.chuaXuLyDungHan);
+                        QHTong = items.Sum(x => x.chuaXuLyTreHan);
                     }
                 });
             }

@@ -211,6 +211,8 @@ namespace AppDashBoard.ViewModels.Dashboard.PhanAnhHoSo
                    {
                        IsHaveData = true;
                        ThongKePhanAnhHoSo = new ObservableCollection<ThongKePhanAnhHoSo_LoaiVP>(cachedThenUpdatedThought);
+                       ConHanTong = cachedThenUpdatedThought.Sum(x => x.ConhanBB);
+                       QuaHanTong = cachedThenUpdatedThought.Sum(x => x.QuaHanBB);
                    }
                });
             }

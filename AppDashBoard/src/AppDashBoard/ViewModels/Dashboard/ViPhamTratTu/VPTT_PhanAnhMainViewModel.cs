@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Akavache;
@@ -150,6 +151,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
                     {
                         IsHaveData = true;
                         ThongKeVPTT_PhanAnh = new ObservableCollection<LstphanAnhVPByDonVi>(cachedThenUpdatedThought);
+                        QuaHanTong_PhanAnh = cachedThenUpdatedThought.Sum(x => x.quaHan);
+                        ConHanTong_PhanAnh = cachedThenUpdatedThought.Sum(x => x.conHan);
 
                     }
                 });
@@ -165,8 +168,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ViPhamTratTu
         }
 
         /// <summary>
-        /// Also recomputes the overall totals as a side effect, so both the cache fetch and the
-        /// manual refresh update them.
+        /// Also recomputes the overall totals as a side effect for the manual refresh; InitData
+        /// sets them again from each cached or fetched list it shows.
         /// </summary>
         private async Task<List<LstphanAnhVPByDonVi>> VPTTOnService(int check = 0)
         {
