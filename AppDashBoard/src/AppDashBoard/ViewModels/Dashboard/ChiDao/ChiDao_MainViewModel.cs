@@ -158,6 +158,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                         IsHaveData = true;
                         IsLoadingInit = false;
                         TKChiDao_DonVi = new ObservableCollection<TKCD_Main>(cachedThenUpdatedThought);
+                        QuaHanTong = cachedThenUpdatedThought.Sum(x => x.quaHan);
+                        ConHanTong = cachedThenUpdatedThought.Sum(x => x.conHan);
                     }
                 });
             }

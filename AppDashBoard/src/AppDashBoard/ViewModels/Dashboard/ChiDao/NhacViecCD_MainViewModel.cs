@@ -201,6 +201,8 @@ namespace AppDashBoard.ViewModels.Dashboard.ChiDao
                    if (cachedThenUpdatedThought?.Count > 0)
                    {
                        TKChiDao_DonVi = new ObservableCollection<NhacViecCD_Main>(cachedThenUpdatedThought);
+                       QuaHanTong = cachedThenUpdatedThought.Sum(x => x.quaHan);
+                       ConHanTong = cachedThenUpdatedThought.Sum(x => x.conHan);
                    }
                    IsHaveData = true;
                    IsLoadingInit = false;
