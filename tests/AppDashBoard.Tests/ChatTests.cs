@@ -196,13 +196,7 @@ namespace AppDashBoard.Tests
             app.Phone.Tap("Đăng xuất");
             app.See("Không");
             app.Phone.Tap("Không");
-            app.See("Tên đăng nhập");
-            app.Phone.Type("Tên đăng nhập", "chuyenvien");
-            app.Phone.Tap("Đăng nhập");
-            app.See("Mã xác thực");
-            app.Phone.Type("Mã xác thực", app.Code("0901000003"));
-            app.Phone.Tap("Gửi");
-            app.SeeMainScreen();
+            app.SignIn("chuyenvien", "0901000003");
             OpenChats();
             app.Offline(() =>
             {

@@ -66,6 +66,12 @@ namespace AppDashBoard.Tests
         public void LogIn(string userName, string phoneNumber)
         {
             LogOut();
+            SignIn(userName, phoneNumber);
+        }
+
+        /// <summary>Logs a known user in from the login page that the app shows now, keeping what the phone has stored.</summary>
+        public void SignIn(string userName, string phoneNumber)
+        {
             See("Tên đăng nhập");
             Phone.Type("Tên đăng nhập", userName);
             Phone.Tap("Đăng nhập");
